@@ -1,0 +1,15 @@
+using Middleware.Base;
+
+namespace BLEServiceController.util
+{
+    public class BoolUtil
+    {
+        /// <summary>
+        /// Only exactly 1 maps to true; 0 and any other byte value give false.
+        /// </summary>
+        public static bool ToBool(byte src)
+        {
+            return src == 1 ? true : false;
+        }
+    }
+}

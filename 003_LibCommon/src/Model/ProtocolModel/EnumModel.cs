@@ -1,0 +1,32 @@
+namespace LibCommon.Model.ProtocolModel
+{
+    public enum PicCBStatusEnum
+    {
+        Transmitting,
+        Success, 
+        TimeOut
+    }
+    /// <summary>
+    /// NULL is an ordinary member with value 8, not a null reference.
+    /// </summary>
+    public enum MenuFuncEnum
+    {
+        OpenApp,
+        ADD_VOLUME,
+        SUB_VOLUME,
+        PLAY_NEXT,
+        PLAY_BEFORE,
+        ADD_BRIGHT,
+        SUB_BRIGHT,
+        PLAY_PAUSE,
+        NULL,
+        XBOXGAMEBAR,
+        MOUSE_LEFTB_BUTTON,
+        MOUSE_RIGHT_BUTTON,
+        MOUSE_MID_BUTTON,
+        MOUSE_FORWARD_BUTTON,
+        MOUSE_BACK_BUTTON,
+        MOUSE_WHEEL_UP_BUTTON,
+        MOUSE_WHEEL_DOWN_BUTTON
+    }
+}

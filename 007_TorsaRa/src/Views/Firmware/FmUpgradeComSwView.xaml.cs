@@ -1,0 +1,43 @@
+using TorsaRa.Common.FmUpgrade;
+using TorsaRa.ViewModels;
+using TorsaRa.ViewModels.Firmware;
+using LibCommon.Utils;
+using System;
+using System.Windows;
+
+namespace TorsaRa.Views.Firmware
+{
+    /// <summary>
+    /// FmUpgradeComSwView.xaml 的交互逻辑
+    /// </summary>
+    public partial class FmUpgradeComSwView : Window
+    {
+        public FmUpgradeComSwView()
+        {
+            InitializeComponent();
+            this.btnClose.Click += (s, e) =>
+            {
+                ClosedWindow();
+            };
+        }
+
+        private void OnWindowClosing(object sender, EventArgs e)
+        {
+            ClosedWindow();
+        }
+
+        /// <summary>
+        /// Shared by the close button and window closing; clears the static view reference, upgrade
+        /// flags and ISP listening before closing.
+        /// </summary>
+        public void ClosedWindow()
+        {
+            MainWindowViewModel.fmComSwUpgradeView = null;
+            Common.DataManager.UniqueData.IsFirmwareUpdating = false;
+            FmUpgradeSwViewModel.IsFoundDevice = false;
+            WchIspHelper.RemoveListen();
+            this.Close();
+        }
+
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO.Compression;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using TorsaRa.Assets.Localization.Language;
+using TorsaRa.Common.Model.Product;
+using TorsaRa.Common.Services;
+using TorsaRa.Common.Utility;
+using TorsaRa.ViewModels;
+using TorsaRa.ViewModels.Firmware;
+using LibBLE.Utils;
+using LibCommon.Services.Driver;
+using LibCommon.Utils;
+using Microsoft.Win32;
+using Newtonsoft.Json.Linq;
+using static TorsaRa.Common.Services.BtnMapHandle;
+using static TorsaRa.Common.Services.CommandControler;
+using static LibCommon.Utils.CRC16;
+
+namespace TorsaRa.Views.Firmware
+{
+    /// <summary>
+    /// FmUpgradeView.xaml 的交互逻辑
+    /// </summary>
+    public partial class FmUpgradeView : Window
+    {
+        public FmUpgradeView()
+        {
+            InitializeComponent();
+
+            // Both close paths, this button and OnWindowClosing, call WchIspHelper.RemoveListen
+            // before the window goes.
+            btnClose.Click += (s, e) =>
+            {
+                WchIspHelper.RemoveListen();
+                Close();
+            };
+        }
+        private void Hyperlink_VideoTutorial_Click(object sender, RoutedEventArgs e)
+        {
+            Link.OpenInBrowser("http://data.vendor.example/api/web/link?u=1653966778");
+        }
+        /// <summary>
+        /// Closing handler: notifies the view model only when DataContext is an FmUpgradeViewModel,
+        /// then removes the listener.
+        /// </summary>
+        private void OnWindowClosing(object sender, EventArgs e)
+        {
+            FmUpgradeViewModel upgradeViewModel = DataContext as FmUpgradeViewModel;
+            if (upgradeViewModel != null)
+            {
+                upgradeViewModel.OnDialogClosed();
+            }
+            WchIspHelper.RemoveListen();
+            this.Close();
+        }
+    }
+}

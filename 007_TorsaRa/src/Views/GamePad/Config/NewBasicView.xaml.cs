@@ -1,0 +1,28 @@
+using ICSharpCode.SharpZipLib.Tar;
+using LibCommon.Model;
+using System.Collections.Concurrent;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Threading;
+using static TorsaRa.Common.Lib.UsbHidDefs;
+using static LibCommon.Model.GamepadConfigBean;
+using TorsaRa.Common.Services.Protocol;
+using TorsaRa.ViewModels.GamePad.Config;
+using LibCommon.Enums;
+
+namespace TorsaRa.Views.GamePad.Config
+{
+    /// <summary>
+    /// NewBasicView.xaml 的交互逻辑
+    /// </summary>
+    public partial class NewBasicView : UserControl
+    {
+        public NewBasicView()
+        {
+            // Colour page with a slider, RGB fields and a canvas. No DataContext is set, so
+            // bindings use the inherited one.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GameController.ServiceHandler.Service.Module
+{
+    /// <summary>
+    /// Empty base class without members.
+    /// </summary>
+    public class BaseModule
+    {
+
+    }
+}
