@@ -118,6 +118,9 @@ namespace Util.LevelLogger
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Info(string msg)
             => Info(this, 0, msg);
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public void Info(object o, string msg)
+            => Info(o, 0, msg);
         public void Info(object o, ushort level, string msg) {
             if (CheckLevel(o, level)) {
                 PushMsg(Package(o, level, "INF", msg));
@@ -126,6 +129,9 @@ namespace Util.LevelLogger
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Warn(string msg)
             => Warn(this, 0, msg);
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public void Warn(object o, string msg)
+            => Warn(o, 0, msg);
         public void Warn(object o, ushort level, string msg) {
             if (CheckLevel(o, level)) {
                 PushMsg(Package(o, level, "WRN", msg));
@@ -134,6 +140,9 @@ namespace Util.LevelLogger
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Error(string msg)
             => Error(this, 0, msg);
+        [MethodImpl(MethodImplOptions.AggressiveInlining)]
+        public void Error(object o, string msg)
+            => Error(o, 0, msg);
         public void Error(object o, ushort level, string msg) {
             if (CheckLevel(o, level)) {
                 PushMsg(Package(o, level, "ERR", msg));
