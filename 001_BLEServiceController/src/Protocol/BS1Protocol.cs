@@ -366,4 +366,23 @@ namespace BLEServiceController.Protocol
             cmdId = 0xED;
         }
     }
+
+    /// <summary>
+    /// Bit positions of the pulse frame's status flags, each counted within its byte: byte 4
+    /// holds Status and the 2-bit PowerType, byte 5 IsAutoStart and the 2-bit SmartModeConfig,
+    /// byte 6 GearPositionLedSwitch and IsSmartModeLed. As in the device-mode byte, a flag takes
+    /// bit 0 and the next field starts at bit 1.
+    /// </summary>
+    public static class IsDeviceOpenOffset
+    {
+        public enum Offset
+        {
+            Status = 0,
+            PowerType = 1,
+            IsAutoStart = 0,
+            SmartModeConfig = 1,
+            GearPositionLedSwitch = 0,
+            IsSmartModeLed = 1,
+        }
+    }
 }

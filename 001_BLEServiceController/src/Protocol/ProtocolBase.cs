@@ -150,6 +150,16 @@ namespace BLEServiceController.Protocol
         /// and cmdId default to 0 unless a subclass sets them.
         /// </summary>
         protected byte callbackLength;
+
+        /// <summary>
+        /// Byte positions in a pulse frame (5A A5 EF len, then the flags of bytes 4-6 and the rpm
+        /// of bytes 7-10): the app-trace flag byte and the byte carrying the device mode.
+        /// </summary>
+        public enum DefaultResponseCommand
+        {
+            AppTraceData = 11,
+            AppTracePayload = 12,
+        }
     }
 
     /// <summary>

@@ -88,19 +88,19 @@ namespace BLEServiceController.Service
             // and stops smart mode.
             if (FromSmartForced2Top(ref output))
             {
-                fanSpeedModeService.SwitchTo(FanSpeed.FanSpeedMode.FanSpeedIntegerMode);
+                fanSpeedModeService.SwitchTo(FanSpeedMode.FanSpeedIntegerMode);
                 return StopSmartMode();
             }
 
             // The device's reported target speed; it is compared with the computed speed below.
             lastConsultSpeed = output.FanSpeedConsultResult.TargetSpeed;
 
-            if (fanSpeedModeService.CurrentMode() == FanSpeed.FanSpeedMode.FanSpeedIntegerMode)
+            if (fanSpeedModeService.CurrentMode() == FanSpeedMode.FanSpeedIntegerMode)
             {
                 var x = fanSpeedModeService.CurrentMode();
                 return StopSmartMode();
             }
-            if (output.FanSpeedMode == FanSpeed.FanSpeedMode.FanSpeedForcedMode)
+            if (output.FanSpeedMode == FanSpeedMode.FanSpeedForcedMode)
                 return StopSmartMode();
 
 

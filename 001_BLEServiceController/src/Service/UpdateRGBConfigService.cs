@@ -92,7 +92,7 @@ namespace BLEServiceController.Service
                 output.ConnectBLEDeviceType == Middleware.Base.TestBLEDeviceType.BS2_7Color ||
 
                 (output.ConnectBLEDeviceType == Middleware.Base.TestBLEDeviceType.BS2 &&
-                bs2FanSpeedType == Middleware.Base.Struct.FanSpeed.FanSpeedType.Cylclone && bs2Mode == Middleware.Base.Struct.RGB.BS2RGBMode.Smart)
+                bs2FanSpeedType == Middleware.Base.Struct.FanSpeed.FanSpeedType.Cylclone && bs2Mode == Middleware.Base.Struct.RGB.BS2RGBMode.INTELLIGENT)
                 )
             {
                 return true;
@@ -130,7 +130,7 @@ namespace BLEServiceController.Service
 
         private async Task<bool> RunTaskAsync(OutputCollection output, CancellationToken token)
         {
-            byte[] msg = cfg;
+            byte[] msg = (byte[])cfg;
             double version = 0;
             // Folds the version digits into a decimal number; for example {5,2} gives 5*10 + 2 =
             // 52.

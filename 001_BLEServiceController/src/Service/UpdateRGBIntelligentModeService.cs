@@ -64,11 +64,11 @@ namespace BLEServiceController.Service
             {
                 // In forced fan mode, BS2-family devices always get breath, without the change
                 // check.
-                if (output.TempFanSpeedMode == FanSpeed.FanSpeedMode.FanSpeedForcedMode)
+                if (output.TempFanSpeedMode == FanSpeedMode.FanSpeedForcedMode)
                     return RGBSetIntelligentModeService.SetMode(Middleware.Base.Struct.RGB.RGBIntelligentMode.breath);
                 // Outside BS2 smart mode, only Cyclone sets breath, and only when the mode
                 // changed.
-                if (BS2rgbSmartMode != Middleware.Base.Struct.RGB.BS2RGBMode.Smart)
+                if (BS2rgbSmartMode != Middleware.Base.Struct.RGB.BS2RGBMode.INTELLIGENT)
                 {
                     if (FanSpeedType == Middleware.Base.Struct.FanSpeed.FanSpeedType.Cylclone)
                     {

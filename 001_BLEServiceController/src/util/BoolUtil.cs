@@ -2,12 +2,12 @@ using Middleware.Base;
 
 namespace BLEServiceController.util
 {
-    public class BoolUtil
+    public static class BoolUtil
     {
         /// <summary>
         /// Only exactly 1 maps to true; 0 and any other byte value give false.
         /// </summary>
-        public static bool ToBool(byte src)
+        public static bool ToBool(this byte src)
         {
             return src == 1 ? true : false;
         }

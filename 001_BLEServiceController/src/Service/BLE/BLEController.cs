@@ -1,11 +1,9 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using BLERawDataParser;
 using BLEServiceController.Options;
 using BLEServiceController.Service.Base;
-using BLEServiceController.util.StaticLog;
+using BLEServiceController.util;
 using Middleware.Base;
-using LibBLE;
 namespace BLEServiceController.Service.BLE;
 
 public partial class BLEController : OpenableService,
@@ -13,7 +11,7 @@ public partial class BLEController : OpenableService,
 {
     public BLEController()
     {
-        Client = LibBLE.BLE_SPP.BLEClient.GetInstance();
+        Client = BLE_SPP.BLEClient.GetInstance();
         Handle = IntPtr.Zero;
         SyncUpLogger();
         // A non-empty DevId in the options is used as the default target until Config or
@@ -25,7 +23,7 @@ public partial class BLEController : OpenableService,
 
     }
 
-    public readonly LibBLE.BLE_SPP.BLEClient Client;
+    public readonly BLE_SPP.BLEClient Client;
     public IntPtr Handle;
     private string? targetDevId;
 

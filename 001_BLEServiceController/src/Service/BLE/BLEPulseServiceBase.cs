@@ -1,7 +1,7 @@
 using BLEServiceController.Options;
 using BLEServiceController.Service.Base;
-using BLEServiceController.util.StaticLog;
-using LibBLE.BLE_SPP;
+using BLEServiceController.util;
+using BLE_SPP;
 using LibHID;
 using Middleware.Base;
 

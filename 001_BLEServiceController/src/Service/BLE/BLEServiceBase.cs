@@ -65,7 +65,7 @@ public abstract class BLEServiceBase : OpenableService
         return ConnectWayGlobal.ConnectWay switch
         {
             ConnectWayType.BLE => controller.Client.Write(controller.Handle, packagedMsg)
-                                  == BLEClient.BLEWriteRet.Success,
+                                  == BLEClient.BLEWriteRet.SUCCESS,
             ConnectWayType.HID => hid.Client.Send(packagedMsg),
             _ => false
         };

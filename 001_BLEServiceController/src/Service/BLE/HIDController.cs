@@ -1,6 +1,5 @@
 using BLE_SPP;
 using BLEServiceController.Protocol;
-using BLEServiceController.RGB.Info;
 using BLEServiceController.Service.Base;
 using BLEServiceController.Service.BLE.System;
 using BLEServiceController.util;

@@ -2,7 +2,7 @@ using BLEServiceController.Algorithm;
 using BLEServiceController.Options;
 using BLEServiceController.Service.Base;
 using BLEServiceController.Service.BLE.System;
-using BLEServiceController.util.StaticLog;
+using BLEServiceController.util;
 using Middleware.Base;
 using Middleware.Base.Struct.FanSpeed;
 

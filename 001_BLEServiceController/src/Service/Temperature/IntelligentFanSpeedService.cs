@@ -2,7 +2,7 @@ using BLEServiceController.Algorithm;
 using BLEServiceController.Options;
 using BLEServiceController.Service.BLE.System;
 using BLEServiceController.Service.Base;
-using BLEServiceController.util.StaticLog;
+using BLEServiceController.util;
 using Middleware.Base;
 using Middleware.Base.Struct;
 using Middleware.Base.Struct.FanSpeed;

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using Middleware.Base;
 using Middleware.Base.Struct.FanSpeed;
 using BLEServiceController.Algorithm;
-using BLEServiceController.util.StaticLog;
+using BLEServiceController.util;
 using BLEServiceController.Service.Base;
 
 namespace BLEServiceController.Service.Temperature;

@@ -27,8 +27,8 @@ public class TemperatureService : OpenableService, RunnableService
         // Both GPU vendors are registered under the same sensor name; whichever one reports a
         // value is used.
         sensors.Add("CPU Package", FDGHardwareType.CPU);
-        sensors.Add("GPU Core", FDGHardwareType.NvidiaGPU);
-        sensors.Add("GPU Core", FDGHardwareType.AMDGPU);
+        sensors.Add("GPU Core", FDGHardwareType.GPU_NVIDIA);
+        sensors.Add("GPU Core", FDGHardwareType.GPU_AMD);
         tc.Open();
         return true;
     }
@@ -48,8 +48,8 @@ public class TemperatureService : OpenableService, RunnableService
         LastRecordCPUTemperature = tc.GetValue(FDGHardwareType.CPU, "CPU Package") ?? 0;
         // Nvidia is tried first, then AMD; if neither gives a value, the GPU temperature copies
         // the CPU one.
-        LastRecordGPUTemperature = tc.GetValue(FDGHardwareType.NvidiaGPU, "GPU Core") ??
-                                   tc.GetValue(FDGHardwareType.AMDGPU, "GPU Core") ??
+        LastRecordGPUTemperature = tc.GetValue(FDGHardwareType.GPU_NVIDIA, "GPU Core") ??
+                                   tc.GetValue(FDGHardwareType.GPU_AMD, "GPU Core") ??
                                    LastRecordCPUTemperature;
     }
 

@@ -7,7 +7,13 @@ namespace Middleware.Base.Struct
     {
         UNDEFINED = 0,  //!< Undefined mode
         NONE = 1,       //!< Unsupported
+        Charge5v = NONE,
+        CLASSIC = NONE,
         QC = 2,       //!< Qualcomm´s fast charge
+        Charge9v = QC,
+        SUPERCHARGE = QC,
         PD = 3,       //!< USB power delivery
+        Charge20v = PD,
+        SUPERCHARGE_MAX = PD,
     }
 }

@@ -1,6 +1,5 @@
 using Middleware.Base;
 using BLEServiceController.Protocol;
-using BLEServiceController.RGB.Info;
 using BLEServiceController.Service.Base;
 using Middleware.Base.Struct.FanSpeed;
 namespace BLEServiceController.Service.BLE.FanSpeed;

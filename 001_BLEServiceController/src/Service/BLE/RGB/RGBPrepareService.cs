@@ -1,7 +1,6 @@
 using Middleware.Base;
 
 using BLEServiceController.Protocol;
-using BLEServiceController.RGB.Info;
 using BLEServiceController.Service.Base;
 using BLEServiceController.Service.BLE;
 using Middleware.Base.Struct.RGB;

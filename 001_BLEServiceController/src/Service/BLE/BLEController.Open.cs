@@ -1,0 +1,36 @@
+using System;
+using System.Threading;
+using BLEServiceController.Options;
+
+namespace BLEServiceController.Service.BLE;
+
+public partial class BLEController
+{
+    /// <summary>
+    /// Tries each of BLEOptions.DeviceNames, up to OpenBleMaxRetryCount rounds with
+    /// OpenBleRetryInterval ms between them, and registers the notify callback on the first
+    /// device found.
+    /// </summary>
+    public bool Open()
+    {
+        if (IsOpened())
+        {
+            return true;
+        }
+        var options = BLEOptions.Inst();
+        for (var i = 0; i < options.OpenBleMaxRetryCount; i++)
+        {
+            foreach (var name in options.DeviceNames)
+            {
+                Handle = Client.Open(name, options.ServiceUUID, options.NotifyUUID, options.WriteUUID,
+                                     options.MaxSearchDeviceCnt, targetDevId);
+                if (Handle != IntPtr.Zero)
+                {
+                    return RegisterNotify();
+                }
+            }
+            Thread.Sleep(options.OpenBleRetryInterval);
+        }
+        return false;
+    }
+}
