@@ -35,8 +35,11 @@ class TimeoutService : BLEPulseServiceBase,OpenableService
     public HIDController hid;
     public void Close()
     {
+        // Stopped first: a dropped timer still fires and would close the link opened next.
         // Nulling the timers disables all timeout checks through the null-conditional calls
         // elsewhere.
+        AckTimer?.Stop();
+        PulseTimer?.Stop();
         AckTimer = null;
         PulseTimer = null;
     }
