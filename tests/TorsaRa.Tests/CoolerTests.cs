@@ -257,6 +257,38 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void LightIsSwitchedAndCheckedAfterwards()
+        {
+            Assert.True(Run("RGBSetOnService"));
+            Cooler.Reply(0x46, 1);
+            for (var i = 0; i < 10; i++)
+                Cooler.Reply(0x45, 0);
+            Assert.True(Run("RGBSetOffService"));
+
+            var frames = Cooler.Written();
+            Assert.Equal((0x46, 1), (frames[0].cmd, frames[0].payload[0]));
+            Assert.Equal(0x45, frames[1].cmd);
+            Assert.Equal((0x46, 0), (frames[2].cmd, frames[2].payload[0]));
+            Assert.Equal(10, frames.Count(f => f.cmd == 0x45) - 1);
+        }
+
+        [Fact]
+        public void TemperatureLightingIsSentOnlyWhenItsLevelChanges()
+        {
+            oc.ConnectBLEDeviceType = TestBLEDeviceType.BS1;
+            Configure(i => i.RGBMode = RGBMode.BREATHE);
+            Run("UpdateRGBIntelligentModeService");
+            Configure(i => i.RGBMode = RGBMode.INTELLIGENT);
+            Cooler.Written();
+            Assert.True(Run("UpdateRGBIntelligentModeService"));
+            Assert.True(Run("UpdateRGBIntelligentModeService"));
+
+            Assert.Equal(RGBIntelligentMode.MODE1, oc.RGBIntelligentMode);
+            var frames = Cooler.Written();
+            Assert.Equal((0x44, 1), (frames.Single().cmd, frames.Single().payload[0]));
+        }
+
+        [Fact]
         public void PulseIsDecoded()
         {
             oc.IsDeviceOpen = false;
