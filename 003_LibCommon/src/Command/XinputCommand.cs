@@ -1,6 +1,4 @@
-using LibCommon.Common.Service;
 using LibCommon.Model;
-using LibCommon.Model.ConstModel;
 using LibCommon.Model.GamepadConfigBean;
 
 namespace LibCommon.Command

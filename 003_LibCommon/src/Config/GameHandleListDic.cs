@@ -13,7 +13,7 @@ namespace LibCommon.Config
         /// <summary>
         /// 手柄信息
         /// </summary>
-        public static Dictionary<int, OBTARODeviceInfo> gameHandleDic = null;
+        public static Dictionary<int, FDGDeviceInfo> gameHandleDic = null;
 
         /// <summary>
         /// The C# static constructor runs only after every static field initializer in this class,
@@ -41,7 +41,7 @@ namespace LibCommon.Config
             // Dictionary.Add throws ArgumentException on a repeated key, so each code may appear
             // only once in this method. Several codes deliberately share the same GameHadleName,
             // ResName or FirmwareName, so those values are not unique per entry.
-            gameHandleDic = new Dictionary<int, OBTARODeviceInfo>();
+            gameHandleDic = new Dictionary<int, FDGDeviceInfo>();
             //注意
             // GameHadleName 为枚举配置里的 Product
             // ResName 为资源包名称
@@ -49,7 +49,7 @@ namespace LibCommon.Config
             // 非特别必要 不要自己配置一个 GameHadleName 对应的资源目录
 
             //静步调试-apex2
-            gameHandleDic.Add(19, new OBTARODeviceInfo()
+            gameHandleDic.Add(19, new FDGDeviceInfo()
             {
                 GameHadleName = "apex2",
                 ResName = "apex2",
@@ -64,7 +64,7 @@ namespace LibCommon.Config
             });
 
             //绿武士2
-            gameHandleDic.Add(20, new OBTARODeviceInfo()
+            gameHandleDic.Add(20, new FDGDeviceInfo()
             {
                 GameHadleName = "f1",
                 ResName = "f1",
@@ -79,7 +79,7 @@ namespace LibCommon.Config
                 }
             });
             //F1pro动感环
-            gameHandleDic.Add(21, new OBTARODeviceInfo()
+            gameHandleDic.Add(21, new FDGDeviceInfo()
             {
                 GameHadleName = "f1",
                 ResName = "f1",
@@ -89,7 +89,7 @@ namespace LibCommon.Config
             });
 
             //绿武士2 Pro
-            gameHandleDic.Add(22, new OBTARODeviceInfo()
+            gameHandleDic.Add(22, new FDGDeviceInfo()
             {
                 GameHadleName = "f1p",
                 ResName = "f1p",
@@ -99,7 +99,7 @@ namespace LibCommon.Config
             });
 
             //绿武士2 pro无线启用f1p dongle
-            gameHandleDic.Add(23, new OBTARODeviceInfo()
+            gameHandleDic.Add(23, new FDGDeviceInfo()
             {
                 GameHadleName = "f1",
                 ResName = "f1",
@@ -110,7 +110,7 @@ namespace LibCommon.Config
             });
 
             //K1
-            gameHandleDic.Add(24, new OBTARODeviceInfo()
+            gameHandleDic.Add(24, new FDGDeviceInfo()
             {
                 GameHadleName = "k1",
 
@@ -133,7 +133,7 @@ namespace LibCommon.Config
             });
 
             //k1航天K1F dongle固件一致
-            gameHandleDic.Add(26, new OBTARODeviceInfo()
+            gameHandleDic.Add(26, new FDGDeviceInfo()
             {
                 GameHadleName = "k1",
 
@@ -156,7 +156,7 @@ namespace LibCommon.Config
             });
 
             //K1海贼
-            gameHandleDic.Add(29, new OBTARODeviceInfo()
+            gameHandleDic.Add(29, new FDGDeviceInfo()
             {
                 GameHadleName = "k1",
 
@@ -179,7 +179,7 @@ namespace LibCommon.Config
             });
 
             //K1pro
-            gameHandleDic.Add(25, new OBTARODeviceInfo()
+            gameHandleDic.Add(25, new FDGDeviceInfo()
             {
                 GameHadleName = "fp1",
 
@@ -196,7 +196,7 @@ namespace LibCommon.Config
             });
 
             //K1pro有线版本
-            gameHandleDic.Add(27, new OBTARODeviceInfo()
+            gameHandleDic.Add(27, new FDGDeviceInfo()
             {
                 GameHadleName = "fp1",
 
@@ -213,7 +213,7 @@ namespace LibCommon.Config
 
 
             //K1pro Fate
-            gameHandleDic.Add(30, new OBTARODeviceInfo()
+            gameHandleDic.Add(30, new FDGDeviceInfo()
             {
                 GameHadleName = "fp1",
 
@@ -232,7 +232,7 @@ namespace LibCommon.Config
 
 
             //黑武士3  rsp3和dongle的固件更新名称一致
-            gameHandleDic.Add(28, new OBTARODeviceInfo()
+            gameHandleDic.Add(28, new FDGDeviceInfo()
             {
                 GameHadleName = "f3",
 
@@ -249,7 +249,7 @@ namespace LibCommon.Config
                 }
             });
             //黑武士3 Pro
-            gameHandleDic.Add(80, new OBTARODeviceInfo()
+            gameHandleDic.Add(80, new FDGDeviceInfo()
             {
                 GameHadleName = "f3p",
 
@@ -268,7 +268,7 @@ namespace LibCommon.Config
             });
 
             //黑武士3 Pro 航海王
-            gameHandleDic.Add(81, new OBTARODeviceInfo()
+            gameHandleDic.Add(81, new FDGDeviceInfo()
             {
                 GameHadleName = "f3p",
 
@@ -291,7 +291,7 @@ namespace LibCommon.Config
 
 
             //黑武士3 Pro EVA
-            gameHandleDic.Add(88, new OBTARODeviceInfo()
+            gameHandleDic.Add(88, new FDGDeviceInfo()
             {
                 GameHadleName = "f3p",
 
@@ -313,7 +313,7 @@ namespace LibCommon.Config
             });
 
             //Fps2
-            gameHandleDic.Add(82, new OBTARODeviceInfo()
+            gameHandleDic.Add(82, new FDGDeviceInfo()
             {
                 GameHadleName = "fp2",
 
@@ -332,7 +332,7 @@ namespace LibCommon.Config
             });
 
             //Fps2火影
-            gameHandleDic.Add(83, new OBTARODeviceInfo()
+            gameHandleDic.Add(83, new FDGDeviceInfo()
             {
                 GameHadleName = "fp2",
 
@@ -351,7 +351,7 @@ namespace LibCommon.Config
             });
 
             //FPs2 Switch  用来更新Switch固件时的显示
-            gameHandleDic.Add(90, new OBTARODeviceInfo()
+            gameHandleDic.Add(90, new FDGDeviceInfo()
             {
                 GameHadleName = "fp2",
 
@@ -370,7 +370,7 @@ namespace LibCommon.Config
             });
 
             //FPs2 有线铜   用来更新有线固件的显示
-            gameHandleDic.Add(89, new OBTARODeviceInfo()
+            gameHandleDic.Add(89, new FDGDeviceInfo()
             {
                 GameHadleName = "fp2",
 
@@ -389,7 +389,7 @@ namespace LibCommon.Config
             });
 
             //八爪鱼4 dongle和sidongle的固件更新名称一致
-            gameHandleDic.Add(84, new OBTARODeviceInfo()
+            gameHandleDic.Add(84, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2",
@@ -411,7 +411,7 @@ namespace LibCommon.Config
             // This variant shares the 84 firmware package names (k2, K2DONGLE, K2TRIGGER, K2LCD)
             // and the same key counts. It differs only in ResName, ShowGameHadleName and the IsIP
             // theme colours. It sets ThemeFrColor but no ThemeBgColor.
-            gameHandleDic.Add(86, new OBTARODeviceInfo()
+            gameHandleDic.Add(86, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2eva",
@@ -434,8 +434,8 @@ namespace LibCommon.Config
             });
 
             // This is the same firmware set as 84 with its own ResName. It sets no IsIP flag and
-            // no theme colours, so those keep whatever defaults OBTARODeviceInfo gives them.
-            gameHandleDic.Add(87, new OBTARODeviceInfo()
+            // no theme colours, so those keep whatever defaults FDGDeviceInfo gives them.
+            gameHandleDic.Add(87, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2stn",
@@ -456,7 +456,7 @@ namespace LibCommon.Config
 
             // This is the same firmware set as 84, with IsIP enabled and a single colour used for
             // both normal and hover foreground.
-            gameHandleDic.Add(92, new OBTARODeviceInfo()
+            gameHandleDic.Add(92, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2acc",
@@ -480,7 +480,7 @@ namespace LibCommon.Config
 
             // This is the same firmware set as 84 with its own ResName. Like 87, it has no IsIP
             // flag and no theme colours.
-            gameHandleDic.Add(93, new OBTARODeviceInfo()
+            gameHandleDic.Add(93, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2rus",
@@ -502,7 +502,7 @@ namespace LibCommon.Config
             // This is the only K2-family entry with its own firmware package names: k2hsh,
             // K2DONGLE_WELTAREX and K2TRIGGER_WELTAREX. The LCD package stays the shared K2LCD. Changing the
             // shared K2 names elsewhere does not affect this entry.
-            gameHandleDic.Add(102, new OBTARODeviceInfo()
+            gameHandleDic.Add(102, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2hsh",
@@ -526,7 +526,7 @@ namespace LibCommon.Config
             // This is the same firmware set as 84. Its theme colour is written in lower-case hex,
             // unlike most other entries. Any code that compares these strings instead of parsing
             // them will see the difference in case.
-            gameHandleDic.Add(103, new OBTARODeviceInfo()
+            gameHandleDic.Add(103, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2gs",
@@ -550,7 +550,7 @@ namespace LibCommon.Config
 
             // This is the same firmware set as 84, with IsIP enabled and one lower-case hex colour
             // used for both foreground states.
-            gameHandleDic.Add(104, new OBTARODeviceInfo()
+            gameHandleDic.Add(104, new FDGDeviceInfo()
             {
                 GameHadleName = "k2",
                 ResName = "k2srs",
@@ -574,7 +574,7 @@ namespace LibCommon.Config
 
 
             //F4
-            gameHandleDic.Add(85, new OBTARODeviceInfo()
+            gameHandleDic.Add(85, new FDGDeviceInfo()
             {
                 GameHadleName = "F4",
                 ResName = "F4",
@@ -591,7 +591,7 @@ namespace LibCommon.Config
                 },
             });
             //F4 ACC
-            gameHandleDic.Add(91, new OBTARODeviceInfo()
+            gameHandleDic.Add(91, new FDGDeviceInfo()
             {
                 GameHadleName = "F4ACC",
                 ResName = "F4ACC",
@@ -613,7 +613,7 @@ namespace LibCommon.Config
 
 
             //FP3
-            gameHandleDic.Add(95, new OBTARODeviceInfo()
+            gameHandleDic.Add(95, new FDGDeviceInfo()
             {
                 GameHadleName = "FP3",
                 ResName = "FP3",
@@ -631,7 +631,7 @@ namespace LibCommon.Config
             });
 
             //FP3 Pro
-            gameHandleDic.Add(97, new OBTARODeviceInfo()
+            gameHandleDic.Add(97, new FDGDeviceInfo()
             {
                 GameHadleName = "FP3Pro",
                 ResName = "FP3Pro",
@@ -654,7 +654,7 @@ namespace LibCommon.Config
             });
 
             //FP3
-            gameHandleDic.Add(98, new OBTARODeviceInfo()
+            gameHandleDic.Add(98, new FDGDeviceInfo()
             {
                 GameHadleName = "FP3Pro",
                 ResName = "FP3",
@@ -672,7 +672,7 @@ namespace LibCommon.Config
             });
 
             //FP3
-            gameHandleDic.Add(99, new OBTARODeviceInfo()
+            gameHandleDic.Add(99, new FDGDeviceInfo()
             {
                 GameHadleName = "FP3Pro",
                 ResName = "FP3",
@@ -690,7 +690,7 @@ namespace LibCommon.Config
             });
 
             //FP3 火影
-            gameHandleDic.Add(100, new OBTARODeviceInfo()
+            gameHandleDic.Add(100, new FDGDeviceInfo()
             {
                 GameHadleName = "FP3Pro",
                 ResName = "FP3",
@@ -708,7 +708,7 @@ namespace LibCommon.Config
             });
 
             //M1
-            gameHandleDic.Add(101, new OBTARODeviceInfo()
+            gameHandleDic.Add(101, new FDGDeviceInfo()
             {
                 GameHadleName = "M1",
                 ResName = "M1",
@@ -726,7 +726,7 @@ namespace LibCommon.Config
             });
 
             //F4
-            gameHandleDic.Add(105, new OBTARODeviceInfo()
+            gameHandleDic.Add(105, new FDGDeviceInfo()
             {
                 GameHadleName = "F4",
                 ResName = "F4",
@@ -745,7 +745,7 @@ namespace LibCommon.Config
             });
 
             // FP4
-            gameHandleDic.Add(132, new OBTARODeviceInfo()
+            gameHandleDic.Add(132, new FDGDeviceInfo()
             {
                 GameHadleName = "FP4",
                 ResName = "FP4",

@@ -1,4 +1,3 @@
-using LibCommon.Model.Device;
 using LibCommon.Model.Game;
 using Newtonsoft.Json.Linq;
 using System;
@@ -139,16 +138,16 @@ namespace LibCommon.Model
     /// <summary>
     /// Public fields, which Newtonsoft.Json reads and writes under these exact names.
     /// </summary>
-    public class OBTAROComProtocolData
+    public class FDGComProtocolData
     {
         public string Action;
-	    public OBTAROComPtoAction ActionNew;
-        public OBTAROComPtoActionParams ActionParams;
+	    public FDGComPtoAction ActionNew;
+        public FDGComPtoActionParams ActionParams;
 	    public string ActionData;
     }
 
 
-    public class OBTAROCoolerInfo
+    public class FDGCoolerInfo
     {
         public string Action;
         public string Uid;//控制器的mac地址
@@ -168,7 +167,7 @@ namespace LibCommon.Model
     /// By default Newtonsoft.Json writes only the public properties here. The private fields are
     /// not serialized on their own.
     /// </summary>
-    public class OBTARODeviceExtChipInfo
+    public class FDGDeviceExtChipInfo
     {
         private string extCpuVerion;
         private string lcdVersion;
@@ -186,7 +185,7 @@ namespace LibCommon.Model
         public string PYVersion { get => pyVersion; set => pyVersion = value; }
         public string Bs21Version { get => bs21Version; set => bs21Version = value; }
     }
-    public class OBTARODeviceFirmware
+    public class FDGDeviceFirmware
     {
         /// <summary>
         /// 设备的ID
@@ -258,7 +257,7 @@ namespace LibCommon.Model
     /// BatteryPercent, DeviceId and DeviceIdInFlash hold -1 until set. ExtChipInfo, ScreenInfo,
     /// SetConfig, KeyCateNum and Keys start null.
     /// </summary>
-    public class OBTARODeviceInfo
+    public class FDGDeviceInfo
     {
         private string firmwareVersion;
         private int firmwareVersionCode;
@@ -270,7 +269,7 @@ namespace LibCommon.Model
         private string dongleVersion = "";              //wcpu固件版本
         private string deviceMac = "";                                  // /获取配置接口返回DeviceMac ,空值或为空，是在没有读取配置的时候
         private string deviceMacFixed = "";                             // 获取配置接口返回DeviceMac备份去掉高低位的mac
-        private OBTAROConncetType connectType;
+        private FDGConncetType connectType;
         private string connectMode = "unknow";                           //wifi,btc,unknow
         private string motionSensorType = "unknown";                     //cpu1cpu2返回陀螺仪类型
         private string hidName = "";                                    //设备名称
@@ -303,7 +302,7 @@ namespace LibCommon.Model
         private List<int> keyCateNum;
         private List<int> keys;
 
-        public OBTARODeviceExtChipInfo ExtChipInfo { get; set; }
+        public FDGDeviceExtChipInfo ExtChipInfo { get; set; }
         public int ConfigVersion { get => configVersion; set => configVersion = value; }
         public List<int> KeyCateNum { get => keyCateNum; set => keyCateNum = value; }
         public List<int> Keys { get => keys; set => keys = value; }
@@ -316,7 +315,7 @@ namespace LibCommon.Model
         public int BatteryPercent { get => batteryPercent; set => batteryPercent = value; }
         public int DeviceId { get => deviceId; set => deviceId = value; }
         public int DeviceIdInFlash { get => deviceIdInFlash; set => deviceIdInFlash = value; }
-        public OBTARODeviceScreenInfo ScreenInfo { get; set; }
+        public FDGDeviceScreenInfo ScreenInfo { get; set; }
 
         public int PackageLength { get => packageLength; set => packageLength = value; }
         public FuncSetConfig SetConfig { get; set; }
@@ -325,7 +324,7 @@ namespace LibCommon.Model
         public string DeviceMac { get => deviceMac; set => deviceMac = value; }
         public string DeviceMacFixed { get => deviceMacFixed; set => deviceMacFixed = value; }
         public string MotionSensorType { get => motionSensorType; set => motionSensorType = value; }
-        public OBTAROConncetType ConnectType { get => connectType; set => connectType = value; }
+        public FDGConncetType ConnectType { get => connectType; set => connectType = value; }
         public string ConnectMode { get => connectMode; set => connectMode = value; }
         public bool IsConnect { get => isConnect; set => isConnect = value; }
         public string CpuType { get => cpuType; set => cpuType = value; }
@@ -402,7 +401,7 @@ namespace LibCommon.Model
     /// <summary>
     /// Public fields serialized under these lower-case names.
     /// </summary>
-    public class OBTARODeviceScreenInfo
+    public class FDGDeviceScreenInfo
     {
         public int sleepTime;
         public bool isSwitch;

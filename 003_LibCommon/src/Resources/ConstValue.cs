@@ -21,6 +21,9 @@ namespace LibCommon.Resources
         TriggerThreshold,
         MicLED,
         PlayerLEDNewRevision,
+
+        // Name used by the service for the same value.
+        Trigger = TriggerUpdate,
     }
     public enum PlayerLEDNewRevision
     {

@@ -14,6 +14,23 @@ namespace LibCommon.Services
     {
         public delegate void OnDataReceived(OBTAROPackageInfo msg);
 
+        /// <summary>
+        /// Datagram keys (bytes 0-1). Only keys up to 3 carry a body (OBTAROPackageInfo), and 2 is
+        /// the heartbeat. The app accepts MOUDLE_PASSTHROUGH, the service OBTARO_PACKAGE_COMMAND;
+        /// both send with DataTransCommandBuilder.BuildEventMsgCmd, so the two are one key.
+        /// </summary>
+        public enum OBTAROPackageDataPrefix : ushort
+        {
+            OBTARO_PACKAGE_MESSAGE = 1,
+            OBTARO_PACKAGE_HEART = 2,
+            OBTARO_PACKAGE_COMMAND = 3
+        }
+
+        public enum MOUDLE : ushort
+        {
+            MOUDLE_PASSTHROUGH = OBTAROPackageDataPrefix.OBTARO_PACKAGE_COMMAND
+        }
+
         private readonly UdpClient _sendClient;
         private readonly UdpClient _receiveClient;
         private readonly string _ipAddress;

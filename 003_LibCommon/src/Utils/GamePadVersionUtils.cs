@@ -5,7 +5,7 @@ using LibCommon.Model;
 
 namespace LibCommon.Utils
 {
-    public class GamePadVersionUtils
+    public static class GamePadVersionUtils
     {
         public static string MinK1FmSoftwareUpgrade = "6.4.3.1";
         public static string MinK1DongleFmSoftwareUpgrade = "1.0.2.0";
@@ -59,54 +59,54 @@ namespace LibCommon.Utils
         {
             return K1Serial.Contains(deviceId);
         }
-        public static bool IsK1Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK1Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             return K1Serial.Contains(obtaroInfo.DeviceId);
         }
-        public static bool IsK2Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (K2Serial.Contains(obtaroInfo.DeviceId)) return true;
             return false;
         }
-        public static bool IsF4Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsF4Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (F4Serial.Contains(obtaroInfo.DeviceId)) return true;
             return false;
         }
-        public static bool IsK2EVA(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2EVA(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (86 == obtaroInfo.DeviceId) return true;
             return false;
         }
-        public static bool IsK2STN(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2STN(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (87 == obtaroInfo.DeviceId) return true;
             return false;
         }
-        public static bool IsK2ACC(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2ACC(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (92 == obtaroInfo.DeviceId) return true;
             return false;
         }
-        public static bool IsK2GS(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2GS(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (103 == obtaroInfo.DeviceId) return true;
             return false;
         }
-        public static bool IsK2SRS(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2SRS(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (104 == obtaroInfo.DeviceId) return true;
             return false;
         }
-        public static bool IsF4ACC(OBTARODeviceInfo obtaroInfo)
+        public static bool IsF4ACC(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (91 == obtaroInfo.DeviceId) return true;
@@ -116,7 +116,7 @@ namespace LibCommon.Utils
         /// F4 pads always count as sending the new motion data. Listed K2 pads count only once
         /// their firmware reaches the listed version.
         /// </summary>
-        public static bool IsK2NewMotionData(OBTARODeviceInfo obtaroInfo)
+        public static bool IsK2NewMotionData(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -138,13 +138,13 @@ namespace LibCommon.Utils
         /// <summary>
         /// Null gives false because both series checks it calls handle null.
         /// </summary>
-        public static bool IsSupportTrigger(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportTrigger(this FDGDeviceInfo obtaroInfo)
         {
             if (IsK2Serial(obtaroInfo) || IsK1Serial(obtaroInfo))
                 return true;
             return false;
         }
-        public static bool IsNeedGetExtChipInfo(OBTARODeviceInfo obtaroInfo)
+        public static bool IsNeedGetExtChipInfo(this FDGDeviceInfo obtaroInfo)
         {
             if (IsK2Serial(obtaroInfo) || IsK1Serial(obtaroInfo))
                 return true;
@@ -163,7 +163,7 @@ namespace LibCommon.Utils
         /// Reads FirmwareVersion only for listed pads, so obtaroInfo may be null when deviceId is
         /// unlisted. The same pattern applies to the other lookups that take both arguments.
         /// </summary>
-        public static bool IsUnSupportSwitchMotionSensSet(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsUnSupportSwitchMotionSensSet(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.UnSupportSwitchModeMotionSensSetGPList.ContainsKey(deviceId))
                 return false;
@@ -180,7 +180,7 @@ namespace LibCommon.Utils
                 return "";
             return version;
         }
-        public static bool IsLinearTriggerSupport(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsLinearTriggerSupport(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.LinearTriggerSupportGPList.ContainsKey(deviceId))
                 return false;
@@ -194,7 +194,7 @@ namespace LibCommon.Utils
         }
 
         //手柄显示ID卡
-        public static bool IsSupportSI(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportSI(this FDGDeviceInfo obtaroInfo)
         {
             // Unlike the other info overloads, this one has no null check, so obtaroInfo must
             // not be null.
@@ -204,13 +204,13 @@ namespace LibCommon.Utils
         {
             return K1Serial.Contains(deviceId) || K2Serial.Contains(deviceId);
         }
-        public static bool IsSupportFmSoftwareUpgrade(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportFmSoftwareUpgrade(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList.ContainsKey(deviceId))
                 return false;
             return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList[deviceId], StringComparison.Ordinal) >= 0;
         }
-        public static bool IsSupportDongleFmSoftwareUpgrade(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportDongleFmSoftwareUpgrade(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             // All three conditions must hold: the pad is listed, its firmware has reached the
             // listed version, and the dongle is at least MinK1DongleFmSoftwareUpgrade.
@@ -220,7 +220,7 @@ namespace LibCommon.Utils
         /// The firmware must be at or above MinK1MotionDeadZone, compared ordinally, and only K1
         /// ids qualify.
         /// </summary>
-        public static bool IsSupportMotionDeadZone(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportMotionDeadZone(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             return IsK1Serial(deviceId) && string.Compare(obtaroInfo.FirmwareVersion, MinK1MotionDeadZone, StringComparison.Ordinal) >= 0;
         }
@@ -237,25 +237,25 @@ namespace LibCommon.Utils
         /// <summary>
         /// Reads DeviceId directly, so obtaroInfo must not be null.
         /// </summary>
-        public static bool IsSupportJoystickMacro(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportJoystickMacro(this FDGDeviceInfo obtaroInfo)
         {
             return Config.GameHandleListDic.JoystickMacroSupportGPList.ContainsKey(obtaroInfo.DeviceId) &&
                    string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.JoystickMacroSupportGPList[obtaroInfo.DeviceId], StringComparison.Ordinal) >= 0;
         }
-        public static bool IsSupportMacroSelf(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportMacroSelf(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.MacroSelfKeySupportGPList.ContainsKey(deviceId))
                 return false;
             return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.MacroSelfKeySupportGPList[deviceId], StringComparison.Ordinal) >= 0;
         }
-        public static bool IsSupportSwitchFourConfig(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportSwitchFourConfig(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.SwitchFourConfigSupport.ContainsKey(deviceId))
                 return false;
             return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.SwitchFourConfigSupport[deviceId], StringComparison.Ordinal) >= 0;
         }
 
-        public static int IsNeedUpgradeTriggerMCU(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static int IsNeedUpgradeTriggerMCU(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
             string extCpuVer = obtaroInfo.ExtChipInfo.ExtCpuVerion;
@@ -273,7 +273,7 @@ namespace LibCommon.Utils
         /// missing ExtChipInfo yields a null chip version, which ordinal comparison ranks below any
         /// string, so the result is false.
         /// </summary>
-        public static bool IsSupportTriggerVibration(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportTriggerVibration(this FDGDeviceInfo obtaroInfo)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
             string extCpuVer = obtaroInfo.ExtChipInfo?.ExtCpuVerion;
@@ -285,7 +285,7 @@ namespace LibCommon.Utils
             return string.Compare(fmVersion, "6.4.4.4", StringComparison.Ordinal) > 0 && string.Compare(extCpuVer, "2.1.3", StringComparison.Ordinal) > 0;
         }
 
-        public static bool IsSupportNewProtol(OBTARODeviceInfo obtaroInfo, byte deviceId)
+        public static bool IsSupportNewProtol(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
 
@@ -297,7 +297,7 @@ namespace LibCommon.Utils
         /// Unlike the two-argument overload, this one also accepts F3, K2, F4, FP3 and FP4 pads
         /// without any firmware check. K1 still needs firmware above 6.4.4.4.
         /// </summary>
-        public static bool IsSupportNewProtol(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportNewProtol(this FDGDeviceInfo obtaroInfo)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
             int deviceId = obtaroInfo.DeviceId;
@@ -324,7 +324,7 @@ namespace LibCommon.Utils
         /// listed version. Otherwise it returns -1, which callers treat as "no override" by testing
         /// for a value above zero.
         /// </summary>
-        public static int GetProtolVersion(OBTARODeviceInfo obtaroInfo)
+        public static int GetProtolVersion(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return -1;
             int deviceId = obtaroInfo.DeviceId;
@@ -336,7 +336,7 @@ namespace LibCommon.Utils
         }
 
 
-        public static int IsNeedFmForceUpgrade(OBTARODeviceInfo obtaroInfo)
+        public static int IsNeedFmForceUpgrade(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return 0;
             int deviceId = obtaroInfo.DeviceId;
@@ -350,11 +350,11 @@ namespace LibCommon.Utils
                 return 0;
             if (dongleVersion.CompareTo("1.0.2.0") >= 0 && fmVersion.CompareTo(Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) < 0)
                 return 1;
-            if (obtaroInfo.ConnectType == OBTAROConncetType.wireless && dongleVersion.CompareTo("1.0.2.0") < 0 && fmVersion.CompareTo(Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) >= 0)
+            if (obtaroInfo.ConnectType == FDGConncetType.wireless && dongleVersion.CompareTo("1.0.2.0") < 0 && fmVersion.CompareTo(Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) >= 0)
                 return 2;
             return 0;
         }
-        public static bool IsSupportNewAdaptTriggerGPList(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportNewAdaptTriggerGPList(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -368,7 +368,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsSupportKbMou(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportKbMou(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -380,7 +380,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsFP1Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsFP1Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -399,7 +399,7 @@ namespace LibCommon.Utils
             if (FP2Serial.Contains(deviceId)) return true;
             return false;
         }
-        public static bool IsSupportLocalMapConfig(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportLocalMapConfig(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -418,7 +418,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsFP3Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsFP3Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -426,7 +426,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsFP4Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsFP4Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -444,14 +444,14 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsFPSerial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsFPSerial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
             if (IsFP1Serial(deviceId) || IsFP2Serial(deviceId)) return true;
             return false;
         }
-        public static bool IsF3Serial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsF3Serial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -472,7 +472,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsF3PSerial(OBTARODeviceInfo obtaroInfo)
+        public static bool IsF3PSerial(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -481,7 +481,7 @@ namespace LibCommon.Utils
         }
 
 
-        public static bool IsM1(OBTARODeviceInfo obtaroInfo)
+        public static bool IsM1(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (obtaroInfo.DeviceId == 101) return true;
@@ -492,7 +492,7 @@ namespace LibCommon.Utils
         /// 102 is ruled out first even if it appears in one of the series arrays checked below,
         /// such as K2Serial.
         /// </summary>
-        public static bool IsSupportLossCount(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportLossCount(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -504,7 +504,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsSupportNewLedConfig(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportNewLedConfig(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -521,7 +521,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsBurstSupport(OBTARODeviceInfo obtaroInfo)
+        public static bool IsBurstSupport(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -530,14 +530,14 @@ namespace LibCommon.Utils
         }
 
 
-        public static bool IsWELTAREX(OBTARODeviceInfo obtaroInfo)
+        public static bool IsWELTAREX(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (obtaroInfo.DeviceId == 102) return true;
             return false;
         }
 
-        public static bool IsGlbBurstSupport(OBTARODeviceInfo obtaroInfo)
+        public static bool IsGlbBurstSupport(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -548,7 +548,7 @@ namespace LibCommon.Utils
         /// Only listed pads whose firmware has reached the listed version qualify. Null firmware
         /// gives false.
         /// </summary>
-        public static bool IsNewBurstFunc(OBTARODeviceInfo obtaroInfo)
+        public static bool IsNewBurstFunc(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -559,7 +559,7 @@ namespace LibCommon.Utils
 
             return false;
         }
-        public static bool IsFuncSupport(OBTARODeviceInfo obtaroInfo)
+        public static bool IsFuncSupport(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -567,7 +567,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsSupportLedFunc(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportLedFunc(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -577,14 +577,14 @@ namespace LibCommon.Utils
         /// <summary>
         /// Covers F4, 102, FP3 and FP4. K2 and F3 are not included.
         /// </summary>
-        public static bool IsSupportV31Config(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportV31Config(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
             if (F4Serial.Contains(deviceId)|| IsWELTAREX(obtaroInfo) ||IsFP3Serial(obtaroInfo)|| IsFP4Serial(obtaroInfo)) return true;
             return false;
         }
-        public static bool IsSupportLcdFunc(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportLcdFunc(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -592,7 +592,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsSupportWeltarexFunc(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportWeltarexFunc(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (obtaroInfo.DeviceId == 102) return true;
@@ -601,7 +601,7 @@ namespace LibCommon.Utils
         /// <summary>
         /// Shows the box for F3 and K2 only, a narrower set than IsBurstSupport.
         /// </summary>
-        public static bool IsShowBurstBox(OBTARODeviceInfo obtaroInfo)
+        public static bool IsShowBurstBox(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -610,7 +610,7 @@ namespace LibCommon.Utils
             return false;
         }
 
-        public static bool IsTriggerVib(OBTARODeviceInfo obtaroInfo)
+        public static bool IsTriggerVib(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -624,7 +624,7 @@ namespace LibCommon.Utils
         /// Sets PackageLength and ConfigVersion as a pair, and both must stay consistent. Pads
         /// outside the new protocol always get the base length with config version 1.
         /// </summary>
-        public static void UpdageGamepadConfigInfo(OBTARODeviceInfo obtaroInfo)
+        public static void UpdageGamepadConfigInfo(this FDGDeviceInfo obtaroInfo)
         {
             if (GamePadVersionUtils.IsSupportNewProtol(obtaroInfo))
             {
@@ -662,7 +662,7 @@ namespace LibCommon.Utils
         /// <summary>
         /// Null firmware or an unlisted pad gives false.
         /// </summary>
-        public static bool IsSupport6TriggerMode(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupport6TriggerMode(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -677,7 +677,7 @@ namespace LibCommon.Utils
         /// <summary>
         /// Null firmware or an unlisted pad gives false.
         /// </summary>
-        public static bool IsSupportFlashAndConfigVersion(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportFlashAndConfigVersion(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -688,7 +688,7 @@ namespace LibCommon.Utils
             }
             return false;
         }
-        public static bool IsShowDialogWhenConfigConflict(OBTARODeviceInfo obtaroInfo)
+        public static bool IsShowDialogWhenConfigConflict(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -701,7 +701,7 @@ namespace LibCommon.Utils
         /// Any non-null pad except 101 counts as supporting motion, including ids that appear in no
         /// list.
         /// </summary>
-        public static bool IsSupportMotion(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportMotion(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (obtaroInfo.DeviceId == 101) return false;
@@ -712,7 +712,7 @@ namespace LibCommon.Utils
         /// Every id not excluded here, including unknown ones, is treated as supporting the
         /// extension, while null gives false.
         /// </summary>
-        public static bool IsSupportShowJoyExt(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportShowJoyExt(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
@@ -723,7 +723,7 @@ namespace LibCommon.Utils
         /// <summary>
         /// Only id 105 qualifies, with no firmware condition.
         /// </summary>
-        public static bool IsSupportSwitchFmUpgrade(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportSwitchFmUpgrade(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             if (obtaroInfo.DeviceId == 105) return true;
@@ -734,7 +734,7 @@ namespace LibCommon.Utils
         /// The 6-trigger-mode check depends on firmware, while the series and M1 checks do not, so
         /// listed pads on older firmware can still pass through their series.
         /// </summary>
-        public static bool IsSupportFastChangeConfig(OBTARODeviceInfo obtaroInfo)
+        public static bool IsSupportFastChangeConfig(this FDGDeviceInfo obtaroInfo)
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;

@@ -11,6 +11,14 @@ namespace LibCommon.Utils
         private static readonly string ReadPortFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Service", "port.txt");
 
         /// <summary>
+        /// The service's search: from 7777, at most 1000 ports further.
+        /// </summary>
+        public static int FindAvailablePort()
+        {
+            return FindAvailablePort(7777, 1000);
+        }
+
+        /// <summary>
         /// Tries at most retryTime ports after initialPort. If they are all busy, the last port
         /// tried is returned even though it is in use. Example: 7777 with retryTime 2 checks 7777,
         /// 7778 and 7779.

@@ -16,6 +16,12 @@ namespace LibCommon.Model.GamepadConfigBean
         LeftJoy,
         RightJoy,
         MouseMove,
+
+        // Names used by the app for the same values.
+        type_close = Close,
+        type_left_stick = LeftJoy,
+        type_right_stick = RightJoy,
+        type_mouse = MouseMove,
     }
     /// <summary>
     /// 按键映射类型：手柄映射，键盘映射，鼠标映射，宏
@@ -30,6 +36,66 @@ namespace LibCommon.Model.GamepadConfigBean
         Macro,          // 宏
         KeyboardBurst,  //键盘连发
         MouseBurst,     //鼠标连发
+        Joystick,       // 摇杆映射
+        MouseControlJoystick,
+        Menu,           // 菜单功能
+        NewMacro,
+        Simulator,
+        LockKey,
+        Forbid,
+        GameAcceleratedKey,
+        GLBBustKey,
+        KbSingleClickBust,
+
+        // The app's screens name the same values in several ways; these are aliases. MapType is
+        // stored as a number, so new values above only go at the end.
+        Normal = GamePad,
+        Key = GamePad,
+        key = GamePad,
+        gamepad = GamePad,
+        GAMEPAD_KEY = GamePad,
+        KeyMap = GamePad,
+        KEY_AND_MOUSE_MAP = GamePad,
+        KeyBinding = GamePad,
+        NONE = GamePad,
+        CANCEL_MAP = GamePad,
+        KEYBOARD = Keyboard,
+        keyboard = Keyboard,
+        KeyBoard = Keyboard,
+        KeyBorad = Keyboard,
+        KB_MOUSE = Keyboard,
+        KeyMou = Keyboard,
+        KEY_MAP = Keyboard,
+        MOUSE = Mouse,
+        mouse = Mouse,
+        MouseMap = Mouse,
+        Turbo = Burst,
+        brust = Burst,
+        BurstMap = Burst,
+        BurstKey = Burst,
+        KeyBurst = Burst,
+        RapidFire = Burst,
+        BurstBox = Burst,
+        MappingConnectTurbo = Burst,
+        GLBBustCustomizeKey = Burst,
+        GLBStepDownKey = Burst,
+        Custom = Virtual,
+        Combination = Virtual,
+        KeyCombination = Virtual,
+        GAMEPAD_COMBO = Virtual,
+        KB_MOUSE_COMBO = Virtual,
+        KeyMacro = Macro,
+        macro = Macro,
+        marxcode = Macro,
+        MACRO_COMMAND = Macro,
+        KB_MOUSE_MACRO = Macro,
+        MACRO_KEY_MAP = Macro,
+        MACRO_KEY_AND_MOUSE_MAP = Macro,
+        KbBustCustomizeKey = KeyboardBurst,
+        KB_MOUSE_BRUST = KeyboardBurst,
+        Joy = Joystick,
+        HOME = Menu,
+        multimedia = Menu,
     }
     /// <summary>
     /// 按键的位置：前按键，面键
@@ -41,6 +107,17 @@ namespace LibCommon.Model.GamepadConfigBean
         Ext,
         Fn,
         Virtual,
+
+        // Names used by the app for the same values; back keys are listed as side keys there.
+        FRONT = Front,
+        Left_Right = Front,
+        BACK = Side,
+        EXT = Ext,
+        Extension = Ext,
+        EXT_KEY_POS = Ext,
+        extend = Ext,
+        Accessory = Ext,
+        XBCustomized = Ext,
     }
 
     public enum KeyTabItemType
