@@ -54,6 +54,8 @@ namespace LibCommon.Utils
                 return null;
             }
             IsConverting = true;
+            try
+            {
             AllConfigBean config = new AllConfigBean();
             // Byte 1 is the protocol version, so the input needs at least 2 bytes. Any version
             // other than 3 returns a config with only constructor defaults filled in.
@@ -89,8 +91,13 @@ namespace LibCommon.Utils
                 config.ConfigRandomBean = GetConfigRandomByListBytes(listByte.GetRange(225, 2));
             }
 
-            IsConverting = false;
             return config;
+            }
+            finally
+            {
+                // Cleared on every exit, also when a short input makes GetRange throw.
+                IsConverting = false;
+            }
         }
 
         private static string GetConfigVersionByListByte(List<byte> data)
