@@ -7,7 +7,6 @@ using TorsaRa.Common.Model;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Services.Strategy;
 using TorsaRa.Common.Utils;
 using TorsaRa.Views;
 using LibCommon.Model;
@@ -48,6 +47,55 @@ namespace TorsaRa
         protected override Window CreateShell()
         {
             return Container.Resolve<MainWindow>();
+        }
+
+        /// <summary>
+        /// Registers what the app resolves by interface or by name: the dialog host service, the
+        /// pages navigated to in the main, screen and config regions, and the dialog-host views.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<Common.Services.IDialogHostService, Common.Services.DialogHostService>();
+
+            // MainViewRegion
+            containerRegistry.RegisterForNavigation<Views.GamePad.UnConnectView, ViewModels.GamePad.UnConnectViewModel>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.UnConnectView2, ViewModels.GamePad.UnConnectViewModel2>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.UnConDetailView, ViewModels.GamePad.UnConDetailViewModel>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.LocalIndexView, ViewModels.GamePad.LocalIndexViewModel>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.GamePadIndexView, ViewModels.GamePad.GamePadIndexViewModel>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.AutoTriggerView, ViewModels.GamePad.AutoTriggerViewModel>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.BS1Config, ViewModels.bs1.BS1ConfigViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.ScreenIndexView, ViewModels.Screen.ScreenIndexViewModel>();
+            containerRegistry.RegisterForNavigation<Views.bs1.BS1ConnectView>();
+            containerRegistry.RegisterForNavigation<Views.UCView, ViewModels.UCViewModel>();
+
+            // ScreenMainViewRegion
+            containerRegistry.RegisterForNavigation<Views.Screen.AnimationSettingView, ViewModels.Screen.AnimationSettingViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.AnimationListView, ViewModels.Screen.AnimationListViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.AnimationDetailView, ViewModels.Screen.AnimationDetailViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.MyAnimationView, ViewModels.Screen.MyAnimationViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.StandbySettingView, ViewModels.Screen.StandbySettingViewModel>();
+            containerRegistry.RegisterForNavigation<Views.Screen.StatusBarSettingView, ViewModels.Screen.StatusBarSettingViewModel>();
+
+            // ConfigManagerRegionName (the config window's pages; the key detail window registers its own)
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.KeyView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.JoystickView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.MotionView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.TriggerView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.BasicView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.TriggerTestF3View>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.ManagerIndexView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.ConfigHomeView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.CommonBasicView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.NewBasicView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.JoystickDisplay>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.TriggerK1View>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.TriggerLinearView>();
+            containerRegistry.RegisterForNavigation<Views.GamePad.Config.KeyHomeView>();
+
+            // Shown in the DialogHost by DialogHostService.ShowDialog
+            containerRegistry.RegisterDialog<Views.Dialog.MsgView>("MsgView");
+            containerRegistry.RegisterDialog<Views.Dialog.ModalView>("ModalView");
         }
 
         protected override void OnStartup(StartupEventArgs e)

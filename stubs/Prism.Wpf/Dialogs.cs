@@ -22,13 +22,11 @@ namespace Prism.Services.Dialogs
     {
     }
 
+    /// <summary>A view model that can ask for its dialog to close. The app opens and closes its
+    /// dialog windows itself, so nothing else of a dialog is asked of it.</summary>
     public interface IDialogAware
     {
-        string Title { get; }
         event Action<IDialogResult> RequestClose;
-        bool CanCloseDialog();
-        void OnDialogClosed();
-        void OnDialogOpened(IDialogParameters parameters);
     }
 
     public interface IDialogService

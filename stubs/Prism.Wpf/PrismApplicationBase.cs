@@ -14,7 +14,9 @@ namespace Prism
     {
         private IContainerExtension _containerExtension;
 
-        public IContainerProvider Container => _containerExtension;
+        /// <summary>The application's container. Static, as the app's code reaches it through the
+        /// class name (App.Container) as well as from within the application.</summary>
+        public static IContainerProvider Container => ContainerLocator.Current;
 
         protected override void OnStartup(StartupEventArgs e)
         {

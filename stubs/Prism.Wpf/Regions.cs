@@ -182,6 +182,8 @@ namespace Prism.Regions
 
         public bool ContainsRegionWithName(string regionName) => _regions.ContainsKey(regionName);
 
+        public bool Remove(string regionName) => _regions.Remove(regionName);
+
         internal Region Get(string regionName) => _regions[regionName];
 
         /// <summary>A host made anew under the same name (a view built again) takes the name over.</summary>

@@ -2,12 +2,8 @@ using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;
 using TorsaRa.Common.Extensions;
-using TorsaRa.Common.Model.Plum;
-using TorsaRa.Common.Scenkeys.Model;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Services.Strategy;
-using TorsaRa.Common.Services.Strategy.Command;
 using TorsaRa.Common.Utils;
 
 using TorsaRa.ViewModels;

@@ -10,7 +10,6 @@ using TorsaRa.Common.Utils;
 using TorsaRa.Helpers;
 using TorsaRa.ViewModels;
 using TorsaRa.Views.Dialog;
-using Gma.QrCodeNet.Encoding;
 using ICSharpCode.SharpZipLib.Zip;
 using LibBLE;
 using LibCommon.Common.Delegate;

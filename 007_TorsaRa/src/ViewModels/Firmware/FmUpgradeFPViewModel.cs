@@ -18,7 +18,6 @@ using TorsaRa.Common.Models;
 using TorsaRa.Common.Enums.Keys;
 using TorsaRa.Common.Services;
 using System.Globalization;
-using MaterialDesignColors;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Services.Protocol;
 using System.Text.RegularExpressions;

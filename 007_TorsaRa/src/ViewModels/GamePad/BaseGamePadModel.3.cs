@@ -32,8 +32,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using Color = System.Drawing.Color;
 using Path = System.IO.Path;
 using System.ComponentModel;

@@ -69,7 +69,6 @@ using TorsaRa.Common.DataManager.SoftModel;
 using System.Collections.Concurrent;
 using TorsaRa.LocalDeviceConfig.Common;
 using FDGCore.Common.Constant;
-using static OfficeOpenXml.ExcelErrorValue;
 using TorsaRa.DAL.Entity;
 using static LibBluetooth.NewUpgradeModel;
 using MaterialDesignThemes.Wpf;

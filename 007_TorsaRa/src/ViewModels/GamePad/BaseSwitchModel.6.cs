@@ -3,7 +3,6 @@ using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Microsoft.Win32;
-using MouseKeyHook;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;
 using Prism.Regions;

@@ -6,7 +6,6 @@ using LibCommon.Utils;
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Mvvm;
-using Prism.Navigation;
 using Prism.Regions;
 using System;
 

@@ -19,7 +19,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.ViewModels.bs2;
 using MaterialDesignThemes.Wpf;
 using System.Windows.Media.Animation;
-using MaterialDesignThemes.Wpf.Transitions;
 using AdvertiseBanner = TorsaRa.Common.Controls.AdvertiseBanner;
 using TorsaRa.Middleware;
 using TorsaRa.Common.Services;

@@ -1,9 +1,9 @@
+using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Lib;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.ViewModels.GamePad.Config;
 using LibCommon.Enums;
 using LibCommon.Model;
-using Microsoft.Xaml.Behaviors.Layout;
 using Prism.Regions;
 using System;
 using System.Windows;
@@ -35,6 +35,15 @@ namespace TorsaRa.Views.GamePad.Config
             InitializeComponent();
             if (regionManagers == null)
             {
+                regionManagers = new RegionManager().CreateRegionManager();
+                RegionManager.SetRegionManager(this, regionManagers);
+                RegionManager.SetRegionName(mKeyDetailContent, PrismManager.ConfigKeyDetailRegionName);
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyEditView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyBurstView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyMacroView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyMenuView));
+                // Cleared on close, so the next window hosts the detail region again.
+                Closed += (s, e) => regionManagers = null;
             }
             instance = this;
             // Closing stops device listening and clears the device data on all three view models,

@@ -1,8 +1,8 @@
+using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Lib;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
 using LibCommon.Model.GamepadConfigBean;
-using Prism.Modularity;
 using Prism.Regions;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,6 +22,18 @@ namespace TorsaRa.Views.GamePad.SwitchConfig
         {
             keyMappingBean = keyMap;
             InitializeComponent();
+            if (regionManagers == null)
+            {
+                regionManagers = new RegionManager().CreateRegionManager();
+                RegionManager.SetRegionManager(this, regionManagers);
+                RegionManager.SetRegionName(mKeyDetailContent, PrismManager.ConfigKeyDetailRegionName);
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyEditView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyBurstView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyMacroView));
+                regionManagers.RegisterViewWithRegion(PrismManager.ConfigKeyDetailRegionName, typeof(KeyMenuView));
+                // Cleared on close, so the next window hosts the detail region again.
+                Closed += (s, e) => regionManagers = null;
+            }
             instance = this;
             btnClose.Click += async (s, e) =>
             {
