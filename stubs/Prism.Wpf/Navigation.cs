@@ -98,9 +98,10 @@ namespace Prism.Regions
                     if (!confirmed) { callback(new NavigationResult(context, false)); return; }
                     try
                     {
-                        var view = LoadView(context);
+                        // The page left is told first: what it hands on may shape the page that is made next.
                         foreach (var aware in ViewAndViewModel(active).OfType<INavigationAware>())
                             aware.OnNavigatedFrom(context);
+                        var view = LoadView(context);
                         Region.Activate(view);
                         if (record)
                             ((RegionNavigationJournal)Journal).Record(new RegionNavigationJournalEntry { Uri = uri, Parameters = context.Parameters });
