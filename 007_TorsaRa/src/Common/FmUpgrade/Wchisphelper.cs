@@ -1,5 +1,6 @@
 using LibCommon.Utils;
 using Newtonsoft.Json;
+using System.IO;
 using System.Runtime.InteropServices;
 
 namespace TorsaRa.Common.FmUpgrade;

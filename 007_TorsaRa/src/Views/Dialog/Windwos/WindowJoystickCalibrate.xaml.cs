@@ -10,6 +10,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
