@@ -86,8 +86,9 @@ namespace TorsaRa.Common.Services
             string shortcutPath = System.IO.Path.Combine(startupFolderPath, "Lannomex.lnk");
 
             // 使用IWshRuntimeLibrary创建快捷方式
-            IWshRuntimeLibrary.WshShell wsh = new IWshRuntimeLibrary.WshShell();
-            IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wsh.CreateShortcut(shortcutPath);
+            // The same COM object (WScript.Shell), bound late: the SDK build takes no COM reference.
+            dynamic wsh = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
+            dynamic shortcut = wsh.CreateShortcut(shortcutPath);
             shortcut.TargetPath = exePath;
             shortcut.WorkingDirectory = System.IO.Path.GetDirectoryName(exePath);
             shortcut.Save();
