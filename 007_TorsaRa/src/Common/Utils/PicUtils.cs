@@ -302,7 +302,7 @@ namespace TorsaRa.Common.Utils
         /// <summary>
         /// Centres the image on a black canvas of the given width and height.
         /// </summary>
-        private static IMagickImage<ushort> MergeLayer(IMagickImage<ushort> second, int width, int height)
+        private static IMagickImage<byte> MergeLayer(IMagickImage<byte> second, int width, int height)
         {
             using (MagickImageCollection collection = new MagickImageCollection())
             {
@@ -310,8 +310,8 @@ namespace TorsaRa.Common.Utils
                 var settings = new MontageSettings
                 {
                     Gravity = Gravity.Center,
-                    Geometry = new MagickGeometry(0, 0, width, height),
-                    BackgroundColor = new MagickColor((ushort)0, (ushort)0, (ushort)0)
+                    Geometry = new MagickGeometry(0, 0, (uint)width, (uint)height),
+                    BackgroundColor = new MagickColor((byte)0, (byte)0, (byte)0)
                 };
                 return collection.Montage(settings);
             }
