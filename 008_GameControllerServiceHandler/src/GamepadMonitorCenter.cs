@@ -1,5 +1,4 @@
 using LibCommon.Model;
-using LibCommon.Model.ServiceConfig;
 using LibCommon.Services;
 using LibCommon.Services.Data;
 using LibCommon.Services.Driver;
@@ -15,7 +14,6 @@ namespace GameController.ServiceHandler
 {
     using GameControllerService.Service;
     using LibCommon.Command;
-    using LibCommon.Model.KeyBoard;
     using LibCommon.Model.ProtocolModel;
     using System.Runtime.CompilerServices;
     using System.Threading;
@@ -83,7 +81,7 @@ namespace GameController.ServiceHandler
                 // pass starts another task inside ConsumptListData.
                 while (true)
                 {
-                    if (DataManager.UsbDataManager.OBTARODeviceInfo != null)
+                    if (DataManager.UsbDataManager.FDGDeviceInfo != null)
                         ConsumptListData(null);
                     Thread.Sleep(5000);
                 }
@@ -108,7 +106,7 @@ namespace GameController.ServiceHandler
                     GameController.ServiceHandler.ServiceHandler.DeviceService.Start();
                     await Task.Delay(100);
                     // This only logs; startup continues either way.
-                    if (!XBoxFilter.canWrite() || DataManager.UsbDataManager.gObtaroDeviceDic.Count <= 0)
+                    if (!XBoxFilter.canWrite() || DataManager.UsbDataManager.gFdgDeviceDic.Count <= 0)
                     {
                         FLog.d("XBoxFilter CanWrite  Restart Service 2:" + XBoxFilter.canWrite());
                     }
@@ -143,7 +141,7 @@ namespace GameController.ServiceHandler
                 // others are ignored.
                 if (msg.Key == ((ushort)OBTAROPackageDataPrefix.OBTARO_PACKAGE_COMMAND).ToString())
                 {
-                    DataManager.OBTAROTransData.ProcessReceiveData(msg.Body);
+                    DataManager.FDGTransData.ProcessReceiveData(msg.Body);
                 }
             });
 

@@ -2,8 +2,6 @@ using BELTAZO;
 using GameController.ServiceHandler.ServiceHandler;
 using LibCommon;
 using LibCommon.Command;
-using LibCommon.J2CppCaller;
-using LibCommon.J2CppCaller.Generated;
 using LibCommon.Model;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Services.Driver;

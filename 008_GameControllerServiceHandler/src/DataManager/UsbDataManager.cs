@@ -4,7 +4,6 @@ using LibCommon.Model;
 using LibCommon.Model.Game;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Services;
-using LibCommon.Services.UDPService;
 using LibCommon.Services.UsbHook;
 using LibCommon.Utils;
 using Newtonsoft.Json;

@@ -8,9 +8,9 @@ using GameController.ServiceHandler.Service;
 using GameController.ServiceHandler.Service.Module;
 using GameController.ServiceHandler.Service.Protocol;
 using LibCommon.Common.Delegate;
+using LibCommon;
 using LibCommon.Command;
 using LibCommon.Config;
-using LibCommon.Enums;
 using LibCommon.Model;
 using LibCommon.Model.Game;
 using LibCommon.Model.ProtocolModel;
@@ -916,7 +916,7 @@ namespace GameController.ServiceHandler.DataManager
             model.ReportId = ReportIndex;
             model.ScreenInfo = currentDeviceInfo.ScreenInfo;
             FLog.d("screenInfoR:" + JsonConvert.SerializeObject(model));
-            FDGProtocolService.PostMessage((int)FDGMessageType.FDG_MSG_SCREEN_INFO,
+            OBTAROProtocolService.PostMessage((int)FDGMessageType.FDG_MSG_SCREEN_INFO,
                 JsonConvert.SerializeObject(model));
         }
 

@@ -18,9 +18,9 @@ namespace GameController.ServiceHandler.Service
         /// </summary>
         public static void PostMessage(int actionEnum, string objStr)
         {
-            SendEventMessage(JsonConvert.SerializeObject(new OBTAROComProtocolData
+            SendEventMessage(JsonConvert.SerializeObject(new FDGComProtocolData
             {
-                ActionNew = (OBTAROComPtoAction)actionEnum,
+                ActionNew = (FDGComPtoAction)actionEnum,
                 Action = ComPtoAction.Action.TryGetValue(actionEnum, out var action) ? action : "Undefined",
                 ActionData = objStr
             }));

@@ -1,9 +1,4 @@
-using GameController.ServiceHandler.Enums;
-using GameController.ServiceHandler.Service.Enums;
-using GameController.ServiceHandler.SingleTon;
 using LibCommon;
-using LibCommon.Enums;
-using LibCommon.Log;
 using LibCommon.Model;
 using LibCommon.Utils;
 

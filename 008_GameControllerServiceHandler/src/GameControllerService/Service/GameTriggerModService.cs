@@ -93,7 +93,7 @@ namespace GameControllerService.Service
         {
             // With no selected device the packet is dropped after asking for device info, and it
             // is not replayed later.
-            if (DataManager.UsbDataManager.OBTARODeviceInfo == null)
+            if (DataManager.UsbDataManager.FDGDeviceInfo == null)
             {
                 DataManager.XInputDataManager.GetCurrentInstance().GetCurrentDeviceInfo();
                 return;
@@ -132,7 +132,7 @@ namespace GameControllerService.Service
 
                         // Live settings are applied only in XInput mode; other connect modes
                         // ignore them.
-                        if (DataManager.UsbDataManager.OBTARODeviceInfo.ConnectMode == "XInput")
+                        if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                         {
                             var leftCmdData = XinputCommand.GetK1TempAutoTrigger(0x01, modParams);
                             FLog.d("Auto trigger apply leftCmdData:" + CommonUtils.byteToHexString(leftCmdData));
@@ -154,7 +154,7 @@ namespace GameControllerService.Service
                             startPos = Convert.ToByte(instruction.parameters[8]);
                         }
                         var modParams = new byte[] { Convert.ToByte(instruction.parameters[3]), Convert.ToByte(instruction.parameters[4]), Convert.ToByte(instruction.parameters[5]), Convert.ToByte(instruction.parameters[6]), Convert.ToByte(instruction.parameters[7]), startPos };
-                        if (DataManager.UsbDataManager.OBTARODeviceInfo.ConnectMode == "XInput")
+                        if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                         {
                             var rightCmdData = XinputCommand.GetK1TempAutoTrigger(0x02, modParams);
                             FLog.d("Auto trigger apply rightCmdData:" + CommonUtils.byteToHexString(rightCmdData));
@@ -197,7 +197,7 @@ namespace GameControllerService.Service
                         Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[2]), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[3]), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[4])};
                     // Unlike the live path, non-XInput devices are restored through the dongle
                     // command and DInput manager.
-                    if (DataManager.UsbDataManager.OBTARODeviceInfo.ConnectMode == "XInput")
+                    if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                     {
                         var leftCmdData = XinputCommand.GetK1TempAutoTrigger(0x01, modParams);
                         FLog.d("Apply Default Trigger rightCmdData:" + CommonUtils.byteToHexString(leftCmdData));
@@ -215,7 +215,7 @@ namespace GameControllerService.Service
                 {
                     var modParams = new byte[] { Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.Mode), Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.MixedParams[0]), Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.MixedParams[1]),
                         Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.MixedParams[2]), Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.MixedParams[3]), Convert.ToByte(allConfigBean.TriggerMapping.RightTrigger.AutoTrigger.MixedParams[4])};
-                    if (DataManager.UsbDataManager.OBTARODeviceInfo.ConnectMode == "XInput")
+                    if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                     {
                         var rightCmdData = XinputCommand.GetK1TempAutoTrigger(0x02, modParams);
                         FLog.d("Apply Default Trigger rightCmdData:" + CommonUtils.byteToHexString(rightCmdData));
@@ -281,7 +281,7 @@ namespace GameControllerService.Service
         {
             // The virtual PS5 device is created, and the mod notified, only for devices that
             // support auto trigger.
-            if (GamePadVersionUtils.IsSupportAutoTrigger(DataManager.UsbDataManager.OBTARODeviceInfo.DeviceId))
+            if (GamePadVersionUtils.IsSupportAutoTrigger(DataManager.UsbDataManager.FDGDeviceInfo.DeviceId))
             {
                 FLog.d("开启PS5");
                 GameModService.Notify(modInfo, true);
@@ -296,7 +296,7 @@ namespace GameControllerService.Service
         /// <param name="modInfo"></param>
         public void OnClosePS5Mode(LibCommon.Model.GameListTriggerModel modInfo)
         {
-            if (GamePadVersionUtils.IsSupportAutoTrigger(DataManager.UsbDataManager.OBTARODeviceInfo.DeviceId))
+            if (GamePadVersionUtils.IsSupportAutoTrigger(DataManager.UsbDataManager.FDGDeviceInfo.DeviceId))
             {
                 FLog.d("关闭PS5");
                 GameModService.Notify(modInfo, false);

@@ -1,12 +1,12 @@
-using GameControllerService.Service;
-using GameControllerService.Service.Protocol;
+using GameController.ServiceHandler.Service;
+using GameController.ServiceHandler.Service.Protocol;
 using HidSharp;
+using LibCommon;
 using LibCommon.Command;
 using LibCommon.Common.Delegate;
 using LibCommon.Config;
 using LibCommon.Model;
 using LibCommon.Model.ProtocolModel;
-using LibCommon.PacketHandler.Parser;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using System;
@@ -16,7 +16,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace GameControllerService.DataManager
+namespace GameController.ServiceHandler.DataManager
 {
     /// <summary>
     /// Per-receiver handler for DInput mode. Shared state is static and tracks one report at a
@@ -46,7 +46,7 @@ namespace GameControllerService.DataManager
         /// end-of-batch check.
         /// </summary>
         static int ReadPackageId = -1;
-        private OBTARODeviceExtChipInfo? mOBTAROExtChipInfo = default;
+        private FDGDeviceExtChipInfo? mOBTAROExtChipInfo = default;
 
         public bool IsWriting = false;
         public bool IsReading = false;
@@ -90,9 +90,9 @@ namespace GameControllerService.DataManager
                     byte[] recBuf = e.reportBuff;
 
                     // Reports from a report id with no registered device entry are dropped, and
-                    // false is returned. The handlers below index gObtaroDeviceDic without
+                    // false is returned. The handlers below index gFdgDeviceDic without
                     // checking again, so this guard must stay first.
-                    if (!gObtaroDeviceDic.ContainsKey(ReportIndex))
+                    if (!gFdgDeviceDic.ContainsKey(ReportIndex))
                     {
                         FLog.d($"error error!!!!");
                         return false;
@@ -142,7 +142,7 @@ namespace GameControllerService.DataManager
             }
             catch (Exception ex)
             {
-                FSLog.DebugMessages($"OnDataReceived exception:{ex.Message} stack trace:{ex.StackTrace}");
+                FLog.d($"OnDataReceived exception:{ex.Message} stack trace:{ex.StackTrace}");
             }
 
             return true;
@@ -164,7 +164,7 @@ namespace GameControllerService.DataManager
 
             if ((recBuf[3] & 0xFF) == 0xAA && (recBuf[4] & 0xFF) == 0xAC)
             {
-                GameControllerService.Service.FSLog.DebugMessages("接收器返回：配置Id：" + DataUtils.ByteToHexString(recBuf));
+                FLog.d("接收器返回：配置Id：" + DataUtils.ByteToHexString(recBuf));
                 HandleGamepadConfigId(recBuf);
             }
             else if ((recBuf[15] & 0xFF) == 0xEB)
@@ -203,7 +203,7 @@ namespace GameControllerService.DataManager
                     // branch, and the return skips the command checks below.
                     if (!UsbDataManager._ackCmdFlags.TryGetValue(key, out var value) || !value)
                     {
-                        GameControllerService.Service.FSLog.DebugMessages("接收器返回：手柄信息" + DataUtils.ByteToHexString(recBuf));
+                        FLog.d("接收器返回：手柄信息" + DataUtils.ByteToHexString(recBuf));
                         LibCommon.Utils.FLog.d("手柄信息");
                         HandleGamePadInfo(recBuf);
                         return;
@@ -239,12 +239,12 @@ namespace GameControllerService.DataManager
                         FLog.d("onCallbackHandle start cmd:" + DataUtils.ByteToHexString(recBuf));
                         
                         //添加文件传输逻辑
-                        GameControllerService.Service.ScreenDataTransService.HanderPicData(recBuf);
+                        ScreenDataTransService.HandlerPicData(UsbDataManager.gFdgDeviceDic[ReportIndex].DeviceId, recBuf[2], recBuf[3], recBuf[4]);
                     }
                     if (recBuf[0] == 0x04 && recBuf[1] == 0x23)
                     {
                         //添加文件传输逻辑
-                        GameControllerService.Service.ScreenDataTransService.HanderPicData(recBuf);
+                        ScreenDataTransService.HandlerPicData(UsbDataManager.gFdgDeviceDic[ReportIndex].DeviceId, recBuf[2], recBuf[3], recBuf[4]);
                     }
                     if ((recBuf[3] & 0xFF) == 0xFa && recBuf[4] == 0xA0 )
                     {
@@ -263,7 +263,7 @@ namespace GameControllerService.DataManager
             //C5 0F
             //C5 ED
             byte[] cmd = DongleCommand.getDeviceInfoInAndroid();
-            GameControllerService.Service.FSLog.DebugMessages("【DInput: GetDeviceInfo】：");
+            FLog.d("【DInput: GetDeviceInfo】：");
             SendByteArray(cmd);
             // The key is recorded after sending. It stays false so that the EC reply is handled as
             // device info in ResolveUsbData.
@@ -283,7 +283,7 @@ namespace GameControllerService.DataManager
 
         public bool GetScreenInfo()
         {
-            GameControllerService.Service.FSLog.DebugMessages("【DInput: GetScreenInfo】 :");
+            FLog.d("【DInput: GetScreenInfo】 :");
             // The sleep time is requested before the status bar. Each reply arrives separately and
             // goes to its own handler.
             SendByteArray(DongleCommand.getScreenSleepTimeCmd());
@@ -291,7 +291,7 @@ namespace GameControllerService.DataManager
 
             return true;
         }
-        public bool ApplyScreenInfo(OBTARODeviceScreenInfo obtaroScreenInfo)
+        public bool ApplyScreenInfo(FDGDeviceScreenInfo obtaroScreenInfo)
         {
 
             // Both values are cast to byte, so only their low 8 bits are sent.
@@ -300,11 +300,16 @@ namespace GameControllerService.DataManager
 
             //所属dInput
             var switchCMD = DongleCommand.getLedStandbyCommand((byte)obtaroScreenInfo.sleepTime);
-            GameControllerService.Service.FSLog.DebugMessages("DInput: Start ApplyScreenInfo:" );
+            FLog.d("DInput: Start ApplyScreenInfo:" );
             SendByteArray(switchCMD);
 
             return true;
         }
+        public void ReadGamePadConfig(GamepadConfigReport gamepadConfigModel, bool isOnlyReadCFGID)
+        {
+            ReadGamePadConfig(gamepadConfigModel);
+        }
+
         /// <summary>
         /// Starts a multi-packet config read. The reply packets are collected by
         /// HandleGamepadConfigReadCB.
@@ -322,7 +327,7 @@ namespace GameControllerService.DataManager
             // gives 100 bytes.
             TempConfigArrByte = new byte[(PackageLength + 1) * 10];
 
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(CurrentGamepadConfig.ReportId))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(CurrentGamepadConfig.ReportId))
             {
                 return;
             }
@@ -330,20 +335,20 @@ namespace GameControllerService.DataManager
             {
                 var cmd = DongleCommand.getReadConfigCommand(CurrentGamepadConfig.GamepadConfigId);
                 FLog.d("Start ReadConfgIdCmd:" + DataUtils.ByteToHexString(cmd));
-                GameControllerService.Service.FSLog.DebugMessages("Start ReadConfgIdCmd:" + DataUtils.ByteToHexString(cmd));
+                FLog.d("Start ReadConfgIdCmd:" + DataUtils.ByteToHexString(cmd));
 
 
                 // The read command is sent only once the device has a non-negative DeviceId from
                 // HandleGamePadInfo.
-                if (UsbDataManager.gObtaroDeviceDic[gamepadConfigModel.ReportId].DeviceId >= 0)
+                if (UsbDataManager.gFdgDeviceDic[gamepadConfigModel.ReportId].DeviceId >= 0)
                 {
-                    GameControllerService.Service.FSLog.DebugMessages("DInput: Start ReadGamePadConfig DeviceId:" + UsbDataManager.gObtaroDeviceDic[gamepadConfigModel.ReportId].DeviceId.ToString() + " CFG ID:" + CurrentGamepadConfig.GamepadConfigId.ToString());
+                    FLog.d("DInput: Start ReadGamePadConfig DeviceId:" + UsbDataManager.gFdgDeviceDic[gamepadConfigModel.ReportId].DeviceId.ToString() + " CFG ID:" + CurrentGamepadConfig.GamepadConfigId.ToString());
                     SendByteArray(cmd);
                 }
             }
             catch (Exception ex)
             {
-                GameControllerService.Service.FSLog.DebugMessages("GetGamePadConfig Exception Message:" + ex.Message);
+                FLog.d("GetGamePadConfig Exception Message:" + ex.Message);
             }
 
         }
@@ -362,7 +367,7 @@ namespace GameControllerService.DataManager
 
             TempLEDConfigArrByte = new byte[(PackageLength + 1) * 10];
 
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(CurrentGamepadConfig.ReportId))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(CurrentGamepadConfig.ReportId))
             {
                 return;
             }
@@ -370,19 +375,19 @@ namespace GameControllerService.DataManager
             {
                 var cmd = DongleCommand.getReadLEDConfigCommand(CurrentGamepadConfig.GamepadConfigId);
                 FLog.d("Start Read LED ConfgId Cmd:" + DataUtils.ByteToHexString(cmd));
-                GameControllerService.Service.FSLog.DebugMessages("Start Read LED ConfgIdCmd:" + DataUtils.ByteToHexString(cmd));
+                FLog.d("Start Read LED ConfgIdCmd:" + DataUtils.ByteToHexString(cmd));
 
 
-                if (UsbDataManager.gObtaroDeviceDic[gamepadConfigModel.ReportId].DeviceId >= 0)
+                if (UsbDataManager.gFdgDeviceDic[gamepadConfigModel.ReportId].DeviceId >= 0)
                 {
-                    GameControllerService.Service.FSLog.DebugMessages("DInput: Start ReadGamePadConfig DeviceId:" + UsbDataManager.gObtaroDeviceDic[gamepadConfigModel.ReportId].DeviceId.ToString() + " LED  CFG ID:" + CurrentGamepadConfig.GamepadConfigId.ToString());
+                    FLog.d("DInput: Start ReadGamePadConfig DeviceId:" + UsbDataManager.gFdgDeviceDic[gamepadConfigModel.ReportId].DeviceId.ToString() + " LED  CFG ID:" + CurrentGamepadConfig.GamepadConfigId.ToString());
                     IsLEDReading = true;
                     SendByteArray(cmd);
                 }
             }
             catch (Exception ex)
             {
-                GameControllerService.Service.FSLog.DebugMessages("GetGamePadConfig Exception Message:" + ex.Message);
+                FLog.d("GetGamePadConfig Exception Message:" + ex.Message);
             }
 
         }
@@ -391,6 +396,44 @@ namespace GameControllerService.DataManager
         /// Starts an acknowledged packet-by-packet write. A null or empty list returns without
         /// calling the callback, so a caller waiting on 100 gets no answer.
         /// </summary>
+        public void WriteGamePadConfig(List<List<byte>> list, IDelegateCallback writeConfigCallback, bool isFlash)
+        {
+            WriteGamePadConfig(list, writeConfigCallback);
+        }
+
+        /// <summary>
+        /// Writes a flash (temporary) config batch; the batch is finished when the write callback
+        /// reports 100.
+        /// </summary>
+        public static void WriteFlash(List<List<byte>> sendFlashByteList)
+        {
+            if (GetCurrentInstance().IsWriting) return;
+            GetCurrentInstance().WriteGamePadConfig(sendFlashByteList, result =>
+            {
+                FLog.d("DInput WriteFlash:" + result);
+            }, true);
+        }
+
+        public bool SwitchConfig(int configId)
+        {
+            return SendByteArray(DongleCommand.GetSetFuncConfigCmd(CommandDic.SubFunc_SwitchConfig, (byte)configId));
+        }
+
+        public bool SwitchMapConfig(byte status)
+        {
+            return SendByteArray(DongleCommand.GetSetFuncConfigCmd(CommandDic.SubFunc_SwitchMapConfig, status));
+        }
+
+        public bool Calibration(byte status)
+        {
+            return SendByteArray(DongleCommand.Frame(XinputCommand.getSendData(CommandDic.CablirationFlag, status)));
+        }
+
+        public bool SwitchAndroid2OTA()
+        {
+            return SendByteArray(DongleCommand.Frame(XinputCommand.getSendData(CommandDic.K1CmdID, CommandDic.XinputToOTACmd)));
+        }
+
         public void WriteGamePadConfig(List<List<byte>> list, IDelegateCallback writeConfigCallback)
         {
             if (list == null || list.Count <= 0)
@@ -432,7 +475,7 @@ namespace GameControllerService.DataManager
             int frac2 = (data[10] >> 4) & 0x0F;
             LibCommon.Utils.FLog.d($"handerExtensionChipInfo");
 
-            OBTARODeviceExtChipInfo obtaroExtChipInfo = GetExtChipInfo();
+            FDGDeviceExtChipInfo obtaroExtChipInfo = GetExtChipInfo();
 
             // Concatenate the integer and fractional parts to form your desired version string:
             obtaroExtChipInfo.ExtCpuVerion = string.Format("{0}.{1}.{2}", d1, frac, intPart);
@@ -441,12 +484,12 @@ namespace GameControllerService.DataManager
 
         }
 
-        public OBTARODeviceExtChipInfo GetExtChipInfo()
+        public FDGDeviceExtChipInfo GetExtChipInfo()
         {
             if (mOBTAROExtChipInfo == null)
             {
 
-                mOBTAROExtChipInfo = new OBTARODeviceExtChipInfo();
+                mOBTAROExtChipInfo = new FDGDeviceExtChipInfo();
             }
             return mOBTAROExtChipInfo;
         }
@@ -456,15 +499,15 @@ namespace GameControllerService.DataManager
         /// </summary>
         public void HanderScreenInfoSleepTime(byte[] readBuffer)
         {
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(eReport.reportID))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(eReport.reportID))
             {
                 return;
             }
-            var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[eReport.reportID];
+            var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[eReport.reportID];
 
             if (obtaroDeviceInfo.ScreenInfo == null)
             {
-                obtaroDeviceInfo.ScreenInfo = new OBTARODeviceScreenInfo();
+                obtaroDeviceInfo.ScreenInfo = new FDGDeviceScreenInfo();
             }
             obtaroDeviceInfo.ScreenInfo.sleepTime = readBuffer[5];
             obtaroDeviceInfo.ScreenInfo.isSwitch = readBuffer[6] == (byte)0x01;
@@ -481,32 +524,32 @@ namespace GameControllerService.DataManager
 
         public void HanderScreenInfo(byte[] readBuffer)
         {
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(eReport.reportID))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(eReport.reportID))
             {
                 return;
             }
 
-            var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[eReport.reportID];
+            var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[eReport.reportID];
 
             if (obtaroDeviceInfo.ScreenInfo == null)
             {
-                obtaroDeviceInfo.ScreenInfo = new OBTARODeviceScreenInfo();
+                obtaroDeviceInfo.ScreenInfo = new FDGDeviceScreenInfo();
             }
             obtaroDeviceInfo.ScreenInfo.statusbarStatus = readBuffer[5];
             obtaroDeviceInfo.ScreenInfo.resourceStatus = readBuffer[6];
 
-            GameControllerService.Service.OBTAROProtocolService.PostMessage(10, obtaroDeviceInfo.ToString());
+            GameController.ServiceHandler.Service.OBTAROProtocolService.PostMessage(10, obtaroDeviceInfo.ToString());
         }
         public void HandleDongleInfo(byte[] readBuffer)
         {
             FLog.d($"HandleDongleInfo:1");
 
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(eReport.reportID))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(eReport.reportID))
             {
                 return;
             }
             FLog.d($"HandleDongleInfo:2");
-            var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[eReport.reportID];
+            var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[eReport.reportID];
             var versionHigh = readBuffer[2];
             var versionLow = readBuffer[3];
             int low = versionHigh & 0x0F;
@@ -521,13 +564,13 @@ namespace GameControllerService.DataManager
             if (verionCode > 0)
             {
                 obtaroDeviceInfo.DongleVersion = string.Format("{0}.{1}.{2}.{3}", high, low, high1, low1);
-                obtaroDeviceInfo.ConnectType = OBTAROConncetType.DUAL_MODE;//如果存在接收器版本信息，说明apex2连接的是双模
+                obtaroDeviceInfo.ConnectType = FDGConncetType.DUAL_MODE;//如果存在接收器版本信息，说明apex2连接的是双模
                 FLog.d($"xinput dongle Version :{obtaroDeviceInfo.DongleVersion}"); ;
             }
             else
             {
                 //如果不存在接收器版本信息，说明apex2连接的是单模
-                obtaroDeviceInfo.ConnectType = OBTAROConncetType.SINGLE_MODE;
+                obtaroDeviceInfo.ConnectType = FDGConncetType.SINGLE_MODE;
             }
             //通知C++
             GamepadInfoNotice.ReadGamepadInfoCB();
@@ -543,7 +586,7 @@ namespace GameControllerService.DataManager
             int ReportPackageId = readBuffer[3]; //第几个包从0开始
 
             UpdateTempListByte(readBuffer);
-            GameControllerService.Service.FSLog.DebugMessages($"【DInput】Read Cfg ID:{CurrentGamepadConfig.GamepadConfigId}- CallBack Length:{PackageLength} Index:{ReportPackageId} Receive Length:{TempConfigListByte.Count} ");
+            FLog.d($"【DInput】Read Cfg ID:{CurrentGamepadConfig.GamepadConfigId}- CallBack Length:{PackageLength} Index:{ReportPackageId} Receive Length:{TempConfigListByte.Count} ");
             // Completion depends only on the last packet's id arriving. A packet that never
             // arrived leaves its 10-byte slot zero in TempConfigArrByte.
             if (ReportPackageId == PackageLength)
@@ -554,21 +597,21 @@ namespace GameControllerService.DataManager
 
                     if (CurrentGamepadConfig != null)
                     {
-                        var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[ReportIndex];
-                        GamepadConfigUtils.CurrentDeviceId = obtaroDeviceInfo.DeviceId;
+                        var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[ReportIndex];
+                        GamepadConfigBase.CurrentDeviceId = obtaroDeviceInfo.DeviceId;
 
                         TempConfigListByte.Clear();
                         // The decode uses the indexed array, not the arrival-order list. Packets
                         // therefore land by packet id, and a repeated packet overwrites its own
                         // slot.
                         TempConfigListByte = TempConfigArrByte.ToList();
-                        GameControllerService.Service.FSLog.DebugMessages("【Gamepad Config Read Complate:】data num:" + TempConfigListByte.Count.ToString());
                         FLog.d("【Gamepad Config Read Complate:】data num:" + TempConfigListByte.Count.ToString());
-                        CurrentGamepadConfig.ConfigBean = GamepadConfigUtils.ConvertGPConfigByByte(TempConfigListByte);
+                        FLog.d("【Gamepad Config Read Complate:】data num:" + TempConfigListByte.Count.ToString());
+                        CurrentGamepadConfig.ConfigBean = GamepadConfigUtilsV3.ConvertGPConfigByByte(TempConfigListByte);
                         if (CurrentGamepadConfig.ConfigBean != null)
                         {
 
-                            var DDD = UsbDataManager.gObtaroDeviceDic[ReportIndex];
+                            var DDD = UsbDataManager.gFdgDeviceDic[ReportIndex];
                             // F3 series devices report ReadConfigCB only after the LED read that
                             // follows completes. Other devices report it here.
                             if (GamePadVersionUtils.IsF3Serial(DDD))
@@ -597,7 +640,7 @@ namespace GameControllerService.DataManager
             UpdateLEDTempListByte(readBuffer);
             if (IsLEDReading)
             {
-                GameControllerService.Service.FSLog.DebugMessages($"【DInput】Read LED Cfg ID:{CurrentGamepadConfig.GamepadConfigId}- CallBack Length:{PackageLength} Index:{ReportPackageId} Receive Length:{TempLEDConfigListByte.Count} ");
+                FLog.d($"【DInput】Read LED Cfg ID:{CurrentGamepadConfig.GamepadConfigId}- CallBack Length:{PackageLength} Index:{ReportPackageId} Receive Length:{TempLEDConfigListByte.Count} ");
                 // The last LED packet is the one whose id equals LEDPackageLength.
                 if (ReportPackageId == LEDPackageLength)
                 {
@@ -607,16 +650,16 @@ namespace GameControllerService.DataManager
 
                         if (CurrentGamepadConfig != null)
                         {
-                            var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[ReportIndex];
-                            GamepadConfigUtils.CurrentDeviceId = obtaroDeviceInfo.DeviceId;
+                            var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[ReportIndex];
+                            GamepadConfigBase.CurrentDeviceId = obtaroDeviceInfo.DeviceId;
 
                             TempLEDConfigListByte.Clear();
                             // Decoded from the indexed array, so it is independent of arrival
                             // order in the same way as the button config.
                             TempLEDConfigListByte = TempLEDConfigArrByte.ToList();
-                            GameControllerService.Service.FSLog.DebugMessages("【Gamepad Config Read Complate:】data num:" + TempLEDConfigListByte.Count.ToString());
                             FLog.d("【Gamepad Config Read Complate:】data num:" + TempLEDConfigListByte.Count.ToString());
-                            CurrentGamepadConfig.ConfigBean.Basic.NewLedConfig = GamepadConfigUtils.ConvertLEDConfigByByte(TempLEDConfigListByte);
+                            FLog.d("【Gamepad Config Read Complate:】data num:" + TempLEDConfigListByte.Count.ToString());
+                            CurrentGamepadConfig.ConfigBean.Basic.NewLedConfig = GamepadConfigUtilsV2.ConvertLEDConfigByByte(TempLEDConfigListByte);
                             if (CurrentGamepadConfig.ConfigBean != null)
                             {
 
@@ -643,7 +686,7 @@ namespace GameControllerService.DataManager
             // 从回调中获取
             byte[] recBuf = eReport.reportBuff;
 
-            var DD = UsbDataManager.gObtaroDeviceDic[eReport.reportID];
+            var DD = UsbDataManager.gFdgDeviceDic[eReport.reportID];
             var deviceId = recBuf[3];
             DD.DeviceId = deviceId;
             DD.FirmwareVersion = Newtonsoft.Json.JsonConvert.SerializeObject(GameHandleListDic.gameHandleDic);
@@ -716,12 +759,12 @@ namespace GameControllerService.DataManager
                 // 搜索到的cpu类型是wch 就判断是单模还是双模
                 if ((recBuf[13] & 0xFF) == 0x01)
                 {
-                    DD.ConnectType = OBTAROConncetType.SINGLE_MODE;
+                    DD.ConnectType = FDGConncetType.SINGLE_MODE;
                     DD.CpuName = "ch573";
                 }
                 else
                 {
-                    DD.ConnectType = OBTAROConncetType.DUAL_MODE;
+                    DD.ConnectType = FDGConncetType.DUAL_MODE;
                     DD.CpuName = "ch571";
                     FLog.d("getDongleVersionCommand:");
                     SendByteArray(DongleCommand.getDongleVersionCommand());
@@ -812,12 +855,12 @@ namespace GameControllerService.DataManager
             
             //在dInput 模式 下，手柄信息是接收器中获取并返回的通过callback
             //这里的回调是c++接收的callback
-            if (DD.ConnectType == OBTAROConncetType.SINGLE_MODE)
+            if (DD.ConnectType == FDGConncetType.SINGLE_MODE)
             {
                 GamepadInfoNotice.ReadGamepadInfoCB();
             }
           
-            FSLog.DebugMessages("DInput hander deviceInfo gObtaroDeviceDic:" + JsonConvert.SerializeObject(gObtaroDeviceDic));
+            FLog.d("DInput hander deviceInfo gFdgDeviceDic:" + JsonConvert.SerializeObject(gFdgDeviceDic));
 
         }
 
@@ -827,7 +870,7 @@ namespace GameControllerService.DataManager
         /// </summary>
         public void HandleGamepadConfigId(byte[] readBuffer)
         {
-            var obtaroDeviceInfo = UsbDataManager.gObtaroDeviceDic[ReportIndex];
+            var obtaroDeviceInfo = UsbDataManager.gFdgDeviceDic[ReportIndex];
             obtaroDeviceInfo.SelCfgId = readBuffer[5];
             GamepadInfoNotice.ReadOrSwitchGamepadIdCB();
         }
@@ -873,7 +916,7 @@ namespace GameControllerService.DataManager
             {
                 if (ReadPackageId == FullPackageCount - 1)
                 {
-                    GameControllerService.Service.FSLog.DebugMessages("Write Config packageIndex end:" + CurrentWPIndex.ToString());
+                    FLog.d("Write Config packageIndex end:" + CurrentWPIndex.ToString());
                     SendByteArray(FullConfigList[CurrentWPIndex].ToArray());
 
                 }
@@ -908,10 +951,10 @@ namespace GameControllerService.DataManager
             {
 
                 FLog.d("SendDataPacket Config package Index:" + CurrentWPIndex);
-                GameControllerService.Service.FSLog.DebugMessages($"【SendDataPacket】 Config package Index:【{CurrentWPIndex}】");
+                FLog.d($"【SendDataPacket】 Config package Index:【{CurrentWPIndex}】");
                     currentIndex = CurrentWPIndex;
 
-                GameControllerService.Service.FSLog.DebugMessages("DInput Config Send Config Data:" +
+                FLog.d("DInput Config Send Config Data:" +
                                                                     "【ReadPackageId:" + ReadPackageId.ToString() + "】 " +
                                                                     "【FullPackageCount:" + FullPackageCount.ToString() + "】" +
                                                                     "【CurrentWPIndex:" + CurrentWPIndex.ToString() + "】"
@@ -932,14 +975,14 @@ namespace GameControllerService.DataManager
         }
         private void ResendDataPacket()
         {
-            GameControllerService.Service.FSLog.DebugMessages($"【ResendDataPacket----】:{retries}__currentIndex:{currentIndex}___CurrentWPIndex:{CurrentWPIndex}");
+            FLog.d($"【ResendDataPacket----】:{retries}__currentIndex:{currentIndex}___CurrentWPIndex:{CurrentWPIndex}");
             FLog.d($"【ResendDataPacket0】:{retries}");
             // A packet is resent at most 3 times. The index check stops a timer from an older
             // packet resending once the write has moved on.
             if (retries < 3 && currentIndex == CurrentWPIndex)
             {
                 FLog.d($"【ResendDataPacket----ReSend】times:{retries}_CurrentWPIndex:{CurrentWPIndex}");
-                GameControllerService.Service.FSLog.DebugMessages($"【ResendDataPacket----ReSend】:{retries}");
+                FLog.d($"【ResendDataPacket----ReSend】:{retries}");
                 retries++;
                 SendFullConfigDataPacket();
             }
@@ -972,7 +1015,7 @@ namespace GameControllerService.DataManager
             }
             catch (Exception ex)
             {
-                GameControllerService.Service.FSLog.DebugMessages("Update Temp Config List Exception Msg:" + ex.Message);
+                FLog.d("Update Temp Config List Exception Msg:" + ex.Message);
             }
 
         }
@@ -1002,7 +1045,7 @@ namespace GameControllerService.DataManager
             }
             catch (Exception ex)
             {
-                GameControllerService.Service.FSLog.DebugMessages("Update Temp LED Config List Exception Msg:" + ex.Message);
+                FLog.d("Update Temp LED Config List Exception Msg:" + ex.Message);
             }
 
         }
@@ -1010,15 +1053,15 @@ namespace GameControllerService.DataManager
         /// Registers a device only the first time its report id is seen, and then asks it for
         /// device info. A repeated id is ignored and its info is not updated.
         /// </summary>
-        public void UpdateOBTAROInfo(int reportIndex, OBTARODeviceInfo obtaroDeviceInfo)
+        public void UpdateFDGInfo(int reportIndex, FDGDeviceInfo obtaroDeviceInfo)
         {
             ReportIndex = reportIndex;
-            if (!UsbDataManager.gObtaroDeviceDic.ContainsKey(reportIndex))
+            if (!UsbDataManager.gFdgDeviceDic.ContainsKey(reportIndex))
             {
-                GameControllerService.Service.FSLog.DebugMessages("Before reportIndex:" + ReportIndex.ToString() + " info:" + JsonConvert.SerializeObject(UsbDataManager.gObtaroDeviceDic));
-                UsbDataManager.gObtaroDeviceDic.Add(ReportIndex, obtaroDeviceInfo);
+                FLog.d("Before reportIndex:" + ReportIndex.ToString() + " info:" + JsonConvert.SerializeObject(UsbDataManager.gFdgDeviceDic));
+                UsbDataManager.gFdgDeviceDic.Add(ReportIndex, obtaroDeviceInfo);
 
-                GameControllerService.Service.FSLog.DebugMessages("After reportIndex:" + ReportIndex.ToString() + " info:" + JsonConvert.SerializeObject(UsbDataManager.gObtaroDeviceDic));
+                FLog.d("After reportIndex:" + ReportIndex.ToString() + " info:" + JsonConvert.SerializeObject(UsbDataManager.gFdgDeviceDic));
                 GetDeviceInfo();
             }
         }
@@ -1027,39 +1070,39 @@ namespace GameControllerService.DataManager
         /// packets. When extension data exists, the LED packets are built but not sent.
         /// IsSuccessNotify limits the success notification to one per call.
         /// </summary>
-        public static async void BuildDataAndWrite(OBTARODeviceInfo obtaroDeviceInfo,GamepadConfigReport gamepadConfigModel)
+        public static async void BuildDataAndWrite(FDGDeviceInfo obtaroDeviceInfo,GamepadConfigReport gamepadConfigModel)
         {
             bool IsApplySuccessed = false;
 
             IsSuccessNotify = false;
-            GameControllerService.Service.FSLog.DebugMessages("DInputBuildDataWrite:0");
+            FLog.d("DInputBuildDataWrite:0");
 
             // One write at a time. A request made while a write runs is answered as failed at
             // once.
             if (GetCurrentInstance().IsWriting)
             {
                 GamepadConfigNotice.ApplyConfigResultCB(IsApplySuccessed);
-                GameControllerService.Service.FSLog.DebugMessages("DInputBuildDataWrite:1");
+                FLog.d("DInputBuildDataWrite:1");
 
                 return;
             }
 
             if (gamepadConfigModel == null || gamepadConfigModel.ConfigBean == null)
             {
-                GameControllerService.Service.FSLog.DebugMessages("DInputBuildDataWrite:2");
+                FLog.d("DInputBuildDataWrite:2");
 
                 GamepadConfigNotice.ApplyConfigResultCB(IsApplySuccessed);
                 return;
             }
             try
             {
-                GameControllerService.Service.FSLog.DebugMessages("DInputBuildDataWrite:3");
+                FLog.d("DInputBuildDataWrite:3");
 
-                List<byte> configDataList = GamepadConfigUtils.ConvertByteByGPConfig(gamepadConfigModel.ConfigBean);
+                List<byte> configDataList = GamepadConfigUtilsV3.ConvertByteByGPConfig(gamepadConfigModel.ConfigBean);
 
-                GameControllerService.Service.FSLog.DebugMessages("start write Data ConfigBean:" + JsonConvert.SerializeObject(gamepadConfigModel.ConfigBean));
+                FLog.d("start write Data ConfigBean:" + JsonConvert.SerializeObject(gamepadConfigModel.ConfigBean));
 
-                GameControllerService.Service.FSLog.DebugMessages("start write Data configDataList num:" + configDataList.Count.ToString());
+                FLog.d("start write Data configDataList num:" + configDataList.Count.ToString());
 
                 // The button config is split into sendable packets tagged with the config slot id.
                 List<List<byte>> sendWriteFullData = DInputDataUtils.FormatterWriteFullData(configDataList.ToArray(), (byte)gamepadConfigModel.GamepadConfigId);
@@ -1072,7 +1115,7 @@ namespace GameControllerService.DataManager
                 // and trigger vibration.
                 if (GamePadVersionUtils.IsSupportAutoTrigger(obtaroDeviceInfo.DeviceId) && GamePadVersionUtils.IsSupportTriggerVibration(obtaroDeviceInfo))
                 {
-                    ExtConfigDataList = GamepadConfigUtils.GetExtFullConfigListByConfig(gamepadConfigModel.ConfigBean);
+                    ExtConfigDataList = GamepadConfigUtilsV1.GetExtFullConfigListByConfig(gamepadConfigModel.ConfigBean);
                     if (ExtConfigDataList.Count > 0)
                     {
                         ExtSendWriteFullData = DInputDataUtils.GetExtConfigListByConfig(ExtConfigDataList);
@@ -1085,8 +1128,8 @@ namespace GameControllerService.DataManager
                 List<List<byte>> LEDSendWriteFullData = new List<List<byte>>();
                 if (GamePadVersionUtils.IsF3Serial(obtaroDeviceInfo))
                 {
-                    LEDConfigDataList = GamepadConfigUtils.ConvertByteByLedConfig(gamepadConfigModel.ConfigBean);
-                    GameControllerService.Service.FSLog.DebugMessages("LEDConfigDataList count:" + LEDConfigDataList.Count);
+                    LEDConfigDataList = GamepadConfigUtilsV2.ConvertByteByLedConfig(gamepadConfigModel.ConfigBean);
+                    FLog.d("LEDConfigDataList count:" + LEDConfigDataList.Count);
 
                     LEDSendWriteFullData = DInputDataUtils.FormatterWriteFullLEDData(LEDConfigDataList.ToArray(), (byte)gamepadConfigModel.GamepadConfigId);
 
@@ -1097,17 +1140,17 @@ namespace GameControllerService.DataManager
                 for (int i = 0; i < sendWriteFullData.Count; i++)
                 {
                     FLog.d("D配置列表页-配置写入待发送配置  CONFIG:" + DataUtils.ByteToHexString(sendWriteFullData[i].ToArray()));
-                    GameControllerService.Service.FSLog.DebugMessages("D配置列表页-配置写入待发送配置 CONFIG:" + DataUtils.ByteToHexString(sendWriteFullData[i].ToArray()));
+                    FLog.d("D配置列表页-配置写入待发送配置 CONFIG:" + DataUtils.ByteToHexString(sendWriteFullData[i].ToArray()));
                 }
                 for (int i = 0; i < ExtSendWriteFullData.Count; i++)
                 {
                     FLog.d("D配置列表页-配置写入待发送配置 扩展配置:" + DataUtils.ByteToHexString(ExtSendWriteFullData[i].ToArray()));
-                    GameControllerService.Service.FSLog.DebugMessages("D配置列表页-配置写入待发送配置 扩展配置:" + DataUtils.ByteToHexString(ExtSendWriteFullData[i].ToArray()));
+                    FLog.d("D配置列表页-配置写入待发送配置 扩展配置:" + DataUtils.ByteToHexString(ExtSendWriteFullData[i].ToArray()));
                 }
                 for (int i = 0; i < LEDSendWriteFullData.Count; i++)
                 {
                     FLog.d("D配置列表页-配置写入待发送配置 LED灯光:" + DataUtils.ByteToHexString(LEDSendWriteFullData[i].ToArray()));
-                    GameControllerService.Service.FSLog.DebugMessages("D配置列表页-配置写入待发送配置 LED灯光:" + DataUtils.ByteToHexString(LEDSendWriteFullData[i].ToArray()));
+                    FLog.d("D配置列表页-配置写入待发送配置 LED灯光:" + DataUtils.ByteToHexString(LEDSendWriteFullData[i].ToArray()));
                 }
                 Task writeConfigTask;
                 if (ExtConfigDataList.Count > 0)
@@ -1115,7 +1158,7 @@ namespace GameControllerService.DataManager
                     writeConfigTask = Task.Run(() =>
                     {
 
-                        GameControllerService.Service.FSLog.DebugMessages("Dinput start send data ,package length:" + sendWriteFullData.Count);
+                        FLog.d("Dinput start send data ,package length:" + sendWriteFullData.Count);
 
                         // The second batch starts from inside the first batch's completion
                         // callback. It therefore begins only after the button config has fully
@@ -1124,7 +1167,7 @@ namespace GameControllerService.DataManager
                         {
                             if (result == 100)
                             {
-                                GameControllerService.Service.FSLog.DebugMessages("Dinput start send EXT data ,package length:" + ExtSendWriteFullData.Count);
+                                FLog.d("Dinput start send EXT data ,package length:" + ExtSendWriteFullData.Count);
 
                                 GetCurrentInstance().WriteGamePadConfig(ExtSendWriteFullData, (extResult) =>
                                 {
@@ -1135,7 +1178,7 @@ namespace GameControllerService.DataManager
                                         {
                                             IsSuccessNotify = true;
                                             GamepadConfigNotice.ApplyConfigResultCB(IsApplySuccessed);
-                                            GameControllerService.Service.FSLog.DebugMessages(
+                                            FLog.d(
                                                 $"【gamepadConfigModel CB】  CFGID:{gamepadConfigModel.GamepadConfigId}"
                                             );
                                         }
@@ -1150,13 +1193,13 @@ namespace GameControllerService.DataManager
                     writeConfigTask = Task.Run(() =>
                     {
 
-                        GameControllerService.Service.FSLog.DebugMessages("Dinput start send Config  data ,package length:" + sendWriteFullData.Count);
+                        FLog.d("Dinput start send Config  data ,package length:" + sendWriteFullData.Count);
 
                         GetCurrentInstance().WriteGamePadConfig(sendWriteFullData, async (result) =>
                         {
                             if (result == 100)
                             {
-                                GameControllerService.Service.FSLog.DebugMessages("Dinput start send Led data ,package length:" + LEDSendWriteFullData.Count);
+                                FLog.d("Dinput start send Led data ,package length:" + LEDSendWriteFullData.Count);
 
                                 if (LEDSendWriteFullData.Count > 0)
                                 {
@@ -1172,7 +1215,7 @@ namespace GameControllerService.DataManager
                                             {
                                                 IsSuccessNotify = true;
                                                 GamepadConfigNotice.ApplyConfigResultCB(IsApplySuccessed);
-                                                GameControllerService.Service.FSLog.DebugMessages(
+                                                FLog.d(
                                                     $"【gamepadConfigModel CB】  CFGID:{gamepadConfigModel.GamepadConfigId}"
                                                 );
                                             }
@@ -1207,7 +1250,7 @@ namespace GameControllerService.DataManager
             }
             catch (Exception e)
             {
-                GameControllerService.Service.FSLog.DebugMessages("write config exception:" + e.Message + " stackTrace:" + e.StackTrace);
+                FLog.d("write config exception:" + e.Message + " stackTrace:" + e.StackTrace);
             }
 
         }
@@ -1242,12 +1285,12 @@ namespace GameControllerService.DataManager
         /// </summary>
         public bool SendByteArray(byte[] data)
         {   
-            GameControllerService.Service.FSLog.DebugMessages($"DInput[RID:{eReport?.reportID}]: Send To Dongle Length->>：" + data.Length + ",CMD------>>" + DataUtils.ByteToHexString(data));
+            FLog.d($"DInput[RID:{eReport?.reportID}]: Send To Dongle Length->>：" + data.Length + ",CMD------>>" + DataUtils.ByteToHexString(data));
             LibCommon.Utils.FLog.d($"DInputsssss111111[RID:{eReport?.reportID}]: Send To Dongle Length->>：" + data.Length + ",CMD------>>" + DataUtils.ByteToHexString(data));
 
             // eReport must already be set by a received report. A report id without a registered
             // stream returns false without writing.
-            if (!GameControllerService.Service.HID.gDeviceStreamList.ContainsKey(eReport.reportID))
+            if (!HID.gDeviceStreamList.ContainsKey(eReport.reportID))
             {
                 LibCommon.Utils.FLog.d($"DInputsssss2222222[RID:{eReport?.reportID}]: Send To Dongle Length->>：" + data.Length + ",CMD------>>" + DataUtils.ByteToHexString(data));
                 return false;
@@ -1256,7 +1299,7 @@ namespace GameControllerService.DataManager
             {
 
                 LibCommon.Utils.FLog.d($"DInputsssss333333[RID:{eReport.reportID}]: Send To Dongle Length->>：" + data.Length + ",CMD------>>" + DataUtils.ByteToHexString(data));
-                DeviceStream hidDeviceStream = GameControllerService.Service.HID.gDeviceStreamList[eReport.reportID];
+                DeviceStream hidDeviceStream = HID.gDeviceStreamList[eReport.reportID];
 
                 if (hidDeviceStream != null)
                 {
@@ -1270,7 +1313,7 @@ namespace GameControllerService.DataManager
             }
             catch (Exception ex)
             {
-                GameControllerService.Service.FSLog.DebugMessages("BeginAsyncReadNew exception:" + ex.Message + " stack trace:" + ex.StackTrace);
+                FLog.d("BeginAsyncReadNew exception:" + ex.Message + " stack trace:" + ex.StackTrace);
             }
             return true;
         }

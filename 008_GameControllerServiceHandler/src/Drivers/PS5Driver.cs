@@ -1,13 +1,12 @@
 using LibCommon.Utils;
 using Microsoft.Win32;
-using static TorsaRa.Common.Strings;
-using System.Windows;
+using System;
 using System.Timers;
 using LibCommon.Services;
 using LibCommon.Model.Ps5;
-using static TorsaRa.Common.Services.Protocol.SendCmdService;
+using GameController.ServiceHandler.DataManager;
 
-namespace TorsaRa.Common.Services
+namespace GameController.ServiceHandler.Drivers
 {
     public class AppOtaHdrT
     {
@@ -175,6 +174,38 @@ namespace TorsaRa.Common.Services
             SendReportData2Ds4GamePad(IntPtr pGamePad, byte ThumbLX, byte ThumbLY,
                 byte ThumbRX, byte ThumbRY, byte LeftTrigger, byte RightTrigger,
                 byte Buttons1, byte Buttons2, byte Special, byte[] bMotion12);
+        /// <summary>
+        /// Creates the virtual pad once and registers PS5DataManager as its data callback.
+        /// </summary>
+        public static void GeneratePS5Device()
+        {
+            if (pPs5GamePad != IntPtr.Zero || !IsInstallSuccess)
+            {
+                return;
+            }
+            pPs5GamePad = GenerateXgipGamePad();
+            if (pPs5GamePad == IntPtr.Zero)
+            {
+                FLog.d("GeneratePS5Device failed");
+                return;
+            }
+            callbackGetData = PS5DataManager.callbackDataReceive;
+            RegisterDs4GetDataCb(pPs5GamePad, callbackGetData, 0);
+            FLog.d("GeneratePS5Device::GamePad generated and registered");
+        }
+
+        public static void RemoveDevice()
+        {
+            try
+            {
+                UnRegisterAndDestroyGamePad();
+            }
+            catch (Exception ex)
+            {
+                FLog.d("PS5 Driver RemoveDevice error: " + ex.Message);
+            }
+        }
+
         /// <summary>
         /// Clears the install flag first, so sends made during teardown are refused, then stops the
         /// timer and releases the pad. Errors are logged, not rethrown.
