@@ -11,6 +11,7 @@ using LibCommon.Common.Delegate;
 using LibCommon;
 using LibCommon.Command;
 using LibCommon.Config;
+using LibCommon.Enums;
 using LibCommon.Model;
 using LibCommon.Model.Game;
 using LibCommon.Model.ProtocolModel;

@@ -21,17 +21,6 @@ namespace GameController.ServiceHandler.Service
     }
 
     /// <summary>
-    /// Controller families the XInput manager records in Constant.CURRENT_DEVICE_TYPE.
-    /// </summary>
-    public enum DeviceType
-    {
-        Hori_Standard,
-        Hori_Apex3,
-        Hori_Standard_Pro,
-        Hori_K1
-    }
-
-    /// <summary>
     /// Event numbers posted through OBTAROProtocolService.PostMessage(int, …); they are
     /// FDGComPtoAction wire numbers.
     /// </summary>

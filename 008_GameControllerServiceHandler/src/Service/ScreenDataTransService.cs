@@ -1,4 +1,5 @@
 using LibCommon;
+using LibCommon.Enums;
 using LibCommon.Model;
 using LibCommon.Utils;
 
