@@ -11,7 +11,7 @@ namespace LibCommon.Utils
     {
         public static IntPtr LoadSDK(string path)
         {
-            return NativeLibrary.TryLoad(path, out var handle) ? handle : IntPtr.Zero;
+            return NativeLibrary.TryLoad(path, typeof(FDllWrapper).Assembly, null, out var handle) ? handle : IntPtr.Zero;
         }
 
         /// <summary>Same as LoadSDK (the ANSI-path variant of the Windows loader).</summary>

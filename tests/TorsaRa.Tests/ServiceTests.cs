@@ -1,0 +1,185 @@
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using GameController.ServiceHandler;
+using GameController.ServiceHandler.DataManager;
+using GameController.ServiceHandler.Service;
+using LibCommon.Command;
+using LibCommon.Model;
+using LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.ProtocolModel;
+using LibCommon.Services;
+using LibCommon.Utils;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace TorsaRa.Tests
+{
+    /// <summary>
+    /// The service as it starts (GamepadMonitorCenter.OnStart), with a SocketClient playing the
+    /// app: it reads port.txt and frames its messages as the app's TCPClient does. The first free
+    /// port from 7777 is held beforehand, so the service must move on to the next one.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public static readonly string GameListPath = AppDomain.CurrentDomain.BaseDirectory + "..\\config\\trigger\\localGameConfigNew.json";
+        public readonly int BlockedPort;
+        public readonly int Port;
+        public readonly ConcurrentQueue<FDGComProtocolData> Events = new ConcurrentQueue<FDGComProtocolData>();
+        private readonly UdpClient _blocker;
+        private readonly SocketClient _app;
+
+        public ServiceFixture()
+        {
+            BlockedPort = SocketClientManager.FindAvailablePort(7777, 1000);
+            _blocker = new UdpClient(new IPEndPoint(IPAddress.Loopback, BlockedPort));
+
+            File.Delete(GameListPath);
+            GamepadMonitorCenter.OnStart();
+            Port = int.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "port.txt")));
+            _app = new SocketClient("127.0.0.1", Port + 1, Port);
+            _ = _app.ReceiveData(msg =>
+            {
+                if (msg.Key == ((ushort)SocketClient.MOUDLE.MOUDLE_PASSTHROUGH).ToString())
+                    Events.Enqueue(JsonConvert.DeserializeObject<FDGComProtocolData>(msg.Body));
+            });
+            // Let the start-up device scan finish; it rebuilds the device table.
+            Thread.Sleep(1000);
+            while (HID.IsChecking) Thread.Sleep(50);
+            // The service's sends before the app listened were refused; the first answer after
+            // that can be lost, so ask until one arrives.
+            for (var i = 0; i < 10 && Events.IsEmpty; i++)
+            {
+                Send(FDGComPtoAction.GET_GAMEPAD_INFO, "");
+                Thread.Sleep(200);
+            }
+        }
+
+        public void Send(FDGComPtoAction action, object data)
+        {
+            var msg = new FDGComProtocolData { ActionNew = action, ActionData = data as string ?? JsonConvert.SerializeObject(data) };
+            _app.Send(DataTransCommandBuilder.BuildEventMsgCmd(JsonConvert.SerializeObject(msg)));
+        }
+
+        public void SendRaw(string body) => _app.Send(DataTransCommandBuilder.BuildEventMsgCmd(body));
+
+        public FDGComProtocolData WaitFor(FDGComPtoAction action, Func<FDGComProtocolData, bool> match = null, int ms = 5000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(ms);
+            while (DateTime.UtcNow < end)
+            {
+                var found = Events.FirstOrDefault(e => e.ActionNew == action && (match == null || match(e)));
+                if (found != null) return found;
+                Thread.Sleep(20);
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            GamepadMonitorCenter.OnStop();
+            _blocker.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture> { }
+
+    [Collection("Service")]
+    public class ServiceTests
+    {
+        private readonly ServiceFixture _service;
+
+        public ServiceTests(ServiceFixture service)
+        {
+            _service = service;
+        }
+
+        [Fact]
+        public void Start_TakesNextFreePort_WhenFirstIsInUse()
+        {
+            Assert.True(_service.Port > _service.BlockedPort);
+        }
+
+        [Fact]
+        public void Discovery_WithNoPad_AnswersDisconnectedAndNoCooler_AndBadMessagesAreDropped()
+        {
+            _service.SendRaw("not json");
+            _service.Send(FDGComPtoAction.GET_GAMEPAD_INFO, "");
+
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.UnConnect));
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.BLEDeviceUnConnect));
+        }
+
+        [Fact]
+        public void ConfigRead_DInputPadReplies_ReachTheAppAsItsConfig()
+        {
+            const byte reportId = 200;
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
+            DInputDataManager.PackageLength = LibCommon.Constant.PackLengthNewV31;
+            var config = Enumerable.Repeat((byte)0xFF, (DInputDataManager.PackageLength + 1) * 10).ToArray();
+            config[0] = 1; config[1] = 3; config[2] = 84;
+            for (var key = 0; key < 32; key++) { config[14 + key * 3] = 1; config[15 + key * 3] = 0; }
+            Encoding.Unicode.GetBytes("Pad1".PadRight(8, '\0')).CopyTo(config, 770);
+
+            _service.Send(FDGComPtoAction.READ_GAMEPAD_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 2 });
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (DInputDataManager.CurrentGamepadConfig?.ReportId != reportId && DateTime.UtcNow < end) Thread.Sleep(20);
+
+            // The pad answers over HID: report 04, passthrough F0 FF, packet id, ten config bytes,
+            // the read command EB in byte 15.
+            for (var id = 0; id <= DInputDataManager.PackageLength; id++)
+            {
+                var reply = new byte[32];
+                reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = (byte)id; reply[15] = 0xEB;
+                Array.Copy(config, id * 10, reply, 4, 10);
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, reply));
+            }
+
+            var answer = _service.WaitFor(FDGComPtoAction.UpdateGamepadConfig);
+            Assert.NotNull(answer);
+            var read = JsonConvert.DeserializeObject<GamepadConfigReport>(answer.ActionData);
+            Assert.Equal(2, read.GamepadConfigId);
+            Assert.Equal("Pad1", read.ConfigBean.Name.TrimEnd('\0'));
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        [Fact]
+        public void DriverState_IsAnsweredWithWhetherTheFilterDriverCanWrite()
+        {
+            _service.Send(FDGComPtoAction.GET_DRIVER_STATE, "");
+
+            Assert.Equal("False", _service.WaitFor(FDGComPtoAction.GetDriverInfoCB)?.ActionData);
+        }
+
+        [Fact]
+        public void DongleDeviceInfoCommand_HasTheKeyItsReplyIsMatchedBy()
+        {
+            var manager = DInputDataManager.GetCurrentInstance();
+            var reply = new byte[32];
+            reply[15] = 0xEC;
+
+            Assert.Equal(manager.GetCmdKey(DongleCommand.getDeviceInfoInAndroid()), manager.GetCmdKey(reply, true, true));
+            Assert.Equal(DongleCommand.ReportLength, DongleCommand.getReadConfigCommand(3).Length);
+        }
+
+        [Fact]
+        public void LedConfig_BytesRoundTrip_AndShortInputGivesNone()
+        {
+            var config = new AllConfigBean { Basic = new BasicBean() };
+            config.Basic.NewLedConfig.Type = 2;
+            config.Basic.NewLedConfig.LedMode = 5;
+            config.Basic.NewLedConfig.LedGroups[15] = new LedGroup();
+            config.Basic.NewLedConfig.LedGroups[15].Units[9] = new LedUnit { R = 1, G = 2, B = 3 };
+
+            var bytes = GamepadConfigUtilsV2.ConvertByteByLedConfig(config);
+            var back = GamepadConfigUtilsV2.ConvertLEDConfigByByte(bytes);
+
+            Assert.Equal((LibCommon.Constant.LedPackLengthNew + 1) * 10, bytes.Count);
+            Assert.Equal((2, 5), (back.Type, back.LedMode));
+            Assert.Equal((1, 2, 3), ((int)back.LedGroups[15].Units[9].R, (int)back.LedGroups[15].Units[9].G, (int)back.LedGroups[15].Units[9].B));
+            Assert.Null(GamepadConfigUtilsV2.ConvertLEDConfigByByte(bytes.Take(100).ToList()));
+        }
+    }
+}
