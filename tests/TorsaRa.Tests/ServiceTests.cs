@@ -146,6 +146,34 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void ScreenPicture_ToAK1Pad_IsSentAPacketPerPadRequest_AndReportedToTheApp()
+        {
+            const byte reportId = 201;
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 24, ConnectMode = "DInput" };
+            var bin = Path.Combine(AppContext.BaseDirectory, "k1-test-pic.bin");
+            File.WriteAllBytes(bin, Enumerable.Range(0, 45).Select(i => (byte)i).ToArray());
+            // The pad has reported before, so the manager knows its stream.
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+
+            _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPath = bin } });
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (ScreenDataK1TransService.ResoucesStream == null && DateTime.UtcNow < end) Thread.Sleep(20);
+            // Each 04 F0 report is the pad asking for the next packet.
+            for (var i = 0; i < 3; i++)
+            {
+                var request = new byte[32];
+                request[0] = 0x04; request[1] = 0xF0; request[2] = 0xFF;
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, request));
+            }
+
+            var done = _service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData).Status == PicCBStatusEnum.Success);
+            Assert.NotNull(done);
+            Assert.Equal(45, JsonConvert.DeserializeObject<ScreenPicCBReport>(done.ActionData).SendLength);
+            Assert.Null(ScreenDataK1TransService.ResoucesStream);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        [Fact]
         public void DriverState_IsAnsweredWithWhetherTheFilterDriverCanWrite()
         {
             _service.Send(FDGComPtoAction.GET_DRIVER_STATE, "");

@@ -44,9 +44,12 @@ namespace GameController.ServiceHandler.Service.Protocol
             PostMessage(FDGComPtoAction.UpdateGamepadIdRead, JsonConvert.SerializeObject(UsbDataManager.gFdgDeviceDic));
         }
 
+        /// <summary>
+        /// The app takes the sleep-time answer under GetSleepTime.
+        /// </summary>
         public static void GetSleepTimeCB(string deviceInfoStr)
         {
-            PostMessage(FDGComPtoAction.GetSleepTimeCB, deviceInfoStr);
+            PostMessage(FDGComPtoAction.GetSleepTime, deviceInfoStr);
         }
 
         public static void GetUUIDCB(string uuidStr)
