@@ -36,10 +36,14 @@ namespace LibCommon.Command
         public static byte[] getLedStandbyCommand(byte sleepTime) => Frame(XinputCommand.setK1Info(CommandDic.K1SubCmdScreenSleepTimeSet, sleepTime));
         public static byte[] getUUIDCommand() => Frame(XinputCommand.getSendData(CommandDic.UUID));
         public static byte[] getAllFuncSetConfigCmd() => Frame(XinputCommand.getSendData(CommandDic.SubFunc_PrefixId, CommandDic.SubFunc_MapConfigStatus));
+        /// <summary>
+        /// subFunc is the DInput pad's own setting number, given by the caller; for several
+        /// settings it is one below the XInput number.
+        /// </summary>
         public static byte[] GetSetFuncConfigCmd(byte subFunc, byte status) => Frame(XinputCommand.getSendData(CommandDic.SubFunc_PrefixId, subFunc, status));
         public static byte[] GetSetJoyAutoCorrectCmd(byte status) => GetSetFuncConfigCmd(CommandDic.SubFunc_JoyAutoCorrect, status);
         public static byte[] GetSetTriggerEliminateJitterCmd(byte status) => GetSetFuncConfigCmd(CommandDic.SubFunc_TriggerEliminateJitter, status);
-        public static byte[] GetSwitchConfigCmd(byte status) => GetSetFuncConfigCmd(CommandDic.SubFunc_SwitchMapConfig, status);
+        public static byte[] GetSwitchConfigCmd(byte status) => Frame(XinputCommand.getSendData(CommandDic.SwitchConfig, status));
         public static byte[] GetFlashSaveConfigCmd(byte[] cfgIdBytes) => Frame(XinputCommand.getSendData(CommandDic.SubFunc_PrefixId, CommandDic.SubFunc_SaveFlashConfig, cfgIdBytes));
         public static byte[] GetReadRandomInfoCmd(byte configId) => Frame(XinputCommand.getSendData(CommandDic.SubFunc_PrefixId, CommandDic.SubFunc_ReadRandomId, configId));
         public static byte[] GetK1TempAutoTrigger(byte triggerType, byte[] paramsArr) => Frame(XinputCommand.GetK1TempAutoTrigger(triggerType, paramsArr));
