@@ -64,12 +64,17 @@ namespace TorsaRa.Tests
 
         public void SendRaw(string body) => _app.Send(DataTransCommandBuilder.BuildEventMsgCmd(body));
 
-        public FDGComProtocolData WaitFor(FDGComPtoAction action, Func<FDGComProtocolData, bool> match = null, int ms = 5000)
+        public int Count(FDGComPtoAction action) => Events.Count(e => e.ActionNew == action);
+
+        /// <summary>
+        /// The first matching event after the first `after` ones, or null when none comes in time.
+        /// </summary>
+        public FDGComProtocolData WaitFor(FDGComPtoAction action, Func<FDGComProtocolData, bool> match = null, int ms = 5000, int after = 0)
         {
             var end = DateTime.UtcNow.AddMilliseconds(ms);
             while (DateTime.UtcNow < end)
             {
-                var found = Events.FirstOrDefault(e => e.ActionNew == action && (match == null || match(e)));
+                var found = Events.Where(e => e.ActionNew == action && (match == null || match(e))).Skip(after).FirstOrDefault();
                 if (found != null) return found;
                 Thread.Sleep(20);
             }
@@ -105,11 +110,12 @@ namespace TorsaRa.Tests
         [Fact]
         public void Discovery_WithNoPad_AnswersDisconnectedAndNoCooler_AndBadMessagesAreDropped()
         {
+            int unConnect = _service.Count(FDGComPtoAction.UnConnect), noCooler = _service.Count(FDGComPtoAction.BLEDeviceUnConnect);
             _service.SendRaw("not json");
             _service.Send(FDGComPtoAction.GET_GAMEPAD_INFO, "");
 
-            Assert.NotNull(_service.WaitFor(FDGComPtoAction.UnConnect));
-            Assert.NotNull(_service.WaitFor(FDGComPtoAction.BLEDeviceUnConnect));
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.UnConnect, after: unConnect));
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.BLEDeviceUnConnect, after: noCooler));
         }
 
         [Fact]
