@@ -51,6 +51,7 @@ namespace GameController.ServiceHandler.DataManager
         public bool IsWriting = false;
         public bool IsReading = false;
         public bool IsLEDReading = false;
+        public bool IsOnlyReadCFGID = false;
         private static bool IsSuccessNotify = false;
         public byte[] TempConfigArrByte;
         public byte[] TempLEDConfigArrByte;
@@ -307,6 +308,7 @@ namespace GameController.ServiceHandler.DataManager
         }
         public void ReadGamePadConfig(GamepadConfigReport gamepadConfigModel, bool isOnlyReadCFGID)
         {
+            IsOnlyReadCFGID = isOnlyReadCFGID;
             ReadGamePadConfig(gamepadConfigModel);
         }
 
@@ -618,6 +620,11 @@ namespace GameController.ServiceHandler.DataManager
                             {
                                 ReadNewLedConfig(CurrentGamepadConfig);
 
+                            }
+                            else if (IsOnlyReadCFGID)
+                            {
+                                GamepadConfigNotice.ReadConfigOnlyCFGIDCB(CurrentGamepadConfig);
+                                TempConfigListByte.Clear();
                             }
                             else 
                             { 
