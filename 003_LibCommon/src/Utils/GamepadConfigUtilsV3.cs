@@ -786,7 +786,7 @@ namespace LibCommon.Utils
         /// Builds a default config: 32 keys mapped to themselves with the special remap of keys
         /// 16-21 applied, and default sticks, motion and triggers.
         /// </summary>
-        private static AllConfigBean GetDefaultConfig(int deviceId)
+        public static AllConfigBean GetDefaultConfig(int deviceId)
         {
             var basic = new BasicBean(24, 0);
             var listKeyMapping = new List<KeyMappingBean>();

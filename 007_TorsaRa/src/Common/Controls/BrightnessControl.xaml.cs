@@ -1,4 +1,3 @@
-using TorsaRa.Common.Middleware;
 using LibCommon.Utils;
 using System;
 using System.Windows;

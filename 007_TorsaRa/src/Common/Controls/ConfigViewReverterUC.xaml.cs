@@ -1,19 +1,12 @@
 using System.Windows.Controls;
 using System.Windows;
 using LibCommon.Common;
-using LibCommon.Common.Constants;
 using LibCommon.Common.Delegate;
-using LibCommon.Extensions;
 using LibCommon.Utils;
-using TorsaRa.Common.Business;
-using TorsaRa.Common.Convert;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Threading;
 using TorsaRa.Common.Utils;
-using TorsaRa.DataBase.Model;
-using TorsaRa.Services;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.GamePad;
 using TorsaRa.Views;
@@ -21,12 +14,12 @@ using TorsaRa.Common.Services;
 
 using MaterialDesignThemes.Wpf;
 using LibCommon.Model;
-using MuuMec.Models;
 using LibCommon.Model.GamepadConfigBean;
 using GPConfigBean = LibCommon.Model.GamepadConfigBean;
 using System.Security.Cryptography;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Views.Dialog.Windwos;
+using TorsaRa.Common.Constant;
 
 
 namespace TorsaRa.Common.Controls

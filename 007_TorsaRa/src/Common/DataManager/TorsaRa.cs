@@ -249,7 +249,7 @@ namespace TorsaRa.Common.Services
 		public global::System.IntPtr pData;
 		public int Length;
 	}
-	public enum SelConsistencyTypeEnum : int
+	public enum ConsistancyType : int
 	{
 		GamePad,
 		Local

@@ -3,7 +3,6 @@ using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Utilitys;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.GamePad;
 using LibCommon.Model;
@@ -12,7 +11,6 @@ using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using System.Diagnostics;
-using static TorsaRa.Common.Constant.ButtonNameConstant;
 
 namespace TorsaRa.Common.Database
 {

@@ -1,4 +1,3 @@
-using TorsaRa.Common.Logger;
 
 namespace TorsaRa.Common.Extensions
 {

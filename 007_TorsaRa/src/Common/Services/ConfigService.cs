@@ -1,9 +1,7 @@
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Services.Api;
-using TorsaRa.Common.Services.Event;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.ViewModels;
-using LibCommon.Common.Common;
 using LibCommon.Common.Delegate;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;

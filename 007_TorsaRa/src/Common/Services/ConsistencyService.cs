@@ -11,11 +11,8 @@ using System.Windows.Controls;
 using TorsaRa.Common.Constant;
 using LibCommon.Model.ProtocolModel;
 using TorsaRa.Common.Event;
-using TorsaRa.Common.Dialogs;
 using TorsaRa.ViewModels;
 using TorsaRa.Common.Utils;
-using LibBLE.FrameHandler.BleGamepad;
-using LibBLE.ConnectService;
 
 namespace TorsaRa.Common.Services
 {

@@ -6,7 +6,6 @@ using System;
 using System.Runtime.CompilerServices;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Model;
-using TorsaRa.Common.DB;
 using LibCommon.Model;
 using System.ServiceProcess;
 using TorsaRa.Common.Utils;

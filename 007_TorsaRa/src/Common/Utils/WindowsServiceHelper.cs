@@ -1,22 +1,20 @@
 using LibCommon.Utils;
 using System;
+#if NETFRAMEWORK
 using System.Configuration.Install;
+#endif
 using System.IO;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
 using Microsoft.Win32;
 using System.Diagnostics;
-using LibCommon.Res;
-using LibBLE;
 using System.Linq;
 using LibCommon.Common.Delegate;
 using System.Collections;
-using TorsaRa.Common.MVVM;
 using TorsaRa.Common.Config.Local;
 using TorsaRa.Common.DataManager;
 using System.Threading.Tasks;
-using TorsaRa.API.Device;
 
 namespace TorsaRa.Common.Utils
 {
@@ -204,6 +202,8 @@ namespace TorsaRa.Common.Utils
             }
             return true;
         }
+#if NETFRAMEWORK
+        // AssemblyInstaller is .NET Framework only; nothing calls these.
         /// <summary>
         /// 安装服务
         /// </summary>
@@ -279,6 +279,7 @@ namespace TorsaRa.Common.Utils
             myServiceInstaller.Uninstall(null);
             myServiceInstaller.Dispose();
         }
+#endif
 
         /// <summary>
         /// 修改服务自启动类型

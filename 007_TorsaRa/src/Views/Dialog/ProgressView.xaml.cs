@@ -1,6 +1,4 @@
-using DemoService.Utils;
 using TorsaRa.Common.Event;
-using TorsaRa.Common.Utility;
 using TorsaRa.ViewModels.Dialog;
 using System;
 using System.Net.Http;

@@ -4,7 +4,6 @@ using LibCommon.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using LannomexSpace.Http;
 
 namespace TorsaRa.Views.Dialog
 {

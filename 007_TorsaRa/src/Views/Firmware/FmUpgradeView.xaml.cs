@@ -4,19 +4,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Common.Model.Product;
 using TorsaRa.Common.Services;
-using TorsaRa.Common.Utility;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.Firmware;
-using LibBLE.Utils;
 using LibCommon.Services.Driver;
 using LibCommon.Utils;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using static TorsaRa.Common.Services.BtnMapHandle;
-using static TorsaRa.Common.Services.CommandControler;
-using static LibCommon.Utils.CRC16;
 
 namespace TorsaRa.Views.Firmware
 {

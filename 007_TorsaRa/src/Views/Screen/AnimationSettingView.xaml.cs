@@ -1,11 +1,8 @@
 using TorsaRa.Common.FmUpgrade;
-using TorsaRa.Common.Manager;
 using TorsaRa.Common.Utils;
 using TorsaRa.ViewModels.Screen;
-using LibBLEAPI.Constant;
 using LibCommon;
 using LibCommon.Enums;
-using LibCommon.Structs.HID;
 using Prism.Events;
 using Prism.Ioc;
 using System.Windows;

@@ -1,5 +1,4 @@
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Common.Util;
 using LibCommon.Model.GamepadConfigBean;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Down.Enum;
 using Prism.Ioc;
 using Prism.Mvvm;
 using System;

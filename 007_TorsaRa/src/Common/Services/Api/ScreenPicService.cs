@@ -4,7 +4,6 @@ using System.Reflection;
 using LibCommon.Model;
 using TorsaRa.Common.Config.Local;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Dto;
 using TorsaRa.Common.Utils;
 using LibCommon.Utils;
 using Newtonsoft.Json;

@@ -6,7 +6,6 @@ using System.Text;
 using LibCommon.Model;
 using TorsaRa.Common.Config.Local;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Dto;
 using TorsaRa.Common.Utils;
 using LibCommon.Utils;
 using Newtonsoft.Json;

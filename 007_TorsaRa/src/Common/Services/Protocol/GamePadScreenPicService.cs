@@ -1,5 +1,4 @@
 using LibCommon.Model.ProtocolModel;
-using BLEServiceControllerClient;
 using Newtonsoft.Json;
 using LibCommon.Model;
 

@@ -1,5 +1,4 @@
 using TorsaRa.Common.DataManager;
-using TorsaRa.Tcp;
 using LibCommon.Model;
 using LibCommon.Model.Game;
 using LibCommon.Model.ProtocolModel;

@@ -2,7 +2,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.ViewModels;
-using LibCommon.Common.Common;
 using LibCommon.Common.Delegate;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;

@@ -1,8 +1,6 @@
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Common.Controls.TextInput;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Services;
-using TorsaRa.Common.Utility;
 using TorsaRa.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,9 +1,6 @@
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Common.Controls.TextInput;
 using TorsaRa.Common.Services;
-using TorsaRa.Common.Utility;
 using TorsaRa.ViewModels;
-using TorsaRa.Utils;
 using System.Windows;
 using TorsaRa.Common.Model.Game;
 using Newtonsoft.Json;

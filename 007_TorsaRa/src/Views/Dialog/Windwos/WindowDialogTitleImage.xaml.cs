@@ -11,7 +11,7 @@ namespace TorsaRa.Views.Dialog.Windwos
     /// <summary>
     /// WindowDialogTitleImage.xaml 的交互逻辑
     /// </summary>
-    public partial class WindowDialogTitleImage : Window
+    public partial class WindowDialogCommon : Window
     {
         /// <summary>
         /// Unlike the file dialog, this callback receives only the result code.
@@ -40,7 +40,7 @@ namespace TorsaRa.Views.Dialog.Windwos
         public string BtnStyle = "right";
         public string BtnOkBgColor = "#0074ff";
 
-        public WindowDialogTitleImage(int dialog, string title, string content, String strOk, String strCancel, LibCommon.Common.Delegate.IDelegateCallback iDelegateCallback)
+        public WindowDialogCommon(int dialog, string title, string content, String strOk, String strCancel, LibCommon.Common.Delegate.IDelegateCallback iDelegateCallback)
         {
             InitializeComponent();
 
@@ -144,7 +144,7 @@ namespace TorsaRa.Views.Dialog.Windwos
 
             if (this.mIDelegateCallback is not null)
             {
-                this.mIDelegateCallback.Invoke(WindowDialogTitleImage.RESULT_CLOSE);
+                this.mIDelegateCallback.Invoke(WindowDialogCommon.RESULT_CLOSE);
             }
         }
 
@@ -155,7 +155,7 @@ namespace TorsaRa.Views.Dialog.Windwos
 
             if (this.mIDelegateCallback is not null)
             {
-                this.mIDelegateCallback.Invoke(WindowDialogTitleImage.RESULT_CANCEL);
+                this.mIDelegateCallback.Invoke(WindowDialogCommon.RESULT_CANCEL);
             }
         }
 
@@ -165,7 +165,7 @@ namespace TorsaRa.Views.Dialog.Windwos
 
             if (this.mIDelegateCallback is not null)
             {
-                this.mIDelegateCallback.Invoke(WindowDialogTitleImage.RESULT_OK);
+                this.mIDelegateCallback.Invoke(WindowDialogCommon.RESULT_OK);
             }
         }
 

@@ -4,11 +4,9 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TorsaRa.Common.Config.APP;
 using TorsaRa.Common.Config.Local;
 using LibCommon;
 using Newtonsoft.Json;
-using static TorsaRa.Common.Config.APP.SettingAPP;
 
 namespace TorsaRa.Views.Dialog.Windwos
 {

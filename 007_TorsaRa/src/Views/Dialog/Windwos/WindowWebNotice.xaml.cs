@@ -4,17 +4,10 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using lannomex.mobile.middleware;
-using lannomex.mobile.middleware.Http.Dto.Response;
 using TorsaRa.Common;
-using TorsaRa.Common.Config.APP;
 using TorsaRa.Common.Config.Local;
-using TorsaRa.Common.CoreData;
-using TorsaRa.Common.UserInfo;
-using TorsaRa.Views.Frame;
 using LibCommon;
 using Newtonsoft.Json;
-using static TorsaRa.Common.Config.APP.SettingAPP;
 
 namespace TorsaRa.Views.Dialog.Windwos
 {
