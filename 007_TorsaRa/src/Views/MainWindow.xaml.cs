@@ -1,3 +1,4 @@
+using TorsaRa.Common.Config.Local;
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;

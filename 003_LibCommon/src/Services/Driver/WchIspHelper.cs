@@ -71,6 +71,14 @@ namespace LibCommon.Services.Driver
 
 
         /// <summary>
+        /// Runs EnumIspDeviceProc on its own thread; the device it returns is discarded.
+        /// </summary>
+        public static void StartEnumIspDeviceProcThread()
+        {
+            new System.Threading.Thread(o => EnumIspDeviceProc()).Start();
+        }
+
+        /// <summary>
         /// ISP设备枚举处理过程
         /// </summary>
         /// <returns></returns>

@@ -22,6 +22,7 @@ using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;
+using NRFLog = LibCommon.Utils.FLog;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Newtonsoft.Json;
 

@@ -78,14 +78,14 @@ namespace TorsaRa.Common.FmUpgrade
 		/// Delegate fields marshal as native function pointers; a delegate passed this way has to
 		/// stay referenced on the managed side for as long as native code can call it.
 		/// </summary>
-		private global::WCH55xISPDLL.mPCH55X_USB_NOTIFY_ROUTINE UsbPnpNotifyRoutine;
+		private global::LibCommon.Common.Lib.WCH55xISPDLL.mPCH55X_USB_NOTIFY_ROUTINE UsbPnpNotifyRoutine;
 		public uint LocalIP;
 		public uint GatewayIP;
 		public uint MaskIP;
 		public bool IsSetDevIP;
 		public uint dwDevIP;
-		private global::WCH55xISPDLL.mOutputPrint AppOutput;
-		private global::WCH55xISPDLL.mAppendPrint AppAppendOutput;
+		private global::LibCommon.Common.Lib.WCH55xISPDLL.mOutputPrint AppOutput;
+		private global::LibCommon.Common.Lib.WCH55xISPDLL.mAppendPrint AppAppendOutput;
 		public bool UILangIsCH;
 		public byte LV_RST_VOL;
 		public bool IsSimulat;

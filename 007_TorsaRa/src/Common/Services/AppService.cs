@@ -1,4 +1,5 @@
 using TorsaRa.Common.Utils;
+using LibCommon.Utils;
 using Microsoft.Win32;
 using Microsoft.Win32.TaskScheduler;
 using Prism.Services.Dialogs;

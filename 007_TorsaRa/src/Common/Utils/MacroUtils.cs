@@ -7,7 +7,8 @@ using LibCommon.Model;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using System.IO;
-using static LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.GamepadConfigBean;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 
 
 namespace TorsaRa.Common.Utils

@@ -12,7 +12,7 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Threading;
-using TorsaRa.Common.FmUpgrade;
+using LibCommon.Services.Driver;
 using TorsaRa.Common.Services.Protocol;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using TorsaRa.Common.FmUpgrade;
+using LibCommon.Services.Driver;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.Firmware;
 using LibCommon.Utils;

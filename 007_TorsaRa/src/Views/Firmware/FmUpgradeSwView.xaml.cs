@@ -1,4 +1,4 @@
-using TorsaRa.Common.FmUpgrade;
+using LibCommon.Services.Driver;
 using TorsaRa.ViewModels;
 using LibCommon.Utils;
 using System;

@@ -35,7 +35,7 @@ namespace TorsaRa.Common.Services.Api
             }
             try
             {
-                var response = HttpRequest.SendGet(uriWithParams);
+                var response = HttpRequest.SendGet(API_HOST + uriWithParams);
                 FLog.d($"Trigger GameList URL:http://api.gamepad.example/{uriWithParams}" +
                     $"TriggerGameService apiResponse:{response}");
                 // A body that deserializes to null falls through to the null return at the end.
@@ -80,7 +80,7 @@ namespace TorsaRa.Common.Services.Api
             }
             try
             {
-                var response = HttpRequest.SendGet(uriWithParams);
+                var response = HttpRequest.SendGet(API_HOST + uriWithParams);
                 FLog.d($"Trigger GameList URL:{uriWithParams}" +
                     $"TriggerGameService apiResponse:{response}");
                 apiResponse = JsonConvert.DeserializeObject<ScreenPicApiResponse>(response);
