@@ -3,7 +3,7 @@ using System.Windows;
 using Prism.Mvvm;
 using TorsaRa.Common.Model.GamepadTest;
 
-namespace TorsaRa.ViewModels
+namespace TorsaRa.ViewModels.GamePad
 {
     /// <summary>
     /// The pad test page: one sector per stick direction, shown while the stick points there. The
