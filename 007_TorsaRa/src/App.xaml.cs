@@ -68,6 +68,10 @@ namespace TorsaRa
             containerRegistry.RegisterForNavigation<Views.Screen.ScreenIndexView, ViewModels.Screen.ScreenIndexViewModel>();
             containerRegistry.RegisterForNavigation<Views.bs1.BS1ConnectView>();
             containerRegistry.RegisterForNavigation<Views.UCView, ViewModels.UCViewModel>();
+            // Both find their view model by name; the menu bar names the shop "ShopView", PrismManager "ShopMall".
+            containerRegistry.RegisterForNavigation<Views.GamePad.GamepadTestView>();
+            containerRegistry.RegisterForNavigation<Views.ShopMall>("ShopView");
+            containerRegistry.RegisterForNavigation<Views.ShopMall>();
 
             // ScreenMainViewRegion
             containerRegistry.RegisterForNavigation<Views.Screen.AnimationSettingView, ViewModels.Screen.AnimationSettingViewModel>();
