@@ -13,7 +13,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Config;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Enums;
 using TorsaRa.Common.Model;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;

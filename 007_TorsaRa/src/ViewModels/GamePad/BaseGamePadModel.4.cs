@@ -8,72 +8,28 @@ using System.Windows.Input;
 using LibCommon;
 using LibCommon.Utils;
 using Prism.Commands;
-using Utils;
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Assets.Resources.TextureBase.dto;
-using TorsaRa.Common.BLE;
-using TorsaRa.Common.BLE.ble_obtaro.battery;
-using TorsaRa.Common.BLE.ble_obtaro.device;
-using TorsaRa.Common.BLE.ble_obtaro.gamepad;
-using TorsaRa.Common.BLE.ble_obtaro.gamepad.key_data;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.JoyStick;
-using TorsaRa.Common.Keymouse;
 using TorsaRa.Common.Model.IndexModel;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Utils;
 using TorsaRa.ViewModels.GamePad.Config;
-using TorsaRa.Common.Bga;
-using TorsaRa.CreateResource.dto;
 using LibCommon.Model.GamepadConfigBean;
 using Newtonsoft.Json;
 using Prism.Events;
 using Gma.System.MouseKeyHook;
 using TorsaRa.Common;
-using Message = ble.utils.Message;
-using ble.utils;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
-using TorsaRa.Common.RealScreen;
-using TorsaRa.Common.Utils.GamePad;
-using SMDestop;
-using TorsaRa.Common.Utils.device;
 using System.Net.WebSockets;
-using TorsaRa.Common.Ui;
-using TorsaRa.Common.Utils.FGUDP;
-using TorsaRa.CreateResource.BLL;
-using TorsaRa.Common.BLL;
-using TorsaRa.Common.BLE.ble_obtaro;
-using TorsaRa.Common.DataController.Cache;
-using BLEServiceController.UsbEntity;
-using TorsaRa.Common.BLE.ble_obtaro.firmware;
-using TorsaRa.Common.DataController.Network;
 using static System.Net.Mime.MediaTypeNames;
-using TorsaRa.CreateResource.ExtesionModel.Config.section;
-using TorsaRa.Common.DataController.JsonTools;
 using Newtonsoft.Json.Serialization;
-using LibCommon.JoyStick;
 using System.Windows.Controls;
-using TorsaRa.Common.DataController.CommonTools;
 using System.Security.Policy;
 using Middleware;
-using static TorsaRa.Common.RealScreen.GamePadMaster;
-using TorsaRa.Common.Model.KeyboardMouseConfig;
 using ICSharpCode.SharpZipLib.Zip;
-using TorsaRa.Common.ResourceSwitch;
-using TorsaRa.Common.DataController.Update;
-using TorsaRa.Common.DataController.DevRequest;
 using Microsoft.Win32.TaskScheduler;
-using TorsaRa.Common.Gyroscope;
-using TorsaRa.ViewModels.dynamic_ui.UI;
 using static LibCommon.Model.GamepadConfigBean.KeyMappingBean;
-using ble_obtaro_library.src.main.UsbEntities;
-using ble_obtaro_library.src.main.BLE.ble_obtaro;
-using ble_obtaro_library.src.main.BLE.ble_obtaro.device;
-using ble_obtaro_library.src.main.BLE.ble_obtaro.battery;
-using ble_obtaro_library.src.main.BLE.ble_obtaro.gamepad;
-using ble_obtaro_library.src.main.BLE.ble_obtaro.gamepad.key_data;
-using ble_obtaro_library.src.main.BLE.ble_obtaro.firmware;
 
 namespace TorsaRa.ViewModels.GamePad
 {
@@ -242,11 +198,11 @@ namespace TorsaRa.ViewModels.GamePad
                 {
                     return;
                 }
-                if (DataManager.UniqueData.SelOBTARODeviceInfo == null)
+                if (UniqueData.SelFDGDeviceInfo == null)
                 {
                     return;
                 }
-                JoystickBgPic = "/Assets/Resources/product/" + DataManager.UniqueData.SelOBTARODeviceInfo.ResName + "/joystick_bg.jpg";
+                JoystickBgPic = "/Assets/Resources/product/" + UniqueData.SelFDGDeviceInfo.ResName + "/joystick_bg.jpg";
                 IsShowLeft = true;
                 IsShowRight = false;
                 LeftJoyY = this.SelGameConfig.Config.JoyMapping.LeftJoystic.Curve.Point0_X;
@@ -313,7 +269,7 @@ namespace TorsaRa.ViewModels.GamePad
 
                 JoySensXR = (int)SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensX;
                 JoySensYR = (int)SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensY;
-                if (GamePadVersionUtils.IsSupportV31Config(DataManager.UniqueData.SelOBTARODeviceInfo))
+                if (GamePadVersionUtils.IsSupportV31Config(UniqueData.SelFDGDeviceInfo))
                 {
                     RefreshLine();
                     refreshLineR();
@@ -324,7 +280,7 @@ namespace TorsaRa.ViewModels.GamePad
                     refreshLineR();
                 }
                 JoyCurverTip = StrResources.Joystick_Description2;
-                if (GamePadVersionUtils.IsK2Serial(DataManager.UniqueData.SelOBTARODeviceInfo))
+                if (GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
                 {
                     JoyCurverTip = StrResources.Joystick_Description_K2_2;
                 }
@@ -385,14 +341,12 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// 摇杆可拖动切换到自定义
         /// </summary>
-        private DelegateCommand<DragDeltaEventArgs> _DragCompletedPoint1Command;
         public DelegateCommand<DragDeltaEventArgs> DragCompletedPoint1Command =>
          _DragCompletedPoint1Command ?? (_DragCompletedPoint1Command = new DelegateCommand<DragDeltaEventArgs>(ExecuteDragCompletedPoint1Command));
         void ExecuteDragCompletedPoint1Command(DragDeltaEventArgs obj)
         {
 
         }
-        private DelegateCommand<DragDeltaEventArgs> _DragCompletedCommand;
 
         /// <summary>
         /// 摇杆可拖动切换到自定义
@@ -417,14 +371,12 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// 摇杆可拖动切换到自定义
         /// </summary>
-        private DelegateCommand<DragDeltaEventArgs> _DragCompletedRightPoint1Command;
         public DelegateCommand<DragDeltaEventArgs> DragCompletedRightPoint1Command =>
          _DragCompletedRightPoint1Command ?? (_DragCompletedRightPoint1Command = new DelegateCommand<DragDeltaEventArgs>(ExecuteDragCompletedRightPoint1Command));
         void ExecuteDragCompletedRightPoint1Command(DragDeltaEventArgs obj)
         {
 
         }
-        private DelegateCommand<DragDeltaEventArgs> _DragRightPoint2CompletedCommand;
         /// <summary>
         /// 摇杆可拖动切换到自定义
         /// </summary>
@@ -449,7 +401,6 @@ namespace TorsaRa.ViewModels.GamePad
 
         #region 左摇杆校准坐标
 
-        private DelegateCommand<DragDeltaEventArgs> _DragDeltaPoint1Command;
         /// <summary>
         /// 拖动事件
         /// </summary>
@@ -506,7 +457,6 @@ namespace TorsaRa.ViewModels.GamePad
             UpdateJoyShowPoint(Point1);
             IsToolTipVisible = true;
         }
-        private DelegateCommand<DragDeltaEventArgs> _DragDeltaRightPoint1Command;
         /// <summary>
         /// 拖动事件
         /// </summary>
@@ -599,7 +549,6 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// 拖动事件
         /// </summary>
-        private DelegateCommand<DragDeltaEventArgs> _DragDeltaCommand;
 
         /// <summary>
         /// 拖动事件
@@ -647,7 +596,6 @@ namespace TorsaRa.ViewModels.GamePad
             IsToolTipVisible = true;
         }
 
-        private DelegateCommand<DragDeltaEventArgs> _DragDeltaRightPoint2Command;
 
         /// <summary>
         /// 拖动事件
@@ -694,7 +642,6 @@ namespace TorsaRa.ViewModels.GamePad
             IsToolTipVisible = true;
         }
 
-        private DelegateCommand<object> _AdjustCurveCommand;
 
         public DelegateCommand<object> AdjustCurveCommand =>
             _AdjustCurveCommand ?? (_AdjustCurveCommand = new DelegateCommand<object>(ExecuteAdjustCurveCommand));

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using TorsaRa.Common.DataManager;
 using Prism.Commands;
-using LibCommon.Base;
 using TorsaRa.Common.Constant;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -12,7 +11,6 @@ using System.Windows;
 using TorsaRa.Common.Lib;
 using System.Runtime.InteropServices;
 using TorsaRa.Common.Utils;
-using TorsaRa.Properties;
 using TorsaRa.Common;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
@@ -20,7 +18,6 @@ using TorsaRa.Common.Services;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Model.UI;
 using System.Windows.Media.Animation;
-using TorsaRa.Common.Constant.Event;
 using TorsaRa.Common.Event;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;
@@ -35,7 +32,6 @@ namespace TorsaRa.ViewModels.GamePad
     public partial class BaseGamePadModel : NavigationViewModel, Config.IDeviceOperateData
     {
 
-        private Config.IDeviceOperateData? mIDeviceOperateData;
 
         public double ZeroValueL
         {

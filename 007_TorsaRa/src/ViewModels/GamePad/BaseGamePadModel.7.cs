@@ -685,7 +685,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private DelegateCommand<string> _joyZoneEdgeCompletedCmd;
 
         public DelegateCommand<string> JoyZoneEdgeCompletedCmd =>
             _joyZoneEdgeCompletedCmd ?? (_joyZoneEdgeCompletedCmd = new DelegateCommand<string>(ExecuteJoyZoneEdgeCompletedCmd));
@@ -952,7 +951,6 @@ namespace TorsaRa.ViewModels.GamePad
 
         #region IsOpenTipBox
 
-        private DelegateCommand<string> _ShowPopBox1;
 
         public DelegateCommand<string> ShowPopBox1 =>
             _ShowPopBox1 ?? (_ShowPopBox1 = new DelegateCommand<string>(ExecuteShowPopBox1));
@@ -963,7 +961,6 @@ namespace TorsaRa.ViewModels.GamePad
             this.IsOpenTipBox1 = !this.IsOpenTipBox1;
         }
 
-        private DelegateCommand<string> _ShowPopBox2;
 
         public DelegateCommand<string> ShowPopBox2 =>
             _ShowPopBox2 ?? (_ShowPopBox2 = new DelegateCommand<string>(ExecuteShowPopBox2));
@@ -999,7 +996,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private DelegateCommand<string> _ShowPopBox3;
         public DelegateCommand<string> ShowPopBox3 =>
             _ShowPopBox3 ?? (_ShowPopBox3 = new DelegateCommand<string>(ExecuteShowPopBox3));
 
@@ -1008,7 +1004,6 @@ namespace TorsaRa.ViewModels.GamePad
             this.IsOpenTipBox3 = !this.IsOpenTipBox3;
         }
 
-        private DelegateCommand<string> _ShowPopBox4;
         public DelegateCommand<string> ShowPopBox4 =>
             _ShowPopBox4 ?? (_ShowPopBox4 = new DelegateCommand<string>(ExecuteShowPopBox4));
 

@@ -13,21 +13,11 @@ using LibCommon.Model.GamepadConfigBean;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.IndexModel;
 using TorsaRa.Common.Model.UI;
-using TorsaRa.Common.Utils.Language;
-using TorsaRa.Thread;
 using TorsaRa.ViewModels.GamePad.Config;
-using TorsaRa.ViewModels.ToolBox.CommUtils;
-using LannomexSpace.BLE;
 using TorsaRa.Common.Database;
-using TorsaRa.Common.Global;
-using TorsaRa.Common.Model.Device;
-using TorsaRa.Common.Services.EventReporting;
 using TorsaRa.Common.Utils;
-using TorsaRa.ViewModels.Installation;
-using TorsaRa.ViewModels.ToolBox;
 using LibCommon.Utils;
 using Prism.Commands;
-using static TorsaRa.Common.Model.UI.JoystickClassicConfigDto;
 
 namespace TorsaRa.ViewModels.GamePad;
 
@@ -44,7 +34,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _IsOpenTipBox4 = value;
             // Notifies the dependent command name before the property itself, so command state
             // refreshes alongside the popup flag.
-            OnPropertyChanged(ExeCommandName.ShowPopBox4);
+            OnPropertyChanged(rl.ShowPopBox4);
             RaisePropertyChanged(nameof(IsOpenTipBox4));
         }
     }
@@ -70,7 +60,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_IsOpenAutoTriggerPopBox == value) return;
             _IsOpenAutoTriggerPopBox = value;
-            OnPropertyChanged(ExeCommandName.ShowAutoTriggerPopBox);
+            OnPropertyChanged(rl.ShowAutoTriggerPopBox);
             RaisePropertyChanged(nameof(IsOpenAutoTriggerPopBox));
         }
     }
@@ -115,7 +105,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _basicMotorList = value;
             // Only the command name is notified, not BasicMotorList itself, so bindings to this
             // property by name do not refresh from this setter.
-            OnPropertyChanged(ExeCommandName.BasicMotorList);
+            OnPropertyChanged(rl.BasicMotorList);
         }
     }
 
@@ -263,7 +253,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             leftJoyKeys = value;
             // Replacing either key collection re-notifies the key setting command, which depends
             // on both.
-            OnPropertyChanged(ExeCommandName.JoyKeySettingCommand);
+            OnPropertyChanged(rl.JoyKeySettingCommand);
             RaisePropertyChanged(nameof(LeftJoyKeys));
         }
     }
@@ -278,7 +268,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (Equals(rightJoyKeys, value)) return;
             rightJoyKeys = value;
-            OnPropertyChanged(ExeCommandName.JoyKeySettingCommand);
+            OnPropertyChanged(rl.JoyKeySettingCommand);
             RaisePropertyChanged(nameof(RightJoyKeys));
         }
     }
@@ -290,7 +280,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_DirectNumL == value) return;
             _DirectNumL = value;
-            OnPropertyChanged(ExeCommandName.JoyDirectLeftCmd);
+            OnPropertyChanged(rl.JoyDirectLeftCmd);
             RaisePropertyChanged(nameof(DirectNumL));
         }
     }
@@ -302,7 +292,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_DirectNumR == value) return;
             _DirectNumR = value;
-            OnPropertyChanged(ExeCommandName.JoyDirectRightCmd);
+            OnPropertyChanged(rl.JoyDirectRightCmd);
             RaisePropertyChanged(nameof(DirectNumR));
         }
     }
@@ -349,8 +339,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _joyDeadZoneL = value;
             // This re-notifies the add and subtract commands so their enabled state can be
             // re-evaluated against the new value.
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(JoyDeadZoneL));
             // The dead zone is only copied into the profile here. It reaches _configManager only
             // when some other path calls UpdateConfig.
@@ -368,8 +358,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joyDeadZoneR == value) return;
             _joyDeadZoneR = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(JoyDeadZoneR));
             if (SelGameConfig != null)
             {
@@ -431,8 +421,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensXL == value) return;
             _joySensXL = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             SelGameConfig.Config.JoyMapping.LeftJoystic.Config.SensX = _joySensXL;
             RaisePropertyChanged(nameof(JoySensXL));
         }
@@ -445,8 +435,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensYL == value) return;
             _joySensYL = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(JoySensYL));
             SelGameConfig.Config.JoyMapping.LeftJoystic.Config.SensY = _joySensYL;
         }
@@ -459,8 +449,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensXR == value) return;
             _joySensXR = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(JoySensXR));
             SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensX = _joySensXR;
         }
@@ -473,8 +463,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensYR == value) return;
             _joySensYR = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(JoySensYR));
             SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensY = _joySensYR;
         }
@@ -506,13 +496,13 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _isShowV31VersionJoystickConfig = value;
             // The curve drag and adjust commands depend on this flag, so each is re-notified when
             // it flips.
-            OnPropertyChanged(ExeCommandName.DragDeltaPoint1Command);
-            OnPropertyChanged(ExeCommandName.DragDeltaRightPoint1Command);
-            OnPropertyChanged(ExeCommandName.DragDeltaCommand);
-            OnPropertyChanged(ExeCommandName.DragDeltaRightPoint2Command);
-            OnPropertyChanged(ExeCommandName.AdjustCurveCommand);
-            OnPropertyChanged(ExeCommandName.AdjustRightCurveCommand);
-            OnPropertyChanged(ExeCommandName.JoyZoneEdgeCompletedCmd);
+            OnPropertyChanged(rl.DragDeltaPoint1Command);
+            OnPropertyChanged(rl.DragDeltaRightPoint1Command);
+            OnPropertyChanged(rl.DragDeltaCommand);
+            OnPropertyChanged(rl.DragDeltaRightPoint2Command);
+            OnPropertyChanged(rl.AdjustCurveCommand);
+            OnPropertyChanged(rl.AdjustRightCurveCommand);
+            OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
             RaisePropertyChanged(nameof(IsShowV31VersionJoystickConfig));
         }
     }
@@ -528,8 +518,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensity == value) return;
             _motionSensity = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(MotionSensity));
             SelGameConfig.Config.MotionMapping.Sensity = value;
         }
@@ -542,8 +532,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensityX == value) return;
             _motionSensityX = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(MotionSensityX));
             SelGameConfig.Config.MotionMapping.SensX = value;
         }
@@ -556,8 +546,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensityY == value) return;
             _motionSensityY = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(MotionSensityY));
             SelGameConfig.Config.MotionMapping.SensY = value;
         }
@@ -570,8 +560,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionZeroValue == value) return;
             _motionZeroValue = value;
-            OnPropertyChanged(ExeCommandName.SubCommand);
-            OnPropertyChanged(ExeCommandName.AddCommand);
+            OnPropertyChanged(rl.SubCommand);
+            OnPropertyChanged(rl.AddCommand);
             RaisePropertyChanged(nameof(MotionZeroValue));
             SelGameConfig.Config.MotionMapping.Zero = value;
         }

@@ -5,41 +5,28 @@ using TorsaRa.Common.Database;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model;
 using TorsaRa.Common.Model.Game;
-using TorsaRa.Common.Model.MCU;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using LibCommon;
-using LibCommon.DataGridNavigation;
-using LibCommon.Model.FDGBean;
 using LibCommon.Model.GamepadConfigBean;
-using LibCommon.Model.Message;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
-using TorsaRa.ViewModels.Dialog.Toast;
 using TorsaRa.ViewModels.Dialog.Windwos;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
-using TorsaRa.Views.Dialog.Toast;
 using TorsaRa.Views.Dialog.Windwos;
-using TorsaRa.Views.Dialog.Windwos.KeyBoard;
-using TorsaRa.Views.GamePad.SwitchConfigView;
-using TorsaRa.Views.GamePad.SwitchConfigView.ConfigSettingsView;
-using TorsaRa.Views.View.State;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using LibCommon.Constants;
 using System.Diagnostics;
-using TorsaRa.Views.Dialog.Toast.HomeTask;
-using LibCommon.Utils.GamepadUtils;
 using LibCommon.Enums;
 
 namespace TorsaRa.ViewModels.GamePad
@@ -198,7 +185,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
 
         //isShowBrustButtonBox
-        private bool isShowBrustButtonBox = false;
 
         public bool IsShowBrustButtonBox
         {
@@ -745,7 +731,6 @@ namespace TorsaRa.ViewModels.GamePad
         #endregion
 
         #region SubPage 首页
-        private int _selectedMainTabIndex;
 
         public int SelectedMainTabIndex
         {
@@ -768,7 +753,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private Visibility _ConfigViewReverterVisibility;
 
 
         public Visibility ConfigViewReverterVisibility
@@ -806,7 +790,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _triggerMotorMainSwitch = false;
 
         /// <summary>
         /// Turning trigger vibration on or off updates the config, the status text and the trigger

@@ -1,7 +1,4 @@
-using TorsaRa.Common.Model.GlobalNotification;
-using TorsaRa.ViewModels.GamePad.BleConfig;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
-using TorsaRa.Views.Dialogs.CommonDialogView;
 using Gma.System.MouseKeyHook;
 using Prism.Commands;
 using System;

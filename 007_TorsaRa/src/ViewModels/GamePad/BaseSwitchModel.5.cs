@@ -6,33 +6,23 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Ink;
 
-using LibCommon.BLE;
-using LibCommon.BLE.DataReceiveCallBack;
 using LibCommon.Model.GamepadConfigBean;
-using LibCommon.Speedx.Model.Bean;
 
 using TorsaRa.Common;
-using TorsaRa.Common.Middleware;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Utils;
-using TorsaRa.Services;
 using TorsaRa.Views.GamePad;
 
 using LibCommon;
 using Newtonsoft.Json;
 using Prism.Events;
 using Prism.Commands;
-using TorsaRa.ViewModels.Common;
-using LibCommon.Model.GamepadConfigBean.Recoil;
-using LibCommon.Speedx.Dialog;
 using System.Windows.Threading;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
 using TorsaRa.Common.Model;
 
 using Point = System.Windows.Point;
 using LibCommon.Enums;
-using TorsaRa.ViewManager;
-using LibCommon.Global;
 
 namespace TorsaRa.ViewModels.GamePad
 {

@@ -1,4 +1,3 @@
-using LibCommon.Manager;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
@@ -11,21 +10,16 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using static TorsaRa.Common.DataManager.UniqueData;
-using TorsaRa.Models;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Convert;
 using System.Net.Sockets;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Utils;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
-using TorsaRa.Common.Enum;
 using static System.Windows.Forms.DataFormats;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
-using TorsaRa.Common.Door;
 using TorsaRa.Common.Lib;
-using TorsaRa.Common.Message;
 
 namespace TorsaRa.ViewModels.GamePad;
 public partial class BaseSwitchModel

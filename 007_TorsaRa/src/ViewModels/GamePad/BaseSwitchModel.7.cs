@@ -22,35 +22,16 @@ using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;
 using TorsaRa.Common.Interface;
 using TorsaRa.Common.Lib;
-using TorsaRa.Common.Lib.Game;
-using TorsaRa.Common.Model.Base;
 using TorsaRa.Common.Model.Game;
-using TorsaRa.Common.Model.Game.GameSetting.PT;
-using TorsaRa.Common.Model.GameSetting;
 using TorsaRa.Common.Model.UI;
-using TorsaRa.Common.MVVM.ViewModel;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Utils;
 using TorsaRa.ViewModels.GamePad.SwitchConfig;
 using WinFormsReport = System.Windows.Forms;
 using Button = System.Windows.Controls.Button;
-using TorsaRa.Common.Constant.Language;
-using TorsaRa.Common.DataManager.FMap;
-using TorsaRa.Common.GlobalEvents;
-using TorsaRa.Common.Lib.Game.Config;
-using TorsaRa.Common.Lib.Game.Handler;
 using TorsaRa.Common.Model;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Services.UDP;
-using TorsaRa.Common.Utils.Game;
-using TorsaRa.Common.View.Game;
-using TorsaRa.Common.View.GamePad;
-using TorsaRa.Model;
-using TorsaRa.Utils;
 using LibCommon;
-using LibCommon.JsonStructs;
-using LibCommon.Utils.BLE;
-using LibCommon.Wrapper;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Application = System.Windows.Application;
 using Point = System.Windows.Point;
@@ -242,7 +223,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
 
         // 创建一个锁对象
-        private readonly object lockObject = new object();
 
         /// <summary>
         /// Runs for each controller data packet while a motion-switch key is being chosen. A key
@@ -337,7 +317,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
 
         #region 手柄映射
-        private ObservableCollection<MotionTypeDto> _MotionTypeList;
 
         public ObservableCollection<MotionTypeDto> MotionTypeList
         {
@@ -349,7 +328,6 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"MotionTypeList");
             }
         }
-        private ObservableCollection<JoystickMapTypeDto> _joystickMapList;
 
         public ObservableCollection<JoystickMapTypeDto> JoystickMapList
         {
@@ -361,7 +339,6 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"JoystickMapList");
             }
         }
-        private ObservableCollection<JoystickMapTypeDto> _rightJoystickMapList;
 
         public ObservableCollection<JoystickMapTypeDto> RightJoystickMapList
         {
@@ -373,7 +350,6 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"RightJoystickMapList");
             }
         }
-        private int _selectedMotionTypeIndex;
 
         public int SelectedMotionTypeIndex
         {
@@ -400,7 +376,6 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// 手柄控制类型
         /// </summary>
-        private MotionTypeDto _selectedMotionType;
 
         public MotionTypeDto SelectedMotionType
         {
@@ -418,7 +393,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private ObservableCollection<MotionMapTypeDto> _MotionMapTypeList;
 
         public ObservableCollection<MotionMapTypeDto> MotionMapTypeList
         {
@@ -431,7 +405,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private ObservableCollection<MotionMapTypeDto> _SaicheMotionMapTypeList;
 
         public ObservableCollection<MotionMapTypeDto> SaicheMotionMapTypeList
         {
@@ -447,7 +420,6 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// 摇杆映射方式
         /// </summary>
-        private JoystickMapTypeDto _selectedLeftJoystickMapType;
 
         public JoystickMapTypeDto SelectedLeftJoystickMapType
         {
@@ -486,7 +458,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private JoystickMapTypeDto _selectedRightJoystickMapType;
 
         public JoystickMapTypeDto SelectedRightJoystickMapType
         {
@@ -510,7 +481,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private MotionMapTypeDto _selectedMotionMapType;
 
         /// <summary>
         /// 手柄运动映射方式
@@ -549,7 +519,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private MotionMapTypeDto _saicheSelectedMotionMapType;
         /// <summary>
         /// 手柄运动映射方式--赛车
         /// </summary>
@@ -585,7 +554,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool isSupportMotionMouseFunc;
         /// <summary>
         /// 手柄陀螺仪映射鼠标开关
         /// </summary>
@@ -600,7 +568,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool isShowAllConfigStackPanel;
         /// <summary>
         /// 所有手柄具体映射内容（陀螺仪）
         /// </summary>
@@ -615,7 +582,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool isShowExtButton;
         /// <summary>
         /// 显示扩展键1
         /// </summary>
@@ -630,7 +596,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private ObservableCollection<MotionOpenTypeDto> _MotionOpenTypeList;
         /// <summary>
         /// 手柄运动映射打开方式
         /// </summary>
@@ -645,7 +610,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private MotionOpenTypeDto _selectedMotionOpenType;
         public MotionOpenTypeDto SelectedMotionOpenType
         {
             get { return _selectedMotionOpenType; }
@@ -674,7 +638,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool isShowLocalContent;
         /// <summary>
         /// 是否显示自定义媒体库
         /// </summary>
@@ -689,7 +652,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _isShowGamePadContent;
 
         /// <summary>
         /// 是否显示手柄类型库
@@ -705,7 +667,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private string motionBgPic;
 
         /// <summary>
         /// 手柄运动映射和键盘鼠标类型选中背景图
@@ -722,7 +683,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
         #endregion
 
-        private object _currentBasicViewModel;
         public object CurrentBasicViewModel//切换摇杆基础视图
         {
             get
@@ -737,7 +697,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private object _currentTriggerViewModel;
         public object CurrentTriggerViewModel//切换扳机视图
         {
             get
@@ -752,7 +711,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private string currentMode;//当前模式
 
         public string CurrentMode
         {
@@ -766,7 +724,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
 
 
-        private bool _isShowScreenBox;
 
         public bool IsShowScreenBox
         {
@@ -779,7 +736,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _IsShowFuncBox;
 
         public bool IsShowFuncBox
         {
@@ -792,7 +748,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private string _leftTriggerMode;
 
         /// <summary>
         /// 左扳机
@@ -808,7 +763,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private string _rightTriggerMode;
 
         /// <summary>
         /// 右扳机
@@ -824,7 +778,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _isShowAutoTriggerBox2;
 
         public bool IsShowAutoTriggerBox2
         {
@@ -836,7 +789,6 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"IsShowAutoTriggerBox2");
             }
         }
-        private bool _IsShowBasicTriggerBox;
         public bool IsShowBasicTriggerBox
         {
             get => _IsShowBasicTriggerBox;
@@ -848,7 +800,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _IsShowMotionTabBox;
 
         public bool IsShowMotionTabBox
         {
@@ -861,7 +812,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _IsShowMotionInfoBox;
 
         public bool IsShowMotionInfoBox
         {
@@ -875,7 +825,6 @@ namespace TorsaRa.ViewModels.GamePad
         }
 
 
-        private bool _IsShowTriggerTabBox;
 
         public bool IsShowTriggerTabBox
         {
@@ -888,7 +837,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _IsShowLedBox;
 
         public bool IsShowLedBox
         {
@@ -901,7 +849,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _IsShowBrustBox;
 
         public bool IsShowBrustBox
         {
@@ -914,7 +861,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private bool _isShowSaveButtonBox;
         public bool IsShowSaveButtonBox
         {
             get => _isShowSaveButtonBox;
@@ -926,7 +872,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private string joyCurverTip;
 
         public string JoyCurverTip
         {
@@ -939,7 +884,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private DelegateCommand<string> _joyZoneEdgeCompletedCmd;
         public DelegateCommand<string> JoyZoneEdgeCompletedCmd =>
             _joyZoneEdgeCompletedCmd ?? (_joyZoneEdgeCompletedCmd = new DelegateCommand<string>(ExecuteJoyZoneEdgeCompletedCmd));
 
@@ -968,7 +912,6 @@ namespace TorsaRa.ViewModels.GamePad
             _configManager?.UpdateConfig(SelGameConfig);
         }
 
-        private int _joyCenter;
         public int JoyCenter
         {
             get => _joyCenter;
@@ -1002,7 +945,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _joyEdge;
         public int JoyEdge
         {
             get => _joyEdge;
@@ -1023,7 +965,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _maxJoyCenter;
         public int MaxJoyCenter
         {
             get => _maxJoyCenter;
@@ -1035,7 +976,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _maxJoyEdge;
         public int MaxJoyEdge
         {
             get => _maxJoyEdge;
@@ -1047,7 +987,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _joyCenterR;
         public int JoyCenterR
         {
             get => _joyCenterR;
@@ -1074,7 +1013,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _joyEdgeR;
         public int JoyEdgeR
         {
             get => _joyEdgeR;
@@ -1094,7 +1032,6 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private int _maxJoyCenterR;
         public int MaxJoyCenterR
         {
             get => _maxJoyCenterR;

@@ -1,26 +1,17 @@
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common;
 using TorsaRa.Common.Constant;
-using TorsaRa.Common.Core.Thread;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.Event;
-using TorsaRa.Common.Manager;
-using TorsaRa.Common.Manager.ExtHotkey;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.IndexModel;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Utils;
-using TorsaRa.Controls;
 using TorsaRa.Views;
-using TorsaRa.Views.Dialogs;
 using TorsaRa.Views.GamePad;
 using TorsaRa.Views.GamePad.SwitchConfig;
 using H.NotifyIcon;
-using LibBLE.BTComm;
-using LibCommon.Constant;
-using LibCommon.Data;
-using LibCommon.GlobalEvents;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Newtonsoft.Json;
@@ -209,7 +200,7 @@ namespace TorsaRa.ViewModels.GamePad
 
             // InitUIData reads BasicMotorList.Count, so InitData has to run before it for the K1
             // and fallback series.
-            BasicMotorList = GamePadConfig.BasicMotor.TypeList;
+            BasicMotorList = Common.Constant.GamePadConfig.BasicMotor.TypeList;
         }
 
         public static BaseSwitchModel GetInstance()

@@ -1,16 +1,10 @@
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.Assets.Resources.Language;
-using TorsaRa.Classs;
 using TorsaRa.Common;
-using TorsaRa.Common.Constants;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;
-using TorsaRa.Common.GlobalData;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.ViewModels.Common;
-using LibBLE;
 using LibCommon.Common.Delegate;
 using LibCommon.Enums;
 using LibCommon.Model;

@@ -1,7 +1,7 @@
 using LibCommon.Model;
 using System;
 using System.Collections.Generic;
-using static LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.GamepadConfigBean;
 
 namespace TorsaRa.ViewModels.GamePad
 {

@@ -1,8 +1,6 @@
 using TorsaRa.Common;
-using TorsaRa.Utils;
 
 using LibCommon;
-using LibCommon.Models;
 
 using Prism.Commands;
 using Prism.Common;

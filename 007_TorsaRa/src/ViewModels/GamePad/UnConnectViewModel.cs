@@ -1,14 +1,9 @@
 using TorsaRa.Common;
 using TorsaRa.Common.Event;
-using TorsaRa.Utils;
-using TorsaRa.Utils.PageNav;
 using TorsaRa.ViewModels.bs1;
 
 using LibCommon;
-using LibCommon.Extensions;
-using LibCommon.Models;
 using LibCommon.Utils;
-using LibCommon.Win32Api;
 
 using Prism.Commands;
 using Prism.Common;

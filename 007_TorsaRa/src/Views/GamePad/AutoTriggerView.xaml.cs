@@ -1,8 +1,5 @@
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Services;
-using TorsaRa.Middleware;
-using TorsaRa.Middleware.KeyModule;
-using TorsaRa.Models.Gamepad;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.GamePad;
 using Prism.Ioc;

@@ -1,8 +1,6 @@
 using TorsaRa.Common;
 using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Utils;
-using TorsaRa.Middleware.BleLib;
-using TorsaRa.Middleware.KeyModule;
 using TorsaRa.ViewModels;
 using TorsaRa.ViewModels.bs1;
 using LibCommon.Utils;
@@ -16,14 +14,10 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using TorsaRa.Assets.Localization.Language;
-using TorsaRa.ViewModels.bs2;
 using MaterialDesignThemes.Wpf;
 using System.Windows.Media.Animation;
 using AdvertiseBanner = TorsaRa.Common.Controls.AdvertiseBanner;
-using TorsaRa.Middleware;
 using TorsaRa.Common.Services;
-using Middleware.BleLib;
-using LibBLE;
 
 namespace TorsaRa.Views.GamePad
 {

@@ -1,9 +1,6 @@
 using TorsaRa.Common.Event;
 using TorsaRa.Common.Extensions;
-using TorsaRa.Models.Gamepad;
-using TorsaRa.Models.Gamepad.Config.Upload;
 using TorsaRa.ViewModels.GamePad;
-using TorsaRa.Views.GamePad.Model;
 using Newtonsoft.Json;
 
 using System.Windows;

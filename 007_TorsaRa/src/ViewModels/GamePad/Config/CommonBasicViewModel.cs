@@ -10,16 +10,13 @@ using TorsaRa.Common.Constant;
 using TorsaRa.Common.Constant.GamePadConfig;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model;
-using TorsaRa.Common.Model.Device;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services.Api;
-using TorsaRa.Common.Services.File;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
-using LibCommon.Model.GameTypeList;
 using LibCommon.Utils;
 using Prism.Commands;
 
@@ -77,14 +74,14 @@ public class CommonBasicViewModel : BaseGamePadModel
             return;
         }
 
-        IsShowLedBox   = GamePadVersionUtils.IsSupportLedFunc(UniqueData.SelOBTARODeviceInfo);
+        IsShowLedBox   = GamePadVersionUtils.IsSupportLedFunc(UniqueData.SelFDGDeviceInfo);
         // NewLedConfigModel must be set before SelLedMode below. The SelLedMode setter then sees
         // Mode equal to the mode Id, so it keeps the saved colours instead of loading defaults and
         // saving.
         NewLedConfigModel = gSelGameConfig.Config.Basic.Led;
         MotorModel     = gSelGameConfig.Config.Basic.Motor;
 
-        var resName = UniqueData.SelOBTARODeviceInfo?.ResName;
+        var resName = UniqueData.SelFDGDeviceInfo?.ResName;
         BasicBgPic = "/Assets/Resources/product/" + resName + "/led_bg.png";
 
         if (NewLedTypeList.Count != 0)

@@ -7,15 +7,12 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;
-using TorsaRa.Common.Helper;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
-using LibCommon.Global;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
-using Middleware.Model;
 using Prism.Commands;
 
 namespace TorsaRa.ViewModels.GamePad.Config

@@ -2,7 +2,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Lib;
-using TorsaRa.Models.GamePad.Config;
 using System.ComponentModel;
 using LibCommon.Utils;
 using LibCommon.Model.GamepadConfigBean;
@@ -18,7 +17,6 @@ using System.Runtime.InteropServices;
 using System.Reflection.Emit;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TorsaRa.Common.Enums;
 
 namespace TorsaRa.ViewModels.GamePad.Config
 {

@@ -6,6 +6,7 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using TorsaRa.Views.GamePad.Config;
 using LibCommon.Model;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Prism.Commands;
 using Prism.Mvvm;

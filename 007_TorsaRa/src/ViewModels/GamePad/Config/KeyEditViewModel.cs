@@ -1,3 +1,4 @@
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;

@@ -1,10 +1,8 @@
 using TorsaRa.Common;
 using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Services;
-using TorsaRa.Model.Bean;
 using TorsaRa.Views;
 using TorsaRa.Views.GamePad.Config;
-using LibCommon.Model.GameConfigBean;
 using LibCommon.Services.UsbHook;
 using LibCommon.Utils;
 using Prism.Commands;

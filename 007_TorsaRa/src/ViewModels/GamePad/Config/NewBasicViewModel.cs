@@ -13,7 +13,6 @@ using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.ViewModels.GamePad.GridKeyDefine;
 using LibCommon;
 using LibCommon.Utils;
 using LibCommon.Model.GamepadConfigBean;

@@ -5,15 +5,12 @@ using TorsaRa.Common.Database;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Interface;
 using TorsaRa.Common.Model;
-using TorsaRa.Common.Model.Device;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.ViewModels.GamePad.Base;
 using TorsaRa.Views.Dialog.Windwos;
-using GameKernel.Middleware.Json;
 using LibCommon.Model;
 using LibCommon.Utils;
 using Newtonsoft.Json;
@@ -216,7 +213,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             ThemeModel = ThemeUtils.GetThemeInfo();
             // The background image path is built from the device resource name. A null device
             // gives a path with an empty folder segment.
-            var pid = UniqueData.SelOBTARODeviceInfo?.ResName;
+            var pid = UniqueData.SelFDGDeviceInfo?.ResName;
             TriggerBgPic = "/Assets/Resources/product/" + pid + "/trigger_bg.jpg";
         }
 
@@ -1257,7 +1254,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 // this, the field briefly held the rejected value before the revert.
                 if (_selectedLeftTriggerModeIndex >= 4)
                 {
-                    if (!GamePadVersionUtils.IsSupport6TriggerMode(UniqueData.SelOBTARODeviceInfo))
+                    if (!GamePadVersionUtils.IsSupport6TriggerMode(UniqueData.SelFDGDeviceInfo))
                     {
                         //不支持
                         SelectedLeftTriggerModeIndex = CurrentLeftMode;
@@ -1395,7 +1392,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 // CurrentRightMode, so the rest of this body runs only for a supported mode.
                 if (_selectedRightTriggerModeIndex >= 4)
                 {
-                    if (!GamePadVersionUtils.IsSupport6TriggerMode(UniqueData.SelOBTARODeviceInfo))
+                    if (!GamePadVersionUtils.IsSupport6TriggerMode(UniqueData.SelFDGDeviceInfo))
                     {
                         //不支持
                         SelectedRightTriggerModeIndex = CurrentRightMode;

@@ -51,15 +51,15 @@ namespace TorsaRa.ViewModels.GamePad.Config
             if (gSelGameConfig == null)
                 return;
             CurrentTriggerMapping = gSelGameConfig.Config.TriggerMapping;
-            string resName = DataManager.UniqueData.SelFDGDeviceInfo?.ResName;
+            string resName = Common.DataManager.UniqueData.SelFDGDeviceInfo?.ResName;
 
             // When there is no selected device, resName is null and concatenation yields paths
             // with an empty folder segment, so nothing throws.
             TriggerBgPic = "/Assets/Resources/product/" + resName + "/led_bg.png";
-            ThemeModel.IsIP = DataManager.UniqueData.SelFDGDeviceInfo?.IsIP == true;
-            ThemeModel.ThemeBgColor = "#" + DataManager.UniqueData.SelFDGDeviceInfo?.ThemeBgColor;
-            ThemeModel.ThemeFrColor = "#" + DataManager.UniqueData.SelFDGDeviceInfo?.ThemeFrColor;
-            ThemeModel.ThemeFrHoverColor = "#" + DataManager.UniqueData.SelFDGDeviceInfo?.ThemeFrHoverColor;
+            ThemeModel.IsIP = Common.DataManager.UniqueData.SelFDGDeviceInfo?.IsIP == true;
+            ThemeModel.ThemeBgColor = "#" + Common.DataManager.UniqueData.SelFDGDeviceInfo?.ThemeBgColor;
+            ThemeModel.ThemeFrColor = "#" + Common.DataManager.UniqueData.SelFDGDeviceInfo?.ThemeFrColor;
+            ThemeModel.ThemeFrHoverColor = "#" + Common.DataManager.UniqueData.SelFDGDeviceInfo?.ThemeFrHoverColor;
             ThemeModel.ThemeHomeResource = "/Assets/Resources/product/" + resName + "/ip_home.png";
             ThemeModel.ThemeTestResource = "/Assets/Resources/product/" + resName + "/test_bg.png";
 
@@ -94,7 +94,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             // Devices with trigger vibration show the trigger box. Otherwise M1 devices show
             // neither box and all other devices show the motion box.
-            if (GamePadVersionUtils.IsTriggerVib(DataManager.UniqueData.SelFDGDeviceInfo))
+            if (GamePadVersionUtils.IsTriggerVib(Common.DataManager.UniqueData.SelFDGDeviceInfo))
             {
                 IsShowTriggerBox = true;
                 IsShowMotionBox = false;
@@ -102,7 +102,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             else
             {
                 IsShowTriggerBox = false;
-                if (GamePadVersionUtils.IsM1(DataManager.UniqueData.SelFDGDeviceInfo))
+                if (GamePadVersionUtils.IsM1(Common.DataManager.UniqueData.SelFDGDeviceInfo))
                 {
                     IsShowMotionBox = false;
                 }

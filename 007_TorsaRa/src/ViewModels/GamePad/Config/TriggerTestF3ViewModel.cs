@@ -1,6 +1,4 @@
-using TorsaRa.Common.ServiceControllers.Env;
 using TorsaRa.Common.Services.Protocol;
-using LibBLE.Model;
 using LibCommon.Model;
 using Newtonsoft.Json;
 using Prism.Commands;

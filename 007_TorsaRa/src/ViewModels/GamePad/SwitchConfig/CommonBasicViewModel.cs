@@ -44,7 +44,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             // Cached here, but UpdatePageData and UpdateGamepadLedInfo read the profile again,
             // because the selection can change after construction.
             gSelGameConfig = BaseSwitchModel.GetInstance().SelGameConfig;
-            BasicMotorList = GamePadConfig.BasicMotor.TypeList;
+            BasicMotorList = Common.Constant.GamePadConfig.BasicMotor.TypeList;
             ThemeModel = ThemeUtils.GetThemeInfo();
         }
 

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
-using LibBLE.BLE;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
@@ -15,7 +14,6 @@ using static TorsaRa.Common.Lib.KMHook;
 using static LibCommon.Utils.DataUtils;
 using TorsaRa.Assets.Localization;
 using Prism.Events;
-using TorsaRa.ViewModels.GamePad.HandleConfig;
 using TorsaRa.Views.GamePad.SwitchConfig;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig

@@ -1,6 +1,6 @@
-using LibCommon.Event;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -17,14 +17,9 @@ using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Lib;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
-using TorsaRa.Common.Services.BlueTooth;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Views.Common;
-using TorsaRa.Views.DeviceSearch;
 using TorsaRa.Views.GamePad.SwitchConfig;
-using TorsaRa.Views.Hotkey;
-using TorsaRa.Views.Login;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 {

@@ -1,4 +1,5 @@
 using LibCommon.Model.GamepadConfigBean;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using System;
 using System.Linq;
@@ -9,7 +10,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Lib;
-using TorsaRa.Common.Lib.Button;
 using TorsaRa.Common.Utils;
 using TorsaRa.Views.GamePad.SwitchConfig;
 

@@ -5,13 +5,9 @@ using Prism.Mvvm;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Lib;
-using TorsaRa.Common.Model.TouchPad;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Utils;
-using TorsaRa.Views.Common;
-using TorsaRa.Views.DeviceSearch;
 using TorsaRa.Views.GamePad.SwitchConfig;
-using TorsaRa.Views.Login;
 using MaterialDesignThemes.Wpf;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig

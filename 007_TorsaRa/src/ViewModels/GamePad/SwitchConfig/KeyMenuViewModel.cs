@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using LibCommon.Utils;
 using Prism.Commands;
-using LibXmlBean.Bean;
 using LibCommon.Services.UsbHook;
 using Newtonsoft.Json;
 using TorsaRa.Common.Event;
@@ -18,10 +17,9 @@ using TorsaRa.Common;
 using TorsaRa.Views;
 using LibCommon.Model;
 using Gma.System.MouseKeyHook;
-using TorsaRa.Violet.Utils;
 using System.Windows.Forms;
 using TorsaRa.Common.Services.Protocol;
-using static LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.GamepadConfigBean;
 using System.Windows;
 using TorsaRa.Common.Extensions;
 using TorsaRa.Views.GamePad.SwitchConfig;
@@ -73,7 +71,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 _selectedMenuFunc = MenuFuncList.FirstOrDefault(t => t.Code == CurrentKeyMapping.MapData);
             // PageMode is compared case-insensitively and must not be null. Exactly one of the two
             // boxes is ever shown.
-            if (DataManager.UniqueData.PageMode.ToLower() == "local")
+            if (Common.DataManager.UniqueData.PageMode.ToLower() == "local")
             {
                 IsShowSupportMenuFuncBox = true;
                 IsShowUnSupportMenuFuncBox = false;

@@ -1,7 +1,6 @@
 using TorsaRa.Common.Event;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Violet.Utils;
 using TorsaRa.Views.GamePad.SwitchConfig;
 using Gma.System.MouseKeyHook;
 using LibCommon;
@@ -15,7 +14,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
-using static LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.GamepadConfigBean;
 using ButtonState = TorsaRa.Common.Services.ButtonState;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig

@@ -1,6 +1,5 @@
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common;
-using TorsaRa.IDeviceOperate;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
@@ -43,9 +42,9 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         {
             // If no config is loaded, the lists are never built and CurrentGPConfig stays null.
             // The commands then throw when used.
-            if (DataManager.UniqueData.GPConfig != null)
+            if (Common.DataManager.UniqueData.GPConfig != null)
             {
-                CurrentGPConfig = DataManager.UniqueData.GPConfig.ConfigBean;
+                CurrentGPConfig = Common.DataManager.UniqueData.GPConfig.ConfigBean;
                 InitData();
             }
 
@@ -79,14 +78,14 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             // If OpenMapMethod matches no Id, the selection is null. The setter would then throw
             // on .Id, unless the field is already null, in which case Equals returns early.
             SelectedMotionOpenType = MotionOpenTypeList.Where(item => item.Id == OpenType).FirstOrDefault();
-            resName = DataManager.UniqueData.SelFDGDeviceInfo.ResName;
+            resName = Common.DataManager.UniqueData.SelFDGDeviceInfo.ResName;
             // Key names are rebuilt from the stored ids because only the ids are relied on here.
             // The image path depends on both the product resource folder and the key name.
-            CurrentGPConfig.MotionMapping.OpenKey = Utils.GamepadKey.GetGamePadKeyName(CurrentGPConfig.MotionMapping.OpenKeyId);
+            CurrentGPConfig.MotionMapping.OpenKey = Common.Utils.GamepadKey.GetGamePadKeyName(CurrentGPConfig.MotionMapping.OpenKeyId);
             string imagePath = $"/Assets/Resources/product/{resName}/mapkey/map_{CurrentGPConfig.MotionMapping.OpenKey}_off.svg";
             CurrentGPConfig.MotionMapping.OpenKeyRes = imagePath;
 
-            CurrentGPConfig.MotionMapping.OpenKeyExt = Utils.GamepadKey.GetGamePadKeyName(CurrentGPConfig.MotionMapping.OpenKeyExtId);
+            CurrentGPConfig.MotionMapping.OpenKeyExt = Common.Utils.GamepadKey.GetGamePadKeyName(CurrentGPConfig.MotionMapping.OpenKeyExtId);
             imagePath = $"/Assets/Resources/product/{resName}/mapkey/map_{CurrentGPConfig.MotionMapping.OpenKeyExt}_off.svg";
             CurrentGPConfig.MotionMapping.OpenKeyExtRes = imagePath;
             SelectedMotionTypeIndex = CurrentGPConfig.MotionMapping.Mode;
@@ -278,14 +277,14 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                                     if (CurrentListenType == "one")
                                     {
                                         CurrentGPConfig.MotionMapping.OpenKeyId = KeyIdIndex;
-                                        CurrentGPConfig.MotionMapping.OpenKey = Utils.GamepadKey.GetGamePadKeyName(KeyIdIndex);
+                                        CurrentGPConfig.MotionMapping.OpenKey = Common.Utils.GamepadKey.GetGamePadKeyName(KeyIdIndex);
                                         string imagePath = $"/Assets/Resources/product/{resName}/mapkey/map_{CurrentGPConfig.MotionMapping.OpenKey}_off.svg";
                                         CurrentGPConfig.MotionMapping.OpenKeyRes = imagePath;
                                     }
                                     else
                                     {
                                         CurrentGPConfig.MotionMapping.OpenKeyExtId = KeyIdIndex;
-                                        CurrentGPConfig.MotionMapping.OpenKeyExt = Utils.GamepadKey.GetGamePadKeyName(KeyIdIndex);
+                                        CurrentGPConfig.MotionMapping.OpenKeyExt = Common.Utils.GamepadKey.GetGamePadKeyName(KeyIdIndex);
                                         string imagePath = $"/Assets/Resources/product/{resName}/mapkey/map_{CurrentGPConfig.MotionMapping.OpenKeyExt}_off.svg";
                                         CurrentGPConfig.MotionMapping.OpenKeyExtRes = imagePath;
                                     }

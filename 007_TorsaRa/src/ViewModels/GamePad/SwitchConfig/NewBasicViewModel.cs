@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using TorsaRa.Common;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Helper;
 using MaterialDesignThemes.Wpf;
 using Prism.Commands;
 using Prism.Mvvm;

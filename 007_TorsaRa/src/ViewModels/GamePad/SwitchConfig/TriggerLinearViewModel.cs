@@ -9,11 +9,6 @@ using System.ComponentModel;
 using System.Windows.Controls.Primitives;
 using TorsaRa.Common.Model.Game;
 using LibCommon.Model.GamepadConfigBean;
-using LibCommon.Fdlink.FGamepad;
-using LibCommon.ViewModel.GamePad.TestConfig;
-using LibCommon.Structs.GamepadConfig;
-using LibCommon.Structs.WebSocket.Model.GamePad;
-using LibCommon.Structs.WebSocket.Send.DriveEvent;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 {

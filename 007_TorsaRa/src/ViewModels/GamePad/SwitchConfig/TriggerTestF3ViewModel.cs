@@ -1,5 +1,4 @@
 using System;
-using TorsaRa.Helper;
 using Newtonsoft.Json;
 using LibCommon.Model;
 using TorsaRa.Common.Services.Protocol;
@@ -9,7 +8,6 @@ using Prism.Mvvm;
 using System.Windows;
 using TorsaRa.Views.GamePad.SwitchConfig;
 using TorsaRa.Common.Services;
-using LibCommon.Attributes;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 {

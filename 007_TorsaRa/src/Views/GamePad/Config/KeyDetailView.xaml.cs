@@ -9,7 +9,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static LibCommon.Model.GamepadConfigBean;
+using LibCommon.Model.GamepadConfigBean;
 
 namespace TorsaRa.Views.GamePad.Config
 {

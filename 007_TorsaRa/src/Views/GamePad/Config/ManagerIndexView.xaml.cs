@@ -1,4 +1,3 @@
-using TorsaRa.Common.Core;
 using Prism.Regions;
 using System.Windows;
 using System.Windows.Controls;

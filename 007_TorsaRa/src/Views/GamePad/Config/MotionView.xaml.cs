@@ -1,4 +1,3 @@
-using TorsaRa.Common.Core;
 using TorsaRa.ViewModels.GamePad.Config;
 using System;
 using System.Windows;
