@@ -54,7 +54,7 @@ namespace LibCommon.Model.GamepadConfigBean
         key = GamePad,
         gamepad = GamePad,
         GAMEPAD_KEY = GamePad,
-        KeyMap = GamePad,
+        KeyMap = Keyboard,
         KEY_AND_MOUSE_MAP = GamePad,
         KeyBinding = GamePad,
         NONE = GamePad,
@@ -79,11 +79,11 @@ namespace LibCommon.Model.GamepadConfigBean
         MappingConnectTurbo = Burst,
         GLBBustCustomizeKey = Burst,
         GLBStepDownKey = Burst,
-        Custom = Virtual,
-        Combination = Virtual,
+        Custom = Keyboard,
+        Combination = Keyboard,
         KeyCombination = Virtual,
         GAMEPAD_COMBO = Virtual,
-        KB_MOUSE_COMBO = Virtual,
+        KB_MOUSE_COMBO = Mouse,
         KeyMacro = Macro,
         macro = Macro,
         marxcode = Macro,
@@ -91,9 +91,9 @@ namespace LibCommon.Model.GamepadConfigBean
         KB_MOUSE_MACRO = Macro,
         MACRO_KEY_MAP = Macro,
         MACRO_KEY_AND_MOUSE_MAP = Macro,
-        KbBustCustomizeKey = KeyboardBurst,
-        KB_MOUSE_BRUST = KeyboardBurst,
-        Joy = Joystick,
+        KbBustCustomizeKey = Burst,
+        KB_MOUSE_BRUST = Burst,
+        Joy = Mouse,
         HOME = Menu,
         multimedia = Menu,
     }
@@ -126,5 +126,15 @@ namespace LibCommon.Model.GamepadConfigBean
         Burst, 
         Macro, 
         Menu
+    }
+
+    /// <summary>
+    /// 连发触发方式: the values of KeyBurstModel.TriggerType and KeyMappingBean.TurboType; 0 is no
+    /// burst, 1 is burst while held.
+    /// </summary>
+    public static class KbBurstType
+    {
+        public const byte SingleClick = 0;
+        public const byte HoldDown = 1;
     }
 }

@@ -512,7 +512,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             IsFirstLoading = false;
 
-            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(_containerProvider);
+            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(cp);
             GamepdConfigSelViewModel viewModel = new();
 
             View.DataContext = viewModel;

@@ -116,7 +116,7 @@ namespace TorsaRa.ViewModels.GamePad
                 {
                     this.IsStartListing = false;
                     this.RemoveIDeviceOperateData();
-                    this._configManager?.UpdateConfig(this.SelGameConfig);
+                    _configManager?.UpdateConfig(this.SelGameConfig);
 
                     //重置数据
                     KeyDetailViewModel.PushKeyStatus = new bool[3, 8];
@@ -193,7 +193,7 @@ namespace TorsaRa.ViewModels.GamePad
                 var motionId = value == 0 ? _selectedMotionMapType?.Id : _saicheSelectedMotionMapType?.Id;
                 this.IsShowAllConfigStackPanel = motionId != 0;
 
-                this._configManager?.UpdateConfig(this.SelGameConfig);
+                _configManager?.UpdateConfig(this.SelGameConfig);
             }
         }
 
@@ -276,7 +276,7 @@ namespace TorsaRa.ViewModels.GamePad
                     this.JoyCenter = 0;
                     this.SelGameConfig.Config.JoyMapping.LeftJoystic.Curve.Zero = (int)ZeroValueL;
                 }
-                this._configManager?.UpdateConfig(this.SelGameConfig);
+                _configManager?.UpdateConfig(this.SelGameConfig);
             }
         }
 
@@ -312,7 +312,7 @@ namespace TorsaRa.ViewModels.GamePad
                     this.JoyCenterR = 0;
                     this.SelGameConfig.Config.JoyMapping.RightJoystic.Curve.Zero = (int)ZeroValueR;
                 }
-                this._configManager?.UpdateConfig(this.SelGameConfig);
+                _configManager?.UpdateConfig(this.SelGameConfig);
             }
         }
 
@@ -344,7 +344,7 @@ namespace TorsaRa.ViewModels.GamePad
                         this.IsShowLocalContent = false;
                         this.IsShowGamePadContent = true;
                     }
-                    this._configManager?.UpdateConfig(this.SelGameConfig);
+                    _configManager?.UpdateConfig(this.SelGameConfig);
                 }
                 // This line runs even when the value is null.
                 this.IsShowAllConfigStackPanel = _selectedMotionMapType.Id != 0;
@@ -378,7 +378,7 @@ namespace TorsaRa.ViewModels.GamePad
                         this.IsShowLocalContent = false;
                         this.IsShowGamePadContent = true;
                     }
-                    this._configManager?.UpdateConfig(this.SelGameConfig);
+                    _configManager?.UpdateConfig(this.SelGameConfig);
                 }
                 // This line runs even when the value is null.
                 this.IsShowAllConfigStackPanel = _saicheSelectedMotionMapType.Id != 0;
@@ -463,7 +463,7 @@ namespace TorsaRa.ViewModels.GamePad
                     {
                         IsShowExtButton = true;
                     }
-                    this._configManager?.UpdateConfig(this.SelGameConfig);
+                    _configManager?.UpdateConfig(this.SelGameConfig);
                 }
             }
         }
@@ -735,7 +735,7 @@ namespace TorsaRa.ViewModels.GamePad
                 curve.Point1_Y = JoystickDataConvert.UIToGamepadData((int)Point2.Y);
             }
 
-            this._configManager?.UpdateConfig(this.SelGameConfig);
+            _configManager?.UpdateConfig(this.SelGameConfig);
         }
 
         #region CenterAndEdge

@@ -14,7 +14,7 @@ namespace TorsaRa.ViewModels.GamePad
         /// exception outside the device-specific block clears IsConverting and is rethrown to the
         /// caller.
         /// </summary>
-        public async Task<bool> ConvertConfig2()
+        public async Task<bool> ConvertConfig()
         {
             // This is a plain flag check, not a lock. It only stops re-entry on the same thread of
             // control, for example a second call made while this one is awaited.
@@ -244,15 +244,10 @@ namespace TorsaRa.ViewModels.GamePad
                                 }
                             }
 
-                            // Radius and the image path are bound properties, so they are set on
-                            // the UI thread. A Radius of 0 is treated as unset and becomes 100.
+                            // The icon list is bound, so the image is added on the UI thread.
                             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                if (keyMap.Radius == 0)
-                                {
-                                    keyMap.Radius = 100;
-                                }
-                                keyMap.MapKeyResources = mapKeyResources;
+                                keyMap.MapMacroKeyList.Add(mapKeyResources);
                             }));
                         }
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -325,7 +320,7 @@ namespace TorsaRa.ViewModels.GamePad
                         int motortype2 = config.Basic.Motor.LeftMotor.Scale;
                         // On these devices the motor scale is a code that is looked up in the type
                         // list. An unknown code leaves MotorLevel null.
-                        TorsaRa.Common.Model.UI.BasicMotorDto data2 = TorsaRa.Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(x => x.Code == motortype2.ToString());
+                        TorsaRa.Common.Model.UI.BasicMotorDto data2 = TorsaRa.Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(x => x.Id == motortype2);
                         this.GamepadConfigInfo.MotorLevel = data2?.Name;
                     }
                     else if (LibCommon.Utils.GamePadVersionUtils.IsK2Serial(TorsaRa.Common.DataManager.UniqueData.SelFDGDeviceInfo))
@@ -346,7 +341,7 @@ namespace TorsaRa.ViewModels.GamePad
                         }
                         this.IsShowBasicTriggerBox = false;
                         int motortype = config.Basic.Motor.LeftMotor.Scale;
-                        TorsaRa.Common.Model.UI.BasicMotorDto data = TorsaRa.Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(x => x.Code == motortype.ToString());
+                        TorsaRa.Common.Model.UI.BasicMotorDto data = TorsaRa.Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(x => x.Id == motortype);
                         this.GamepadConfigInfo.MotorLevel = data?.Name;
                     }
                 }

@@ -138,15 +138,14 @@ namespace TorsaRa.ViewModels.GamePad
                 CurrentKeyMapping = KeyDetailView.keyMappingBean;
                 KeyBurstModel info = new KeyBurstModel();
                 // Turbo is sent to the device only when it supports global burst; the trigger type
-                // is non-zero only for Macro mappings, so other types send turbo with trigger type
+                // is non-zero only for Turbo mappings, so other types send turbo with trigger type
                 // 0.
                 if (GamePadVersionUtils.IsGlbBurstSupport(UniqueData.SelFDGDeviceInfo))
                 {
                     info.KeyId = (byte)CurrentKeyMapping.KeyId;
                     info.Frequence = (byte)CurrentKeyMapping.Turbo;
-                    if (CurrentKeyMapping.MapType == KeyMapType.Macro)
+                    if (CurrentKeyMapping.MapType == KeyMapType.Turbo)
                     {
-                        // 如果类型为宏，那么连发只能是宏去对应
                         info.TriggerType = (byte)CurrentKeyMapping.TurboType;
                     }
                     else
@@ -155,24 +154,24 @@ namespace TorsaRa.ViewModels.GamePad
                     }
                     KeyBurstService.SetKeyBurst(info);
                 }
-                // FP-series devices keep Turbo and drop only TurboType for non-macro mappings;
+                // FP-series devices keep Turbo and drop only TurboType for non-turbo mappings;
                 // other devices drop Turbo itself.
                 if (GamePadVersionUtils.IsFPSerial(UniqueData.SelFDGDeviceInfo))
                 {
-                    if (!(CurrentKeyMapping.MapType == KeyMapType.Macro))
+                    if (!(CurrentKeyMapping.MapType == KeyMapType.Turbo))
                     {
                         CurrentKeyMapping.TurboType = 0;
                     }
                 }
                 else
                 {
-                    if (!(CurrentKeyMapping.MapType == KeyMapType.Macro))
+                    if (!(CurrentKeyMapping.MapType == KeyMapType.Turbo))
                     {
                         CurrentKeyMapping.Turbo = 0;
                     }
                 }
 
-                if (CurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                if (CurrentKeyMapping.MapType == KeyMapType.Macro)
                 {
                     // Adds up the steps of every stored macro except the one on this key, and
                     // counts how many such macros there are.
@@ -198,7 +197,7 @@ namespace TorsaRa.ViewModels.GamePad
                     {
                         // When a new macro is involved, the key falls back to a plain mapping onto
                         // its own key id instead of restoring the whole snapshot.
-                        if (lastCurrentKeyMapping.MapType == KeyMapType.NewMacro || CurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                        if (lastCurrentKeyMapping.MapType == KeyMapType.Macro || CurrentKeyMapping.MapType == KeyMapType.Macro)
                         {
                             CurrentKeyMapping.MapType = KeyMapType.Key;
                             CurrentKeyMapping.MapKey = lastCurrentKeyMapping.Key;
@@ -222,7 +221,7 @@ namespace TorsaRa.ViewModels.GamePad
                     // message shows the limit.
                     if (num > GlbConstant.MacMaxActionNum)
                     {
-                        if (lastCurrentKeyMapping.MapType == KeyMapType.NewMacro || CurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                        if (lastCurrentKeyMapping.MapType == KeyMapType.Macro || CurrentKeyMapping.MapType == KeyMapType.Macro)
                         {
                             CurrentKeyMapping.MapType = KeyMapType.Key;
                             CurrentKeyMapping.MapKey = lastCurrentKeyMapping.Key;
@@ -249,9 +248,9 @@ namespace TorsaRa.ViewModels.GamePad
 
                 // A key that held a new macro has its stored macro removed first, so a re-recorded
                 // macro is added once and a changed type leaves no orphan.
-                if (lastCurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                if (lastCurrentKeyMapping.MapType == KeyMapType.Macro)
                 {
-                    if (!(CurrentKeyMapping.MapType == KeyMapType.NewMacro))
+                    if (!(CurrentKeyMapping.MapType == KeyMapType.Macro))
                     {
                         CurrentKeyMapping.OneMacroNewAction = null;
                     }
@@ -263,7 +262,7 @@ namespace TorsaRa.ViewModels.GamePad
                     }
                 }
 
-                if (CurrentKeyMapping.MapType == KeyMapType.Key || CurrentKeyMapping.MapType == KeyMapType.Mouse || CurrentKeyMapping.MapType == KeyMapType.Simulator || CurrentKeyMapping.MapType == KeyMapType.Macro)
+                if (CurrentKeyMapping.MapType == KeyMapType.Key || CurrentKeyMapping.MapType == KeyMapType.Mouse || CurrentKeyMapping.MapType == KeyMapType.KeyMou || CurrentKeyMapping.MapType == KeyMapType.Turbo)
                 {
                     // 如果当前宏列表中存在相同编号的键位信息，那么移除
                     if (CurrentKeyMapping.MapMacroKeyList != null)
@@ -301,7 +300,7 @@ namespace TorsaRa.ViewModels.GamePad
 
                 }
 
-                if (CurrentKeyMapping.MapType == KeyMapType.Macro || CurrentKeyMapping.MapType == KeyMapType.Key)
+                if (CurrentKeyMapping.MapType == KeyMapType.Turbo || CurrentKeyMapping.MapType == KeyMapType.Key)
                 {
                     string resImg = $"/Assets/Resources/product/{resName}/mapkey/map_{CurrentKeyMapping.MapKey}_off.svg";
                     byte mapKeyId = 0;
@@ -341,7 +340,7 @@ namespace TorsaRa.ViewModels.GamePad
                     }
                     CurrentKeyMapping.MapMacroKeyList.Add(resImg);
                 }
-                else if (CurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                else if (CurrentKeyMapping.MapType == KeyMapType.Macro)
                 {
                     // A missing macro list is created before use so the add below has a target.
                     if (SelGameConfig.Config.Macro?.ListMacro == null)
@@ -398,14 +397,14 @@ namespace TorsaRa.ViewModels.GamePad
 
 
                 }
-                else if (CurrentKeyMapping.IsMap && CurrentKeyMapping.MapType == KeyMapType.Simulator)
+                else if (CurrentKeyMapping.IsMap && CurrentKeyMapping.MapType == KeyMapType.KeyMou)
                 {
                     string resImg = "/Assets/Resources/product/common/keymou/key/" + CurrentKeyMapping.MapKey + "_ON.svg";
                     KeyDetailView.keyMappingBean.MapMacroKeyList.Add(resImg);
                 }
-                if (CurrentKeyMapping.IsMap && CurrentKeyMapping.MapType == KeyMapType.Macro)
+                if (CurrentKeyMapping.IsMap && CurrentKeyMapping.MapType == KeyMapType.Turbo)
                 {
-                    // These mapped keys cannot stay on a Macro mapping; the key is reset to itself
+                    // These mapped keys cannot stay on a Turbo mapping; the key is reset to itself
                     // with its default image.
                     List<string> listMap = new List<string>() { "MCL", "MCR", "MCM", "MBC5", "MBC4", "MRU", "MRD" };
                     if (listMap.Contains(CurrentKeyMapping.MapKey) || listMap.Contains(CurrentKeyMapping.MapData))
@@ -422,7 +421,7 @@ namespace TorsaRa.ViewModels.GamePad
             else
             {
                 // 没有确认修改
-                if (lastCurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                if (lastCurrentKeyMapping.MapType == KeyMapType.Macro)
                 {
                     // Cancel on a key that held a new macro restores type, image list and shown
                     // image but keeps the edited macro data.
@@ -433,9 +432,9 @@ namespace TorsaRa.ViewModels.GamePad
                     if (GamePadVersionUtils.IsGlbBurstSupport(UniqueData.SelFDGDeviceInfo))
                     {
                         // 如果取消后，还原的连发模式为宏连发
-                        if (lastCurrentKeyMapping.TurboType != 0 && lastCurrentKeyMapping.MapType == KeyMapType.NewMacro)
+                        if (lastCurrentKeyMapping.TurboType != 0 && lastCurrentKeyMapping.MapType == KeyMapType.Macro)
                         {
-                            CurrentKeyMapping.MapType = KeyMapType.Macro;
+                            CurrentKeyMapping.MapType = KeyMapType.Turbo;
                             string resImg = $"/Assets/Resources/product/{resName}/mapkey/map_{lastCurrentKeyMapping.MapKey}_off.svg";
                             CurrentKeyMapping.MapMacroKeyList?.Clear();
                             CurrentKeyMapping.MapMacroKeyList.Add(resImg);
@@ -460,11 +459,11 @@ namespace TorsaRa.ViewModels.GamePad
                     CurrentKeyMapping.Turbo = lastCurrentKeyMapping.Turbo;
                     CurrentKeyMapping.TurboType = lastCurrentKeyMapping.TurboType;
                     string resImg = "/Assets/Resources/product/common/mapkey/map_" + lastCurrentKeyMapping.MapKey + "_off.svg";
-                    if (lastCurrentKeyMapping.MapType == KeyMapType.Mouse || lastCurrentKeyMapping.MapType == KeyMapType.Simulator)
+                    if (lastCurrentKeyMapping.MapType == KeyMapType.Mouse || lastCurrentKeyMapping.MapType == KeyMapType.KeyMou)
                     {
                         resImg = "/Assets/Resources/product/common/keymou/key/" + lastCurrentKeyMapping.MapKey + "_on.svg";
                     }
-                    else if (lastCurrentKeyMapping.MapType == KeyMapType.Key || lastCurrentKeyMapping.MapType == KeyMapType.Macro)
+                    else if (lastCurrentKeyMapping.MapType == KeyMapType.Key || lastCurrentKeyMapping.MapType == KeyMapType.Turbo)
                     {
                         if (lastCurrentKeyMapping.IsMap)
                         {

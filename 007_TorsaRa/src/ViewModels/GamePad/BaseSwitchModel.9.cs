@@ -23,7 +23,7 @@ public partial class BaseSwitchModel : NavigationViewModel,
     /// after the full pass. IsConverting is cleared on every exit except the second null check
     /// below.
     /// </summary>
-    public async Task<bool> ConvertConfig2()
+    public async Task<bool> ConvertConfig()
     {
         // Re-entry guard. A second call made while one is running gets false at once, so the two
         // passes never build the same lists at the same time.
@@ -292,7 +292,7 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 }
                 IsShowBasicTriggerBox = false;
                 int motorType = SelGameConfig.Config.Basic.Motor.LeftMotor.Scale;
-                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Params == motorType);
+                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Id == motorType);
                 GamepadConfigInfo.MotorLevel = dto?.Name;
             }
             else if(GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
@@ -313,7 +313,7 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 }
                 IsShowBasicTriggerBox = false;
                 int motorType = SelGameConfig.Config.Basic.Motor.LeftMotor.Scale;
-                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Params == motorType);
+                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Id == motorType);
                 GamepadConfigInfo.MotorLevel = dto?.Name;
             }
         }
@@ -328,8 +328,21 @@ public partial class BaseSwitchModel : NavigationViewModel,
         FLog.d("ConvertConfig4 Base:【Finished】 Switch");
         // Loading ends and the guard is released only after the stick and motion panels are also
         // set up.
-        UpdateLoading(loading: false);
+        UpdateLoading(false);
         IsConverting = false;
         return true;
+    }
+
+    /// <summary>
+    /// Adds a shown key to the list of its position (front, side or extension) and to
+    /// MsExtKeyList and CZExtKeyList, which the page shows.
+    /// </summary>
+    private void dispatchKeyList(LibCommon.Model.GamepadConfigBean.KeyMappingBean keyMap)
+    {
+        if (keyMap.KeyPosType == LibCommon.Model.GamepadConfigBean.KeyPosTypeEnum.Left_Right) FrontKeys.Add(keyMap);
+        if (keyMap.KeyPosType == LibCommon.Model.GamepadConfigBean.KeyPosTypeEnum.Side) SideKeys.Add(keyMap);
+        if (keyMap.KeyPosType == LibCommon.Model.GamepadConfigBean.KeyPosTypeEnum.Extension) ExtKeys.Add(keyMap);
+        MsExtKeyList.Add(keyMap);
+        CZExtKeyList.Add(keyMap);
     }
 }

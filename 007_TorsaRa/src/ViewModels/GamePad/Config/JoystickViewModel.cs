@@ -403,66 +403,131 @@ namespace TorsaRa.ViewModels.GamePad.Config
         }
 
         /// <summary>
-        /// If there is no config, a default one is built with mapping 0 for both sticks and curve
-        /// type 3. The mapping list is then marked to match.
+        /// Reloads everything from App.SelGameConfig and always starts on the left-stick view. If
+        /// there is no config, the points stay at their -15 defaults and no lines are built.
         /// </summary>
         public void InitJSData()
         {
-            if (Config == null)
-            {   //构造假数据
-                Config = new GampadConfigModel();
-                Config.MapType = 0;
-                Config.DirectionMapping.M1 = 1;
-                Config.JoyMapping.LeftJoystic.Direction = 0;
-                Config.JoyMapping.LeftJoystic.Speed = 50;
-                Config.JoyMapping.LeftJoystic.CurveType = 3;        //三段折线
-                Point1 = new DraggablePointViewModel();
-                Point1.X = 15;
-                Point1.Y = 15;
+            IsShowLeft = true;
+            IsShowRight = false;
 
-                Point2 = new DraggablePointViewModel();
-                Point2.X = 15;
-                Point2.Y = 15;
+            CurrentGPConfig = App.SelGameConfig?.Config;
 
-                Config.JoyMapping.LeftJoystic.ReturnRate = 0;
-                Config.JoyMapping.RightJoystic.Direction = 0;
-            }
-
-            int LeftJoystickMapType = Config.JoyMapping.LeftJoystic.Direction;
-
-            int RightJoystickMapType = Config.JoyMapping.RightJoystic.Direction;
-
-
-            // The flags are cleared on every item first, so exactly one item per stick is marked
-            // even when this runs again. If no Id matches a stick's Direction, nothing is marked
-            // for that stick.
-            var lst = UniqueData.JoystickMapList.ToList();
-            foreach (var item in lst)
+            if (CurrentGPConfig == null)
             {
-                item.IsLeftItem = false;
-                item.IsRightItem = false;
+                return;
             }
 
-            var item1 = lst.FirstOrDefault(item => item.Id == LeftJoystickMapType);
-            if (item1 != null)
+            LeftJoyY = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point0_X;
+            LeftJoyX = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point0_Y;
+            RightJoyY = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point1_X;
+            RightJoyX = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point1_Y;
+
+            // Id equals MapType, so the lookup below finds the entry. A MapType other than 0 or 1
+            // leaves the selection null.
+            JoyMapList = new List<JoystickMap>()
             {
-                item1.IsLeftItem = true;
-            }
-            var item2 = lst.FirstOrDefault(item => item.Id == RightJoystickMapType);
-            if (item2 != null)
+                new () { Id = 0, MapType = 0, Name = "左摇杆" },
+                new () { Id = 1, MapType = 1, Name = "右摇杆" }
+            };
+
+            int LeftJoystickMapType = 0;
+            int RightJoystickMapType = 0;
+            if (CurrentGPConfig.JoyMapping.LeftJoystic.Config!=null)
             {
-                item2.IsRightItem = true;
+                LeftJoystickMapType = CurrentGPConfig.JoyMapping.LeftJoystic.Config.MapType;
             }
 
-            this.JoyMapList = lst;
+
+            if (CurrentGPConfig.JoyMapping.RightJoystic.Config != null)
+            {
+                RightJoystickMapType = CurrentGPConfig.JoyMapping.RightJoystic.Config.MapType;
+            }
+               
+
+            if(CurrentGPConfig.JoyMapping.LeftJoystic.Curve!=null)
+            {
+                // This writes the backing field directly, so the setter does not run. The right
+                // stick goes through its setter, which writes the same value back into the config.
+                _selectedCurveTypeIndex= CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Type;
+            }
 
 
+            if (CurrentGPConfig.JoyMapping.RightJoystic.Curve != null)
+            {
+                SelectedRightCurveTypeIndex= CurrentGPConfig.JoyMapping.RightJoystic.Curve.Type;
+            }
 
-            // The lines are redrawn so they match the point positions set above.
+            SelJoystickMap = JoyMapList.FirstOrDefault(item => item.Id == LeftJoystickMapType);
+            SelRightJoystickMap = JoyMapList.FirstOrDefault(item => item.Id == RightJoystickMapType);
+            // Data 0..127 is mapped to thumb position -15..235. For example, 127 gives 127*250/127
+            // - 15 = 235.
+            Point1.X = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point0_X * RealCalMaxXYValue / GamepadMaxXYValue - 15;
+            Point1.Y = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point0_Y * RealCalMaxXYValue / GamepadMaxXYValue - 15;
+            Point2.X = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point1_X * RealCalMaxXYValue / GamepadMaxXYValue - 15;
+            Point2.Y = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Point1_Y * RealCalMaxXYValue / GamepadMaxXYValue - 15;
+
+            RPoint1.X = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point0_X* RealCalMaxXYValue / GamepadMaxXYValue-15;
+            RPoint1.Y = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point0_Y* RealCalMaxXYValue / GamepadMaxXYValue-15;
+            RPoint2.X = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point1_X* RealCalMaxXYValue / GamepadMaxXYValue-15;
+            RPoint2.Y = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Point1_Y* RealCalMaxXYValue / GamepadMaxXYValue-15;
+
+            // Line1 starts fixed at the bottom-left origin (0,250), and the other ends are filled
+            // in by refreshLine.
+            Line1 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 250,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            Line2 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 0,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            Line3 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 0,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            RLine1 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 250,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            RLine2 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 0,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            RLine3 = new LineViewModel()
+            {
+                X1 = 0,
+                Y1 = 0,
+                X2 = 0,
+                Y2 = 0
+            };
+
+            // The dead zones are cached for the drag snap. Add commands change the config Zero but
+            // do not update these cached values.
+            ZeroValueL = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Zero;
+            ZeroValueR = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Zero;
             refreshLine();
-
             refreshLineR();
-
         }
 
 

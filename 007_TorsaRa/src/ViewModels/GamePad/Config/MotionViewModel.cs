@@ -256,11 +256,11 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
                 // The extra key is shown only for Hold. Any other method leaves the visibility as
                 // it was.
-                if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Press)
+                if (CurrentGPConfig.MotionMapping.OpenMapMethod == 0)
                 {
                     IsShowExtButton = false;
                 }
-                else if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Hold)
+                else if (CurrentGPConfig.MotionMapping.OpenMapMethod == 1)
                 {
                     IsShowExtButton = true;
                 }
@@ -368,11 +368,11 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             SelectedMotionTypeIndex = CurrentGPConfig.MotionMapping.Mode;
 
-            if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Press)
+            if (CurrentGPConfig.MotionMapping.OpenMapMethod == 0)
             {
                 IsShowExtButton = false;
             }
-            else if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Hold)
+            else if (CurrentGPConfig.MotionMapping.OpenMapMethod == 1)
             {
                 IsShowExtButton = true;
             }

@@ -162,7 +162,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             string json = JsonConvert.SerializeObject(leftTriggerF3);
 
 
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand<string> _AddCommand;
@@ -200,7 +200,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             string json = JsonConvert.SerializeObject(leftTriggerF3);
 
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand<string> _SubRightCommand;
@@ -237,7 +237,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             }
 
             string json = JsonConvert.SerializeObject(rightTriggerF3);
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand<string> _AddRightCommand;
@@ -274,7 +274,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             }
 
             string json = JsonConvert.SerializeObject(rightTriggerF3);
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand _SliderDragCompletedCommand;
@@ -287,7 +287,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
         void ExecuteSliderDragCompletedCommand()
         {
             string json = JsonConvert.SerializeObject(leftTriggerF3);
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand _RightSliderDragCompletedCommand;
@@ -296,7 +296,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
         void ExecuteRightSliderDragCompletedCommand()
         {
             string json = JsonConvert.SerializeObject(rightTriggerF3);
-            GamePadTriggerService.ApplyConfig(OBTAROComPtoActionParams.G_PARAM_TRIGGER_TEST, json);
+            GamePadTriggerService.ApplyConfig(FDGComPtoActionParams.AccessoriesId_Trigger, json);
         }
 
         private DelegateCommand<object> _BindCommand;

@@ -193,7 +193,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     if (GamePadVersionUtils.IsNewBurstFunc(UniqueData.SelFDGDeviceInfo))
                     {
                         //新连发机制
-                        if (KeyBurstInfo.TriggerType != BurstTriggerType.BrustHolding)
+                        if (KeyBurstInfo.TriggerType != KbBurstType.SingleClick)
                         {
                             SelectedTabIndex = 1;
                             KeyMap.Turbo = (int)KeyBurstInfo.Frequence;
@@ -213,7 +213,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                            
                         }
 
-                        else if (KeyBurstInfo.TriggerType == BurstTriggerType.BrustHolding
+                        else if (KeyBurstInfo.TriggerType == KbBurstType.SingleClick
                             && KeyMap.MapType == GamepadConfigBean.KeyMapType.BurstBox)
                         {
                             // BurstBox with holding trigger gets frequency 15, the same as
@@ -221,7 +221,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                             KeyMap.TurboType = 0;
                             KeyMap.Turbo = 15;
                         }
-                        else if (KeyBurstInfo.TriggerType == BurstTriggerType.BrustHolding
+                        else if (KeyBurstInfo.TriggerType == KbBurstType.SingleClick
                             && KeyMap.MapType == GamepadConfigBean.KeyMapType.Macro)
                         {
                             KeyMap.TurboType = 0;

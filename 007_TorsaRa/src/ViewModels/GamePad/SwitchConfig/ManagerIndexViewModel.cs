@@ -22,7 +22,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         {
             // Relies on ConfigIndexView.regionManagers having been set. nav must be a registered
             // view name.
-            ConfigIndexView.regionManagers.Regions[PrismManager.ConfigManagerRegionName].RequestNavigate(nav);
+            Views.GamePad.Config.ConfigIndexView.regionManagers.Regions[PrismManager.ConfigManagerRegionName].RequestNavigate(nav);
         }
     }
 }
