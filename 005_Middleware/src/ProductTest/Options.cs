@@ -65,7 +65,7 @@ public class Options : WriteableCache<Options>
 
     public TestBLEDeviceType TestBLEDeviceType { get; set; }
     //连接的设备信息
-    public ConnectBLEDeviceInfo ConnectedDevice { get; set; }
+    public BLEDeviceTypeInfo ConnectedDevice { get; set; }
 
     //修改iP摄ID
     public bool IsModifyIP { get; set; }
@@ -109,7 +109,7 @@ public class Options : WriteableCache<Options>
     TestBLEDeviceType=TestBLEDeviceType.BS2;
     IsModifyIP = false;
     IsResetFactory = false;
-    ConnectedDevice = new ConnectBLEDeviceInfo(TestBLEDeviceType.None);
+    ConnectedDevice = new BLEDeviceTypeInfo(TestBLEDeviceType.None);
     }
     /// <summary>
     /// Hides the base GetInstance so a saved file wins over defaults; a new Options is made only
@@ -133,9 +133,9 @@ public class Options : WriteableCache<Options>
     /// Device and IP ids are fixed from the device type at construction; only DeviceType can be
     /// changed later, so the ids can drift from it.
     /// </summary>
-    public class ConnectBLEDeviceInfo
+    public class BLEDeviceTypeInfo
     {
-        public ConnectBLEDeviceInfo(TestBLEDeviceType deviceType)
+        public BLEDeviceTypeInfo(TestBLEDeviceType deviceType)
         {
             DeviceType = deviceType;
             DeviceId = GetDeviceId(deviceType);
@@ -147,6 +147,12 @@ public class Options : WriteableCache<Options>
         public int DeviceId { get; private set; }
 
         public int IpId { get; private set; }
+
+        public static BLEDeviceTypeInfo Create(TestBLEDeviceType deviceType) => new BLEDeviceTypeInfo(deviceType);
+
+        public bool IsBS1Serial => DeviceType == TestBLEDeviceType.BS1;
+
+        public bool IsBS2Serial => DeviceType is TestBLEDeviceType.BS2 or TestBLEDeviceType.BS2Pro or TestBLEDeviceType.BS2ProIP;
 
         private int GetDeviceId(TestBLEDeviceType type)
         {

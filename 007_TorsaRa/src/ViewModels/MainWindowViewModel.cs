@@ -22,9 +22,7 @@ using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Common.Utils.LoadingMask;
 using TorsaRa.Assets.Resources.FontIcon;
-using TorsaRa.Models;
 using TorsaRa.ViewModels.bs1;
 using TorsaRa.ViewModels.Dialog;
 using TorsaRa.ViewModels.Dialog.Windwos;
@@ -42,6 +40,7 @@ using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Utils;
 using Middleware.Base;
+using Middleware.ProductTest;
 using Middleware.Base.Struct;
 using Middleware.Base.Struct.FanSpeed;
 using Middleware.Base.Struct.RGB;
@@ -1929,6 +1928,13 @@ namespace TorsaRa.ViewModels
         {
             get => _gamepadCFGID;
             set { if (_gamepadCFGID == value) return; _gamepadCFGID = value; RaisePropertyChanged(); }
+        }
+
+        /// <summary>The pad switched its config slot (GamePadIdUpdateEvent): the shell shows the new id.</summary>
+        public void OnCFGIDChange(FDGDeviceInfo fdgInfo)
+        {
+            if (fdgInfo == null) return;
+            GamepadCFGID = fdgInfo.SelCfgId;
         }
 
         private bool _isSupportSwitchFmUpgrade;

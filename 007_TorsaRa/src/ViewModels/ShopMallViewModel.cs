@@ -4,7 +4,6 @@ using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Event;
 using TorsaRa.Common.Extensions;
-using LibCommon.Const;
 using LibCommon.Model;
 using LibCommon.Utils;
  

@@ -1,10 +1,7 @@
 using System.Windows;
 using TorsaRa.Common.Extensions;
-using TorsaRa.Common.Helper;
 using TorsaRa.Common.Services.Api;
-using TorsaRa.Common.Services.Language;
 using TorsaRa.ViewModels;
-using LibCommon.Const;
 using LibCommon.Model;
 using LibCommon.Utils;
 using Middleware;
@@ -18,9 +15,6 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Assets.Localization.Language;
  
 using TorsaRa.Common;
-using TorsaRa.Common.Services.LocalService;
-using TorsaRa.Common.Services.Message;
-using TorsaRa.Common.Constant.EPPackages;
 
 namespace TorsaRa.ViewModels
 {

@@ -309,7 +309,8 @@ namespace TorsaRa.Common.Services.Api
 	{
 		NoPopTip,
 		PopWinodw,
-		ForceUpgrade
+		ForceUpgrade,
+		None = NoPopTip
 	}
 	public enum UpgradeDeviceTypeEnum : int
 	{

@@ -86,5 +86,18 @@ namespace TorsaRa.Common.Utils
 
             return $"#{rgb[0]:X2}{rgb[1]:X2}{rgb[2]:X2}"; // Converts to hex and pads to 2 characters with zeros
         }
+
+        /// <summary>Hue (degrees, 0-360), saturation and brightness (0-1) to RGB.</summary>
+        public static System.Drawing.Color HsbToRgb(double h, double s, double b)
+        {
+            h = ((h % 360) + 360) % 360 / 60;
+            double c = b * s, x = c * (1 - Math.Abs(h % 2 - 1)), m = b - c;
+            (double r, double g, double bl) = (int)h switch
+            {
+                0 => (c, x, 0d), 1 => (x, c, 0d), 2 => (0d, c, x),
+                3 => (0d, x, c), 4 => (x, 0d, c), _ => (c, 0d, x),
+            };
+            return System.Drawing.Color.FromArgb((int)Math.Round((r + m) * 255), (int)Math.Round((g + m) * 255), (int)Math.Round((bl + m) * 255));
+        }
     }
 }

@@ -69,10 +69,10 @@ namespace TorsaRa.ViewModels.Firmware
         {
             FirmwareModel = fmModel;
             CpuType = cpuType;
-            MainPic = @"\Assets\Resources\product\" + UniqueData.SelOBTARODeviceInfo?.ResName + @"\main.png";
+            MainPic = @"\Assets\Resources\product\" + UniqueData.SelFDGDeviceInfo?.ResName + @"\main.png";
 
-            string key = "GamePad_" + UniqueData.SelOBTARODeviceInfo?.ResName.ToUpper();
-            ProductName = GamePadConfig.GetGamepadName(key, UniqueData.SelOBTARODeviceInfo?.ShowGameHadleName);
+            string key = "GamePad_" + UniqueData.SelFDGDeviceInfo?.ResName.ToUpper();
+            ProductName = GamePadConfig.GetGamepadName(key, UniqueData.SelFDGDeviceInfo?.ShowGameHadleName);
 
             if (cpuType == 2)
             {

@@ -5,7 +5,6 @@ using TorsaRa.Common.Lib;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Common.Views.Messages;
 using LibCommon.Model;
 using LibCommon.Utils;
 using Microsoft.Win32.SafeHandles;

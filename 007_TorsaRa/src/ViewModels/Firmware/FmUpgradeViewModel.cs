@@ -12,15 +12,12 @@ using TorsaRa.Assets.Localization.Language;
 using LibCommon.Common.Delegate;
 using LibCommon.Services.FirmwareDriver.WchIsp;
 using TorsaRa.Common;
-using TorsaRa.Common.Services.Manager.Hook;
 using LibCommon.Services.Driver;
 using System.Linq;
 using LibCommon.Utils;
 using TorsaRa.Common.Utils;
 using TorsaRa.Common.Services.Api;
-using TorsaRa.Common.Services.Event;
 using System.Windows;
-using LibCommon.Common.Enum;
 
 namespace TorsaRa.ViewModels.Firmware
 {

@@ -14,8 +14,6 @@ using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using TorsaRa.Common.Utils.Firmware;
-using TorsaRa.Utils;
-using TorsaRa.ViewModels.Att;
 using TorsaRa.Views.Dialog;
 using TorsaRa.Views.Dialog.Windwos;
 using LibCommon.Model;

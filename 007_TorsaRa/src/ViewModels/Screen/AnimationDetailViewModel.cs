@@ -9,8 +9,6 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using TorsaRa.Views.Screen;
 using LibCommon.Common.Lib;
-using LibCommon.Const;
-using LibCommon.Device.Base;
 using LibCommon.Model;
 using LibCommon.Utils;
 using Middleware;

@@ -11,12 +11,8 @@ using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Controls.Message;
 using TorsaRa.Views;
 using TorsaRa.Views.Screen;
-using LibCommon.Const;
-using LibCommon.Device.Base;
-using LibCommon.Device.K1;
 using LibCommon.Model;
 using LibCommon.Utils;
 using Middleware;
@@ -29,10 +25,7 @@ using LibCommon.Common.Lib;
 using Newtonsoft.Json;
 using Prism.Common;
 using Prism.Mvvm;
-using static TorsaRa.Common.Helper.CommonHelper;
-using TorsaRa.Common.Services.LocalService;
 using Window = System.Windows.Window;
-using TorsaRa.Common.Services.EP;
 using System.Windows.Threading;
 
  

@@ -16,7 +16,6 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Constant;
-using TorsaRa.Common.Constant.Gamepad;
 
 namespace TorsaRa.ViewModels.Screen
 {
@@ -210,11 +209,15 @@ namespace TorsaRa.ViewModels.Screen
         /// </summary>
         public ScreenPicModel CurrentScreenPicInfo
         {
-            // Read-only here; derived classes assign the shared static field through a setter
-            // defined elsewhere.
+            // The field is static, so every screen page shares the selected picture.
             get
             {
                 return currentScreenPicInfo;
+            }
+            set
+            {
+                currentScreenPicInfo = value;
+                RaisePropertyChanged(nameof(CurrentScreenPicInfo));
             }
         }
 

@@ -1,7 +1,5 @@
 using TorsaRa.Common.DataManager;
 using TorsaRa.Views.Screen;
-using TorsaRa.Views.Screen.Default;
-using TorsaRa.Views.Screen.User;
 using LibCommon.Utils;
 using Prism.Commands;
 using Prism.Ioc;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Widgets;
-using TorsaRa.ViewModels.Pages;
 using LibCommon.Model;
 using Prism.Commands;
 using Prism.Ioc;

@@ -1,6 +1,4 @@
 using TorsaRa.Common.Services.Protocol;
-using TorsaRa.Common.Widgets;
-using TorsaRa.ViewModels.Pages;
 using LibCommon.Model;
 using Prism.Commands;
 using Prism.Ioc;

@@ -1,14 +1,13 @@
 using BLEServiceController;
-using BLEServiceController.Core.Logger;
 using BLEServiceController.Options;
 using BLEServiceController.Service.Base;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Utils;
 using TorsaRa.Common.Model;
-using TorsaRa.Models;
 using TorsaRa.Assets.Localization.Language;
 using LibCommon.Utils;
 using Middleware.Base;
+using Middleware.ProductTest;
 using Middleware.Base.Struct;
 using Middleware.Base.Struct.FanSpeed;
 using Middleware.Base.Struct.RGB;
@@ -778,6 +777,7 @@ internal partial class BS1ConfigViewModel : BindableBase, IConfirmNavigationRequ
                     }
                 }
                 inst.CurrentDeviceType = oc.ConnectBLEDeviceType.ToString().ToLower();
+                inst.CurrentCoolerType = oc.ConnectBLEDeviceType.ToString();
                 //亚健康通知 方法自动调用
                 NpsNavigator.UpdateDisplay(inst.CurrentDeviceType);
             }
@@ -1725,7 +1725,7 @@ private void SetRGBModeVisibilityBS2(bool isSmart = false)
     /// <summary>
     /// 显示速度
     /// </summary>
-    public SpeedMode SpeedMode
+    public RGBSpeedMode SpeedMode
     {
         get
         {
@@ -2424,6 +2424,19 @@ private void SetRGBModeVisibilityBS2(bool isSmart = false)
     private void SetDefaultDisplay()
     {
         ClearDashBoard();
+    }
+
+    /// <summary>
+    /// 刷新仪表盘: the CPU temperature and the averaged fan speed of the last loop pass; the
+    /// temperature chart is (re)built once the cooler type is known.
+    /// </summary>
+    private void RefreshDashboard()
+    {
+        if (!string.IsNullOrEmpty(CurrentCoolerType)) InitializeTemperaturePoints();
+        Temperature = oc.CPUTemperature;
+        CPUTempStr = $"{Temperature:F0}°C";
+        RotationCntStr = fanSpeedAvg.Avg() + "rpm";
+        CPUCursorRotationAngle = CalTempCursorRotateAngle(Temperature);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using TorsaRa.Common;
-using TorsaRa.Common.Constants;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Utils;
 using TorsaRa.ViewModels.bs1;

@@ -3,13 +3,11 @@ using System.Windows.Controls;
 
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common;
-using TorsaRa.Common.Constants;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Utils;
-using TorsaRa.Dialogs;
 using TorsaRa.ViewModels.bs1;
 using TorsaRa.ViewModels.GamePad;
 using LibCommon.Utils;

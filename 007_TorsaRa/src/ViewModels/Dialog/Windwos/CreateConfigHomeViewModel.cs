@@ -6,7 +6,6 @@ using System.Windows.Controls;
 
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common;
-using TorsaRa.Common.Constants;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Model;

@@ -2,12 +2,10 @@ using System;
 
 using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common;
-using TorsaRa.Common.Constants;
 using TorsaRa.Common.Utils;
 using TorsaRa.ViewModels.bs1;
 using TorsaRa.Views.Dialog.Windwos;
 
-using LibCommon.Constants;
 
 using Prism.Commands;
 using Prism.Ioc;

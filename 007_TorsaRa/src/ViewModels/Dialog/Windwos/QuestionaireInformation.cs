@@ -8,7 +8,6 @@ using TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Utils;
 
-using LibCommon.Constants;
 using LibCommon.Utils;
 
 using Newtonsoft.Json;

@@ -1,5 +1,3 @@
-using TorsaRa.ViewModels.Dialog.Pages;
-using TorsaRa.Views.Dialog.Pages;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;

@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading.Tasks;
+using LibCommon.Utils;
+using Newtonsoft.Json;
+using TorsaRa.Common.Interface;
+using TorsaRa.Common.Utils;
+
+namespace TorsaRa.Common.Services.Api
+{
+    /// <summary>The latest app release as the app service answers it.</summary>
+    public class LannomexAppModel
+    {
+        public string version { get; set; }
+        public string apk_url { get; set; }
+        public UpgradeTypeEnum upgrade_type { get; set; }
+    }
+
+    /// <summary>
+    /// Asks the app service for the latest release of this app, downloads its installer and
+    /// starts it. A failed request counts as "no release".
+    /// </summary>
+    public class LannomexAppService
+    {
+        public const string URL = FirmwareService.API_HOST + "/web/app/latest?version=";
+
+        public static Task<LannomexAppModel> GetLannomexAppModel()
+        {
+            return Task.Run(() =>
+            {
+                try
+                {
+                    var response = HttpRequest.SendGet(URL + Uri.EscapeDataString(AppVersion()));
+                    return JsonConvert.DeserializeObject<LannomexAppModel>(response);
+                }
+                catch (Exception ex)
+                {
+                    FLog.d("LannomexAppService response Error:" + ex.Message);
+                    return null;
+                }
+            });
+        }
+
+        private static string AppVersion() => Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+        public static async Task<bool> IsUpdated()
+        {
+            var model = await GetLannomexAppModel().ConfigureAwait(false);
+            return model != null && !string.IsNullOrEmpty(model.apk_url)
+                   && Version.TryParse(model.version, out var latest) && latest > Version.Parse(AppVersion());
+        }
+
+        /// <summary>The service's upgrade prompt for this version; None when there is no newer release.</summary>
+        public static async Task<UpgradeTypeEnum> UpdateType()
+        {
+            var model = await GetLannomexAppModel().ConfigureAwait(false);
+            if (model == null || !Version.TryParse(model.version, out var latest) || latest <= Version.Parse(AppVersion()))
+                return UpgradeTypeEnum.None;
+            return model.upgrade_type;
+        }
+
+        public static string GetFileNameByUrl(string url)
+        {
+            return Path.GetFileName(new Uri(url).LocalPath);
+        }
+
+        public static async Task DownloadInstaller(IDownProgressReport report, string url, string path)
+        {
+            using var client = new HttpClient();
+            using var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
+            response.EnsureSuccessStatusCode();
+            long total = response.Content.Headers.ContentLength ?? -1, done = 0;
+            var tmp = path + ".tmp";
+            using (var input = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+            using (var output = File.Create(tmp))
+            {
+                var buffer = new byte[8192];
+                int read;
+                while ((read = await input.ReadAsync(buffer).ConfigureAwait(false)) > 0)
+                {
+                    await output.WriteAsync(buffer.AsMemory(0, read)).ConfigureAwait(false);
+                    done += read;
+                    if (total > 0 && done < total) report.ReportProgress((int)(done * 100 / total));
+                }
+            }
+            // The installer is only left under its name once it is whole, because the caller
+            // skips the download when the file exists.
+            File.Move(tmp, path, true);
+            report.ReportProgress(100);
+        }
+
+        public static void RunInstaller(string path)
+        {
+            Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+        }
+    }
+}
