@@ -176,6 +176,20 @@ namespace TorsaRa.Common.Utils
             return process;
         }
 
+        /// <summary>
+        /// 启动游戏: starts the game's exe for the given platform ("steam", "epic"), found under
+        /// its LocalGamePath; null when the game has no entry for that platform or no exe there.
+        /// </summary>
+        public static Process StartGame(GameModel game, string platform)
+        {
+            var info = game?.GamePlatformsInfo == null ? null : game.GetLocalGamePlatformInfo(platform);
+            if (info == null)
+            {
+                return null;
+            }
+            return StartGame(game.LocalGamePath + info.ExePath, true);
+        }
+
         public static void StartEpicGameByModInfo()
         {
         }

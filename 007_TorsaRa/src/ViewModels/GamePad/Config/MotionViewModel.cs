@@ -443,7 +443,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                         // recorded further down.
                         if (PushKeyStatus[rowIndex, j])
                         {
-                            if (!value.GetBit((byte)j))
+                            if (!DataUtils.GetBit(value, j))
                             {
                                 PushKeyStatus[rowIndex, j] = false;
                                 // MotionMapping is bound to the view, so it is changed on the UI
@@ -473,7 +473,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                                 break;
                             }
                         }
-                        if (value.GetBit((byte)j))
+                        if (DataUtils.GetBit(value, j))
                         {
                             if (!PushKeyStatus[rowIndex, j])
                             {

@@ -12,6 +12,7 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
 using TorsaRa.Views.Dialog.Windwos;
 using LibCommon.Model;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using Prism.Commands;
@@ -354,7 +355,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             {
                 ModInfo.IsOpen = IsOpenAutoTrigger;
                 UpdateLocalTriggerInfo();
-                var str = JsonUtil.ToJson(ModInfo);
+                var str = Newtonsoft.Json.JsonConvert.SerializeObject(ModInfo);
                 GamePadTriggerService.ApplyModConfig(str);
             }
             else
@@ -407,7 +408,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 UpdateLocalTriggerInfo();
 
 
-                var str = JsonUtil.ToJson(ModInfo);
+                var str = Newtonsoft.Json.JsonConvert.SerializeObject(ModInfo);
                 GamePadTriggerService.ApplyModConfig(str);
 
                 // After the mod config is applied, the pad is switched from DInput to XInput mode.

@@ -12,7 +12,7 @@ using LibCommon.Utils;
 using Prism.Commands;
 using static TorsaRa.Common.Lib.KMHook;
 using static LibCommon.Utils.DataUtils;
-using TorsaRa.Assets.Localization;
+using TorsaRa.Assets.Localization.Language;
 using Prism.Events;
 using TorsaRa.Views.GamePad.SwitchConfig;
 
@@ -80,15 +80,15 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 new TurboTriggerTypeDto
                 {
-                   Id = 1,TypeName = Language.StrResources.Key_Hold
+                   Id = 1,TypeName = StrResources.Key_Hold
                 },
                 new TurboTriggerTypeDto
                 {
-                     Id = 2,TypeName = Language.StrResources.Key_Click
+                     Id = 2,TypeName = StrResources.Key_Click
                   },
                 new TurboTriggerTypeDto
                 {
-                     Id = 0,TypeName = Language.StrResources.Close
+                     Id = 0,TypeName = StrResources.Close
                   }
             };
             // The trigger type defaults to hold (Id 1) when there is no mapping. Ids 1, 2 and 0

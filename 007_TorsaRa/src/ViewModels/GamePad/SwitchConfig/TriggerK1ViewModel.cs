@@ -16,6 +16,7 @@ using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Database;
 using LibCommon;
 using LibCommon.Model;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using System.Windows;
 using TorsaRa.Views.Dialog.Windwos;
@@ -600,7 +601,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                 vibModel.BindParams = ModInfo.VibParams;
                 vibModel.VibFilter = (byte)ModInfo.VibFilter;
-                vibModel.PwmScal = (int)ModInfo.PwmScal;
+                vibModel.PwmScal = ModInfo.PwmScal;
                 gameModSer.SendTmpVibTrigger(vibModel);
             }
 
