@@ -256,11 +256,11 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
                 // The extra key is shown only for Hold. Any other method leaves the visibility as
                 // it was.
-                if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Press)
+                if (CurrentGPConfig.MotionMapping.OpenMapMethod == 0)
                 {
                     IsShowExtButton = false;
                 }
-                else if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Hold)
+                else if (CurrentGPConfig.MotionMapping.OpenMapMethod == 1)
                 {
                     IsShowExtButton = true;
                 }
@@ -368,11 +368,11 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             SelectedMotionTypeIndex = CurrentGPConfig.MotionMapping.Mode;
 
-            if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Press)
+            if (CurrentGPConfig.MotionMapping.OpenMapMethod == 0)
             {
                 IsShowExtButton = false;
             }
-            else if (CurrentGPConfig.MotionMapping.OpenMapMethod == (int)OpenType.Hold)
+            else if (CurrentGPConfig.MotionMapping.OpenMapMethod == 1)
             {
                 IsShowExtButton = true;
             }
@@ -443,7 +443,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                         // recorded further down.
                         if (PushKeyStatus[rowIndex, j])
                         {
-                            if (!value.GetBit((byte)j))
+                            if (!DataUtils.GetBit(value, j))
                             {
                                 PushKeyStatus[rowIndex, j] = false;
                                 // MotionMapping is bound to the view, so it is changed on the UI
@@ -473,7 +473,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                                 break;
                             }
                         }
-                        if (value.GetBit((byte)j))
+                        if (DataUtils.GetBit(value, j))
                         {
                             if (!PushKeyStatus[rowIndex, j])
                             {

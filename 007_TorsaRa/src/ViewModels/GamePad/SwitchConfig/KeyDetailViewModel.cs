@@ -1,6 +1,6 @@
-using LibCommon.Event;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -17,14 +17,9 @@ using TorsaRa.Common.Extensions;
 using TorsaRa.Common.Lib;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
-using TorsaRa.Common.Services.BlueTooth;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Views.Common;
-using TorsaRa.Views.DeviceSearch;
 using TorsaRa.Views.GamePad.SwitchConfig;
-using TorsaRa.Views.Hotkey;
-using TorsaRa.Views.Login;
 
 namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 {
@@ -198,7 +193,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     if (GamePadVersionUtils.IsNewBurstFunc(UniqueData.SelFDGDeviceInfo))
                     {
                         //新连发机制
-                        if (KeyBurstInfo.TriggerType != BurstTriggerType.BrustHolding)
+                        if (KeyBurstInfo.TriggerType != KbBurstType.SingleClick)
                         {
                             SelectedTabIndex = 1;
                             KeyMap.Turbo = (int)KeyBurstInfo.Frequence;
@@ -218,7 +213,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                            
                         }
 
-                        else if (KeyBurstInfo.TriggerType == BurstTriggerType.BrustHolding
+                        else if (KeyBurstInfo.TriggerType == KbBurstType.SingleClick
                             && KeyMap.MapType == GamepadConfigBean.KeyMapType.BurstBox)
                         {
                             // BurstBox with holding trigger gets frequency 15, the same as
@@ -226,7 +221,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                             KeyMap.TurboType = 0;
                             KeyMap.Turbo = 15;
                         }
-                        else if (KeyBurstInfo.TriggerType == BurstTriggerType.BrustHolding
+                        else if (KeyBurstInfo.TriggerType == KbBurstType.SingleClick
                             && KeyMap.MapType == GamepadConfigBean.KeyMapType.Macro)
                         {
                             KeyMap.TurboType = 0;
