@@ -22,7 +22,6 @@ using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Api;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Assets.Resources.FontIcon;
 using TorsaRa.ViewModels.bs1;
 using TorsaRa.ViewModels.Dialog;
 using TorsaRa.ViewModels.Dialog.Windwos;

@@ -1,4 +1,5 @@
 using TorsaRa.Assets.Localization.Language;
+using Language = TorsaRa.Assets.Localization.Language;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Lib;
 using TorsaRa.Common.Services;
