@@ -152,7 +152,9 @@ public class Options : WriteableCache<Options>
 
         public bool IsBS1Serial => DeviceType == TestBLEDeviceType.BS1;
 
-        public bool IsBS2Serial => DeviceType is TestBLEDeviceType.BS2 or TestBLEDeviceType.BS2Pro or TestBLEDeviceType.BS2ProIP;
+        public bool IsBS2Serial => DeviceType == TestBLEDeviceType.BS2;
+
+        public bool IsBS2ProSerial => DeviceType is TestBLEDeviceType.BS2Pro or TestBLEDeviceType.BS2ProIP;
 
         private int GetDeviceId(TestBLEDeviceType type)
         {

@@ -1339,6 +1339,7 @@ internal partial class BS1ConfigViewModel : BindableBase, IConfirmNavigationRequ
             BLEDeviceTypeInfo deviceInfo = navigationContext.Parameters.GetValue<BLEDeviceTypeInfo>("deviceInfo");
             IsBS1Serial = deviceInfo.IsBS1Serial;
             IsBS2Serial = deviceInfo.IsBS2Serial;
+            IsBS2ProSerial = deviceInfo.IsBS2ProSerial;
         }
     }
     #endregion
@@ -2432,6 +2433,14 @@ private void SetRGBModeVisibilityBS2(bool isSmart = false)
     /// </summary>
     private void RefreshDashboard()
     {
+        // The connected device decides the series; the page may have been opened for another one.
+        if (oc.ConnectBLEDeviceType != TestBLEDeviceType.None)
+        {
+            var info = BLEDeviceTypeInfo.Create(oc.ConnectBLEDeviceType);
+            IsBS1Serial = info.IsBS1Serial;
+            IsBS2Serial = info.IsBS2Serial;
+            IsBS2ProSerial = info.IsBS2ProSerial;
+        }
         if (!string.IsNullOrEmpty(CurrentCoolerType)) InitializeTemperaturePoints();
         Temperature = oc.CPUTemperature;
         CPUTempStr = $"{Temperature:F0}°C";
