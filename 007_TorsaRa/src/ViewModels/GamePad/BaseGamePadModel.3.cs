@@ -1,18 +1,14 @@
 using TorsaRa.Common.Constant;
 using TorsaRa.Common.DataManager;
 using TorsaRa.Common.Database;
-using TorsaRa.Common.Events;
-using TorsaRa.Common.Manager;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Utils;
-using TorsaRa.Models.GamePad;
 using TorsaRa.ViewModels.Dialog.Windwos;
 using TorsaRa.ViewModels.GamePad.Config;
 using TorsaRa.Views.Dialog.Windwos;
-using LibBLE.Model;
 using LibCommon.Model;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Model.ProtocolModel;
@@ -516,7 +512,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             IsFirstLoading = false;
 
-            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(_containerProvider);
+            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(cp);
             GamepdConfigSelViewModel viewModel = new();
 
             View.DataContext = viewModel;

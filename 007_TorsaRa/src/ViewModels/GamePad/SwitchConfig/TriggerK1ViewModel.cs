@@ -8,22 +8,18 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 using TorsaRa.Common.DataManager;
-using TorsaRa.Common.Events;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Services;
 using TorsaRa.Common.Utils;
-using TorsaRa.Enum;
-using TorsaRa.Views.Common;
-using TorsaRa.Common.Model.Data;
 using TorsaRa.Common.Model.UI;
 using TorsaRa.Common.Services.Protocol;
 using TorsaRa.Common.Database;
 using LibCommon;
 using LibCommon.Model;
+using GamepadConfigBean = LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using System.Windows;
 using TorsaRa.Views.Dialog.Windwos;
-using LibCommon.Constants;
 using LibCommon.Enums;
 using Prism.Commands;
 using System.Windows.Documents;
@@ -605,7 +601,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                 vibModel.BindParams = ModInfo.VibParams;
                 vibModel.VibFilter = (byte)ModInfo.VibFilter;
-                vibModel.PwmScal = (int)ModInfo.PwmScal;
+                vibModel.PwmScal = ModInfo.PwmScal;
                 gameModSer.SendTmpVibTrigger(vibModel);
             }
 
