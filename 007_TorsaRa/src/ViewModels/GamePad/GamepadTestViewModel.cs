@@ -6,8 +6,8 @@ using TorsaRa.Common.Model.GamepadTest;
 namespace TorsaRa.ViewModels.GamePad
 {
     /// <summary>
-    /// The pad test page: one sector per stick direction, shown while the stick points there. The
-    /// page is not shown yet, so GetInstance stays null until something makes it.
+    /// The pad test page: one sector per stick direction, shown while the stick points there.
+    /// GetInstance is null until the page has been made.
     /// </summary>
     public class GamepadTestViewModel : BindableBase
     {
