@@ -14,22 +14,22 @@ namespace TorsaRa.Common.Utils
         public const int UIMaxMaxValue = 250;
         private const int PointHalf = 15;
 
-        public static int GamepadToUIData(int gamepadData)
+        public static int GamepadToUIData(double gamepadData)
         {
             return (int)Math.Round(gamepadData * (double)UIMaxMaxValue / GamepadMaxValue) - PointHalf;
         }
 
-        public static int UIToGamepadData(int uiData)
+        public static int UIToGamepadData(double uiData)
         {
             return (int)Math.Round((uiData + PointHalf) * (double)GamepadMaxValue / UIMaxMaxValue);
         }
 
-        public static int GamepadToShowData(int gamepadData)
+        public static int GamepadToShowData(double gamepadData)
         {
             return (int)Math.Round(gamepadData * (double)ShowMaxValue / GamepadMaxValue);
         }
 
-        public static int ShowDataToGamepadData(int showData)
+        public static int ShowDataToGamepadData(double showData)
         {
             return (int)Math.Round(showData * (double)GamepadMaxValue / ShowMaxValue);
         }
