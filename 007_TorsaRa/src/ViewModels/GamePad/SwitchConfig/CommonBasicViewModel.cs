@@ -161,7 +161,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             gSelGameConfig.Config.Basic.Motor = MotorModel;
 
             //降低flash写入频率
-            BaseGamePadModel._configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
 
         }
         #region Command
@@ -697,7 +697,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                         gSelGameConfig.Config.Basic.Motor.LeftMotor.Scale = SelMotor.Id;
 
                         //降低flash写入频率
-                        BaseGamePadModel._configManager?.UpdateConfig(gSelGameConfig);
+                        BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
                     }
                 }
             }
@@ -731,7 +731,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             // Brightness and cycle-time setters change only the in-memory profile; the save
             // happens here once dragging ends, keeping writes to the controller's flash
             // infrequent.
-            BaseGamePadModel._configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
         private DelegateCommand<string> _TestCommand;

@@ -173,7 +173,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             gSelGameConfig.Config.Basic.NewLedConfig.Loop_time = SelLedMode.LoopTime;
             gSelGameConfig.Config.Basic.NewLedConfig.Type = SelLedMode.MapType;
             gSelGameConfig.Config.Basic.Motor = MotorModel;
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
         /// <summary>
         /// K2 and K2 EVA models use their own colour-list builders; every other model uses the
@@ -226,7 +226,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     UpdateGamepadLedInfo();
                     IsShowTimeAdjustBox = SelLedMode.IsShowAdjustTimeBox;
                     IsShowLightAdjustBox = SelLedMode.IsShowAdjustLightBox;
-                    _configManager?.UpdateConfig(gSelGameConfig);
+                    BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
                 }
                 
             }
@@ -640,7 +640,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     Scale--;
                 }
             }
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
            
         }
 
@@ -675,7 +675,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     Scale++;
                 }
             }
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
         DelegateCommand<string> _SliderDragCompletedCommand;
@@ -688,7 +688,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         /// </summary>
         void ExecuteSliderDragCompletedCommand(string param)
         {
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
     DelegateCommand<string> _TestCommand;

@@ -900,7 +900,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 if (LeftParams5 < 255) LeftParams5++;
             }
             // Every click saves the config, even when a limit blocked the change.
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         /// <summary>
@@ -958,7 +958,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (LeftParams5 > 1) LeftParams5--;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         /// <summary>
@@ -1018,7 +1018,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (RightParams5 < 255) RightParams5++;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         /// <summary>
@@ -1070,7 +1070,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (RightParams5 > 1) RightParams5--;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         public DelegateCommand<string> LeftVibSubCommand =>
@@ -1090,7 +1090,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (LeftParams4 > 1) LeftParams4--;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         public DelegateCommand<string> LeftVibAddCommand =>
@@ -1119,7 +1119,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (LeftParams4 < 255) LeftParams4++;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
 
         }
 
@@ -1139,7 +1139,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (RightParams4 > 1) RightParams4--;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         public DelegateCommand<string> RightVibAddCommand =>
@@ -1165,7 +1165,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (RightParams4 < 255) RightParams4++;
             }
-            _configManager.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager.UpdateConfig(gSelGameConfig);
         }
 
         public DelegateCommand HelpCmd => _helpCmd ?? (_helpCmd = new DelegateCommand(ExecuteHelpCmd));
@@ -1553,7 +1553,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // loading.
                 if (LastLeftTriggerMode != SelectedLeftTriggerModeIndex)
                 {
-                    _configManager?.UpdateConfig(gSelGameConfig);
+                    BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
                 }
 
                 // LastLeftTriggerMode is the mode that was last persisted. UpdatePageData seeds it
@@ -1694,7 +1694,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // This keeps a page reload from re-saving the config.
                 if (LastRightTriggerMode != SelectedRightTriggerModeIndex)
                 {
-                    _configManager?.UpdateConfig(gSelGameConfig);
+                    BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
                 }
 
                 LastRightTriggerMode = SelectedRightTriggerModeIndex;
@@ -2627,7 +2627,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             FLog.d("UpdateConfig:ExecuteSliderDragCompletedCommand");
             // The curve drags change only the config in memory, and it is saved here once the drag
             // ends.
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
         #endregion
         #endregion
@@ -2644,7 +2644,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 RaisePropertyChanged();
                 // The checkbox stores 1 or 0 in param 5 and saves immediately.
                 LeftParams5 = Convert.ToInt32(IsLMode2Check);
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -2659,7 +2659,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 RaisePropertyChanged();
 
                 LeftParams5 = Convert.ToInt32(IsLMode3Check);
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -2674,7 +2674,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 RaisePropertyChanged();
 
                 RightParams5 = Convert.ToInt32(IsRMode2Check);
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -2689,7 +2689,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 RaisePropertyChanged();
 
                 RightParams5 = Convert.ToInt32(IsRMode3Check);
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
     }

@@ -101,7 +101,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Scale = scale;
                 FLog.d("Scale____SelGameConfig_aaaa");
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -125,7 +125,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Filter = filter;
                 FLog.d("Filter2____SelGameConfig_aaaa");
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -144,7 +144,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 RaisePropertyChanged("MainSwitch");
                 gSelGameConfig.Config.TriggerMapping.MainSwitch = _mainSwitch;
                 GetInstance().TriggerMotorMainSwitch = _mainSwitch;
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -157,7 +157,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         /// </summary>
         void ExecuteSliderDragCompletedCommand(string param)
         {
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
         /// <summary>

@@ -283,7 +283,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                 GetInstance().TriggerMotorMainSwitch = _mainSwitch;
 
-                _configManager?.UpdateConfig(gSelGameConfig);
+                BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }
 
@@ -300,7 +300,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         {
             // The slider saves once when a drag ends, not on every value change, so in-between
             // positions are never written. The param argument is not used.
-            _configManager?.UpdateConfig(gSelGameConfig);
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
         #endregion
