@@ -233,7 +233,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             // A report with neither A nor B pressed leaves capture running.
             if (isMap)
             {
-                SelKeyMapping.MapType = KeyMapType.MACRO_COMMAND;
+                SelKeyMapping.MapType = KeyMapType.NONE;
                 Unsubscribe();
             }
 
@@ -247,7 +247,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         {
             FLog.d($"KeyPress: \t{e.KeyChar}");
             SelKeyMapping.MapData = e.KeyChar.ToString();
-            SelKeyMapping.MapType = KeyMapType.Key;
+            SelKeyMapping.MapType = KeyMapType.KEYBOARD;
             UpdatePage(SelKeyMapping);
             Unsubscribe();
         }
