@@ -512,7 +512,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             IsFirstLoading = false;
 
-            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(cp);
+            GamepadConfigSel View = IContainerProviderExtensions.Resolve<GamepadConfigSel>(App.Container);
             GamepdConfigSelViewModel viewModel = new();
 
             View.DataContext = viewModel;
