@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TorsaRa.Assets.Localization.Language;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using TorsaRa.Common.DataManager;
@@ -12,9 +13,9 @@ namespace TorsaRa.Common.Utils
     public class GamePadDefaultConfig
     {
         /// <summary>
-        /// Default for pad slot cfgId: its LED and trigger presets come from the default tables'
-        /// row cfgId. Null when no pad firmware is known. The mode ("xinput" or "switch") does not
-        /// change the default.
+        /// Default config whose LED and trigger presets come from row cfgId of the default tables
+        /// (a pad slot or a game mode). It is tied to no pad slot yet. Null when no pad firmware
+        /// is known. The mode ("xinput" or "switch") does not change the default.
         /// </summary>
         public static GameConfig GetDefaultConfigV1(string firmwareName, string mode, int cfgId)
         {
@@ -26,15 +27,16 @@ namespace TorsaRa.Common.Utils
             AllConfigBean config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId);
             config.Basic = new BasicBean(deviceId, cfgId);
             config.TriggerMapping = new TriggerMappingBean(deviceId, cfgId);
-            return new GameConfig { GPCfgId = cfgId, Config = config };
+            return new GameConfig { Config = config };
         }
 
         /// <summary>
-        /// Content of a new per-game config file: the default of slot 0.
+        /// Content of a new per-game config file: one default config, tied to no pad slot, which the
+        /// configs read from the pad later replace.
         /// </summary>
         public static List<GameConfig> GetDefalutGameConfig(int deviceId)
         {
-            return new List<GameConfig> { new GameConfig { GPCfgId = 0, Config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId) } };
+            return new List<GameConfig> { new GameConfig { Name = StrResources.Home_Config, Config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId) } };
         }
     }
 }
