@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using LibCommon.Common.Delegate;
@@ -17,9 +16,8 @@ namespace TorsaRa.Common.Services.Api
     /// Asks the firmware service for the latest release of a firmware (name, cpu, current
     /// version) and downloads it. A failed request counts as "no release".
     /// </summary>
-    public class FirmwareService
+    public class FirmwareService : ApiBase
     {
-        public const string API_HOST = "http://api.gamepad.example";
         public const string URI = "/web/firmware/info";
 
         /// <summary>Folder of the downloaded firmware files, ending with a separator.</summary>
@@ -37,7 +35,7 @@ namespace TorsaRa.Common.Services.Api
             try
             {
                 var query = new Dictionary<string, string> { { "name", name }, { "cpu", cpu }, { "version", ver }, { "lang", lang } };
-                var url = API_HOST + URI + "?" + string.Join("&", query.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value ?? "")));
+                var url = API_HOST + GetUrl(URI, query);
                 var response = HttpRequest.SendGet(url);
                 FLog.d($"FirmwareService {url}:{response}");
                 return JsonConvert.DeserializeObject<FirmwareApiResponse>(response)?.data;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -23,9 +24,9 @@ namespace TorsaRa.Common.Services.Api
     /// Asks the app service for the latest release of this app, downloads its installer and
     /// starts it. A failed request counts as "no release".
     /// </summary>
-    public class LannomexAppService
+    public class LannomexAppService : ApiBase
     {
-        public const string URL = FirmwareService.API_HOST + "/web/app/latest?version=";
+        public const string URI = "/web/app/latest";
 
         public static Task<LannomexAppModel> GetLannomexAppModel()
         {
@@ -33,7 +34,7 @@ namespace TorsaRa.Common.Services.Api
             {
                 try
                 {
-                    var response = HttpRequest.SendGet(URL + Uri.EscapeDataString(AppVersion()));
+                    var response = HttpRequest.SendGet(API_HOST + GetUrl(URI, new Dictionary<string, string> { { "version", AppVersion() } }));
                     return JsonConvert.DeserializeObject<LannomexAppModel>(response);
                 }
                 catch (Exception ex)
