@@ -7,6 +7,7 @@ using GameController.ServiceHandler.DataManager;
 using GameController.ServiceHandler.Service;
 using LibCommon.Command;
 using LibCommon.Model;
+using LibCommon.Model.Game;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Services;
@@ -176,6 +177,53 @@ namespace TorsaRa.Tests
             Assert.NotNull(done);
             Assert.Equal(45, JsonConvert.DeserializeObject<ScreenPicCBReport>(done.ActionData).SendLength);
             Assert.Null(ScreenDataK1TransService.ResoucesStream);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        /// <summary>Takes what the service writes to a pad's HID stream.</summary>
+        class Pad : HidSharp.Device
+        {
+            public override string DevicePath => "pad";
+            public override string GetFileSystemName() => "pad";
+            public override string GetFriendlyName() => "pad";
+            protected override HidSharp.DeviceStream OpenDeviceDirectly(HidSharp.OpenConfiguration config) => new PadStream();
+        }
+
+        class PadStream : HidSharp.DeviceStream
+        {
+            public readonly ConcurrentQueue<byte[]> Writes = new ConcurrentQueue<byte[]>();
+            public PadStream() : base(new Pad()) { }
+            public override void Write(byte[] buffer, int offset, int count) => Writes.Enqueue(buffer[offset..(offset + count)]);
+            public override int Read(byte[] buffer, int offset, int count) => 0;
+            public override void Flush() { }
+            public override int ReadTimeout { get; set; }
+            public override int WriteTimeout { get; set; }
+            public override long Length => 0;
+            public override long Position { get; set; }
+            public override bool CanRead => true;
+            public override bool CanSeek => false;
+            public override bool CanWrite => true;
+            public override long Seek(long offset, SeekOrigin origin) => 0;
+            public override void SetLength(long value) { }
+        }
+
+        [Fact]
+        public void FunctionSetting_ToADInputPad_IsWrittenAsItsDongleCommand()
+        {
+            const byte reportId = 202;
+            var pad = new PadStream();
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
+            HID.gDeviceStreamList[reportId] = pad;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+
+            // The app's "eliminate jitter on" goes to the pad as status 0.
+            _service.Send(FDGComPtoAction.TOGGLE_ELIMINATE_JITTER, new GamepadSetReport { ReportId = reportId, funcSetConfig = new FuncSetConfig { isTriggerEliminateJitter = true } });
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (pad.Writes.IsEmpty && DateTime.UtcNow < end) Thread.Sleep(20);
+
+            Assert.True(pad.Writes.TryDequeue(out var written));
+            Assert.Equal(DongleCommand.GetSetTriggerEliminateJitterCmd(0), written);
+            HID.gDeviceStreamList.Remove(reportId);
             UsbDataManager.gFdgDeviceDic.Remove(reportId);
         }
 
