@@ -540,7 +540,7 @@ namespace GameController.ServiceHandler.DataManager
             obtaroDeviceInfo.ScreenInfo.statusbarStatus = readBuffer[5];
             obtaroDeviceInfo.ScreenInfo.resourceStatus = readBuffer[6];
 
-            GameController.ServiceHandler.Service.OBTAROProtocolService.PostMessage(10, obtaroDeviceInfo.ToString());
+            GameController.ServiceHandler.Service.OBTAROProtocolService.PostMessage((int)FDGMessageType.FDG_MSG_SCREEN_INFO, JsonConvert.SerializeObject(new ScreenInfoReport { ReportId = eReport.reportID, ScreenInfo = obtaroDeviceInfo.ScreenInfo }));
         }
         public void HandleDongleInfo(byte[] readBuffer)
         {
