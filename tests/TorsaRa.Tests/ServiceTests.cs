@@ -228,6 +228,33 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void ScreenInfo_OfADInputPad_IsAskedForAndItsAnswerReachesTheApp()
+        {
+            const byte reportId = 203;
+            var pad = new PadStream();
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 24, ConnectMode = "DInput" };
+            HID.gDeviceStreamList[reportId] = pad;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+
+            _service.Send(FDGComPtoAction.GET_GAMEPAD_SCREEN_INFO, new ScreenInfoReport { ReportId = reportId });
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (pad.Writes.Count < 2 && DateTime.UtcNow < end) Thread.Sleep(20);
+            Assert.Equal(new[] { DongleCommand.getScreenSleepTimeCmd(), DongleCommand.getScreenStatusBarCmd() }, pad.Writes);
+            // The pad's status-bar answer, passed through the receiver (04 F0 FF): F2 03, then the
+            // status bar and resource states.
+            var reply = new byte[32];
+            reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = 0xF2; reply[4] = 0x03; reply[5] = 1; reply[6] = 2;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, reply));
+
+            var info = _service.WaitFor(FDGComPtoAction.UpdateScreenInfo, e => JsonConvert.DeserializeObject<ScreenInfoReport>(e.ActionData).ReportId == reportId);
+            Assert.NotNull(info);
+            var screen = JsonConvert.DeserializeObject<ScreenInfoReport>(info.ActionData).ScreenInfo;
+            Assert.Equal((1, 2), ((int)screen.statusbarStatus, (int)screen.resourceStatus));
+            HID.gDeviceStreamList.Remove(reportId);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        [Fact]
         public void DriverState_IsAnsweredWithWhetherTheFilterDriverCanWrite()
         {
             _service.Send(FDGComPtoAction.GET_DRIVER_STATE, "");
