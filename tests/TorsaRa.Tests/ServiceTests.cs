@@ -239,7 +239,9 @@ namespace TorsaRa.Tests
             _service.Send(FDGComPtoAction.GET_GAMEPAD_SCREEN_INFO, new ScreenInfoReport { ReportId = reportId });
             var end = DateTime.UtcNow.AddSeconds(5);
             while (pad.Writes.Count < 2 && DateTime.UtcNow < end) Thread.Sleep(20);
-            Assert.Equal(new[] { DongleCommand.getScreenSleepTimeCmd(), DongleCommand.getScreenStatusBarCmd() }, pad.Writes);
+            // Both requests go out; the writes are not awaited, so either may land first.
+            Assert.Equal(new[] { DongleCommand.getScreenSleepTimeCmd(), DongleCommand.getScreenStatusBarCmd() }.Select(Convert.ToHexString).Order(),
+                         pad.Writes.Select(Convert.ToHexString).Order());
             // The pad's status-bar answer, passed through the receiver (04 F0 FF): F2 03, then the
             // status bar and resource states.
             var reply = new byte[32];
