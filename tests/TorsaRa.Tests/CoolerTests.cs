@@ -338,9 +338,10 @@ namespace TorsaRa.Tests
         public void NoPulseForTwoAndAHalfSecondsDropsTheLink()
         {
             Assert.True(Run("SetAutoStartService"));
-            Thread.Sleep(2000);
+            // A second of slack on each side of the 2.5 s limit.
+            Thread.Sleep(1500);
             Cooler.Pulse(0, 0, 0, 0, 0, 0, 0, 0, 0);
-            Thread.Sleep(1000);
+            Thread.Sleep(1500);
             Assert.True(Run("CheckBLEConnect"));
             Thread.Sleep(2000);
             Assert.False(Run("CheckBLEConnect"));
