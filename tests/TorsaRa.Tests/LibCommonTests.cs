@@ -41,7 +41,7 @@ namespace TorsaRa.Tests
             Assert.All(XinputCommand.GetK1TempAutoTrigger(0x01, mode.Take(5).ToArray()), b => Assert.Equal(0, b));
         }
 
-        private static List<byte> V3ConfigBytes()
+        internal static List<byte> V3ConfigBytes()
         {
             var bytes = Enumerable.Repeat((byte)0xFF, 830).ToList();
             bytes[0] = 1; bytes[1] = 3; bytes[2] = 84;

@@ -192,8 +192,13 @@ namespace TorsaRa.Tests
         class PadStream : HidSharp.DeviceStream
         {
             public readonly ConcurrentQueue<byte[]> Writes = new ConcurrentQueue<byte[]>();
+            public Action<byte[]> Answer = _ => { };
             public PadStream() : base(new Pad()) { }
-            public override void Write(byte[] buffer, int offset, int count) => Writes.Enqueue(buffer[offset..(offset + count)]);
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                Writes.Enqueue(buffer[offset..(offset + count)]);
+                Answer(Writes.Last());
+            }
             public override int Read(byte[] buffer, int offset, int count) => 0;
             public override void Flush() { }
             public override int ReadTimeout { get; set; }
@@ -223,6 +228,42 @@ namespace TorsaRa.Tests
 
             Assert.True(pad.Writes.TryDequeue(out var written));
             Assert.Equal(DongleCommand.GetSetTriggerEliminateJitterCmd(0), written);
+            HID.gDeviceStreamList.Remove(reportId);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        [Fact]
+        public void ConfigApply_ToADInputPad_GoesOutPacketByPacketOnItsAcks_AndTheResultReachesTheApp()
+        {
+            const byte reportId = 204;
+            var pad = new PadStream();
+            // The pad acknowledges each new packet (04 F0 FF, packet id in byte 3, EA in byte 15);
+            // a packet sent again is acknowledged again.
+            var packets = new List<string>();
+            pad.Answer = packet =>
+            {
+                var hex = Convert.ToHexString(packet);
+                var ack = new byte[32];
+                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
+                lock (packets)
+                {
+                    if (packets.LastOrDefault() != hex) packets.Add(hex);
+                    ack[3] = (byte)(packets.Count - 1);
+                }
+                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
+            };
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
+            HID.gDeviceStreamList[reportId] = pad;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            GamepadConfigBase.CurrentDeviceId = 84;
+            var config = GamepadConfigUtilsV3.ConvertGPConfigByByte(LibCommonTests.V3ConfigBytes());
+            int results = _service.Count(FDGComPtoAction.ApplyResult);
+
+            _service.Send(FDGComPtoAction.APPLY_GAMEPAD_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 1, ConfigBean = config });
+
+            Assert.Equal("True", _service.WaitFor(FDGComPtoAction.ApplyResult, after: results, ms: 8000)?.ActionData);
+            var expected = DInputDataUtils.FormatterWriteFullData(GamepadConfigUtilsV3.ConvertByteByGPConfig(config).ToArray(), 1);
+            Assert.Equal(expected.Select(p => Convert.ToHexString(p.ToArray())), packets);
             HID.gDeviceStreamList.Remove(reportId);
             UsbDataManager.gFdgDeviceDic.Remove(reportId);
         }
