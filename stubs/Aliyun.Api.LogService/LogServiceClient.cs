@@ -63,9 +63,9 @@ namespace Aliyun.Api.LogService
         {
             IResponse response;
             if (string.IsNullOrEmpty(_accessKeyId))
-                response = new Response(new Error("Unauthorized", "No access key was given."));
+                response = new Response(new Error("No access key was given."));
             else if (string.IsNullOrEmpty(logstoreName) || logGroup?.Logs == null || logGroup.Logs.Count == 0)
-                response = new Response(new Error("ParameterInvalid", "A log store and at least one log are needed."));
+                response = new Response(new Error("A log store and at least one log are needed."));
             else
             {
                 Stores.GetOrAdd(logstoreName, _ => new ConcurrentQueue<LogGroupInfo>()).Enqueue(logGroup);
@@ -102,13 +102,11 @@ namespace Aliyun.Api.LogService.Infrastructure.Protocol
 
     public class Error
     {
-        public Error(string errorCode, string errorMessage)
+        public Error(string errorMessage)
         {
-            ErrorCode = errorCode;
             ErrorMessage = errorMessage;
         }
 
-        public string ErrorCode { get; }
         public string ErrorMessage { get; }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for MaterialDesignThemes' DialogHost: a control that shows its content and, while
 // open, a dialog laid over it. Show() opens the loaded host with the given identifier and returns
-// a task that ends when the host closes.
+// a task that ends (with null) when the host closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,11 +37,7 @@ namespace MaterialDesignThemes.Wpf
             _host = host;
         }
 
-        public bool IsEnded { get; internal set; }
-
         public void UpdateContent(object content) => _host.DialogContent = content;
-
-        public void Close(object parameter = null) => _host.Close(parameter);
     }
 
     public class DialogHost : ContentControl
@@ -49,7 +45,6 @@ namespace MaterialDesignThemes.Wpf
         private static readonly List<DialogHost> _loaded = new List<DialogHost>();
         private TaskCompletionSource<object> _pending;
         private DialogSession _session;
-        private object _closeParameter;
 
         public static readonly DependencyProperty IdentifierProperty =
             DependencyProperty.Register(nameof(Identifier), typeof(object), typeof(DialogHost));
@@ -104,25 +99,17 @@ namespace MaterialDesignThemes.Wpf
             return task;
         }
 
-        internal void Close(object parameter)
-        {
-            _closeParameter = parameter;
-            IsOpen = false;
-        }
-
         private static void OnIsOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var host = (DialogHost)d;
             if ((bool)e.NewValue)
             {
                 host._session = new DialogSession(host);
-                host._closeParameter = null;
                 return;
             }
-            if (host._session != null) host._session.IsEnded = true;
             var pending = host._pending;
             host._pending = null;
-            pending?.TrySetResult(host._closeParameter);
+            pending?.TrySetResult(null);
         }
 
         // The host's content, and over it, while open, a dimmed layer with the dialog in its middle.

@@ -1,20 +1,16 @@
 // Stand-in for Prism.Core's Prism.Events: an event aggregator of typed publish/subscribe events.
 // As the code expects of Prism, a subscription holds its subscriber weakly unless asked to keep
-// it alive, and a subscriber may choose the thread its handler runs on.
+// it alive; handlers run on the publisher's thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Prism.Events
 {
     public enum ThreadOption
     {
-        PublisherThread,
-        UIThread,
-        BackgroundThread
+        PublisherThread
     }
 
     public interface IEventAggregator
@@ -25,8 +21,6 @@ namespace Prism.Events
     public class EventAggregator : IEventAggregator
     {
         private readonly Dictionary<Type, EventBase> _events = new Dictionary<Type, EventBase>();
-        // The thread that makes the aggregator is taken as the UI thread.
-        private readonly SynchronizationContext _uiContext = SynchronizationContext.Current;
 
         public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {
@@ -34,7 +28,7 @@ namespace Prism.Events
             {
                 if (!_events.TryGetValue(typeof(TEventType), out var existing))
                 {
-                    existing = new TEventType { SynchronizationContext = _uiContext };
+                    existing = new TEventType();
                     _events[typeof(TEventType)] = existing;
                 }
                 return (TEventType)existing;
@@ -46,13 +40,11 @@ namespace Prism.Events
     {
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        public SynchronizationContext SynchronizationContext { get; set; }
-
-        protected void InternalSubscribe(Delegate action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Delegate filter)
+        protected void InternalSubscribe(Delegate action, bool keepSubscriberReferenceAlive, Delegate filter)
         {
             if (action == null) throw new ArgumentNullException(nameof(action));
             lock (_subscriptions)
-                _subscriptions.Add(new Subscription(action, threadOption, keepSubscriberReferenceAlive, filter));
+                _subscriptions.Add(new Subscription(action, keepSubscriberReferenceAlive, filter));
         }
 
         protected void InternalUnsubscribe(Delegate action)
@@ -75,7 +67,7 @@ namespace Prism.Events
                 if (action == null) continue;
                 var filter = s.GetFilter();
                 if (filter != null && !(bool)Invoke(filter, arguments)) continue;
-                Dispatch(s.ThreadOption, () => Invoke(action, arguments));
+                Invoke(action, arguments);
             }
         }
 
@@ -90,22 +82,6 @@ namespace Prism.Events
             }
         }
 
-        private void Dispatch(ThreadOption option, Action call)
-        {
-            switch (option)
-            {
-                case ThreadOption.UIThread when SynchronizationContext != null && SynchronizationContext != SynchronizationContext.Current:
-                    SynchronizationContext.Post(_ => call(), null);
-                    break;
-                case ThreadOption.BackgroundThread:
-                    Task.Run(call);
-                    break;
-                default:
-                    call();
-                    break;
-            }
-        }
-
         private sealed class Subscription
         {
             private readonly Delegate _strong;
@@ -113,11 +89,9 @@ namespace Prism.Events
             private readonly MethodInfo _method;
             private readonly Type _delegateType;
             private readonly Delegate _filter;
-            public readonly ThreadOption ThreadOption;
 
-            public Subscription(Delegate action, ThreadOption option, bool keepAlive, Delegate filter)
+            public Subscription(Delegate action, bool keepAlive, Delegate filter)
             {
-                ThreadOption = option;
                 _filter = filter;
                 _method = action.Method;
                 _delegateType = action.GetType();
@@ -146,18 +120,16 @@ namespace Prism.Events
 
     public class PubSubEvent : EventBase
     {
-        public void Subscribe(Action action) => InternalSubscribe(action, ThreadOption.PublisherThread, false, null);
-        public void Subscribe(Action action, ThreadOption threadOption, bool keepSubscriberReferenceAlive = false)
-            => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive, null);
+        public void Subscribe(Action action) => InternalSubscribe(action, false, null);
         public void Unsubscribe(Action action) => InternalUnsubscribe(action);
         public void Publish() => InternalPublish(Array.Empty<object>());
     }
 
     public class PubSubEvent<TPayload> : EventBase
     {
-        public void Subscribe(Action<TPayload> action) => InternalSubscribe(action, ThreadOption.PublisherThread, false, null);
-        public void Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive = false, Predicate<TPayload> filter = null)
-            => InternalSubscribe(action, threadOption, keepSubscriberReferenceAlive, filter);
+        public void Subscribe(Action<TPayload> action) => InternalSubscribe(action, false, null);
+        public void Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Predicate<TPayload> filter)
+            => InternalSubscribe(action, keepSubscriberReferenceAlive, filter);
         public void Unsubscribe(Action<TPayload> action) => InternalUnsubscribe(action);
         public void Publish(TPayload payload) => InternalPublish(new object[] { payload });
     }

@@ -1,20 +1,17 @@
 // Stand-in for Prism.Core's keyed parameter bag (Prism.Common.ParametersBase), the base of the
 // navigation and dialog parameters that the app passes between view models.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Prism.Common
 {
-    public abstract class ParametersBase : IEnumerable<KeyValuePair<string, object>>
+    public abstract class ParametersBase
     {
         private readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
 
         /// <summary>The first value added under the key, or null.</summary>
         public object this[string key] => _entries.FirstOrDefault(e => e.Key == key).Value;
-
-        public int Count => _entries.Count;
 
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
 
@@ -27,8 +24,5 @@ namespace Prism.Common
             if (value is T typed) return typed;
             return (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
-
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _entries.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

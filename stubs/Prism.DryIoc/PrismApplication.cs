@@ -39,11 +39,6 @@ namespace Prism.DryIoc
         public IContainerRegistry Register(Type from, Type to, string name)
             => Add(from, name, new Registration { Implementation = to });
 
-        public bool IsRegistered(Type type)
-        {
-            lock (_registrations) return _registrations.ContainsKey((type, null));
-        }
-
         public object Resolve(Type type) => Resolve(type, null);
 
         public object Resolve(Type type, string name)

@@ -109,15 +109,15 @@ namespace Prism.Regions
                             aware.OnNavigatedTo(context);
                         callback(new NavigationResult(context, true));
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        callback(new NavigationResult(context, false, e));
+                        callback(new NavigationResult(context, false));
                     }
                 });
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                callback(new NavigationResult(context, false, e));
+                callback(new NavigationResult(context, false));
             }
         }
 

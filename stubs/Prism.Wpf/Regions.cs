@@ -53,16 +53,14 @@ namespace Prism.Regions
 
     public class NavigationResult
     {
-        public NavigationResult(NavigationContext context, bool? result, Exception error = null)
+        public NavigationResult(NavigationContext context, bool? result)
         {
             Context = context;
             Result = result;
-            Error = error;
         }
 
         public NavigationContext Context { get; }
         public bool? Result { get; }
-        public Exception Error { get; }
     }
 
     public class RegionManager : IRegionManager
@@ -190,7 +188,6 @@ namespace Prism.Regions
         public void Add(Region region)
         {
             _regions[region.Name] = region;
-            region.RegionManager = _owner;
             _owner.OnRegionAdded(region);
         }
     }
@@ -208,7 +205,6 @@ namespace Prism.Regions
 
         public string Name { get; }
         public ContentControl Host { get; }
-        public IRegionManager RegionManager { get; internal set; }
         public IEnumerable<object> Views => _views;
         public object ActiveView { get; private set; }
         public RegionNavigationService NavigationService { get; }

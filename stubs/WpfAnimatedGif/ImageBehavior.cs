@@ -19,8 +19,6 @@ namespace WpfAnimatedGif
             DependencyProperty.RegisterAttached("AnimatedSource", typeof(ImageSource), typeof(ImageBehavior),
                 new PropertyMetadata(null, OnAnimatedSourceChanged));
 
-        public static ImageSource GetAnimatedSource(Image image) => (ImageSource)image.GetValue(AnimatedSourceProperty);
-
         public static void SetAnimatedSource(Image image, ImageSource value) => image.SetValue(AnimatedSourceProperty, value);
 
         private static void OnAnimatedSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
