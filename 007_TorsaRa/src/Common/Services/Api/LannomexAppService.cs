@@ -28,6 +28,11 @@ namespace TorsaRa.Common.Services.Api
     {
         public const string URI = "/web/app/latest";
 
+        private class LannomexAppApiResponse
+        {
+            public LannomexAppModel data { get; set; }
+        }
+
         public static Task<LannomexAppModel> GetLannomexAppModel()
         {
             return Task.Run(() =>
@@ -35,7 +40,7 @@ namespace TorsaRa.Common.Services.Api
                 try
                 {
                     var response = HttpRequest.SendGet(API_HOST + GetUrl(URI, new Dictionary<string, string> { { "version", AppVersion() } }));
-                    return JsonConvert.DeserializeObject<LannomexAppModel>(response);
+                    return JsonConvert.DeserializeObject<LannomexAppApiResponse>(response)?.data;
                 }
                 catch (Exception ex)
                 {
