@@ -73,29 +73,22 @@ namespace TorsaRa.Common.Services.Api
             return Path.GetFileName(new Uri(url).LocalPath);
         }
 
-        public static async Task DownloadInstaller(IDownProgressReport report, string url, string path)
+        public static Task DownloadInstaller(IDownProgressReport report, string url, string path)
         {
-            using var client = new HttpClient();
-            using var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).ConfigureAwait(false);
-            response.EnsureSuccessStatusCode();
-            long total = response.Content.Headers.ContentLength ?? -1, done = 0;
-            var tmp = path + ".tmp";
-            using (var input = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-            using (var output = File.Create(tmp))
+            return Task.Run(() =>
             {
-                var buffer = new byte[8192];
-                int read;
-                while ((read = await input.ReadAsync(buffer).ConfigureAwait(false)) > 0)
+                // The installer is only left under its name once it is whole, because the caller
+                // skips the download when the file exists.
+                bool saved = false;
+                HttpRequest.DownloadFile(url, Path.GetDirectoryName(path), Path.GetFileName(path) + ".tmp", result =>
                 {
-                    await output.WriteAsync(buffer.AsMemory(0, read)).ConfigureAwait(false);
-                    done += read;
-                    if (total > 0 && done < total) report.ReportProgress((int)(done * 100 / total));
-                }
-            }
-            // The installer is only left under its name once it is whole, because the caller
-            // skips the download when the file exists.
-            File.Move(tmp, path, true);
-            report.ReportProgress(100);
+                    if (result == 200) saved = true;
+                    else if (result >= 0 && result < 100) report.ReportProgress(result);
+                });
+                if (!saved) throw new HttpRequestException("Installer download failed: " + url);
+                File.Move(path + ".tmp", path, true);
+                report.ReportProgress(100);
+            });
         }
 
         public static void RunInstaller(string path)
