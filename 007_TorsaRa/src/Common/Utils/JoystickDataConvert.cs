@@ -1,4 +1,6 @@
 using System;
+using System.Windows;
+using TorsaRa.Common.Model.UI;
 
 namespace TorsaRa.Common.Utils
 {
@@ -49,6 +51,39 @@ namespace TorsaRa.Common.Utils
         public static double ShowDataToUiData(double showData)
         {
             return showData * UIMaxMaxValue / ShowMaxValue;
+        }
+
+        /// <summary>
+        /// Slope of the line through a and b; a vertical line gives positive infinity.
+        /// </summary>
+        public static double CalculateSlope(Point a, Point b)
+        {
+            if (b.X == a.X) return double.PositiveInfinity;
+            return (b.Y - a.Y) / (b.X - a.X);
+        }
+
+        /// <summary>
+        /// 计算差值串: samples one stick's shown curve (dead-zone start, p1, p2, edge end) at even
+        /// steps of the stick travel into points, in pad units (0..128); the pad reads this table
+        /// from the joystick extra data. Travel inside the centre dead zone gives 0. getY is the
+        /// view model's line through two points.
+        /// </summary>
+        public static void CalculateCurvePoints(byte[] points, int center, int edge, DraggablePointViewModel p1, DraggablePointViewModel p2, Func<int, Point, Point, int> getY)
+        {
+            Point[] line =
+            {
+                new Point(ShowDataToGamepadData(Math.Max(center, 0)), ShowDataToGamepadData(Math.Max(-center, 0))),
+                new Point(UIToGamepadData((int)p1.X), UIToGamepadData((int)p1.Y)),
+                new Point(UIToGamepadData((int)p2.X), UIToGamepadData((int)p2.Y)),
+                new Point(ShowDataToGamepadData(100 - Math.Max(edge, 0)), ShowDataToGamepadData(100 - Math.Max(-edge, 0)))
+            };
+            for (int i = 0; i < points.Length; i++)
+            {
+                int x = i * GamepadMaxValue / (points.Length - 1);
+                int s = x <= line[1].X ? 0 : x <= line[2].X ? 1 : 2;
+                int y = x < line[0].X ? 0 : x >= line[3].X ? (int)line[3].Y : getY(x, line[s], line[s + 1]);
+                points[i] = (byte)Math.Clamp(y, 0, GamepadMaxValue);
+            }
         }
     }
 }

@@ -147,41 +147,12 @@ namespace TorsaRa.ViewModels.GamePad
             return Convert.ToInt32(k * x + d);
         }
 
-        /// <summary>
-        /// Slope of the line through a and b; a vertical line gives positive infinity.
-        /// </summary>
-        private double CalculateSlope(Point a, Point b)
-        {
-            if (b.X == a.X) return double.PositiveInfinity;
-            return (b.Y - a.Y) / (b.X - a.X);
-        }
+        private double CalculateSlope(Point a, Point b) => JoystickDataConvert.CalculateSlope(a, b);
 
-        /// <summary>
-        /// 计算差值串: samples one stick's shown curve (dead-zone start, Point1, Point2, edge end) at
-        /// nine even steps of the stick travel into curve.Points, in pad units (0..128); the pad
-        /// reads this table from the joystick extra data. Travel inside the centre dead zone gives 0.
-        /// </summary>
         private void CalculateCurvePoints(JoyStickCurve curve, bool isLeft)
-        {
-            int center = isLeft ? _joyCenter : _joyCenterR;
-            int edge = isLeft ? _joyEdge : _joyEdgeR;
-            var p1 = isLeft ? Point1 : RPoint1;
-            var p2 = isLeft ? Point2 : RPoint2;
-            Point[] line =
-            {
-                new Point(JoystickDataConvert.ShowDataToGamepadData(Math.Max(center, 0)), JoystickDataConvert.ShowDataToGamepadData(Math.Max(-center, 0))),
-                new Point(JoystickDataConvert.UIToGamepadData((int)p1.X), JoystickDataConvert.UIToGamepadData((int)p1.Y)),
-                new Point(JoystickDataConvert.UIToGamepadData((int)p2.X), JoystickDataConvert.UIToGamepadData((int)p2.Y)),
-                new Point(JoystickDataConvert.ShowDataToGamepadData(100 - Math.Max(edge, 0)), JoystickDataConvert.ShowDataToGamepadData(100 - Math.Max(-edge, 0)))
-            };
-            for (int i = 0; i < curve.Points.Length; i++)
-            {
-                int x = i * GamepadRealMaxXYValue / (curve.Points.Length - 1);
-                int s = x <= line[1].X ? 0 : x <= line[2].X ? 1 : 2;
-                int y = x < line[0].X ? 0 : x >= line[3].X ? (int)line[3].Y : GetY(x, line[s], line[s + 1]);
-                curve.Points[i] = (byte)Math.Clamp(y, 0, GamepadRealMaxXYValue);
-            }
-        }
+            => JoystickDataConvert.CalculateCurvePoints(curve.Points, isLeft ? _joyCenter : _joyCenterR, isLeft ? _joyEdge : _joyEdgeR,
+                isLeft ? Point1 : RPoint1, isLeft ? Point2 : RPoint2, GetY);
+
         public DelegateCommand<object> AdjustRightCurveCommand => _AdjustRightCurveCommand ?? (_AdjustRightCurveCommand = new DelegateCommand<object>(ExecuteAdjustRightCurveCommand));
 
         private void ExecuteAdjustRightCurveCommand(object obj)
