@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -1320,6 +1320,7 @@ namespace TorsaRa.ViewModels
         }
         public void ConsistencyUpdateLoading(bool isOpen, String msg = "")
         {
+            DialogExtensions.UpdateLoadingConsistency(eventAggregator, new UpdateConsistencyModel { IsOpen = isOpen, Msg = msg });
         }
 
         public async void OnApplyResult(String result)
