@@ -82,8 +82,19 @@ namespace TorsaRa.ViewModels.Dialog
             if (!Directory.Exists(folderPath)) Directory.CreateDirectory(folderPath);
             InstallPath = folderPath + "\\" + LannomexAppService.GetFileNameByUrl(LannomexAppModel.apk_url);
 
-            if(!File.Exists(InstallPath))
-               await LannomexAppService.DownloadInstaller(this, LannomexAppModel.apk_url, InstallPath);
+            try
+            {
+                if(!File.Exists(InstallPath))
+                   await LannomexAppService.DownloadInstaller(this, LannomexAppModel.apk_url, InstallPath);
+            }
+            catch (Exception ex)
+            {
+                // A failed download shows the window's error state instead of ending the app.
+                FLog.LogException(ex);
+                IsShowProcess = false;
+                IsShowError = true;
+                return;
+            }
             InstallExe();
 
 
