@@ -44,7 +44,10 @@ namespace TorsaRa.Tests
         internal static List<byte> V3ConfigBytes()
         {
             var bytes = Enumerable.Repeat((byte)0xFF, 830).ToList();
-            bytes[0] = 1; bytes[1] = 3; bytes[2] = 84;
+            bytes[0] = 1; bytes[1] = 3; bytes[2] = 84;   // v3.1, 84 packets
+            bytes[3] = 32;                              // LED header
+            bytes[140] = 15; bytes[141] = 40; bytes[142] = 50; // motion zero, sensitivity X, Y
+            bytes[145] = 0; bytes[154] = 1;             // vibration on, trigger vibration off
             for (var key = 0; key < 32; key++)
             {
                 bytes[13 + key * 3] = 0xFF; // identity
@@ -53,13 +56,18 @@ namespace TorsaRa.Tests
             }
             bytes[13 + 0] = 4;                     // Up -> A
             bytes[13 + 5 * 3] = 7; bytes[15 + 5 * 3] = 15; // B -> X with turbo 15
+            bytes[13 + 2 * 3] = 32; bytes[14 + 2 * 3] = 0; // Down -> macro
+            // One macro on Down, two steps of button 4 at 25 and 50 (10 ms units), interval 5.
+            var macro = new byte[] { 1, 0, 0, 0, 0, 0, 2, 2, 0, 0, 25, 0, 4, 1, 50, 0, 4, 0 };
+            for (var i = 0; i < macro.Length; i++) bytes[230 + i] = macro[i];
+            bytes[820] = 5;
             var name = Encoding.Unicode.GetBytes("Test".PadRight(8, '\0'));
             for (var i = 0; i < 16; i++) bytes[770 + i] = name[i];
             return bytes;
         }
 
         [Fact]
-        public void ConfigV3_BytesToConfigAndBack_KeepsKeysAndName()
+        public void ConfigV3_BytesToConfigAndBack_GiveThePadItsOwnBytes()
         {
             var bytes = V3ConfigBytes();
             GamepadConfigBase.CurrentDeviceId = 84;
@@ -75,9 +83,9 @@ namespace TorsaRa.Tests
             Assert.False(config.KeyMapping[1].IsMap);
             Assert.Equal("unknown", config.KeyMapping[25].Key); // id with no key name
 
-            var back = GamepadConfigUtilsV3.ConvertByteByGPConfig(config);
-            Assert.Equal(bytes.GetRange(13, 96), back.GetRange(13, 96));
-            Assert.Equal(bytes.GetRange(770, 16), back.GetRange(770, 16));
+            Assert.Equal(new[] { 250, 500 }, config.Macro.ListMacro[0].ListStep.Select(s => s.TriggerTime));
+
+            Assert.Equal(bytes, GamepadConfigUtilsV3.ConvertByteByGPConfig(config));
         }
 
         [Fact]

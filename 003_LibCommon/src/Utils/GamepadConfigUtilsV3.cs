@@ -261,11 +261,15 @@ namespace LibCommon.Utils
                 // Display name of the physical key. Keys missing from the table get "unknown".
                 map.Key = Constant.GamePadKeyString.KeyStrDic.TryGetValue(map.KeyId, out var value) ? value : "unknown";
                 map.MapKey = ConvertKeyString(map.KeyId, targetKeyId);
-                // A non-zero turbo byte marks the key as Burst. Otherwise it is a plain GamePad
-                // mapping, and a turbo type of 0 is raised to 1.
+                // A non-zero turbo byte marks the key as Burst, and target 32 as Macro. Otherwise it
+                // is a plain GamePad mapping, and a turbo type of 0 is raised to 1.
                 if (map.Turbo > 0)
                 {
                     map.MapType = KeyMapType.Burst;
+                }
+                else if (targetKeyId == 32)
+                {
+                    map.MapType = KeyMapType.Macro;
                 }
                 else
                 {
@@ -557,6 +561,7 @@ namespace LibCommon.Utils
 
             // Sensity is taken from the X byte and clamped to 1..127. Zero is capped at 100.
             motion.Sensity = data[4];
+            motion.Sensity = motion.Sensity < 1 ? 1 : (motion.Sensity > 127 ? 127 : motion.Sensity);
             motion.SensityX = data[4];
             motion.SensityY = data[5];
             motion.Mode = data[6];
@@ -566,7 +571,6 @@ namespace LibCommon.Utils
                 motion.Zero = 100;
             }
 
-            motion.Sensity = motion.Sensity < 1 ? 1 : (motion.Sensity > 127 ? 127 : motion.Sensity);
             // The motion curve is filled only when the 6-byte extension is present.
             if (motionCuverData.Count >= 6)
             {
@@ -695,12 +699,12 @@ namespace LibCommon.Utils
                     break;
                 }
 
-                // The time is little-endian and multiplied by 8 when read. A stored 25 reads as
-                // 200.
+                // The time is little-endian and multiplied by 10 when read, as the writer divides
+                // it by 10. A stored 25 reads as 250.
                 var num3 = BitConverter.ToUInt16(new[]
                 {
                     data[num2], data[num2 + 1]
-                }, 0) * 8;
+                }, 0) * 10;
                 macroActionBeanGP.TriggerTime = num3;
                 macroActionBeanGP.Btn = data[num2 + 2];
                 macroActionBeanGP.State = data[num2 + 3];
@@ -991,11 +995,11 @@ namespace LibCommon.Utils
         {
             var listByte = new List<byte>();
             var separator = new[] { '.' };
-            // The text before the dot goes first. "2.5" writes {2, 5}, and the input must contain
-            // a dot with numeric parts.
+            // The text after the dot goes first, as the reader takes it. "2.5" writes {5, 2}, and
+            // the input must contain a dot with numeric parts.
             var array = name.Split(separator);
-            listByte.Add((byte)int.Parse(array[0]));
             listByte.Add((byte)int.Parse(array[1]));
+            listByte.Add((byte)int.Parse(array[0]));
             return listByte;
         }
 
@@ -1028,7 +1032,8 @@ namespace LibCommon.Utils
         /// <returns></returns>
         private static IEnumerable<byte> GetPackageLengthList(int packageLength)
         {
-            var listByte = new List<byte> { (byte)packageLength };
+            // The reader takes the stored byte minus 1, so 73 is stored as 74.
+            var listByte = new List<byte> { (byte)(packageLength + 1) };
 
             return listByte;
         }
@@ -1107,8 +1112,8 @@ namespace LibCommon.Utils
                     }
                     else if (keyMappingList[i].MapType == KeyMapType.Macro)
                     {
-                        // Macro keys are written as target 32, which the reader folds back to the
-                        // key itself.
+                        // Macro keys are written as target 32, which the reader takes back as a
+                        // macro key mapped to itself.
                         listByte.Add(32);
                         listByte.Add(0);
                         listByte.Add(turbo);
