@@ -166,12 +166,14 @@ namespace TorsaRa.Tests
             var k1New = Pad(24, "6.4.4.5");
             var k2V3 = Pad(84, GameHandleListDic.ProtocalVersionList[84]);
             var k2V2 = Pad(84, "6.8.1.1");
-            foreach (var pad in new[] { k1Old, k1New, k2V3, k2V2 }) pad.UpdageGamepadConfigInfo();
+            var k2TwoDigits = Pad(84, "6.8.1.10"); // newer than the listed 6.8.1.2
+            foreach (var pad in new[] { k1Old, k1New, k2V3, k2V2, k2TwoDigits }) pad.UpdageGamepadConfigInfo();
 
             Assert.Equal(((int)Constant.PackLength, 1), (k1Old.PackageLength, k1Old.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthV1New, 1), (k1New.PackageLength, k1New.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthNewV3, 3), (k2V3.PackageLength, k2V3.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthNew, 2), (k2V2.PackageLength, k2V2.ConfigVersion));
+            Assert.Equal(((int)Constant.PackLengthNewV3, 3), (k2TwoDigits.PackageLength, k2TwoDigits.ConfigVersion));
             Assert.True(k1New.IsK1Serial() && k2V2.IsK2Serial() && !k2V2.IsK1Serial());
             Assert.False(((FDGDeviceInfo)null).IsK2Serial());
         }

@@ -13,6 +13,26 @@ namespace LibCommon.Utils
         public static string MinK1JoystickMacro = "6.4.3.9";
 
         /// <summary>
+        /// Compares two versions part by part as numbers, so 6.4.10.0 is newer than 6.4.4.4. A
+        /// missing part counts as 0, a part that is no number is compared as text, and a null
+        /// version is older than any other.
+        /// </summary>
+        public static int CompareVersion(string a, string b)
+        {
+            if (a == null || b == null) return string.CompareOrdinal(a, b);
+            var x = a.Split('.');
+            var y = b.Split('.');
+            for (var i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                var p = i < x.Length ? x[i] : "0";
+                var q = i < y.Length ? y[i] : "0";
+                var c = int.TryParse(p, out var m) && int.TryParse(q, out var n) ? m.CompareTo(n) : string.CompareOrdinal(p, q);
+                if (c != 0) return c;
+            }
+            return 0;
+        }
+
+        /// <summary>
         /// Membership is tested with Contains, so the order inside each array does not matter and a
         /// repeated id changes nothing.
         /// </summary>
@@ -120,7 +140,7 @@ namespace LibCommon.Utils
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
-            if (Config.GameHandleListDic.K2MotionNewData.ContainsKey(deviceId) && string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.K2MotionNewData[deviceId], StringComparison.Ordinal) >= 0)
+            if (Config.GameHandleListDic.K2MotionNewData.ContainsKey(deviceId) && CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.K2MotionNewData[deviceId]) >= 0)
                 return true;
             if (IsF4Serial(obtaroInfo)) return true;
             return false;
@@ -167,7 +187,7 @@ namespace LibCommon.Utils
         {
             if (!Config.GameHandleListDic.UnSupportSwitchModeMotionSensSetGPList.ContainsKey(deviceId))
                 return false;
-            return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.UnSupportSwitchModeMotionSensSetGPList[deviceId], StringComparison.Ordinal) >= 0;
+            return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.UnSupportSwitchModeMotionSensSetGPList[deviceId]) >= 0;
         }
         /// <summary>
         /// Returns an empty string for unlisted pads, so callers can tell "no limit" apart from a
@@ -184,7 +204,7 @@ namespace LibCommon.Utils
         {
             if (!Config.GameHandleListDic.LinearTriggerSupportGPList.ContainsKey(deviceId))
                 return false;
-            return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.LinearTriggerSupportGPList[deviceId], StringComparison.Ordinal) >= 0;
+            return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.LinearTriggerSupportGPList[deviceId]) >= 0;
         }
 
         //手柄显示ID卡
@@ -208,21 +228,21 @@ namespace LibCommon.Utils
         {
             if (!Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList.ContainsKey(deviceId))
                 return false;
-            return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList[deviceId], StringComparison.Ordinal) >= 0;
+            return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList[deviceId]) >= 0;
         }
         public static bool IsSupportDongleFmSoftwareUpgrade(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             // All three conditions must hold: the pad is listed, its firmware has reached the
             // listed version, and the dongle is at least MinK1DongleFmSoftwareUpgrade.
-            return Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList.ContainsKey(deviceId) && string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList[deviceId], StringComparison.Ordinal) >= 0 && (string.Compare(obtaroInfo.DongleVersion, MinK1DongleFmSoftwareUpgrade, StringComparison.Ordinal) >= 0);
+            return Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList.ContainsKey(deviceId) && CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FmSoftwareUpgradeSupportGPList[deviceId]) >= 0 && (CompareVersion(obtaroInfo.DongleVersion, MinK1DongleFmSoftwareUpgrade) >= 0);
         }
         /// <summary>
-        /// The firmware must be at or above MinK1MotionDeadZone, compared ordinally, and only K1
+        /// The firmware must be at or above MinK1MotionDeadZone, compared as versions, and only K1
         /// ids qualify.
         /// </summary>
         public static bool IsSupportMotionDeadZone(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
-            return IsK1Serial(deviceId) && string.Compare(obtaroInfo.FirmwareVersion, MinK1MotionDeadZone, StringComparison.Ordinal) >= 0;
+            return IsK1Serial(deviceId) && CompareVersion(obtaroInfo.FirmwareVersion, MinK1MotionDeadZone) >= 0;
         }
         public static bool IsUnSupportMotionSet(byte deviceId)
         {
@@ -240,19 +260,19 @@ namespace LibCommon.Utils
         public static bool IsSupportJoystickMacro(this FDGDeviceInfo obtaroInfo)
         {
             return Config.GameHandleListDic.JoystickMacroSupportGPList.ContainsKey(obtaroInfo.DeviceId) &&
-                   string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.JoystickMacroSupportGPList[obtaroInfo.DeviceId], StringComparison.Ordinal) >= 0;
+                   CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.JoystickMacroSupportGPList[obtaroInfo.DeviceId]) >= 0;
         }
         public static bool IsSupportMacroSelf(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.MacroSelfKeySupportGPList.ContainsKey(deviceId))
                 return false;
-            return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.MacroSelfKeySupportGPList[deviceId], StringComparison.Ordinal) >= 0;
+            return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.MacroSelfKeySupportGPList[deviceId]) >= 0;
         }
         public static bool IsSupportSwitchFourConfig(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             if (!Config.GameHandleListDic.SwitchFourConfigSupport.ContainsKey(deviceId))
                 return false;
-            return string.Compare(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.SwitchFourConfigSupport[deviceId], StringComparison.Ordinal) >= 0;
+            return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.SwitchFourConfigSupport[deviceId]) >= 0;
         }
 
         public static int IsNeedUpgradeTriggerMCU(this FDGDeviceInfo obtaroInfo, byte deviceId)
@@ -261,17 +281,17 @@ namespace LibCommon.Utils
             string extCpuVer = obtaroInfo.ExtChipInfo.ExtCpuVerion;
 
             if (!IsK1Serial(deviceId)) return 0;
-            if (string.Compare(fmVersion, "6.4.4.5", StringComparison.Ordinal) >= 0 && string.Compare(extCpuVer, "2.1.3", StringComparison.Ordinal) <= 0)
+            if (CompareVersion(fmVersion, "6.4.4.5") >= 0 && CompareVersion(extCpuVer, "2.1.3") <= 0)
                 return 1;
-            else if (string.Compare(fmVersion, "6.4.4.4", StringComparison.Ordinal) <= 0 && string.Compare(extCpuVer, "2.1.4", StringComparison.Ordinal) >= 0)
+            else if (CompareVersion(fmVersion, "6.4.4.4") <= 0 && CompareVersion(extCpuVer, "2.1.4") >= 0)
                 return 2;
             return 0;
         }
 
         /// <summary>
         /// Both the firmware and the auxiliary chip must be strictly newer than the limits. A
-        /// missing ExtChipInfo yields a null chip version, which ordinal comparison ranks below any
-        /// string, so the result is false.
+        /// missing ExtChipInfo yields a null chip version, which CompareVersion ranks below any
+        /// version, so the result is false.
         /// </summary>
         public static bool IsSupportTriggerVibration(this FDGDeviceInfo obtaroInfo)
         {
@@ -282,14 +302,14 @@ namespace LibCommon.Utils
             if (!IsK1Serial(obtaroInfo.DeviceId)) return false;
 
             //暂时使用这种方式识别固件版本是否支持
-            return string.Compare(fmVersion, "6.4.4.4", StringComparison.Ordinal) > 0 && string.Compare(extCpuVer, "2.1.3", StringComparison.Ordinal) > 0;
+            return CompareVersion(fmVersion, "6.4.4.4") > 0 && CompareVersion(extCpuVer, "2.1.3") > 0;
         }
 
         public static bool IsSupportNewProtol(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
 
-            return IsK1Serial(deviceId) && string.Compare(fmVersion, "6.4.4.4", StringComparison.Ordinal) > 0;
+            return IsK1Serial(deviceId) && CompareVersion(fmVersion, "6.4.4.4") > 0;
         }
 
 
@@ -304,7 +324,7 @@ namespace LibCommon.Utils
 
             if (IsK1Serial(deviceId))
             {
-                if (fmVersion.CompareTo("6.4.4.4") <= 0)
+                if (CompareVersion(fmVersion, "6.4.4.4") <= 0)
                 {
                     return false;
                 }
@@ -329,7 +349,7 @@ namespace LibCommon.Utils
             if (obtaroInfo == null) return -1;
             int deviceId = obtaroInfo.DeviceId;
             string fmVersion = obtaroInfo.FirmwareVersion;
-            if (Config.GameHandleListDic.ProtocalVersionList.ContainsKey(deviceId) && fmVersion.CompareTo(Config.GameHandleListDic.ProtocalVersionList[deviceId]) >= 0)
+            if (Config.GameHandleListDic.ProtocalVersionList.ContainsKey(deviceId) && CompareVersion(fmVersion, Config.GameHandleListDic.ProtocalVersionList[deviceId]) >= 0)
                 return 3;
 
             return -1;
@@ -348,9 +368,9 @@ namespace LibCommon.Utils
             // forced upgrade rather than guessing a direction.
             if (string.IsNullOrEmpty(dongleVersion) || string.IsNullOrEmpty(fmVersion))
                 return 0;
-            if (dongleVersion.CompareTo("1.0.2.0") >= 0 && fmVersion.CompareTo(Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) < 0)
+            if (CompareVersion(dongleVersion, "1.0.2.0") >= 0 && CompareVersion(fmVersion, Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) < 0)
                 return 1;
-            if (obtaroInfo.ConnectType == FDGConncetType.wireless && dongleVersion.CompareTo("1.0.2.0") < 0 && fmVersion.CompareTo(Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) >= 0)
+            if (obtaroInfo.ConnectType == FDGConncetType.wireless && CompareVersion(dongleVersion, "1.0.2.0") < 0 && CompareVersion(fmVersion, Config.GameHandleListDic.FmForceUpgradeGPList[deviceId]) >= 0)
                 return 2;
             return 0;
         }
@@ -360,9 +380,9 @@ namespace LibCommon.Utils
             int deviceId = obtaroInfo.DeviceId;
             if (Config.GameHandleListDic.SupportNewAdaptTriggerGPList.ContainsKey(deviceId))
             {
-                // A null firmware version makes the lifted comparison null, and null >= 0 is
-                // false. The same holds in the other ?.CompareTo checks.
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.SupportNewAdaptTriggerGPList[deviceId]) >= 0;
+                // A null firmware version ranks below any version, so the result is false. The
+                // same holds in the other checks.
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.SupportNewAdaptTriggerGPList[deviceId]) >= 0;
             }
 
             return false;
@@ -374,7 +394,7 @@ namespace LibCommon.Utils
             int deviceId = obtaroInfo.DeviceId;
             if (Config.GameHandleListDic.KbMoSupportSupport.ContainsKey(deviceId))
             {
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.KbMoSupportSupport[deviceId]) >= 0;
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.KbMoSupportSupport[deviceId]) >= 0;
             }
 
             return false;
@@ -405,7 +425,7 @@ namespace LibCommon.Utils
             int deviceId = obtaroInfo.DeviceId;
             if(Config.GameHandleListDic.NewBrustFuncList.ContainsKey(deviceId))
             {
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.LocalMapList[deviceId]) >= 0;
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.LocalMapList[deviceId]) >= 0;
             }
 
             return false;
@@ -554,7 +574,7 @@ namespace LibCommon.Utils
             int deviceId = obtaroInfo.DeviceId;
             if (Config.GameHandleListDic.NewBrustFuncList.ContainsKey(deviceId))
             {
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.NewBrustFuncList[deviceId]) >= 0;
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.NewBrustFuncList[deviceId]) >= 0;
             }
 
             return false;
@@ -669,7 +689,7 @@ namespace LibCommon.Utils
 
             if (Config.GameHandleListDic.Trigger6ModeGPList.ContainsKey(deviceId))
             {
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.Trigger6ModeGPList[deviceId]) >= 0;
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.Trigger6ModeGPList[deviceId]) >= 0;
             }
             return false;
         }
@@ -684,7 +704,7 @@ namespace LibCommon.Utils
 
             if (Config.GameHandleListDic.FlashConfigVersionGPList.ContainsKey(deviceId))
             {
-                return obtaroInfo.FirmwareVersion?.CompareTo(Config.GameHandleListDic.FlashConfigVersionGPList[deviceId]) >= 0;
+                return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.FlashConfigVersionGPList[deviceId]) >= 0;
             }
             return false;
         }

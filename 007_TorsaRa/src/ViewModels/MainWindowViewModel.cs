@@ -725,7 +725,7 @@ namespace TorsaRa.ViewModels
                     UniqueData.SelFDGDeviceInfo.LcdFirmwareName, "ch573",
                     UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion);
 
-                if (UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion.CompareTo("0.1.5.0") >= 0)
+                if (GamePadVersionUtils.CompareVersion(UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion, "0.1.5.0") >= 0)
                 {
                     cpuType = 0x04;
                 }

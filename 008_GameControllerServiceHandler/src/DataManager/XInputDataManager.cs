@@ -1802,8 +1802,8 @@ namespace GameController.ServiceHandler.DataManager
                 var modelGamepad = new GamepadCount();
                 var isNewLossCount = false;
                 if (FDGDeviceInfo != null && GamePadVersionUtils.IsF3Serial(FDGDeviceInfo) &&
-                    string.Compare(FDGDeviceInfo.FirmwareVersion, "6.7.4.6", StringComparison.Ordinal) >= 0 &&
-                    string.Compare(FDGDeviceInfo.DongleVersion, "0.4.1.6", StringComparison.Ordinal) >= 0
+                    GamePadVersionUtils.CompareVersion(FDGDeviceInfo.FirmwareVersion, "6.7.4.6") >= 0 &&
+                    GamePadVersionUtils.CompareVersion(FDGDeviceInfo.DongleVersion, "0.4.1.6") >= 0
                    )
                     isNewLossCount = true;
                 if (readBuffer[29] == 2)
