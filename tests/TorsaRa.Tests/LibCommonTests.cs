@@ -6,6 +6,7 @@ using LibCommon.Model;
 using LibCommon.Resources;
 using LibCommon.Services;
 using LibCommon.Services.Data;
+using LibCommon.Services.FirmwareDriver.WchIsp;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using Xunit;
@@ -176,6 +177,24 @@ namespace TorsaRa.Tests
             Assert.Equal(((int)Constant.PackLengthNewV3, 3), (k2TwoDigits.PackageLength, k2TwoDigits.ConfigVersion));
             Assert.True(k1New.IsK1Serial() && k2V2.IsK2Serial() && !k2V2.IsK1Serial());
             Assert.False(((FDGDeviceInfo)null).IsK2Serial());
+        }
+
+        [Fact]
+        public void WchIspScan_RestartedWithinItsPoll_ReportsTheDevice()
+        {
+            // The firmware window restarts the scan with Stop and Start, here half-way through the
+            // first scan's one-second poll; the stand-in always has one boot-loader device.
+            var isp = new WchIspManager();
+            var found = new TaskCompletionSource<FDGDeviceFirmware>();
+            isp.DeviceConnected += (_, device) => found.TrySetResult(device);
+            isp.StartDeviceScan();
+            Thread.Sleep(500);
+            isp.StopDeviceScan();
+            isp.StartDeviceScan();
+
+            Assert.True(found.Task.Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(found.Task.Result.IsConnect && isp.IsConnected);
+            isp.StopDeviceScan();
         }
 
         [Fact]

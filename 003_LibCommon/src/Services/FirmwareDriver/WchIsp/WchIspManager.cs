@@ -17,7 +17,7 @@ namespace LibCommon.Services.FirmwareDriver.WchIsp
         public event EventHandler<FDGDeviceFirmware> DeviceConnected;
         public event EventHandler<FDGDeviceFirmware> DeviceDisconnected;
 
-        private int scanId;
+        private volatile bool scanning;
 
         public bool IsConnected => WchIspHelper.connectStatus;
 
@@ -28,13 +28,15 @@ namespace LibCommon.Services.FirmwareDriver.WchIsp
 
         public void StartDeviceScan()
         {
-            var id = Interlocked.Increment(ref scanId);
+            scanning = true;
             WchIspHelper.AddListen();
             new Thread(() =>
             {
                 var firmware = WchIspHelper.EnumIspDeviceProc();
-                // A scan replaced by a newer one reports nothing.
-                if (firmware != null && id == scanId)
+                // A device found while a scan runs is reported, also by the thread of a scan that
+                // was stopped and started again before its poll ended (the newer thread then finds
+                // the device connected and ends with nothing).
+                if (firmware != null && scanning)
                 {
                     DeviceConnected?.Invoke(this, firmware);
                 }
@@ -43,7 +45,7 @@ namespace LibCommon.Services.FirmwareDriver.WchIsp
 
         public void StopDeviceScan()
         {
-            Interlocked.Increment(ref scanId);
+            scanning = false;
             WchIspHelper.RemoveListen();
         }
 
