@@ -306,7 +306,24 @@ namespace TorsaRa.Tests
             Cooler.Pulse(1, 0, 0b10, 0, 0, 0, 0, 0, 0b100);
             Assert.False(oc.IsDeviceOpen);
             Assert.True(oc.IsSmartModeLed);
-            Assert.Equal(FanSpeedDeviceMode.SHUTDOWN, oc.DeviceMode);
+            Assert.Equal(FanSpeedDeviceMode.MODE3, oc.DeviceMode); // no mode in this pulse
+        }
+
+        [Fact]
+        public void SmartModePulseKeepsTheSmartFanRunning()
+        {
+            Configure(i => i.FanSpeedConfig.FanSpeedMode = FanSpeedMode.INTELLIGENT);
+            oc.FanSpeedConsultResult = new();
+            // mode 4 (smart) in bits 1-3 of the mode byte
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 4 << 1);
+            Assert.Equal(FanSpeedDeviceMode.SMART, oc.DeviceMode);
+            Assert.True(Run("UpdateFanSpeedService"));
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 4 << 1);
+            Assert.True(Run("UpdateFanSpeedService"));
+
+            // neither start-smart (23) again nor end-smart (24)
+            Assert.DoesNotContain(Cooler.Written(), f => f.cmd is 0x23 or 0x24);
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 0); // back to gear 1 for the other tests
         }
 
         [Fact]

@@ -21,11 +21,12 @@ public class FanSpeedConsultDeviceModePulse : BLEPulseServiceBase
 
     protected override void ServiceCallBack(byte[] msg)
     {
-        // The payload bits are only read when bit 0 of the trace byte is set; otherwise the mode
-        // is Unknown.
-        var value = GetBitValue(msg[(int)ProtocolBase.DefaultResponseCommand.AppTraceData], 0, length: 1) == 1
-                        ? GetBitValue(msg[(int)ProtocolBase.DefaultResponseCommand.AppTracePayload], 1, length: 2)
-                        : (int)FanSpeedDeviceMode.Unknown;
+        // The payload bits are only read when bit 0 of the trace byte is set: bits 1-3 hold the
+        // mode as the mode reply numbers it (0-3 the gears, 4 smart). Otherwise the pulse carries
+        // no mode and the last one stays.
+        if (GetBitValue(msg[(int)ProtocolBase.DefaultResponseCommand.AppTraceData], 0, length: 1) != 1)
+            return;
+        var value = GetBitValue(msg[(int)ProtocolBase.DefaultResponseCommand.AppTracePayload], 1, length: 3);
 
         DeviceMode = (FanSpeedDeviceMode)value;
         outputCollection.DeviceMode = DeviceMode;
