@@ -80,7 +80,8 @@ namespace LibHID
                     if (MatchProductNames.Contains(productName) ||
                         (SupportVids.Contains(item.VendorID) && SupportPids.Contains(item.ProductID)))
                     {
-                        name = productName;
+                        // Named as GetRssiService and 008's PID map know the BS2 Pro.
+                        name = productName == "Lannomex BS2 Pro" ? "Lannomex BS2Pro" : productName;
                         return item;
                     }
                 }
