@@ -213,7 +213,7 @@ namespace TorsaRa.Tests
             var cfg = new RGBConfig();
             cfg.SetColor(new List<System.Drawing.Color> { System.Drawing.Color.Red, System.Drawing.Color.Lime }, RGBMode.BREATHE);
             cfg.SetSpeed(10);
-            Configure(i => { i.RGBConfig = cfg; i.RGBMode = RGBMode.BREATHE; });
+            Configure(i => { i.RGBConfig = cfg; i.RGBMode = RGBMode.BREATHE; i.BS2SmartRGBMode = BS2RGBMode.BREATHE; });
             oc.ConnectBLEDeviceType = TestBLEDeviceType.BS1;
             return (byte[])cfg;
         }
@@ -245,6 +245,16 @@ namespace TorsaRa.Tests
             Assert.Equal(Enumerable.Range(0, 31).Select(i => (byte)i), chunks.Select(f => f.payload[0]));
             Assert.All(chunks, f => Assert.Equal(11, f.payload.Length));
             Assert.Equal(block, chunks.SelectMany(f => f.payload.Skip(1)).Take(block.Length));
+        }
+
+        [Fact]
+        public void LightingGoesInOrderedChunksToABS2()
+        {
+            Lighting();
+            oc.ConnectBLEDeviceType = TestBLEDeviceType.BS2;
+            oc.FirmwareVersion = new byte[] { 0, 0, 4, 9 };
+            Assert.True(Run("UpdateRGBConfigService"));
+            Assert.Equal(31, Cooler.Written().Count(f => f.cmd == 0x47));
         }
 
         [Fact]

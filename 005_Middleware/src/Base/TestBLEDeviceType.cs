@@ -11,7 +11,6 @@ namespace Middleware.Base
         BS1 = 1,   
         BS = BS1,
         BS2 = 2,   
-        BS2_7Color = BS2,
         BS2Pro = 3, 
         BS2_Pro = BS2Pro,
         BSPro = BS2Pro,
@@ -25,5 +24,6 @@ namespace Middleware.Base
         FEIJING2023 = 9,
         JINDONG = 10,
         JINDONG4 = 11,
+        BS2_7Color = 12,
     }
 }
