@@ -213,7 +213,7 @@ namespace TorsaRa.Tests
             var cfg = new RGBConfig();
             cfg.SetColor(new List<System.Drawing.Color> { System.Drawing.Color.Red, System.Drawing.Color.Lime }, RGBMode.BREATHE);
             cfg.SetSpeed(10);
-            Configure(i => { i.RGBConfig = cfg; i.RGBMode = RGBMode.BREATHE; });
+            Configure(i => { i.RGBConfig = cfg; i.RGBMode = RGBMode.BREATHE; i.BS2SmartRGBMode = BS2RGBMode.BREATHE; });
             oc.ConnectBLEDeviceType = TestBLEDeviceType.BS1;
             return (byte[])cfg;
         }
@@ -245,6 +245,16 @@ namespace TorsaRa.Tests
             Assert.Equal(Enumerable.Range(0, 31).Select(i => (byte)i), chunks.Select(f => f.payload[0]));
             Assert.All(chunks, f => Assert.Equal(11, f.payload.Length));
             Assert.Equal(block, chunks.SelectMany(f => f.payload.Skip(1)).Take(block.Length));
+        }
+
+        [Fact]
+        public void LightingGoesInOrderedChunksToABS2()
+        {
+            Lighting();
+            oc.ConnectBLEDeviceType = TestBLEDeviceType.BS2;
+            oc.FirmwareVersion = new byte[] { 0, 0, 4, 9 };
+            Assert.True(Run("UpdateRGBConfigService"));
+            Assert.Equal(31, Cooler.Written().Count(f => f.cmd == 0x47));
         }
 
         [Fact]
@@ -306,7 +316,24 @@ namespace TorsaRa.Tests
             Cooler.Pulse(1, 0, 0b10, 0, 0, 0, 0, 0, 0b100);
             Assert.False(oc.IsDeviceOpen);
             Assert.True(oc.IsSmartModeLed);
-            Assert.Equal(FanSpeedDeviceMode.SHUTDOWN, oc.DeviceMode);
+            Assert.Equal(FanSpeedDeviceMode.MODE3, oc.DeviceMode); // no mode in this pulse
+        }
+
+        [Fact]
+        public void SmartModePulseKeepsTheSmartFanRunning()
+        {
+            Configure(i => i.FanSpeedConfig.FanSpeedMode = FanSpeedMode.INTELLIGENT);
+            oc.FanSpeedConsultResult = new();
+            // mode 4 (smart) in bits 1-3 of the mode byte
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 4 << 1);
+            Assert.Equal(FanSpeedDeviceMode.SMART, oc.DeviceMode);
+            Assert.True(Run("UpdateFanSpeedService"));
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 4 << 1);
+            Assert.True(Run("UpdateFanSpeedService"));
+
+            // neither start-smart (23) again nor end-smart (24)
+            Assert.DoesNotContain(Cooler.Written(), f => f.cmd is 0x23 or 0x24);
+            Cooler.Pulse(1, 0, 0, 0, 0, 0, 0, 1, 0); // back to gear 1 for the other tests
         }
 
         [Fact]

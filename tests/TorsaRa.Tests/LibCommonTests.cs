@@ -6,6 +6,7 @@ using LibCommon.Model;
 using LibCommon.Resources;
 using LibCommon.Services;
 using LibCommon.Services.Data;
+using LibCommon.Services.FirmwareDriver.WchIsp;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using Xunit;
@@ -44,7 +45,10 @@ namespace TorsaRa.Tests
         internal static List<byte> V3ConfigBytes()
         {
             var bytes = Enumerable.Repeat((byte)0xFF, 830).ToList();
-            bytes[0] = 1; bytes[1] = 3; bytes[2] = 84;
+            bytes[0] = 1; bytes[1] = 3; bytes[2] = 84;   // v3.1, 84 packets
+            bytes[3] = 32;                              // LED header
+            bytes[140] = 15; bytes[141] = 40; bytes[142] = 50; // motion zero, sensitivity X, Y
+            bytes[145] = 0; bytes[154] = 1;             // vibration on, trigger vibration off
             for (var key = 0; key < 32; key++)
             {
                 bytes[13 + key * 3] = 0xFF; // identity
@@ -53,13 +57,18 @@ namespace TorsaRa.Tests
             }
             bytes[13 + 0] = 4;                     // Up -> A
             bytes[13 + 5 * 3] = 7; bytes[15 + 5 * 3] = 15; // B -> X with turbo 15
+            bytes[13 + 2 * 3] = 32; bytes[14 + 2 * 3] = 0; // Down -> macro
+            // One macro on Down, two steps of button 4 at 25 and 50 (10 ms units), interval 5.
+            var macro = new byte[] { 1, 0, 0, 0, 0, 0, 2, 2, 0, 0, 25, 0, 4, 1, 50, 0, 4, 0 };
+            for (var i = 0; i < macro.Length; i++) bytes[230 + i] = macro[i];
+            bytes[820] = 5;
             var name = Encoding.Unicode.GetBytes("Test".PadRight(8, '\0'));
             for (var i = 0; i < 16; i++) bytes[770 + i] = name[i];
             return bytes;
         }
 
         [Fact]
-        public void ConfigV3_BytesToConfigAndBack_KeepsKeysAndName()
+        public void ConfigV3_BytesToConfigAndBack_GiveThePadItsOwnBytes()
         {
             var bytes = V3ConfigBytes();
             GamepadConfigBase.CurrentDeviceId = 84;
@@ -75,9 +84,9 @@ namespace TorsaRa.Tests
             Assert.False(config.KeyMapping[1].IsMap);
             Assert.Equal("unknown", config.KeyMapping[25].Key); // id with no key name
 
-            var back = GamepadConfigUtilsV3.ConvertByteByGPConfig(config);
-            Assert.Equal(bytes.GetRange(13, 96), back.GetRange(13, 96));
-            Assert.Equal(bytes.GetRange(770, 16), back.GetRange(770, 16));
+            Assert.Equal(new[] { 250, 500 }, config.Macro.ListMacro[0].ListStep.Select(s => s.TriggerTime));
+
+            Assert.Equal(bytes, GamepadConfigUtilsV3.ConvertByteByGPConfig(config));
         }
 
         [Fact]
@@ -158,14 +167,34 @@ namespace TorsaRa.Tests
             var k1New = Pad(24, "6.4.4.5");
             var k2V3 = Pad(84, GameHandleListDic.ProtocalVersionList[84]);
             var k2V2 = Pad(84, "6.8.1.1");
-            foreach (var pad in new[] { k1Old, k1New, k2V3, k2V2 }) pad.UpdageGamepadConfigInfo();
+            var k2TwoDigits = Pad(84, "6.8.1.10"); // newer than the listed 6.8.1.2
+            foreach (var pad in new[] { k1Old, k1New, k2V3, k2V2, k2TwoDigits }) pad.UpdageGamepadConfigInfo();
 
             Assert.Equal(((int)Constant.PackLength, 1), (k1Old.PackageLength, k1Old.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthV1New, 1), (k1New.PackageLength, k1New.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthNewV3, 3), (k2V3.PackageLength, k2V3.ConfigVersion));
             Assert.Equal(((int)Constant.PackLengthNew, 2), (k2V2.PackageLength, k2V2.ConfigVersion));
+            Assert.Equal(((int)Constant.PackLengthNewV3, 3), (k2TwoDigits.PackageLength, k2TwoDigits.ConfigVersion));
             Assert.True(k1New.IsK1Serial() && k2V2.IsK2Serial() && !k2V2.IsK1Serial());
             Assert.False(((FDGDeviceInfo)null).IsK2Serial());
+        }
+
+        [Fact]
+        public void WchIspScan_RestartedWithinItsPoll_ReportsTheDevice()
+        {
+            // The firmware window restarts the scan with Stop and Start, here half-way through the
+            // first scan's one-second poll; the stand-in always has one boot-loader device.
+            var isp = new WchIspManager();
+            var found = new TaskCompletionSource<FDGDeviceFirmware>();
+            isp.DeviceConnected += (_, device) => found.TrySetResult(device);
+            isp.StartDeviceScan();
+            Thread.Sleep(500);
+            isp.StopDeviceScan();
+            isp.StartDeviceScan();
+
+            Assert.True(found.Task.Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(found.Task.Result.IsConnect && isp.IsConnected);
+            isp.StopDeviceScan();
         }
 
         [Fact]
