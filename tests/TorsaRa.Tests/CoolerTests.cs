@@ -321,6 +321,20 @@ namespace TorsaRa.Tests
             Assert.Equal(TestBLEDeviceType.BS1, oc.ConnectBLEDeviceType);
         }
 
+        /// <summary>Held like the shell's factory: a collected factory closes the shared client.</summary>
+        static ServiceFactory shellFactory;
+
+        [Fact]
+        public void SecondFactoryKeepsTheFirstOnesLink()
+        {
+            shellFactory = new ServiceFactory(new OutputCollection());
+            Assert.True(shellFactory.Open());
+            oc.IsDeviceOpen = false;
+            Cooler.Pulse(0b110, 0, 0, 0, 0, 0, 0, 0, 0);
+            Assert.True(oc.IsDeviceOpen);
+            Assert.True(Run("CheckBLEConnect"));
+        }
+
         [Fact]
         public void TooManyErrorsDropTheLinkUntilReopened()
         {

@@ -7,6 +7,12 @@ namespace BLEServiceController.Service.BLE;
 public partial class BLEController
 {
     /// <summary>
+    /// The device last opened by any controller. The client is one per process and every scan
+    /// closes all its devices, so another factory's controller takes this one over instead.
+    /// </summary>
+    private static IntPtr openedHandle;
+
+    /// <summary>
     /// Tries each of BLEOptions.DeviceNames, up to OpenBleMaxRetryCount rounds with
     /// OpenBleRetryInterval ms between them, and registers the notify callback on the first
     /// device found.
@@ -15,6 +21,11 @@ public partial class BLEController
     {
         if (IsOpened())
         {
+            return true;
+        }
+        if (Client.IsConnected(openedHandle))
+        {
+            Handle = openedHandle;
             return true;
         }
         var options = BLEOptions.Inst();
@@ -26,6 +37,7 @@ public partial class BLEController
                                      options.MaxSearchDeviceCnt, targetDevId);
                 if (Handle != IntPtr.Zero)
                 {
+                    openedHandle = Handle;
                     return RegisterNotify();
                 }
             }

@@ -186,8 +186,9 @@ namespace BLEServiceController.Service.Base
         public void ChangeConnectMode(ConnectWayType mode)
         {
             StaticLog.Log.Info(this, 0, $"Switch to: {mode}");
-            // Every service is closed before the global mode changes. Nothing is reopened here.
-            Close();
+            // The link is shared by every factory: the services are closed only when the mode
+            // changes. Nothing is reopened here.
+            if (ConnectWayGlobal.ConnectWay != mode) Close();
             ConnectWayGlobal.ConnectWay = mode;
         }
 

@@ -58,7 +58,8 @@ class TimeoutService : BLEPulseServiceBase,OpenableService
 
     public new  bool Open()
     {
-        // New timers replace any existing ones on each Open.
+        // New timers replace any existing ones on each Open; the old ones are stopped first.
+        Close();
         AckTimer = new TimeOutCounter(AckTimeoutPadding);
         PulseTimer = new TimeOutCounter(PulseTimeoutPadding);
         AckTimer.AddEvent(AckCallBack);
