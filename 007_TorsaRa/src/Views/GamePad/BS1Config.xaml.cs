@@ -127,6 +127,7 @@ namespace TorsaRa.Views.GamePad
             {
                 LightScaleSlider.Value -= 1;
             }
+            (DataContext as BS1ConfigViewModel)?.BrightnessDecreaseCommand.Execute(null);
         }
 
         /// <summary>
@@ -142,6 +143,17 @@ namespace TorsaRa.Views.GamePad
             {
                 LightScaleSlider.Value += 1;
             }
+            (DataContext as BS1ConfigViewModel)?.BrightnessIncreaseCommand.Execute(null);
+        }
+
+        private void LightScale_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            (DataContext as BS1ConfigViewModel)?.BrightnessDragCompletedCommand.Execute(null);
+        }
+
+        private void LightScale_Click(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as BS1ConfigViewModel)?.BrightnessClickCommand.Execute(null);
         }
 
         /// <summary>
@@ -316,6 +328,17 @@ namespace TorsaRa.Views.GamePad
 
         private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
         {
+        }
+
+        // The curve points' thumbs: the view model finds the point from the thumb's DataContext.
+        private void PointThumb_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            (DataContext as BS1ConfigViewModel)?.DragPointCommand.Execute(e);
+        }
+
+        private void PointThumb_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            (DataContext as BS1ConfigViewModel)?.DragPointCompletedCommand.Execute(null);
         }
 
         // 小方块按下移动
