@@ -15,6 +15,9 @@ namespace TorsaRa.ViewModels.bs1
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
+            // Back from an open cooler's page: the dialog would navigate straight back to it.
+            if (BS1ConfigViewModel.IsDeviceOpen)
+                return;
             BS1ConfigViewModel.StartService();
             // The dialog is modal, so it opens after the navigation has finished.
             Application.Current.Dispatcher.BeginInvoke(() => MainWindowViewModel.GetInstance().ShowBS1ConnectProcessDialog());
