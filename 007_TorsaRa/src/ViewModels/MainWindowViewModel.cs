@@ -290,13 +290,17 @@ namespace TorsaRa.ViewModels
                     ShowError(Language.StrResources.Upgrade_Already_New);
                     return;
                 }
-                FmUpgradeViewWindow = containerProvider.Resolve<FmUpgradeView>();
-                var mainWindow = Application.Current.MainWindow;
-                FmUpgradeViewWindow.Left = mainWindow.Left +
-                                      (mainWindow.Width - FmUpgradeViewWindow.Width) / 2;
-                FmUpgradeViewWindow.Top = mainWindow.Top +
-                                     (mainWindow.Height - FmUpgradeViewWindow.Height) / 2;
-                FmUpgradeViewWindow.ShowDialog();
+                // Built on the UI thread: the awaits above continue on a pool thread.
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    FmUpgradeViewWindow = containerProvider.Resolve<FmUpgradeView>();
+                    var mainWindow = Application.Current.MainWindow;
+                    FmUpgradeViewWindow.Left = mainWindow.Left +
+                                          (mainWindow.Width - FmUpgradeViewWindow.Width) / 2;
+                    FmUpgradeViewWindow.Top = mainWindow.Top +
+                                         (mainWindow.Height - FmUpgradeViewWindow.Height) / 2;
+                    FmUpgradeViewWindow.ShowDialog();
+                });
                 return;
             }
 
@@ -426,60 +430,64 @@ namespace TorsaRa.ViewModels
             // WELTAREX is read from the bound FDGDeviceInfo, not from UniqueData, so it reflects the
             // last info update shown in the UI.
             bool isWeltaRex = FDGDeviceInfo.IsWELTAREX();
-            // Picks the upgrade window by series. On F3/F4/FP3/FP4 only SI uses the FP window,
-            // while FP and M1 use it for every part. K2 routes each part to its own window.
-            // Everything else uses the common window.
-            if (UniqueData.SelFDGDeviceInfo.IsF3Serial() || UniqueData.SelFDGDeviceInfo.IsF4Serial() ||
-                UniqueData.SelFDGDeviceInfo.IsFP3Serial() || UniqueData.SelFDGDeviceInfo.IsFP4Serial())
+            // The windows are opened on the UI thread, as ShowForceFMUpgrade does.
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                if (deviceType == "si")
+                // Picks the upgrade window by series. On F3/F4/FP3/FP4 only SI uses the FP window,
+                // while FP and M1 use it for every part. K2 routes each part to its own window.
+                // Everything else uses the common window.
+                if (UniqueData.SelFDGDeviceInfo.IsF3Serial() || UniqueData.SelFDGDeviceInfo.IsF4Serial() ||
+                    UniqueData.SelFDGDeviceInfo.IsFP3Serial() || UniqueData.SelFDGDeviceInfo.IsFP4Serial())
+                {
+                    if (deviceType == "si")
+                    {
+                        ShowFmFPUpgrade(parmas);
+                        return;
+                    }
+                    ShowFMUpgrade(parmas, false, false);
+                }
+                else if (UniqueData.SelFDGDeviceInfo.IsFPSerial() || UniqueData.SelFDGDeviceInfo.IsM1())
                 {
                     ShowFmFPUpgrade(parmas);
-                    return;
                 }
-                ShowFMUpgrade(parmas, false, false);
-            }
-            else if (UniqueData.SelFDGDeviceInfo.IsFPSerial() || UniqueData.SelFDGDeviceInfo.IsM1())
-            {
-                ShowFmFPUpgrade(parmas);
-            }
-            else if (UniqueData.SelFDGDeviceInfo.IsK2Serial())
-            {
-                if (deviceType == "trigger")
+                else if (UniqueData.SelFDGDeviceInfo.IsK2Serial())
                 {
-                    // K2 triggers are upgraded under the "k2trigger" name, the same name
-                    // FirmwareUpgrade maps to cpu k2ch547.
-                    parmas = "k2trigger";
-                    ShowCommonFMUpgrade(parmas, false);
-                }
-                else if (deviceType == "gamepad")
-                {
-                    ShowFMUpgrade(parmas, false, isWeltaRex);
-                }
-                else if (deviceType == "lcd")
-                {
-                    ShowFmLCDUpgrade(parmas);
-                }
-                else if (deviceType == "dongle")
-                {
-                    if (isWeltaRex)
+                    if (deviceType == "trigger")
                     {
-                        ShowFmWeltarexUpgrade("bs21_dongle");
+                        // K2 triggers are upgraded under the "k2trigger" name, the same name
+                        // FirmwareUpgrade maps to cpu k2ch547.
+                        parmas = "k2trigger";
+                        ShowCommonFMUpgrade(parmas, false);
                     }
-                    else
+                    else if (deviceType == "gamepad")
                     {
                         ShowFMUpgrade(parmas, false, isWeltaRex);
                     }
+                    else if (deviceType == "lcd")
+                    {
+                        ShowFmLCDUpgrade(parmas);
+                    }
+                    else if (deviceType == "dongle")
+                    {
+                        if (isWeltaRex)
+                        {
+                            ShowFmWeltarexUpgrade("bs21_dongle");
+                        }
+                        else
+                        {
+                            ShowFMUpgrade(parmas, false, isWeltaRex);
+                        }
+                    }
+                    else if (deviceType == "bs21")
+                    {
+                        ShowFmWeltarexUpgrade("bs21_data");
+                    }
                 }
-                else if (deviceType == "bs21")
+                else
                 {
-                    ShowFmWeltarexUpgrade("bs21_data");
+                    ShowCommonFMUpgrade(parmas, false);
                 }
-            }
-            else
-            {
-                ShowCommonFMUpgrade(parmas, false);
-            }
+            });
         }
 
         public static FmUpgradeSwView fmSwUpgradeView;
@@ -698,15 +706,18 @@ namespace TorsaRa.ViewModels
             UpdateLoading(false, "");
             try
             {
-                fmFpUpgradeView = containerProvider.Resolve<FmUpgradeFPView>();
-                IsShowMask = true;
-                FmUpgradeFPViewModel fmFpUpgradeViewModel = new FmUpgradeFPViewModel(fmModel, cpuType);
-                fmFpUpgradeView.DataContext = fmFpUpgradeViewModel;
-                fmFpUpgradeViewModel.CloseRequest += () => { fmFpUpgradeView?.Close(); };
-                fmFpUpgradeView.Topmost = false;
-                fmFpUpgradeView?.ShowDialog();
-                fmFpUpgradeView = null;
-                IsShowMask = false;
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    fmFpUpgradeView = containerProvider.Resolve<FmUpgradeFPView>();
+                    IsShowMask = true;
+                    FmUpgradeFPViewModel fmFpUpgradeViewModel = new FmUpgradeFPViewModel(fmModel, cpuType);
+                    fmFpUpgradeView.DataContext = fmFpUpgradeViewModel;
+                    fmFpUpgradeViewModel.CloseRequest += () => { fmFpUpgradeView?.Close(); };
+                    fmFpUpgradeView.Topmost = false;
+                    fmFpUpgradeView?.ShowDialog();
+                    fmFpUpgradeView = null;
+                    IsShowMask = false;
+                });
             }
             catch (Exception exception)
             {
