@@ -39,10 +39,9 @@ namespace TorsaRa.Views.Screen
             if (CountTimes > 1)
             {
                 ScreenIndexViewModel.GetInstance().InitData();
-                // Raising Click reruns the button's handler, returning to the animation page as if
-                // it were clicked.
-                RoutedEventArgs routedEventArgs = new RoutedEventArgs(Button.ClickEvent);
-                mNavigateAnimation.RaiseEvent(routedEventArgs);
+                // Runs the animation button's command, returning to the animation page as if it
+                // were clicked (a raised Click event does not run a command).
+                mNavigateAnimation.Command.Execute(mNavigateAnimation.CommandParameter);
             }
             else
             {
