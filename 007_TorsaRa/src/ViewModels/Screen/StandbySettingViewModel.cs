@@ -23,6 +23,7 @@ namespace TorsaRa.ViewModels.Screen
         {
             // Runs after the base constructor, so base members are ready when InitData runs.
             InitData();
+            InitCurrentUIData();
         }
 
         public void InitCurrentUIData()
@@ -66,8 +67,11 @@ namespace TorsaRa.ViewModels.Screen
                 standbyTimeValue = value;
 
                 // Values that are null or not integers make int.Parse throw, but the field has
-                // already been set by then.
+                // already been set by then. The pad's other screen settings are sent as cached.
                 byte  value1 = (byte)int.Parse(value );
+                FDGDeviceScreenInfo screenInfo = GamePadScreenInfoService.GetScreenInfo() ?? new FDGDeviceScreenInfo();
+                screenInfo.sleepTime = value1;
+                GamePadScreenInfoService.ApplyScreenSettingSendEventMsg(screenInfo);
 
                 RaisePropertyChanged(nameof(StandbyTimeValue));
             }
