@@ -2081,8 +2081,10 @@ namespace TorsaRa.ViewModels
         public bool ShowSelConfigDialog()
         {
             ConfigListSel configListSel = containerProvider.Resolve<ConfigListSel>();
-            ConfigListSelViewModel configListSelViewModel = new ConfigListSelViewModel();
+            // The create-config window's view model holds the configs, the selection and Save.
+            CreateConfigHomeViewModel configListSelViewModel = new CreateConfigHomeViewModel();
             configListSel.DataContext = configListSelViewModel;
+            configListSelViewModel.CloseRequest += () => { configListSel?.Close(); };
             configListSel.Topmost = false;
             configListSel?.ShowDialog();
             return true;
@@ -2093,6 +2095,7 @@ namespace TorsaRa.ViewModels
             GameModeSel gameModeSel = containerProvider.Resolve<GameModeSel>();
             GameModeSelViewModel gameModeSelViewModel = new GameModeSelViewModel();
             gameModeSel.DataContext = gameModeSelViewModel;
+            gameModeSelViewModel.CloseRequest += () => { gameModeSel?.Close(); };
             gameModeSel.Topmost = false;
             gameModeSel?.ShowDialog();
             return true;

@@ -30,6 +30,11 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
 
 		void ExecuteSelModeCmd(string param)
         {
+            // The chosen mode's default config is saved for the current game, as the create-config
+            // window's Save does with its template.
+            CreateConfigHomeViewModel createConfig = new CreateConfigHomeViewModel();
+            createConfig.SelGameConfig = GamePadDefaultConfig.GetDefaultConfigV1(UniqueData.SelFDGDeviceInfo.FirmwareName, "xinput", int.Parse(param));
+            createConfig.SaveCmd.Execute();
             //用户在配置模式选中了模式，关闭窗口
             CloseRequest?.Invoke();
         }
