@@ -91,6 +91,14 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void ConfigV3_DefaultConfigTurnsIntoBytes()
+        {
+            var bytes = GamepadConfigUtilsV3.ConvertByteByGPConfig(GamepadConfigUtilsV3.GetDefaultConfig(84));
+
+            Assert.NotEmpty(bytes);
+        }
+
+        [Fact]
         public async Task Udp_AppCommandReachesServiceUnderItsCaseName_AndEventsComeBack()
         {
             // The service sends to P and listens on P+1; the app does the mirror image.

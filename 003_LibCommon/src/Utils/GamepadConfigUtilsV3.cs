@@ -812,8 +812,18 @@ namespace LibCommon.Utils
             var joyMapping = new JoyMappingBean();
             var motionMapping = new MotionMappingBean();
             var triggerMapping = new TriggerMappingBean(24, 0);
+            // The table gives the auto trigger no parameters (the right one nothing at all): zeros.
+            foreach (var trigger in new[] { triggerMapping.LeftTrigger, triggerMapping.RightTrigger })
+            {
+                trigger.AutoTrigger.VibrationBind ??= new Vibrationbind();
+                trigger.AutoTrigger.VibrationBind.triggerParams ??= new int[5];
+                trigger.AutoTrigger.MixedParams ??= new int[10];
+            }
             var config = new AllConfigBean
             {
+                Version = "3.0",
+                Name = "",
+                Macro = new MacroGPBean(),
                 Basic = basic,
                 KeyMapping = listKeyMapping,
                 JoyMapping = joyMapping,

@@ -13,9 +13,9 @@ namespace TorsaRa.Common.Utils
     public class GamePadDefaultConfig
     {
         /// <summary>
-        /// Default config whose LED and trigger presets come from row cfgId of the default tables
-        /// (a pad slot or a game mode). It is tied to no pad slot yet. Null when no pad firmware
-        /// is known. The mode ("xinput" or "switch") does not change the default.
+        /// Default config for pad slot cfgId: its LED and trigger presets come from row cfgId of the
+        /// default tables. Null when no pad firmware is known. The mode ("xinput" or "switch") does
+        /// not change the default.
         /// </summary>
         public static GameConfig GetDefaultConfigV1(string firmwareName, string mode, int cfgId)
         {
@@ -27,7 +27,7 @@ namespace TorsaRa.Common.Utils
             AllConfigBean config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId);
             config.Basic = new BasicBean(deviceId, cfgId);
             config.TriggerMapping = new TriggerMappingBean(deviceId, cfgId);
-            return new GameConfig { Config = config };
+            return new GameConfig { GPCfgId = cfgId, Config = config };
         }
 
         /// <summary>
