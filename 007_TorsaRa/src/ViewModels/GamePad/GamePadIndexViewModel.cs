@@ -271,7 +271,7 @@ namespace TorsaRa.ViewModels.GamePad
 
             FLog.d("Read Switch ConfigId：" + ConfigId);
 
-            GamePadConfigService.ReadGamePadConfig(1);
+            GamePadConfigService.ReadGamePadConfig(Convert.ToInt32(ConfigId));
         }
         //获取配置文件
         public void GetConfig(GamepadConfigModel configModel)
