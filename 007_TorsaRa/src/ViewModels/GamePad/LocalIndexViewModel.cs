@@ -675,16 +675,25 @@ namespace TorsaRa.ViewModels.GamePad
             gameConfig.IsShowSaveButton = false;
         }
         /// <summary>
-        /// 读取手柄配置
+        /// 读取手柄配置: waits for the pad's reply for slot ConfigId, writes it into the local
+        /// config tied to that slot and shows that config. A slot no local config is tied to is
+        /// not read.
         /// </summary>
-        public void ReadGamePadConfig(object ConfigId)
+        public async void ReadGamePadConfig(object ConfigId)
         {
             if (UniqueData.FDGDeviceDic == null)
             {
                 return;
             }
             FLog.d("ReadGamePadConfig:" + ConfigId);
-            GamePadConfigService.ReadGamePadConfig(Convert.ToInt32(ConfigId));
+            int cfgId = Convert.ToInt32(ConfigId);
+            GameConfig item = GameConfigList?.FirstOrDefault(t => t.GPCfgId == cfgId);
+            if (cfgId < 0 || item == null)
+            {
+                return;
+            }
+            await UpdateConfigByGamepadId(item);
+            ExecuteConfigItemSelectedCommand(item);
         }
         /// <summary>
         /// 应用配置
