@@ -65,10 +65,12 @@ namespace TorsaRa.Views.Dialog.Windwos
                 // Runs after Config is replaced, so the name goes onto the imported config object.
                 GameConfig.Config.Name = gameConfig.Name;
 
-                // The gamepad update runs on the UI thread.
+                // The gamepad update runs on the UI thread, through the local page that opened this
+                // window: once the config window has been opened, BaseGamePadModel.GetInstance()
+                // is one of its pages, which has no config database.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    BaseGamePadModel.GetInstance().UpdateConfigToGamepad();
+                    LocalIndexViewModel.GetInstance().UpdateConfigToGamepad();
                 });
             }
             // Closes even when the file is empty and nothing was imported.
