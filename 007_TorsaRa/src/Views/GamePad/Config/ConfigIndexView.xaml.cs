@@ -18,7 +18,7 @@ namespace TorsaRa.Views.GamePad.Config
     public partial class ConfigIndexView : Window
     {
         /// <summary>
-        /// Static, so every window shares one region setup until the close button clears it.
+        /// Static, so every window shares one region setup until the window that made it closes.
         /// </summary>
         public static IRegionManager regionManagers;
         private IContainerProvider containerProvider;
@@ -38,6 +38,9 @@ namespace TorsaRa.Views.GamePad.Config
                 regionManagers.RegisterViewWithRegion(PrismManager.ConfigManagerRegionName, typeof(TriggerView));
                 regionManagers.RegisterViewWithRegion(PrismManager.ConfigManagerRegionName, typeof(BasicView));
                 regionManagers.RegisterViewWithRegion(PrismManager.ConfigManagerRegionName, typeof(TriggerTestF3View));
+                // Cleared on close, however the window is closed, so the next one registers the
+                // pages again.
+                Closed += (s, e) => regionManagers = null;
             }
 
             // Makes Prism create the region on mConfigViewContent now, so the registered views get
@@ -51,8 +54,6 @@ namespace TorsaRa.Views.GamePad.Config
             {
                 this.Hide();
                 this.Close();
-                // Cleared so the next ConfigIndexView registers the pages again.
-                regionManagers = null;
                 // Stops the listening that JoystickView.SetSubscribe starts.
                 GamepadNativeDataService.StopListen();//停止数据监听
             };
