@@ -260,6 +260,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
         {
             // This may be null when no game profile is selected.
             CurrentGPConfig = App.SelGameConfig?.Config;
+            // The stick settings inherited from BaseGamePadModel (dead zones, sensitivity,
+            // directions, round type) edit SelGameConfig, the same config.
+            SelGameConfig = App.SelGameConfig;
             Point1 = new DraggablePointViewModel();
             Point1.X = -15;
             Point1.Y = -15;
