@@ -60,9 +60,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
         }
 
         /// <summary>
-        /// A private constructor, so instances come only from code that can reach it.
+        /// Public, so the view locator can make it for the trigger test page.
         /// </summary>
-        private TriggerTestF3ViewModel()
+        public TriggerTestF3ViewModel()
         {
             // Native gamepad listening is stopped before the defaults are set up, so this screen
             // starts with it off.
