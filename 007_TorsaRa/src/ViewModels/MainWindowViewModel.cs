@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -271,6 +271,8 @@ namespace TorsaRa.ViewModels
             IsSofeWareButtonChecked = false;
             IsGamepadInfoButtonChecked = false;
             bool isUpgrade = false;
+            // The checks below are awaited on the UI thread (no ConfigureAwait(false)), where the
+            // upgrade windows they lead to must be built.
             string deviceType = parmas.ToLower(CultureInfo.CurrentCulture);
             // A BS device type overrides the passed parameter. BS firmware is checked against
             // BS1FirmwareVersion with cpu ch571 and never reaches the gamepad checks below.
@@ -282,7 +284,7 @@ namespace TorsaRa.ViewModels
             if (BsDeviceType.StartsWith("BS"))
             {
                 SelFDGDeviceFirmware.CpuType = "ch571";
-                isUpgrade = await FirmwareService.IsUpdated(BsDeviceType, SelFDGDeviceFirmware.CpuType, BS1FirmwareVersion).ConfigureAwait(false);
+                isUpgrade = await FirmwareService.IsUpdated(BsDeviceType, SelFDGDeviceFirmware.CpuType, BS1FirmwareVersion);
                 // Also drives the red or transparent status brush through the property setter.
                 IsBSUpdateAvailable = isUpgrade;
                 if (!isUpgrade)
@@ -290,17 +292,13 @@ namespace TorsaRa.ViewModels
                     ShowError(Language.StrResources.Upgrade_Already_New);
                     return;
                 }
-                // Built on the UI thread: the awaits above continue on a pool thread.
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    FmUpgradeViewWindow = containerProvider.Resolve<FmUpgradeView>();
-                    var mainWindow = Application.Current.MainWindow;
-                    FmUpgradeViewWindow.Left = mainWindow.Left +
-                                          (mainWindow.Width - FmUpgradeViewWindow.Width) / 2;
-                    FmUpgradeViewWindow.Top = mainWindow.Top +
-                                         (mainWindow.Height - FmUpgradeViewWindow.Height) / 2;
-                    FmUpgradeViewWindow.ShowDialog();
-                });
+                FmUpgradeViewWindow = containerProvider.Resolve<FmUpgradeView>();
+                var mainWindow = Application.Current.MainWindow;
+                FmUpgradeViewWindow.Left = mainWindow.Left +
+                                      (mainWindow.Width - FmUpgradeViewWindow.Width) / 2;
+                FmUpgradeViewWindow.Top = mainWindow.Top +
+                                     (mainWindow.Height - FmUpgradeViewWindow.Height) / 2;
+                FmUpgradeViewWindow.ShowDialog();
                 return;
             }
 
@@ -315,7 +313,7 @@ namespace TorsaRa.ViewModels
             if (deviceType == "gamepad" && UniqueData.SelFDGDeviceInfo.ConnectType == FDGConncetType.WIRELESS)
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.FirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion);
                 if (!isUpgrade)
                 {
                     ShowError(Language.StrResources.Upgrade_Already_New);
@@ -328,7 +326,7 @@ namespace TorsaRa.ViewModels
             if (deviceType == "si" && UniqueData.SelFDGDeviceInfo.ConnectType == FDGConncetType.WIRELESS)
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.SIFirmwareVersion, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion);
                 if (!isUpgrade)
                 {
                     ShowError(Language.StrResources.Upgrade_Already_New);
@@ -341,7 +339,7 @@ namespace TorsaRa.ViewModels
             if (deviceType == "trigger" && UniqueData.SelFDGDeviceInfo.ConnectType == FDGConncetType.WIRELESS)
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.TriggerFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.ExtCpuVerion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.ExtCpuVerion);
                 if (!isUpgrade)
                 {
                     ShowError(Language.StrResources.Upgrade_Already_New);
@@ -361,7 +359,7 @@ namespace TorsaRa.ViewModels
             if (deviceType == "lcd" && UniqueData.SelFDGDeviceInfo.ConnectType == FDGConncetType.WIRELESS)
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.LcdFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion);
                 if (!isUpgrade)
                 {
                     ShowError(Language.StrResources.Upgrade_Already_New);
@@ -376,7 +374,7 @@ namespace TorsaRa.ViewModels
             if (deviceType == "bs21")
             {
                 isUpgrade = await FirmwareService.IsUpdated("K2_BS21_WELTAREX", "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.Bs21Version).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.Bs21Version);
                 if (!isUpgrade)
                 {
                     ShowError(Language.StrResources.Upgrade_Already_New);
@@ -398,27 +396,27 @@ namespace TorsaRa.ViewModels
             if (deviceType == "dongle")
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.DONGLEFirmwareName, "ch571",
-                    UniqueData.SelFDGDeviceInfo?.DongleVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo?.DongleVersion);
             }
             else if (deviceType == "gamepad")
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.FirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion);
             }
             else if (deviceType == "lcd")
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.LcdFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion);
             }
             else if (deviceType == "trigger")
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.TriggerFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.ExtCpuVerion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.ExtCpuVerion);
             }
             else if (deviceType == "si")
             {
                 isUpgrade = await FirmwareService.IsUpdated(UniqueData.SelFDGDeviceInfo.SIFirmwareVersion, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion);
             }
 
             if (!isUpgrade)
@@ -430,64 +428,60 @@ namespace TorsaRa.ViewModels
             // WELTAREX is read from the bound FDGDeviceInfo, not from UniqueData, so it reflects the
             // last info update shown in the UI.
             bool isWeltaRex = FDGDeviceInfo.IsWELTAREX();
-            // The windows are opened on the UI thread, as ShowForceFMUpgrade does.
-            Application.Current.Dispatcher.Invoke(() =>
+            // Picks the upgrade window by series. On F3/F4/FP3/FP4 only SI uses the FP window,
+            // while FP and M1 use it for every part. K2 routes each part to its own window.
+            // Everything else uses the common window.
+            if (UniqueData.SelFDGDeviceInfo.IsF3Serial() || UniqueData.SelFDGDeviceInfo.IsF4Serial() ||
+                UniqueData.SelFDGDeviceInfo.IsFP3Serial() || UniqueData.SelFDGDeviceInfo.IsFP4Serial())
             {
-                // Picks the upgrade window by series. On F3/F4/FP3/FP4 only SI uses the FP window,
-                // while FP and M1 use it for every part. K2 routes each part to its own window.
-                // Everything else uses the common window.
-                if (UniqueData.SelFDGDeviceInfo.IsF3Serial() || UniqueData.SelFDGDeviceInfo.IsF4Serial() ||
-                    UniqueData.SelFDGDeviceInfo.IsFP3Serial() || UniqueData.SelFDGDeviceInfo.IsFP4Serial())
-                {
-                    if (deviceType == "si")
-                    {
-                        ShowFmFPUpgrade(parmas);
-                        return;
-                    }
-                    ShowFMUpgrade(parmas, false, false);
-                }
-                else if (UniqueData.SelFDGDeviceInfo.IsFPSerial() || UniqueData.SelFDGDeviceInfo.IsM1())
+                if (deviceType == "si")
                 {
                     ShowFmFPUpgrade(parmas);
+                    return;
                 }
-                else if (UniqueData.SelFDGDeviceInfo.IsK2Serial())
+                ShowFMUpgrade(parmas, false, false);
+            }
+            else if (UniqueData.SelFDGDeviceInfo.IsFPSerial() || UniqueData.SelFDGDeviceInfo.IsM1())
+            {
+                ShowFmFPUpgrade(parmas);
+            }
+            else if (UniqueData.SelFDGDeviceInfo.IsK2Serial())
+            {
+                if (deviceType == "trigger")
                 {
-                    if (deviceType == "trigger")
+                    // K2 triggers are upgraded under the "k2trigger" name, the same name
+                    // FirmwareUpgrade maps to cpu k2ch547.
+                    parmas = "k2trigger";
+                    ShowCommonFMUpgrade(parmas, false);
+                }
+                else if (deviceType == "gamepad")
+                {
+                    ShowFMUpgrade(parmas, false, isWeltaRex);
+                }
+                else if (deviceType == "lcd")
+                {
+                    ShowFmLCDUpgrade(parmas);
+                }
+                else if (deviceType == "dongle")
+                {
+                    if (isWeltaRex)
                     {
-                        // K2 triggers are upgraded under the "k2trigger" name, the same name
-                        // FirmwareUpgrade maps to cpu k2ch547.
-                        parmas = "k2trigger";
-                        ShowCommonFMUpgrade(parmas, false);
+                        ShowFmWeltarexUpgrade("bs21_dongle");
                     }
-                    else if (deviceType == "gamepad")
+                    else
                     {
                         ShowFMUpgrade(parmas, false, isWeltaRex);
                     }
-                    else if (deviceType == "lcd")
-                    {
-                        ShowFmLCDUpgrade(parmas);
-                    }
-                    else if (deviceType == "dongle")
-                    {
-                        if (isWeltaRex)
-                        {
-                            ShowFmWeltarexUpgrade("bs21_dongle");
-                        }
-                        else
-                        {
-                            ShowFMUpgrade(parmas, false, isWeltaRex);
-                        }
-                    }
-                    else if (deviceType == "bs21")
-                    {
-                        ShowFmWeltarexUpgrade("bs21_data");
-                    }
                 }
-                else
+                else if (deviceType == "bs21")
                 {
-                    ShowCommonFMUpgrade(parmas, false);
+                    ShowFmWeltarexUpgrade("bs21_data");
                 }
-            });
+            }
+            else
+            {
+                ShowCommonFMUpgrade(parmas, false);
+            }
         }
 
         public static FmUpgradeSwView fmSwUpgradeView;
@@ -676,7 +670,7 @@ namespace TorsaRa.ViewModels
                 //按Dongle固件名称获取Dongle的固件信息
                 fmModel = await FirmwareService.GetFirmwareInfo(
                     UniqueData.SelFDGDeviceInfo.DONGLEFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion);
                 cpuType = 0x02;
             }
             else if (deviceType == "gamepad")
@@ -684,21 +678,21 @@ namespace TorsaRa.ViewModels
                 //按游戏手柄固件名称获取游戏手柄的固件信息
                 fmModel = await FirmwareService.GetFirmwareInfo(
                     UniqueData.SelFDGDeviceInfo.FirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo?.FirmwareVersion);
                 cpuType = 0x01;
             }
             else if (deviceType == "lcd")
             {
                 fmModel = await FirmwareService.GetFirmwareInfo(
                     UniqueData.SelFDGDeviceInfo.LcdFirmwareName, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.LcdVersion);
                 cpuType = 0x03;
             }
             else if (deviceType == "si")
             {
                 fmModel = await FirmwareService.GetFirmwareInfo(
                     UniqueData.SelFDGDeviceInfo.SIFirmwareVersion, "ch573",
-                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion).ConfigureAwait(false);
+                    UniqueData.SelFDGDeviceInfo.ExtChipInfo?.SwitchExtCpuVersion);
                 cpuType = 0x04;
             }
 
@@ -706,18 +700,15 @@ namespace TorsaRa.ViewModels
             UpdateLoading(false, "");
             try
             {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    fmFpUpgradeView = containerProvider.Resolve<FmUpgradeFPView>();
-                    IsShowMask = true;
-                    FmUpgradeFPViewModel fmFpUpgradeViewModel = new FmUpgradeFPViewModel(fmModel, cpuType);
-                    fmFpUpgradeView.DataContext = fmFpUpgradeViewModel;
-                    fmFpUpgradeViewModel.CloseRequest += () => { fmFpUpgradeView?.Close(); };
-                    fmFpUpgradeView.Topmost = false;
-                    fmFpUpgradeView?.ShowDialog();
-                    fmFpUpgradeView = null;
-                    IsShowMask = false;
-                });
+                fmFpUpgradeView = containerProvider.Resolve<FmUpgradeFPView>();
+                IsShowMask = true;
+                FmUpgradeFPViewModel fmFpUpgradeViewModel = new FmUpgradeFPViewModel(fmModel, cpuType);
+                fmFpUpgradeView.DataContext = fmFpUpgradeViewModel;
+                fmFpUpgradeViewModel.CloseRequest += () => { fmFpUpgradeView?.Close(); };
+                fmFpUpgradeView.Topmost = false;
+                fmFpUpgradeView?.ShowDialog();
+                fmFpUpgradeView = null;
+                IsShowMask = false;
             }
             catch (Exception exception)
             {
