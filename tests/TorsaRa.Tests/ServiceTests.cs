@@ -189,6 +189,7 @@ namespace TorsaRa.Tests
             protected override HidSharp.DeviceStream OpenDeviceDirectly(HidSharp.OpenConfiguration config) => new PadStream();
         }
 
+        /// <summary>Takes only the pad's output report (report id 05, 32 bytes), as the pad does.</summary>
         class PadStream : HidSharp.DeviceStream
         {
             public readonly ConcurrentQueue<byte[]> Writes = new ConcurrentQueue<byte[]>();
@@ -196,8 +197,11 @@ namespace TorsaRa.Tests
             public PadStream() : base(new Pad()) { }
             public override void Write(byte[] buffer, int offset, int count)
             {
-                Writes.Enqueue(buffer[offset..(offset + count)]);
-                Answer(Writes.Last());
+                if (count != DongleCommand.ReportLength || buffer[offset] != DongleCommand.ReportId)
+                    throw new IOException("not a DInput output report");
+                var report = buffer[offset..(offset + count)];
+                Writes.Enqueue(report);
+                Answer(report);
             }
             public override int Read(byte[] buffer, int offset, int count) => 0;
             public override void Flush() { }
@@ -210,6 +214,44 @@ namespace TorsaRa.Tests
             public override bool CanWrite => true;
             public override long Seek(long offset, SeekOrigin origin) => 0;
             public override void SetLength(long value) { }
+        }
+
+        /// <summary>A DInput pad that has reported before, so the manager knows its stream.</summary>
+        static PadStream Connect(byte reportId, int deviceId)
+        {
+            var pad = new PadStream();
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = deviceId, ConnectMode = "DInput" };
+            HID.gDeviceStreamList[reportId] = pad;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            return pad;
+        }
+
+        static void Disconnect(byte reportId)
+        {
+            HID.gDeviceStreamList.Remove(reportId);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+        }
+
+        /// <summary>
+        /// The pad acknowledges each new packet (04 F0 FF, packet id in byte 3, EA in byte 15); a
+        /// packet sent again is acknowledged again. The packets land in the list, in hex.
+        /// </summary>
+        static List<string> AckEachPacket(PadStream pad, byte reportId)
+        {
+            var packets = new List<string>();
+            pad.Answer = packet =>
+            {
+                var hex = Convert.ToHexString(packet);
+                var ack = new byte[32];
+                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
+                lock (packets)
+                {
+                    if (packets.LastOrDefault() != hex) packets.Add(hex);
+                    ack[3] = (byte)(packets.Count - 1);
+                }
+                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
+            };
+            return packets;
         }
 
         [Fact]
@@ -236,25 +278,7 @@ namespace TorsaRa.Tests
         public void ConfigApply_ToADInputPad_GoesOutPacketByPacketOnItsAcks_AndTheResultReachesTheApp()
         {
             const byte reportId = 204;
-            var pad = new PadStream();
-            // The pad acknowledges each new packet (04 F0 FF, packet id in byte 3, EA in byte 15);
-            // a packet sent again is acknowledged again.
-            var packets = new List<string>();
-            pad.Answer = packet =>
-            {
-                var hex = Convert.ToHexString(packet);
-                var ack = new byte[32];
-                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
-                lock (packets)
-                {
-                    if (packets.LastOrDefault() != hex) packets.Add(hex);
-                    ack[3] = (byte)(packets.Count - 1);
-                }
-                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
-            };
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            HID.gDeviceStreamList[reportId] = pad;
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            var packets = AckEachPacket(Connect(reportId, 84), reportId);
             GamepadConfigBase.CurrentDeviceId = 84;
             var config = GamepadConfigUtilsV3.ConvertGPConfigByByte(LibCommonTests.V3ConfigBytes());
             int results = _service.Count(FDGComPtoAction.ApplyResult);
@@ -264,8 +288,32 @@ namespace TorsaRa.Tests
             Assert.Equal("True", _service.WaitFor(FDGComPtoAction.ApplyResult, after: results, ms: 8000)?.ActionData);
             var expected = DInputDataUtils.FormatterWriteFullData(GamepadConfigUtilsV3.ConvertByteByGPConfig(config).ToArray(), 1);
             Assert.Equal(expected.Select(p => Convert.ToHexString(p.ToArray())), packets);
-            HID.gDeviceStreamList.Remove(reportId);
-            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void FlashConfig_ToADInputPad_GoesOutAsTheAppFramedIt_AndAPadThatNeverAcksIsGivenUp()
+        {
+            const byte reportId = 205;
+            var pad = Connect(reportId, 84);
+            // The app sends the packets that changed, framed as its ConfigManager builds them.
+            var appPacket = DInputDataUtils.FormatterWriteFullData(LibCommonTests.V3ConfigBytes().ToArray(), 1)[1];
+            var report = new GamepadTmpConfigReport { ReportId = reportId, CFGId = 1, ConfigByteList = new Dictionary<int, List<byte>> { [1] = appPacket } };
+            int results = _service.Count(FDGComPtoAction.WriteFlashConfigCB);
+
+            // A pad that never acknowledges fails the write after 3 s and frees the writer.
+            _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
+            Assert.Equal("False", _service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, after: results)?.ActionData);
+            var packets = AckEachPacket(pad, reportId);
+            _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
+
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "True", after: results));
+            Assert.Single(_service.Events, e => e.ActionNew == FDGComPtoAction.WriteFlashConfigCB && e.ActionData == "True");
+            // The flash start packet (23: start index, count, A0, config id), then the app's packet as it came.
+            Assert.Equal(2, packets.Count);
+            Assert.StartsWith("05A5230101A001", packets[0]);
+            Assert.Equal(Convert.ToHexString(appPacket.ToArray()), packets[1]);
+            Disconnect(reportId);
         }
 
         [Fact]

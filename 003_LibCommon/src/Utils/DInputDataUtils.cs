@@ -34,14 +34,24 @@ namespace LibCommon.Utils
                 : XInputDataUtils.LedFormatterWriteFullData(configData.ToList(), configId));
         }
 
+        /// <summary>
+        /// The app's packets come framed already (it builds them with FormatterWriteFullData), so
+        /// only the start packet put before them is framed here.
+        /// </summary>
         public static List<List<byte>> FormatterTempConfigFullData(List<List<byte>> configDataList, byte configId, byte startPkgIndex)
         {
-            return ToDInput(XInputDataUtils.FormatterWriteFlashFullData(configDataList, configId, startPkgIndex));
+            return ToDInputStart(XInputDataUtils.FormatterWriteFlashFullData(configDataList, configId, startPkgIndex));
         }
 
         public static List<List<byte>> FormatterTempLEDConfigFullData(List<List<byte>> configDataList, byte configId, byte startPkgIndex)
         {
-            return ToDInput(XInputDataUtils.FormatterWriteFlashLEDFullData(configDataList, configId, startPkgIndex));
+            return ToDInputStart(XInputDataUtils.FormatterWriteFlashLEDFullData(configDataList, configId, startPkgIndex));
+        }
+
+        private static List<List<byte>> ToDInputStart(List<List<byte>> packets)
+        {
+            packets[0] = DongleCommand.Frame(packets[0].ToArray()).ToList();
+            return packets;
         }
 
         /// <summary>

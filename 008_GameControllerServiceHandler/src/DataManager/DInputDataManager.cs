@@ -49,6 +49,7 @@ namespace GameController.ServiceHandler.DataManager
         private FDGDeviceExtChipInfo? mOBTAROExtChipInfo = default;
 
         public bool IsWriting = false;
+        public static bool IsWriteFlashSuccess = false;
         public bool IsReading = false;
         public bool IsLEDReading = false;
         public bool IsOnlyReadCFGID = false;
@@ -410,9 +411,11 @@ namespace GameController.ServiceHandler.DataManager
         public static void WriteFlash(List<List<byte>> sendFlashByteList)
         {
             if (GetCurrentInstance().IsWriting) return;
+            IsWriteFlashSuccess = false;
             GetCurrentInstance().WriteGamePadConfig(sendFlashByteList, result =>
             {
                 FLog.d("DInput WriteFlash:" + result);
+                IsWriteFlashSuccess = result == 100;
             }, true);
         }
 

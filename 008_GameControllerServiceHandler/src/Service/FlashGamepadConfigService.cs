@@ -85,17 +85,18 @@ namespace GameController.ServiceHandler.Service
             if (tempFlashConfigLists.Count > 0)
             {
                 // Watchdog: if a write has not finished after 3000 ms, report failure and clear
-                // IsWriting so the polling loops below stop waiting. Replacing the token source
-                // first cancels the watchdog of any earlier call still pending.
+                // both managers' IsWriting so the polling loops below stop waiting. Replacing the
+                // token source first cancels the watchdog of any earlier call still pending.
                 Task.Delay(3000, token).ContinueWith(t =>
                 {
                     if (!t.IsCanceled)
                     {
-                        if (XInputDataManager.GetCurrentInstance().IsWriting == true)
+                        if (XInputDataManager.GetCurrentInstance().IsWriting == true || DInputDataManager.GetCurrentInstance().IsWriting)
                         {
                             GamepadConfigNotice.ApplyFlashConfigResultCB(false);
                         }
                         XInputDataManager.GetCurrentInstance().IsWriting = false;
+                        DInputDataManager.GetCurrentInstance().IsWriting = false;
                     }
 
                 }, token);
@@ -190,9 +191,7 @@ namespace GameController.ServiceHandler.Service
                     {
                         await Task.Delay(20);
                     }
-                    // The DInput path has no success flag, so it is counted as success once
-                    // IsWriting drops.
-                    writeSuccess = true;
+                    writeSuccess = DInputDataManager.IsWriteFlashSuccess;
                 }
 
             }
@@ -243,17 +242,17 @@ namespace GameController.ServiceHandler.Service
             bool writeSuccess = false;
             if (tempFlashConfigLists.Count > 0)
             {
-                // Same 3000 ms watchdog as the button config. It checks and clears the XInput
-                // manager's IsWriting even on the DInput path.
+                // Same 3000 ms watchdog as the button config, over both managers.
                 Task.Delay(3000, token).ContinueWith(t =>
                 {
                     if (!t.IsCanceled)
                     {
-                        if (XInputDataManager.GetCurrentInstance().IsWriting == true)
+                        if (XInputDataManager.GetCurrentInstance().IsWriting == true || DInputDataManager.GetCurrentInstance().IsWriting)
                         {
                             GamepadConfigNotice.ApplyFlashLEDConfigResultCB(false);
                         }
                         XInputDataManager.GetCurrentInstance().IsWriting = false;  
+                        DInputDataManager.GetCurrentInstance().IsWriting = false;
                     }
 
                 }, token);
@@ -290,7 +289,7 @@ namespace GameController.ServiceHandler.Service
                     {
                         await Task.Delay(20);
                     }
-                    writeSuccess = true;
+                    writeSuccess = DInputDataManager.IsWriteFlashSuccess;
                 }
 
             }
