@@ -124,8 +124,8 @@ namespace TorsaRa.Tests
         {
             const byte reportId = 200;
             UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            DInputDataManager.PackageLength = LibCommon.Constant.PackLengthNewV31;
-            var config = Enumerable.Repeat((byte)0xFF, (DInputDataManager.PackageLength + 1) * 10).ToArray();
+            // A v3.1 config (01 03): longer than the packet count the manager takes from device info.
+            var config = Enumerable.Repeat((byte)0xFF, (LibCommon.Constant.PackLengthNewV31 + 1) * 10).ToArray();
             config[0] = 1; config[1] = 3; config[2] = 84;
             for (var key = 0; key < 32; key++) { config[14 + key * 3] = 1; config[15 + key * 3] = 0; }
             Encoding.Unicode.GetBytes("Pad1".PadRight(8, '\0')).CopyTo(config, 770);
@@ -136,7 +136,7 @@ namespace TorsaRa.Tests
 
             // The pad answers over HID: report 04, passthrough F0 FF, packet id, ten config bytes,
             // the read command EB in byte 15.
-            for (var id = 0; id <= DInputDataManager.PackageLength; id++)
+            for (var id = 0; id <= LibCommon.Constant.PackLengthNewV31; id++)
             {
                 var reply = new byte[32];
                 reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = (byte)id; reply[15] = 0xEB;

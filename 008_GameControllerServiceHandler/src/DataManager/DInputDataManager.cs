@@ -1008,6 +1008,13 @@ namespace GameController.ServiceHandler.DataManager
         {
             int ReportPackageId = readBuffer[3]; //第几个包从0开始
 
+            // As on XInput, packet 0 starting 0x01 0x03 is a V3.1 config, longer than V2.0, so the
+            // packet count and the array follow it.
+            if (ReportPackageId == 0 && readBuffer[4] == 0x01 && readBuffer[5] == 0x03)
+            {
+                PackageLength = Constant.PackLengthNewV31;
+                TempConfigArrByte = new byte[(PackageLength + 1) * 10];
+            }
             if (ReportPackageId > PackageLength)
             {
                 return;
