@@ -230,6 +230,7 @@ namespace TorsaRa.Tests
         {
             HID.gDeviceStreamList.Remove(reportId);
             UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            UsbDataManager.FDGDeviceInfo = null;
         }
 
         /// <summary>
@@ -313,6 +314,34 @@ namespace TorsaRa.Tests
             Assert.Equal(2, packets.Count);
             Assert.StartsWith("05A5230101A001", packets[0]);
             Assert.Equal(Convert.ToHexString(appPacket.ToArray()), packets[1]);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void SaveRandomIdSwitchAndAllSettings_OfADInputPad_AreAnsweredToTheApp()
+        {
+            const byte reportId = 206;
+            var pad = Connect(reportId, 84);
+            // The pad answers each 50 xx request with 04 F0 FF 50 xx and its data, 01 02 03.
+            pad.Answer = packet =>
+            {
+                if (packet[2] != 0x50) return;
+                var reply = new byte[32];
+                reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = 0x50; reply[4] = packet[3]; reply[5] = 1; reply[6] = 2; reply[7] = 3;
+                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, reply)));
+            };
+
+            _service.Send(FDGComPtoAction.SAVE_FLASH_CONFIG, new GamepadConfigSaveReport { ReportId = reportId, randomId = 7 });
+            _service.Send(FDGComPtoAction.READ_RANDOM_ID, new GamepadRandomConfigReport { ReportId = reportId, GamepadConfigId = 1 });
+            _service.Send(FDGComPtoAction.CHANGE_GAMEPAD_CONFIG, new SwitchConfigReport { ReportId = reportId, ConfigId = 1 });
+            _service.Send(FDGComPtoAction.SCAN_ALL_GAMEPAD_CONFIG, new GamepadSetReport { ReportId = reportId });
+
+            T Answer<T>(FDGComPtoAction action) => JsonConvert.DeserializeObject<T>(_service.WaitFor(action)?.ActionData ?? "null");
+            Assert.True(Answer<GamepadConfigSaveReport>(FDGComPtoAction.SaveAllConfig)?.status);
+            var random = Answer<GamepadRandomConfigReport>(FDGComPtoAction.GetGamepadRandomConfig);
+            Assert.Equal((258, 3), (random?.GamepadConfigId, random?.RandomId));
+            Assert.Equal("True", _service.WaitFor(FDGComPtoAction.SwitchConfigCB)?.ActionData);
+            Assert.True(Answer<GamepadSetReport>(FDGComPtoAction.GamepadConfigMapStatus)?.funcSetConfig.GamepadMapConfigStatus);
             Disconnect(reportId);
         }
 

@@ -232,6 +232,26 @@ namespace GameController.ServiceHandler.DataManager
                     FLog.d("接收器返回：屏幕休眠," + DataUtils.ByteToHexString(recBuf));
                     HanderScreenInfoSleepTime(recBuf);
                 }
+                else if ((recBuf[3] & 0xFF) == 0x50)
+                {
+                    // The handlers read the connect mode of FDGDeviceInfo: the pad that answered.
+                    FDGDeviceInfo = gFdgDeviceDic[ReportIndex];
+                    switch (recBuf[4])
+                    {
+                        case 0x03:
+                            HandlerSaveFlashConfigCB(recBuf);
+                            break;
+                        case 0x02:
+                            HandlerReadRandomIdCB(recBuf);
+                            break;
+                        case 0x05:
+                            HandlerSwitchConfigIdCB(recBuf);
+                            break;
+                        case 0x07:
+                            HandlerAllFuncSetConfigCB(recBuf);
+                            break;
+                    }
+                }
                 else
                 {
                     // Both 04 F0 and 04 23 buffers are passed on to picture transfer when no
