@@ -1,6 +1,7 @@
 // Stand-in for the virtual keyboard/mouse driver helper (a Windows device driver, not rebuilt).
-// It accepts the calls the service makes and only logs them; no key or mouse event reaches the
-// system. Compiled into 008_GameControllerServiceHandler.
+// It keeps which keys and mouse buttons it holds down and logs the calls the service makes; no
+// key or mouse event reaches the system. Compiled into 008_GameControllerServiceHandler.
+using System.Collections.Generic;
 using LibCommon.Utils;
 
 namespace GameController.ServiceHandler
@@ -8,6 +9,9 @@ namespace GameController.ServiceHandler
     public class VelvoroVkeyMouHelper
     {
         public static bool IsInitialized { get; private set; }
+
+        /// <summary>The keys and mouse buttons held down now, by name.</summary>
+        public static readonly HashSet<string> Held = new HashSet<string>();
 
         public static void Initialize()
         {
@@ -17,6 +21,10 @@ namespace GameController.ServiceHandler
 
         public static void SendKey(bool isMouse, string key, bool isDown)
         {
+            lock (Held)
+            {
+                if (isDown) Held.Add(key); else Held.Remove(key);
+            }
             FLog.d($"VelvoroVkeyMouHelper stand-in: {(isMouse ? "mouse" : "key")} {key} {(isDown ? "down" : "up")}");
         }
     }

@@ -346,6 +346,42 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void KeyboardMapping_PressesTheMappedKeyForADInputPadsButton_UnlessTheAppSwitchedItOff()
+        {
+            const byte reportId = 207;
+            Connect(reportId, 84);
+            var config = new AllConfigBean { KeyMapping = new List<KeyMappingBean> { new KeyMappingBean { KeyId = 4, MapType = KeyMapType.Keyboard, MapKey = "K" } } };
+            _service.Send(FDGComPtoAction.APPLY_KBMO_SPECIFY_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 1, ConfigBean = config });
+            // The pad's live report (04 FE): sticks centred (80 in bytes 17, 19, 21, 22), key A is
+            // bit 4 of byte 9.
+            void Input(bool a)
+            {
+                var report = new byte[32];
+                report[0] = 0x04; report[1] = 0xFE; report[17] = report[19] = report[21] = report[22] = 0x80; report[9] = (byte)(a ? 0x10 : 0);
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, report));
+            }
+            void WaitUntil(Func<bool> done)
+            {
+                var end = DateTime.UtcNow.AddSeconds(5);
+                while (!done() && DateTime.UtcNow < end) { Thread.Sleep(20); }
+            }
+
+            // Pressed until the mapping has arrived.
+            WaitUntil(() => { Input(false); Input(true); return VelvoroVkeyMouHelper.Held.Contains("K"); });
+            Assert.Contains("K", VelvoroVkeyMouHelper.Held);
+            Input(false);
+            Assert.DoesNotContain("K", VelvoroVkeyMouHelper.Held);
+            _service.Send(FDGComPtoAction.SMART_VIRTUAL, new KeyMouServiceReport { isOpen = false });
+            WaitUntil(() => !UsbDataManager.IsOpenKeyMouFunc);
+            Input(true);
+
+            Assert.DoesNotContain("K", VelvoroVkeyMouHelper.Held);
+            _service.Send(FDGComPtoAction.SMART_VIRTUAL, new KeyMouServiceReport { isOpen = true });
+            WaitUntil(() => UsbDataManager.IsOpenKeyMouFunc);
+            Disconnect(reportId);
+        }
+
+        [Fact]
         public void ScreenInfo_OfADInputPad_IsAskedForAndItsAnswerReachesTheApp()
         {
             const byte reportId = 203;

@@ -101,7 +101,7 @@ namespace GameController.ServiceHandler.DataManager
                     }
 
                     //优先处理猫抓实时数据
-                    if (recBuf[0] == 0x04 && recBuf[1] == 0xFE)
+                    if (IsOpenKeyMouFunc && recBuf[0] == 0x04 && recBuf[1] == 0xFE)
                     {
                         KeyMouDataParse.ParseDInputData(recBuf);
                     }

@@ -9,8 +9,9 @@ namespace GameController.ServiceHandler.Service
 {
     /// <summary>
     /// Keyboard/mouse emulation: keys mapped to Keyboard or Mouse in the temp config are pressed
-    /// and released on the virtual keyboard/mouse as the pad's key bits change (bit j of byte i is
-    /// key id i * 8 + j, as KeyCountService reads them).
+    /// and released on the virtual keyboard/mouse as the pad's key bits change. The operate data's
+    /// button bytes are 4, 5 and 9 (0-3 are the stick axes); bit j of the i-th of them is key id
+    /// i * 8 + j, as KeyCountService reads them.
     /// </summary>
     public class KeyMouDataParse
     {
@@ -54,6 +55,7 @@ namespace GameController.ServiceHandler.Service
         private static void ParseKeyData(byte[] data)
         {
             if (data == null || KeyMouMaps.Count == 0) return;
+            data = new byte[] { data[4], data[5], data[9] };
             for (int i = 0; i < LastKeyData.Length && i < data.Length; i++)
             {
                 for (int j = 0; j < 8; j++)
