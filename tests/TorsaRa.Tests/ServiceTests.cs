@@ -255,6 +255,14 @@ namespace TorsaRa.Tests
             return packets;
         }
 
+        /// <summary>What the pad was sent, in hex and in order, once count writes have come.</summary>
+        static string[] WaitForWrites(PadStream pad, int count)
+        {
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (pad.Writes.Count < count && DateTime.UtcNow < end) Thread.Sleep(20);
+            return pad.Writes.Select(Convert.ToHexString).ToArray();
+        }
+
         [Fact]
         public void FunctionSetting_ToADInputPad_IsWrittenAsItsDongleCommand()
         {
@@ -378,6 +386,21 @@ namespace TorsaRa.Tests
             Assert.DoesNotContain("K", VelvoroVkeyMouHelper.Held);
             _service.Send(FDGComPtoAction.SMART_VIRTUAL, new KeyMouServiceReport { isOpen = true });
             WaitUntil(() => UsbDataManager.IsOpenKeyMouFunc);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void Turbo_OfADInputPad_IsReadAndSetOnThePad()
+        {
+            const byte reportId = 208;
+            var pad = Connect(reportId, 84);
+            var burst = new KeyBurstModel { KeyId = 4, TriggerType = 1, Frequence = 10 };
+
+            _service.Send(FDGComPtoAction.READ_KEYBURST_CONFIG, new KeyBurstReport { ReportId = reportId, KeyBrustInfo = burst });
+            _service.Send(FDGComPtoAction.SET_KEYBURST_CONFIG, new KeyBurstReport { ReportId = reportId, KeyBrustInfo = burst });
+
+            var expected = new[] { XinputCommand.getBurstCommand(4), XinputCommand.getBurstSetCommand(burst) };
+            Assert.Equal(expected.Select(c => Convert.ToHexString(DongleCommand.Frame(c))).Order(), WaitForWrites(pad, 2).Order());
             Disconnect(reportId);
         }
 

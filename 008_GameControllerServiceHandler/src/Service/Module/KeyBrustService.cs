@@ -9,8 +9,9 @@ using Newtonsoft.Json;
 namespace GameController.ServiceHandler.Service.Module
 {
     /// <summary>
-    /// Reads and sets one key's burst (turbo) over XInput; the pad's 60 02 reply carries the key
-    /// id, trigger type and frequency after the sub-command byte.
+    /// Reads and sets one key's burst (turbo) through the manager of the pad's connect mode; the
+    /// XInput pad's 60 02 reply carries the key id, trigger type and frequency after the
+    /// sub-command byte.
     /// </summary>
     public class KeyBrustService : BaseModule
     {
@@ -21,7 +22,7 @@ namespace GameController.ServiceHandler.Service.Module
             {
                 return;
             }
-            XInputDataManager.GetCurrentInstance().SendByteArray(XinputCommand.getBurstCommand(report.KeyBrustInfo.KeyId));
+            Send(report.ReportId, XinputCommand.getBurstCommand(report.KeyBrustInfo.KeyId));
         }
 
         public static void SetBurst(string actionData)
@@ -31,7 +32,15 @@ namespace GameController.ServiceHandler.Service.Module
             {
                 return;
             }
-            XInputDataManager.GetCurrentInstance().SendByteArray(XinputCommand.getBurstSetCommand(report.KeyBrustInfo));
+            Send(report.ReportId, XinputCommand.getBurstSetCommand(report.KeyBrustInfo));
+        }
+
+        private static void Send(int reportId, byte[] data)
+        {
+            if (UsbDataManager.gFdgDeviceDic[reportId].ConnectMode == "XInput")
+                XInputDataManager.GetCurrentInstance().SendByteArray(data);
+            else
+                DInputDataManager.GetCurrentInstance().SendByteArray(DongleCommand.Frame(data));
         }
 
         public static void HandleBurstInfo(byte[] readBuffer)
