@@ -156,11 +156,9 @@ namespace TorsaRa.Tests
         public void ScreenPicture_ToAK1Pad_IsSentAPacketPerPadRequest_AndReportedToTheApp()
         {
             const byte reportId = 201;
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 24, ConnectMode = "DInput" };
+            var pad = Connect(reportId, 24);
             var bin = Path.Combine(AppContext.BaseDirectory, "k1-test-pic.bin");
             File.WriteAllBytes(bin, Enumerable.Range(0, 45).Select(i => (byte)i).ToArray());
-            // The pad has reported before, so the manager knows its stream.
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
 
             _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPath = bin } });
             var end = DateTime.UtcNow.AddSeconds(5);
@@ -173,11 +171,40 @@ namespace TorsaRa.Tests
                 DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, request));
             }
 
-            var done = _service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData).Status == PicCBStatusEnum.Success);
+            var done = _service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, TotalLength: 45 });
             Assert.NotNull(done);
             Assert.Equal(45, JsonConvert.DeserializeObject<ScreenPicCBReport>(done.ActionData).SendLength);
             Assert.Null(ScreenDataK1TransService.ResoucesStream);
-            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            // The start and three picture packets, each in a DInput report.
+            Assert.Equal(4, WaitForWrites(pad, 4).Length);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void ScreenPictures_ToAK2DInputPad_GoGroupByGroupInItsReports_AndTheResultReachesTheApp()
+        {
+            const byte reportId = 209;
+            var pad = Connect(reportId, 84);
+            // Two pictures of two packets each (26 bytes a packet in a DInput report).
+            var data = Enumerable.Range(0, 104).Select(i => (byte)i).ToArray();
+            var bins = new[] { 0, 1 }.Select(g => Path.Combine(AppContext.BaseDirectory, $"k2-test-pic{g}.bin")).ToArray();
+            File.WriteAllBytes(bins[0], data[..52]);
+            File.WriteAllBytes(bins[1], data[52..]);
+            // The pad answers each report with 04 23 and result 0.
+            var answer = new byte[32];
+            answer[0] = 0x04; answer[1] = 0x23;
+            pad.Answer = _ => Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, answer)));
+
+            _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPaths = bins } });
+
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, CurrentGroupNum: 2 }));
+            Thread.Sleep(200);
+            // Per picture: start D0, the data in D1 packets, end D2; nothing after the last.
+            var writes = pad.Writes.ToArray();
+            Assert.Equal(8, writes.Length);
+            Assert.Equal((2, 2), (writes.Count(w => w[3] == 0xD0), writes.Count(w => w[3] == 0xD2)));
+            Assert.Equal(data, writes.Where(w => w[3] == 0xD1).SelectMany(w => w[4..30]));
+            Disconnect(reportId);
         }
 
         /// <summary>Takes what the service writes to a pad's HID stream.</summary>

@@ -73,7 +73,7 @@ namespace GameController.ServiceHandler.Service
             if (ConnectMode == "XInput")
                 XInputDataManager.GetCurrentInstance().SendByteArray(cmd);
             else
-                DInputDataManager.GetCurrentInstance().SendByteArray(cmd);
+                DInputDataManager.GetCurrentInstance().SendByteArray(DongleCommand.Frame(cmd));
         }
     }
 }

@@ -11,9 +11,9 @@ using System.IO;
 namespace GameController.ServiceHandler.Service
 {
     /// <summary>
-    /// Sends one group of K2 screen pictures (BinFullPaths[group - 1]) in 64-byte frames
+    /// Sends the K2 screen pictures group by group (BinFullPaths[group - 1]) in 64-byte frames
     /// (5A A5, sub-command, data, checksum). The pad's D0/D1 reply gives the result and the size it
-    /// has taken; D2/D3 end the transfer.
+    /// has taken; D2/D3 end a group.
     /// </summary>
     public class ScreenDataK2TransService
     {
@@ -57,8 +57,15 @@ namespace GameController.ServiceHandler.Service
             {
                 FLog.d("K2 HandlerPicData ret:" + ret + " size:" + size);
             }
+            // The stream is spent and the end packet sent: a DInput pad's next answer is taken as
+            // the group's result (an XInput pad sends its own D2/D3 reply).
+            if (ResoucesStream.Position >= ResoucesStream.Length)
+            {
+                if (!IsXInput) HandlerPicTransferResult(0xD2, ret, (byte)CurrentGroupNum);
+                return;
+            }
             var cmd = XinputCommand.getK2PicPerDataCmd(0xD1);
-            int len = ResoucesStream.Read(cmd, 3, cmd.Length - 4);
+            int len = ResoucesStream.Read(cmd, 3, IsXInput ? cmd.Length - 4 : XinputCommand.K2PerPackageDataLength);
             Send(XinputCommand.CrcData(cmd));
             GamepadScreenPicNotice.ApplyScreenPicCB(JsonConvert.SerializeObject(new ScreenPicCBReport
             {
@@ -79,6 +86,12 @@ namespace GameController.ServiceHandler.Service
             ResoucesStream?.Close();
             ResoucesStream = null;
             GamepadScreenPicNotice.ApplyScreenSinglePicSuccessCB(ret == 0);
+            // A good group is followed by the next; the app gets the result after the last.
+            if (ret == 0 && CurrentPic.BinFullPaths != null && CurrentGroupNum < CurrentPic.BinFullPaths.Length)
+            {
+                StartWrite(IsXInput, CurrentPic, CurrentGroupNum + 1);
+                return;
+            }
             GamepadScreenPicNotice.ApplyScreenPicResult(JsonConvert.SerializeObject(new ScreenPicCBReport
             {
                 CurrentGroupNum = CurrentGroupNum,
@@ -93,7 +106,11 @@ namespace GameController.ServiceHandler.Service
             if (IsXInput)
                 XInputDataManager.GetCurrentInstance().SendByteArray(cmd);
             else
-                DInputDataManager.GetCurrentInstance().SendByteArray(cmd);
+            {
+                // A DInput output report holds the 5A A5 header, the sub-command,
+                // K2PerPackageDataLength data bytes and the checksum.
+                DInputDataManager.GetCurrentInstance().SendByteArray(DongleCommand.Frame(XinputCommand.CrcData(cmd[..(XinputCommand.K2PerPackageDataLength + 4)])));
+            }
         }
     }
 }
