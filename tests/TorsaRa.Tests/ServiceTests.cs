@@ -432,6 +432,19 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void TriggerVibration_ToADInputPad_SetsBothTriggersWithItsDongleCommands()
+        {
+            const byte reportId = 210;
+            var pad = Connect(reportId, 84);
+
+            _service.Send(FDGComPtoAction.SET_TRIGGER_VIBRATION, new TriggerVibReport { ReportId = reportId, triggerVibModel = new TriggerVibModel { BindType = TriggerVibBindType.Type1 } });
+
+            byte[] keyCodeData = { 1, 0, 1, 0, 0, 0 };
+            Assert.Equal(new byte[] { 1, 2 }.Select(t => Convert.ToHexString(DongleCommand.GetK1TempAutoTrigger(t, keyCodeData))).Order(), WaitForWrites(pad, 2).Order());
+            Disconnect(reportId);
+        }
+
+        [Fact]
         public void ScreenInfo_OfADInputPad_IsAskedForAndItsAnswerReachesTheApp()
         {
             const byte reportId = 203;

@@ -831,10 +831,7 @@ namespace GameController.ServiceHandler.DataManager
                 else
                 {
                     byte[] cmd = DongleCommand.GetK1TempAutoTrigger(1, keyCodeData);
-                    // In this non-XInput branch, the second trigger's command is still built by
-                    // XinputCommand while the first uses DongleCommand. Both are sent through the
-                    // DInput manager.
-                    byte[] cmd2 = LibCommon.Command.XinputCommand.GetK1TempAutoTrigger(2, keyCodeData);
+                    byte[] cmd2 = DongleCommand.GetK1TempAutoTrigger(2, keyCodeData);
                     DInputDataManager.GetCurrentInstance().SendByteArray(cmd);
                     DInputDataManager.GetCurrentInstance().SendByteArray(cmd2);
                 }
@@ -856,20 +853,13 @@ namespace GameController.ServiceHandler.DataManager
                     }
                 }
             }
-            //is  1  L2   2  R2 
-            if ((reportId>>8)== 0x01 && fdgDeviceInfo.ConnectMode == "XInput")
+            // The app's request names the pad, not a trigger: both triggers (1 L2, 2 R2) get the
+            // settings.
+            if (fdgDeviceInfo.ConnectMode == "XInput")
             {
                 byte[] cmd = XinputCommand.GetTriggerVibSetCmd(1, type, triggerVibModel.VibFilter, pressBuffers, triggerVibModel.PwmScal);
                 // The 50 ms sleep falls between building the two commands, not between sending
                 // them. cmd and cmd2 are then written back to back.
-                System.Threading.Thread.Sleep(50);
-                byte[] cmd2 = XinputCommand.GetTriggerVibSetCmd((byte)2, type, triggerVibModel.VibFilter, pressBuffers, triggerVibModel.PwmScal);
-                XInputDataManager.GetCurrentInstance().SendByteArray(cmd);
-                XInputDataManager.GetCurrentInstance().SendByteArray(cmd2);
-            }
-            if ((reportId>>8)==2 && fdgDeviceInfo.ConnectMode == "XInput")
-            {
-                byte[] cmd = XinputCommand.GetTriggerVibSetCmd(1, type, triggerVibModel.VibFilter, pressBuffers, triggerVibModel.PwmScal);
                 System.Threading.Thread.Sleep(50);
                 byte[] cmd2 = XinputCommand.GetTriggerVibSetCmd((byte)2, type, triggerVibModel.VibFilter, pressBuffers, triggerVibModel.PwmScal);
                 XInputDataManager.GetCurrentInstance().SendByteArray(cmd);
