@@ -445,6 +445,22 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void GameModTriggers_ReachADInputPadAsItsDongleCommands()
+        {
+            const byte reportId = 211;
+            var pad = Connect(reportId, 24);
+            UsbDataManager.FDGDeviceInfo = UsbDataManager.gFdgDeviceDic[reportId];
+            // A mod's packet, as the mod listener hands it on: left and right trigger settings.
+            var packet = JsonConvert.DeserializeObject<LibCommon.Resources.Packet>("{\"instructions\":[{\"type\":1,\"parameters\":[0,1,19,6,11,21,31,41,3]},{\"type\":1,\"parameters\":[0,2,19,7,12,22,32,42,4]}]}");
+
+            BELTAZO.DualSenseUdp.triggerValueListener.onTriggerValue(packet);
+
+            var expected = new[] { DongleCommand.GetK1TempAutoTrigger(1, new byte[] { 6, 11, 21, 31, 41, 3 }), DongleCommand.GetK1TempAutoTrigger(2, new byte[] { 7, 12, 22, 32, 42, 4 }) };
+            Assert.Equal(expected.Select(Convert.ToHexString).Order(), WaitForWrites(pad, 2).Order());
+            Disconnect(reportId);
+        }
+
+        [Fact]
         public void ScreenInfo_OfADInputPad_IsAskedForAndItsAnswerReachesTheApp()
         {
             const byte reportId = 203;

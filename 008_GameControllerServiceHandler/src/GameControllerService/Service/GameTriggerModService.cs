@@ -130,18 +130,23 @@ namespace GameControllerService.Service
                         // 20, 30, 40, 2}.
                         var modParams = new byte[] { Convert.ToByte(instruction.parameters[3]), Convert.ToByte(instruction.parameters[4]), Convert.ToByte(instruction.parameters[5]), Convert.ToByte(instruction.parameters[6]), Convert.ToByte(instruction.parameters[7]), startPos };
 
-                        // Live settings are applied only in XInput mode; other connect modes
-                        // ignore them.
+                        // As in AutoModeRecovery, non-XInput devices get the dongle command
+                        // through the DInput manager.
                         if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                         {
                             var leftCmdData = XinputCommand.GetK1TempAutoTrigger(0x01, modParams);
                             FLog.d("Auto trigger apply leftCmdData:" + CommonUtils.byteToHexString(leftCmdData));
                             DataManager.XInputDataManager.GetCurrentInstance().SendByteArray(leftCmdData);
-                            // The JSON of the whole parameter array is cached only after a send.
-                            // An identical instruction is skipped, while a non-XInput device never
-                            // fills the cache.
-                            lastLeftModeData = JsonConvert.SerializeObject(instruction.parameters);
                         }
+                        else
+                        {
+                            var leftCmdData = DongleCommand.GetK1TempAutoTrigger(0x01, modParams);
+                            FLog.d("Auto trigger apply leftCmdData:" + CommonUtils.byteToHexString(leftCmdData));
+                            DataManager.DInputDataManager.GetCurrentInstance().SendByteArray(leftCmdData);
+                        }
+                        // The JSON of the whole parameter array is cached after the send, so an
+                        // identical instruction is skipped.
+                        lastLeftModeData = JsonConvert.SerializeObject(instruction.parameters);
                     }
                     //右扳机
                     if (Convert.ToInt16(instruction.parameters[1]) == 0x02
@@ -159,9 +164,14 @@ namespace GameControllerService.Service
                             var rightCmdData = XinputCommand.GetK1TempAutoTrigger(0x02, modParams);
                             FLog.d("Auto trigger apply rightCmdData:" + CommonUtils.byteToHexString(rightCmdData));
                             DataManager.XInputDataManager.GetCurrentInstance().SendByteArray(rightCmdData);
-                            lastRightModeData = JsonConvert.SerializeObject(instruction.parameters);
-
                         }
+                        else
+                        {
+                            var rightCmdData = DongleCommand.GetK1TempAutoTrigger(0x02, modParams);
+                            FLog.d("Auto trigger apply rightCmdData:" + CommonUtils.byteToHexString(rightCmdData));
+                            DataManager.DInputDataManager.GetCurrentInstance().SendByteArray(rightCmdData);
+                        }
+                        lastRightModeData = JsonConvert.SerializeObject(instruction.parameters);
                     }
                 }
             }
@@ -195,7 +205,7 @@ namespace GameControllerService.Service
                     // needs at least five entries.
                     var modParams = new byte[] { Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.Mode), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[0]), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[1]),
                         Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[2]), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[3]), Convert.ToByte(allConfigBean.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[4])};
-                    // Unlike the live path, non-XInput devices are restored through the dongle
+                    // As on the live path, non-XInput devices are restored through the dongle
                     // command and DInput manager.
                     if (DataManager.UsbDataManager.FDGDeviceInfo.ConnectMode == "XInput")
                     {
