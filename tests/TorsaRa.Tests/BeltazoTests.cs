@@ -53,12 +53,11 @@ namespace TorsaRa.Tests
             for (var i = 0; i < 10 && dataOk == null; i++)
             {
                 mod.Send(packet, packet.Length, "127.0.0.1", 7878);
-                dataOk = _service.WaitFor(FDGComPtoAction.ServiceAutoTriggerUDPNotify, e => Report(e).IsDataSuccess, 500);
+                dataOk = _service.WaitFor(FDGComPtoAction.ServiceAutoTriggerUDPNotify, e => Report(e).IsDataSuccess && Report(e).GameMod?.Id == game.Id, 500);
             }
             UsbDataManager.FDGDeviceInfo = null;
 
             Assert.NotNull(dataOk);
-            Assert.Equal(game.Id, Report(dataOk).GameMod.Id);
             // The left-trigger instruction went out as the K1 trigger command.
             Assert.Equal(JsonConvert.SerializeObject(parameters), ((GameTriggerModService)DualSenseUdp.triggerValueListener).lastLeftModeData);
         }

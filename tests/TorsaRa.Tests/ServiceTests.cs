@@ -190,12 +190,13 @@ namespace TorsaRa.Tests
             var bins = new[] { 0, 1 }.Select(g => Path.Combine(AppContext.BaseDirectory, $"k2-test-pic{g}.bin")).ToArray();
             File.WriteAllBytes(bins[0], data[..52]);
             File.WriteAllBytes(bins[1], data[52..]);
-            // The pad answers each report with 04 23 and result 0.
             var answer = new byte[32];
             answer[0] = 0x04; answer[1] = 0x23;
-            pad.Answer = _ => Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, answer)));
 
             _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPaths = bins } });
+            // The pad answers each report in turn, as its read loop does: 04 23, result 0.
+            for (var answered = 0; answered < 8 && WaitForWrites(pad, answered + 1).Length > answered; answered++)
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, answer));
 
             Assert.NotNull(_service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, CurrentGroupNum: 2 }));
             Thread.Sleep(200);
@@ -335,15 +336,15 @@ namespace TorsaRa.Tests
             // The app sends the packets that changed, framed as its ConfigManager builds them.
             var appPacket = DInputDataUtils.FormatterWriteFullData(LibCommonTests.V3ConfigBytes().ToArray(), 1)[1];
             var report = new GamepadTmpConfigReport { ReportId = reportId, CFGId = 1, ConfigByteList = new Dictionary<int, List<byte>> { [1] = appPacket } };
-            int results = _service.Count(FDGComPtoAction.WriteFlashConfigCB);
 
-            // A pad that never acknowledges fails the write after 3 s and frees the writer.
+            // A pad that never acknowledges fails the write after 3 s and frees the writer: the
+            // watchdog reports it, then the write itself.
             _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
-            Assert.Equal("False", _service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, after: results)?.ActionData);
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "False", after: 1));
             var packets = AckEachPacket(pad, reportId);
             _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
 
-            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "True", after: results));
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "True"));
             Assert.Single(_service.Events, e => e.ActionNew == FDGComPtoAction.WriteFlashConfigCB && e.ActionData == "True");
             // The flash start packet (23: start index, count, A0, config id), then the app's packet as it came.
             Assert.Equal(2, packets.Count);
