@@ -124,8 +124,8 @@ namespace TorsaRa.Tests
         {
             const byte reportId = 200;
             UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            DInputDataManager.PackageLength = LibCommon.Constant.PackLengthNewV31;
-            var config = Enumerable.Repeat((byte)0xFF, (DInputDataManager.PackageLength + 1) * 10).ToArray();
+            // A v3.1 config (01 03): longer than the packet count the manager takes from device info.
+            var config = Enumerable.Repeat((byte)0xFF, (LibCommon.Constant.PackLengthNewV31 + 1) * 10).ToArray();
             config[0] = 1; config[1] = 3; config[2] = 84;
             for (var key = 0; key < 32; key++) { config[14 + key * 3] = 1; config[15 + key * 3] = 0; }
             Encoding.Unicode.GetBytes("Pad1".PadRight(8, '\0')).CopyTo(config, 770);
@@ -136,7 +136,7 @@ namespace TorsaRa.Tests
 
             // The pad answers over HID: report 04, passthrough F0 FF, packet id, ten config bytes,
             // the read command EB in byte 15.
-            for (var id = 0; id <= DInputDataManager.PackageLength; id++)
+            for (var id = 0; id <= LibCommon.Constant.PackLengthNewV31; id++)
             {
                 var reply = new byte[32];
                 reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = (byte)id; reply[15] = 0xEB;
@@ -156,11 +156,9 @@ namespace TorsaRa.Tests
         public void ScreenPicture_ToAK1Pad_IsSentAPacketPerPadRequest_AndReportedToTheApp()
         {
             const byte reportId = 201;
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 24, ConnectMode = "DInput" };
+            var pad = Connect(reportId, 24);
             var bin = Path.Combine(AppContext.BaseDirectory, "k1-test-pic.bin");
             File.WriteAllBytes(bin, Enumerable.Range(0, 45).Select(i => (byte)i).ToArray());
-            // The pad has reported before, so the manager knows its stream.
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
 
             _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPath = bin } });
             var end = DateTime.UtcNow.AddSeconds(5);
@@ -173,11 +171,41 @@ namespace TorsaRa.Tests
                 DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, request));
             }
 
-            var done = _service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData).Status == PicCBStatusEnum.Success);
+            var done = _service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, TotalLength: 45 });
             Assert.NotNull(done);
             Assert.Equal(45, JsonConvert.DeserializeObject<ScreenPicCBReport>(done.ActionData).SendLength);
             Assert.Null(ScreenDataK1TransService.ResoucesStream);
-            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            // The start and three picture packets, each in a DInput report.
+            Assert.Equal(4, WaitForWrites(pad, 4).Length);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void ScreenPictures_ToAK2DInputPad_GoGroupByGroupInItsReports_AndTheResultReachesTheApp()
+        {
+            const byte reportId = 209;
+            var pad = Connect(reportId, 84);
+            // Two pictures of two packets each (26 bytes a packet in a DInput report).
+            var data = Enumerable.Range(0, 104).Select(i => (byte)i).ToArray();
+            var bins = new[] { 0, 1 }.Select(g => Path.Combine(AppContext.BaseDirectory, $"k2-test-pic{g}.bin")).ToArray();
+            File.WriteAllBytes(bins[0], data[..52]);
+            File.WriteAllBytes(bins[1], data[52..]);
+            var answer = new byte[32];
+            answer[0] = 0x04; answer[1] = 0x23;
+
+            _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPaths = bins } });
+            // The pad answers each report in turn, as its read loop does: 04 23, result 0.
+            for (var answered = 0; answered < 8 && WaitForWrites(pad, answered + 1).Length > answered; answered++)
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, answer));
+
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, CurrentGroupNum: 2 }));
+            Thread.Sleep(200);
+            // Per picture: start D0, the data in D1 packets, end D2; nothing after the last.
+            var writes = pad.Writes.ToArray();
+            Assert.Equal(8, writes.Length);
+            Assert.Equal((2, 2), (writes.Count(w => w[3] == 0xD0), writes.Count(w => w[3] == 0xD2)));
+            Assert.Equal(data, writes.Where(w => w[3] == 0xD1).SelectMany(w => w[4..30]));
+            Disconnect(reportId);
         }
 
         /// <summary>Takes what the service writes to a pad's HID stream.</summary>
@@ -189,6 +217,7 @@ namespace TorsaRa.Tests
             protected override HidSharp.DeviceStream OpenDeviceDirectly(HidSharp.OpenConfiguration config) => new PadStream();
         }
 
+        /// <summary>Takes only the pad's output report (report id 05, 32 bytes), as the pad does.</summary>
         class PadStream : HidSharp.DeviceStream
         {
             public readonly ConcurrentQueue<byte[]> Writes = new ConcurrentQueue<byte[]>();
@@ -196,8 +225,11 @@ namespace TorsaRa.Tests
             public PadStream() : base(new Pad()) { }
             public override void Write(byte[] buffer, int offset, int count)
             {
-                Writes.Enqueue(buffer[offset..(offset + count)]);
-                Answer(Writes.Last());
+                if (count != DongleCommand.ReportLength || buffer[offset] != DongleCommand.ReportId)
+                    throw new IOException("not a DInput output report");
+                var report = buffer[offset..(offset + count)];
+                Writes.Enqueue(report);
+                Answer(report);
             }
             public override int Read(byte[] buffer, int offset, int count) => 0;
             public override void Flush() { }
@@ -210,6 +242,53 @@ namespace TorsaRa.Tests
             public override bool CanWrite => true;
             public override long Seek(long offset, SeekOrigin origin) => 0;
             public override void SetLength(long value) { }
+        }
+
+        /// <summary>A DInput pad that has reported before, so the manager knows its stream.</summary>
+        static PadStream Connect(byte reportId, int deviceId)
+        {
+            var pad = new PadStream();
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = deviceId, ConnectMode = "DInput" };
+            HID.gDeviceStreamList[reportId] = pad;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            return pad;
+        }
+
+        static void Disconnect(byte reportId)
+        {
+            HID.gDeviceStreamList.Remove(reportId);
+            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            UsbDataManager.FDGDeviceInfo = null;
+        }
+
+        /// <summary>
+        /// The pad acknowledges each new packet (04 F0 FF, packet id in byte 3, EA in byte 15); a
+        /// packet sent again is acknowledged again. The packets land in the list, in hex.
+        /// </summary>
+        static List<string> AckEachPacket(PadStream pad, byte reportId)
+        {
+            var packets = new List<string>();
+            pad.Answer = packet =>
+            {
+                var hex = Convert.ToHexString(packet);
+                var ack = new byte[32];
+                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
+                lock (packets)
+                {
+                    if (packets.LastOrDefault() != hex) packets.Add(hex);
+                    ack[3] = (byte)(packets.Count - 1);
+                }
+                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
+            };
+            return packets;
+        }
+
+        /// <summary>What the pad was sent, in hex and in order, once count writes have come.</summary>
+        static string[] WaitForWrites(PadStream pad, int count)
+        {
+            var end = DateTime.UtcNow.AddSeconds(5);
+            while (pad.Writes.Count < count && DateTime.UtcNow < end) Thread.Sleep(20);
+            return pad.Writes.Select(Convert.ToHexString).ToArray();
         }
 
         [Fact]
@@ -236,25 +315,7 @@ namespace TorsaRa.Tests
         public void ConfigApply_ToADInputPad_GoesOutPacketByPacketOnItsAcks_AndTheResultReachesTheApp()
         {
             const byte reportId = 204;
-            var pad = new PadStream();
-            // The pad acknowledges each new packet (04 F0 FF, packet id in byte 3, EA in byte 15);
-            // a packet sent again is acknowledged again.
-            var packets = new List<string>();
-            pad.Answer = packet =>
-            {
-                var hex = Convert.ToHexString(packet);
-                var ack = new byte[32];
-                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
-                lock (packets)
-                {
-                    if (packets.LastOrDefault() != hex) packets.Add(hex);
-                    ack[3] = (byte)(packets.Count - 1);
-                }
-                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
-            };
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            HID.gDeviceStreamList[reportId] = pad;
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            var packets = AckEachPacket(Connect(reportId, 84), reportId);
             GamepadConfigBase.CurrentDeviceId = 84;
             var config = GamepadConfigUtilsV3.ConvertGPConfigByByte(LibCommonTests.V3ConfigBytes());
             int results = _service.Count(FDGComPtoAction.ApplyResult);
@@ -264,8 +325,140 @@ namespace TorsaRa.Tests
             Assert.Equal("True", _service.WaitFor(FDGComPtoAction.ApplyResult, after: results, ms: 8000)?.ActionData);
             var expected = DInputDataUtils.FormatterWriteFullData(GamepadConfigUtilsV3.ConvertByteByGPConfig(config).ToArray(), 1);
             Assert.Equal(expected.Select(p => Convert.ToHexString(p.ToArray())), packets);
-            HID.gDeviceStreamList.Remove(reportId);
-            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void FlashConfig_ToADInputPad_GoesOutAsTheAppFramedIt_AndAPadThatNeverAcksIsGivenUp()
+        {
+            const byte reportId = 205;
+            var pad = Connect(reportId, 84);
+            // The app sends the packets that changed, framed as its ConfigManager builds them.
+            var appPacket = DInputDataUtils.FormatterWriteFullData(LibCommonTests.V3ConfigBytes().ToArray(), 1)[1];
+            var report = new GamepadTmpConfigReport { ReportId = reportId, CFGId = 1, ConfigByteList = new Dictionary<int, List<byte>> { [1] = appPacket } };
+
+            // A pad that never acknowledges fails the write after 3 s and frees the writer: the
+            // watchdog reports it, then the write itself.
+            _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "False", after: 1));
+            var packets = AckEachPacket(pad, reportId);
+            _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
+
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, e => e.ActionData == "True"));
+            Assert.Single(_service.Events, e => e.ActionNew == FDGComPtoAction.WriteFlashConfigCB && e.ActionData == "True");
+            // The flash start packet (23: start index, count, A0, config id), then the app's packet as it came.
+            Assert.Equal(2, packets.Count);
+            Assert.StartsWith("05A5230101A001", packets[0]);
+            Assert.Equal(Convert.ToHexString(appPacket.ToArray()), packets[1]);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void SaveRandomIdSwitchAndAllSettings_OfADInputPad_AreAnsweredToTheApp()
+        {
+            const byte reportId = 206;
+            var pad = Connect(reportId, 84);
+            // The pad answers each 50 xx request with 04 F0 FF 50 xx and its data, 01 02 03.
+            pad.Answer = packet =>
+            {
+                if (packet[2] != 0x50) return;
+                var reply = new byte[32];
+                reply[0] = 0x04; reply[1] = 0xF0; reply[2] = 0xFF; reply[3] = 0x50; reply[4] = packet[3]; reply[5] = 1; reply[6] = 2; reply[7] = 3;
+                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, reply)));
+            };
+
+            _service.Send(FDGComPtoAction.SAVE_FLASH_CONFIG, new GamepadConfigSaveReport { ReportId = reportId, randomId = 7 });
+            _service.Send(FDGComPtoAction.READ_RANDOM_ID, new GamepadRandomConfigReport { ReportId = reportId, GamepadConfigId = 1 });
+            _service.Send(FDGComPtoAction.CHANGE_GAMEPAD_CONFIG, new SwitchConfigReport { ReportId = reportId, ConfigId = 1 });
+            _service.Send(FDGComPtoAction.SCAN_ALL_GAMEPAD_CONFIG, new GamepadSetReport { ReportId = reportId });
+
+            T Answer<T>(FDGComPtoAction action) => JsonConvert.DeserializeObject<T>(_service.WaitFor(action)?.ActionData ?? "null");
+            Assert.True(Answer<GamepadConfigSaveReport>(FDGComPtoAction.SaveAllConfig)?.status);
+            var random = Answer<GamepadRandomConfigReport>(FDGComPtoAction.GetGamepadRandomConfig);
+            Assert.Equal((258, 3), (random?.GamepadConfigId, random?.RandomId));
+            Assert.Equal("True", _service.WaitFor(FDGComPtoAction.SwitchConfigCB)?.ActionData);
+            Assert.True(Answer<GamepadSetReport>(FDGComPtoAction.GamepadConfigMapStatus)?.funcSetConfig.GamepadMapConfigStatus);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void KeyboardMapping_PressesTheMappedKeyForADInputPadsButton_UnlessTheAppSwitchedItOff()
+        {
+            const byte reportId = 207;
+            Connect(reportId, 84);
+            var config = new AllConfigBean { KeyMapping = new List<KeyMappingBean> { new KeyMappingBean { KeyId = 4, MapType = KeyMapType.Keyboard, MapKey = "K" } } };
+            _service.Send(FDGComPtoAction.APPLY_KBMO_SPECIFY_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 1, ConfigBean = config });
+            // The pad's live report (04 FE): sticks centred (80 in bytes 17, 19, 21, 22), key A is
+            // bit 4 of byte 9.
+            void Input(bool a)
+            {
+                var report = new byte[32];
+                report[0] = 0x04; report[1] = 0xFE; report[17] = report[19] = report[21] = report[22] = 0x80; report[9] = (byte)(a ? 0x10 : 0);
+                DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, report));
+            }
+            void WaitUntil(Func<bool> done)
+            {
+                var end = DateTime.UtcNow.AddSeconds(5);
+                while (!done() && DateTime.UtcNow < end) { Thread.Sleep(20); }
+            }
+
+            // Pressed until the mapping has arrived.
+            WaitUntil(() => { Input(false); Input(true); return VelvoroVkeyMouHelper.Held.Contains("K"); });
+            Assert.Contains("K", VelvoroVkeyMouHelper.Held);
+            Input(false);
+            Assert.DoesNotContain("K", VelvoroVkeyMouHelper.Held);
+            _service.Send(FDGComPtoAction.SMART_VIRTUAL, new KeyMouServiceReport { isOpen = false });
+            WaitUntil(() => !UsbDataManager.IsOpenKeyMouFunc);
+            Input(true);
+
+            Assert.DoesNotContain("K", VelvoroVkeyMouHelper.Held);
+            _service.Send(FDGComPtoAction.SMART_VIRTUAL, new KeyMouServiceReport { isOpen = true });
+            WaitUntil(() => UsbDataManager.IsOpenKeyMouFunc);
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void Turbo_OfADInputPad_IsReadAndSetOnThePad()
+        {
+            const byte reportId = 208;
+            var pad = Connect(reportId, 84);
+            var burst = new KeyBurstModel { KeyId = 4, TriggerType = 1, Frequence = 10 };
+
+            _service.Send(FDGComPtoAction.READ_KEYBURST_CONFIG, new KeyBurstReport { ReportId = reportId, KeyBrustInfo = burst });
+            _service.Send(FDGComPtoAction.SET_KEYBURST_CONFIG, new KeyBurstReport { ReportId = reportId, KeyBrustInfo = burst });
+
+            var expected = new[] { XinputCommand.getBurstCommand(4), XinputCommand.getBurstSetCommand(burst) };
+            Assert.Equal(expected.Select(c => Convert.ToHexString(DongleCommand.Frame(c))).Order(), WaitForWrites(pad, 2).Order());
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void TriggerVibration_ToADInputPad_SetsBothTriggersWithItsDongleCommands()
+        {
+            const byte reportId = 210;
+            var pad = Connect(reportId, 84);
+
+            _service.Send(FDGComPtoAction.SET_TRIGGER_VIBRATION, new TriggerVibReport { ReportId = reportId, triggerVibModel = new TriggerVibModel { BindType = TriggerVibBindType.Type1 } });
+
+            byte[] keyCodeData = { 1, 0, 1, 0, 0, 0 };
+            Assert.Equal(new byte[] { 1, 2 }.Select(t => Convert.ToHexString(DongleCommand.GetK1TempAutoTrigger(t, keyCodeData))).Order(), WaitForWrites(pad, 2).Order());
+            Disconnect(reportId);
+        }
+
+        [Fact]
+        public void GameModTriggers_ReachADInputPadAsItsDongleCommands()
+        {
+            const byte reportId = 211;
+            var pad = Connect(reportId, 24);
+            UsbDataManager.FDGDeviceInfo = UsbDataManager.gFdgDeviceDic[reportId];
+            // A mod's packet, as the mod listener hands it on: left and right trigger settings.
+            var packet = JsonConvert.DeserializeObject<LibCommon.Resources.Packet>("{\"instructions\":[{\"type\":1,\"parameters\":[0,1,19,6,11,21,31,41,3]},{\"type\":1,\"parameters\":[0,2,19,7,12,22,32,42,4]}]}");
+
+            BELTAZO.DualSenseUdp.triggerValueListener.onTriggerValue(packet);
+
+            var expected = new[] { DongleCommand.GetK1TempAutoTrigger(1, new byte[] { 6, 11, 21, 31, 41, 3 }), DongleCommand.GetK1TempAutoTrigger(2, new byte[] { 7, 12, 22, 32, 42, 4 }) };
+            Assert.Equal(expected.Select(Convert.ToHexString).Order(), WaitForWrites(pad, 2).Order());
+            Disconnect(reportId);
         }
 
         [Fact]

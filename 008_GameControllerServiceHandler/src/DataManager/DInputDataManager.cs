@@ -49,6 +49,7 @@ namespace GameController.ServiceHandler.DataManager
         private FDGDeviceExtChipInfo? mOBTAROExtChipInfo = default;
 
         public bool IsWriting = false;
+        public static bool IsWriteFlashSuccess = false;
         public bool IsReading = false;
         public bool IsLEDReading = false;
         public bool IsOnlyReadCFGID = false;
@@ -100,7 +101,7 @@ namespace GameController.ServiceHandler.DataManager
                     }
 
                     //优先处理猫抓实时数据
-                    if (recBuf[0] == 0x04 && recBuf[1] == 0xFE)
+                    if (IsOpenKeyMouFunc && recBuf[0] == 0x04 && recBuf[1] == 0xFE)
                     {
                         KeyMouDataParse.ParseDInputData(recBuf);
                     }
@@ -230,6 +231,26 @@ namespace GameController.ServiceHandler.DataManager
                 {
                     FLog.d("接收器返回：屏幕休眠," + DataUtils.ByteToHexString(recBuf));
                     HanderScreenInfoSleepTime(recBuf);
+                }
+                else if ((recBuf[3] & 0xFF) == 0x50)
+                {
+                    // The handlers read the connect mode of FDGDeviceInfo: the pad that answered.
+                    FDGDeviceInfo = gFdgDeviceDic[ReportIndex];
+                    switch (recBuf[4])
+                    {
+                        case 0x03:
+                            HandlerSaveFlashConfigCB(recBuf);
+                            break;
+                        case 0x02:
+                            HandlerReadRandomIdCB(recBuf);
+                            break;
+                        case 0x05:
+                            HandlerSwitchConfigIdCB(recBuf);
+                            break;
+                        case 0x07:
+                            HandlerAllFuncSetConfigCB(recBuf);
+                            break;
+                    }
                 }
                 else
                 {
@@ -410,9 +431,11 @@ namespace GameController.ServiceHandler.DataManager
         public static void WriteFlash(List<List<byte>> sendFlashByteList)
         {
             if (GetCurrentInstance().IsWriting) return;
+            IsWriteFlashSuccess = false;
             GetCurrentInstance().WriteGamePadConfig(sendFlashByteList, result =>
             {
                 FLog.d("DInput WriteFlash:" + result);
+                IsWriteFlashSuccess = result == 100;
             }, true);
         }
 
@@ -1005,6 +1028,13 @@ namespace GameController.ServiceHandler.DataManager
         {
             int ReportPackageId = readBuffer[3]; //第几个包从0开始
 
+            // As on XInput, packet 0 starting 0x01 0x03 is a V3.1 config, longer than V2.0, so the
+            // packet count and the array follow it.
+            if (ReportPackageId == 0 && readBuffer[4] == 0x01 && readBuffer[5] == 0x03)
+            {
+                PackageLength = Constant.PackLengthNewV31;
+                TempConfigArrByte = new byte[(PackageLength + 1) * 10];
+            }
             if (ReportPackageId > PackageLength)
             {
                 return;
