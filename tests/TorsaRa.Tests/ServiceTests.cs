@@ -45,9 +45,12 @@ namespace TorsaRa.Tests
                 if (msg.Key == ((ushort)SocketClient.MOUDLE.MOUDLE_PASSTHROUGH).ToString())
                     Events.Enqueue(JsonConvert.DeserializeObject<FDGComProtocolData>(msg.Body));
             });
-            // Let the start-up device scan finish; it rebuilds the device table.
-            Thread.Sleep(1000);
-            while (HID.IsChecking) Thread.Sleep(50);
+            // Let the start-up device scan begin (it makes HID's stream list) and finish; it
+            // rebuilds the device table.
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (HID.gDeviceStreamList == null && DateTime.UtcNow < until) Thread.Sleep(50);
+            Thread.Sleep(100);
+            while (HID.IsChecking && DateTime.UtcNow < until) Thread.Sleep(50);
             // The service's sends before the app listened were refused; the first answer after
             // that can be lost, so ask until one arrives.
             for (var i = 0; i < 10 && Events.IsEmpty; i++)
