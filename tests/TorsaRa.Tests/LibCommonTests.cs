@@ -3,6 +3,7 @@ using LibCommon;
 using LibCommon.Command;
 using LibCommon.Config;
 using LibCommon.Model;
+using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Resources;
 using LibCommon.Services;
 using LibCommon.Services.Data;
@@ -100,11 +101,18 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
-        public void ConfigV3_DefaultConfigTurnsIntoBytes()
+        public void ConfigV3_DefaultConfigTurnsIntoBytesThatReadBackTheSame()
         {
-            var bytes = GamepadConfigUtilsV3.ConvertByteByGPConfig(GamepadConfigUtilsV3.GetDefaultConfig(84));
+            // As the app's new config and restore default build it: the default with a slot's LEDs.
+            var config = GamepadConfigUtilsV3.GetDefaultConfig(84);
+            config.Basic = new BasicBean(84, 2);
+            var bytes = GamepadConfigUtilsV3.ConvertByteByGPConfig(config);
 
-            Assert.NotEmpty(bytes);
+            // Read back, every block is where it was written: the same length, and the name (near
+            // the end) still empty.
+            var back = GamepadConfigUtilsV3.ConvertGPConfigByByte(bytes);
+            Assert.Equal("", back.Name.TrimEnd((char)0));
+            Assert.Equal(bytes.Count, GamepadConfigUtilsV3.ConvertByteByGPConfig(back).Count);
         }
 
         [Fact]

@@ -941,10 +941,12 @@ namespace LibCommon.Utils
                 return (byte)t;
             }));
             listByte.Add((byte)trigger.LeftTrigger.AutoTrigger.MixedBorder);
-            listByte.AddRange(trigger.LeftTrigger.AutoTrigger.MixedParams.Select(delegate(int t)
+            // Each side's mixed parameters take 10 bytes, as the reader reads them: a shorter list
+            // (the left default has 5) is padded with zeros, a longer one cut.
+            for (var i = 0; i < 10; i++)
             {
-                return (byte)t;
-            }));
+                listByte.Add((byte)(i < trigger.LeftTrigger.AutoTrigger.MixedParams.Length ? trigger.LeftTrigger.AutoTrigger.MixedParams[i] : 0));
+            }
             listByte.Add((byte)trigger.RightTrigger.AutoTrigger.Mode);
             listByte.Add((byte)trigger.RightTrigger.AutoTrigger.VibrationBind.type);
             listByte.Add((byte)trigger.RightTrigger.AutoTrigger.VibrationBind.minFilter);
@@ -954,11 +956,9 @@ namespace LibCommon.Utils
                 return (byte)t;
             }));
             listByte.Add((byte)trigger.RightTrigger.AutoTrigger.MixedBorder);
-            // The right mixed parameters are capped at 10 bytes. The left ones are written in
-            // full.
-            for (var i = 0; i < Math.Min(trigger.RightTrigger.AutoTrigger.MixedParams.Length, 10); i++)
+            for (var i = 0; i < 10; i++)
             {
-                listByte.Add((byte)trigger.RightTrigger.AutoTrigger.MixedParams[i]);
+                listByte.Add((byte)(i < trigger.RightTrigger.AutoTrigger.MixedParams.Length ? trigger.RightTrigger.AutoTrigger.MixedParams[i] : 0));
             }
 
             return listByte;

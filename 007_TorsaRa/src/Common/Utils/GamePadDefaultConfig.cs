@@ -13,8 +13,9 @@ namespace TorsaRa.Common.Utils
     public class GamePadDefaultConfig
     {
         /// <summary>
-        /// Default config for pad slot cfgId: its LED and trigger presets come from row cfgId of the
-        /// default tables. Null when no pad firmware is known. The mode ("xinput" or "switch") does
+        /// Default config for pad slot cfgId: its LED presets come from row cfgId of the default
+        /// tables; its triggers are LibCommon's default, whose auto-trigger block the config bytes
+        /// always hold. Null when no pad firmware is known. The mode ("xinput" or "switch") does
         /// not change the default.
         /// </summary>
         public static GameConfig GetDefaultConfigV1(string firmwareName, string mode, int cfgId)
@@ -26,7 +27,6 @@ namespace TorsaRa.Common.Utils
             int deviceId = UniqueData.SelFDGDeviceInfo?.DeviceId ?? 0;
             AllConfigBean config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId);
             config.Basic = new BasicBean(deviceId, cfgId);
-            config.TriggerMapping = new TriggerMappingBean(deviceId, cfgId);
             return new GameConfig { GPCfgId = cfgId, Config = config };
         }
 
