@@ -79,7 +79,9 @@ namespace TorsaRa.Common.Controls
                 id = UniqueData.SelFDGDeviceInfo.SelCfgId;
                 defaultGameConfig = GamePadDefaultConfig.GetDefaultConfigV1(UniqueData.SelFDGDeviceInfo?.FirmwareName, "xinput", id);
                 config = LocalIndexViewModel.GetInstance().SelGameConfig.Config;
-                curTag = BaseGamePadModel.GetInstance().SelectedMainTabIndex;
+                // The page's own tab, as its config above: GetInstance() is the last page model made,
+                // a config window page once that window has opened.
+                curTag = LocalIndexViewModel.GetInstance().SelectedMainTabIndex;
 
             }
             else
@@ -87,7 +89,7 @@ namespace TorsaRa.Common.Controls
                 id = UniqueData.SelFDGDeviceInfo.SelSwitchCfgId;
                 defaultGameConfig = GamePadDefaultConfig.GetDefaultConfigV1(UniqueData.SelFDGDeviceInfo?.FirmwareName, "switch", id);
                 config = GamePadIndexViewModel.GetInstance().SelectGamepadConfig.Config;
-                curTag = BaseSwitchModel.GetInstance().SelectedMainTabIndex;
+                curTag = GamePadIndexViewModel.GetInstance().SelectedMainTabIndex;
             }
             // If either config is missing, nothing is changed or applied.
             if (config == null || defaultGameConfig == null) return;
