@@ -21,8 +21,6 @@ namespace Middleware.Base
         BSMINI = 6,
         DOUSHA = 7,
         FLY_MICE = 8,
-        FEIJING2023 = 9,
-        JINDONG = 10,
         JINDONG4 = 11,
         BS2_7Color = 12,
     }

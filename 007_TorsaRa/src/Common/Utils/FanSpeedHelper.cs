@@ -28,7 +28,7 @@ public static class FanSpeedHelper
                 }
             },
             {
-                TestBLEDeviceType.FEIJING2023, new Dictionary<int, (int[], int, int)>
+                TestBLEDeviceType.BS2, new Dictionary<int, (int[], int, int)>
                 {
                     { 0, (new[] { 1300, 1700, 1900 }, 1, 1700) }, // 模式1
                     { 1, (new[] { 2100, 2400, 2700 }, 4, 2400) }, // 模式2
@@ -36,7 +36,7 @@ public static class FanSpeedHelper
                 }
             },
             {
-                TestBLEDeviceType.JINDONG, new Dictionary<int, (int[], int, int)>
+                TestBLEDeviceType.BS2Pro, new Dictionary<int, (int[], int, int)>
                 {
                     { 0, (new[] { 1300, 1700, 1900 }, 1, 1700) }, // 模式1
                     { 1, (new[] { 2100, 2400, 2700 }, 4, 2400) }, // 模式2
@@ -55,6 +55,9 @@ public static class FanSpeedHelper
                 }
             }
         };
+
+    // BS2ProIP is a BS2 Pro with an IP id (IntelligentThermalConfig gives both 1300-4000 rpm).
+    static FanSpeedHelper() => DEVICE_MODES[TestBLEDeviceType.BS2ProIP] = DEVICE_MODES[TestBLEDeviceType.BS2Pro];
 
     /// <summary>
     /// mode 0 - 3
