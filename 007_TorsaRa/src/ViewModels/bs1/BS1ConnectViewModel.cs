@@ -1,4 +1,5 @@
 using System.Windows;
+using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 
@@ -13,11 +14,19 @@ namespace TorsaRa.ViewModels.bs1
         /// <summary>The product the user picked on the unconnected page (BS1, BS2, BS2Pro).</summary>
         public static string ProductName;
 
+        /// <summary>Reconnect: the dialog again, which goes on to the cooler page once it is open.</summary>
+        public DelegateCommand ReconnectCmd => _ReconnectCmd ?? (_ReconnectCmd = new DelegateCommand(Connect));
+        private DelegateCommand _ReconnectCmd;
+
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             // Back from an open cooler's page: the dialog would navigate straight back to it.
-            if (BS1ConfigViewModel.IsDeviceOpen)
-                return;
+            if (!BS1ConfigViewModel.IsDeviceOpen)
+                Connect();
+        }
+
+        private static void Connect()
+        {
             BS1ConfigViewModel.StartService();
             // The dialog is modal, so it opens after the navigation has finished.
             Application.Current.Dispatcher.BeginInvoke(() => MainWindowViewModel.GetInstance().ShowBS1ConnectProcessDialog());

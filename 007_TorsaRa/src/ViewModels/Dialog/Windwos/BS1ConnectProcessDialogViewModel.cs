@@ -103,6 +103,8 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
 
 			MainWindowViewModel.GetInstance().IsShowMask = true;
 			view?.ShowDialog();
+			// However the dialog closed (open, Cancel, its X), its timer must not go on to navigate or close it again.
+			vm.timer.Stop();
 			return true;
 		}
 
