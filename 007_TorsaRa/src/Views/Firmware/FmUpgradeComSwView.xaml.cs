@@ -17,7 +17,7 @@ namespace TorsaRa.Views.Firmware
             InitializeComponent();
             this.btnClose.Click += (s, e) =>
             {
-                ClosedWindow();
+                Close();
             };
         }
 
@@ -27,8 +27,8 @@ namespace TorsaRa.Views.Firmware
         }
 
         /// <summary>
-        /// Shared by the close button and window closing; clears the static view reference, upgrade
-        /// flags and ISP listening before closing.
+        /// Run by window closing, whatever closes it (the close button, the title bar, the view
+        /// model's CloseRequest); clears the static view reference, upgrade flags and ISP listening.
         /// </summary>
         public void ClosedWindow()
         {
@@ -36,7 +36,6 @@ namespace TorsaRa.Views.Firmware
             Common.DataManager.UniqueData.IsFirmwareUpdating = false;
             FmUpgradeSwViewModel.IsFoundDevice = false;
             WchIspHelper.RemoveListen();
-            this.Close();
         }
 
     }

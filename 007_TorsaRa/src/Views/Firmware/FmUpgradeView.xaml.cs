@@ -23,11 +23,10 @@ namespace TorsaRa.Views.Firmware
         {
             InitializeComponent();
 
-            // Both close paths, this button and OnWindowClosing, call WchIspHelper.RemoveListen
-            // before the window goes.
+            // Every close path (this button, the title bar, Finish) runs OnWindowClosing, which
+            // calls WchIspHelper.RemoveListen as the window goes.
             btnClose.Click += (s, e) =>
             {
-                WchIspHelper.RemoveListen();
                 Close();
             };
         }
@@ -47,7 +46,6 @@ namespace TorsaRa.Views.Firmware
                 upgradeViewModel.OnDialogClosed();
             }
             WchIspHelper.RemoveListen();
-            this.Close();
         }
     }
 }
