@@ -880,6 +880,7 @@ namespace TorsaRa.Common.Database
             {
                 newGameConfig.CfgId = 0;
                 newGameConfig.Config = JsonConvert.DeserializeObject<AllConfigBean>(JsonConvert.SerializeObject(gameConfig.Config));
+                newGameConfig.GPCfgId = gameConfig.GPCfgId;
                 newGameConfig.LocalCfgId = GetMaxLocalCfgID();
                 newGameConfig.Name = StrResources.Home_DefaultConfig + newGameConfig.LocalCfgId;
                 newGameConfig.IsCheckedToggleButton = false;
@@ -899,6 +900,7 @@ namespace TorsaRa.Common.Database
             {
                 newGameConfig.CfgId = 0;
                 newGameConfig.Config = gameConfig.Config;
+                newGameConfig.GPCfgId = gameConfig.GPCfgId;
                 newGameConfig.LocalCfgId = GetMaxLocalCfgID();
                 newGameConfig.GID = gameId;
                 if (string.IsNullOrEmpty(configName))
