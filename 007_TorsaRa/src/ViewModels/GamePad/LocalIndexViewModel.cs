@@ -1357,6 +1357,11 @@ namespace TorsaRa.ViewModels.GamePad
 
             IsEmptyGameConfig = true;
             IsEmptyGame = false;
+            Task.Run(() =>
+            {
+                FullGames = new GameListDb().GetGames();
+                ChangeShowGameList();
+            });
             //初始化页面的Tab数据
             SelectedGameTypeIndex = 0;
             if (SelectGameModel != null)
@@ -1775,7 +1780,7 @@ namespace TorsaRa.ViewModels.GamePad
         private int _selectedGameTypeIndex;
         public int SelectedGameTypeIndex { get => _selectedGameTypeIndex; set { if (_selectedGameTypeIndex == value) return; _selectedGameTypeIndex = value; RaisePropertyChanged(); } }
         private bool _isShowAllMod;
-        public bool IsShowAllMod { get => _isShowAllMod; set { if (_isShowAllMod == value) return; _isShowAllMod = value; RaisePropertyChanged(); } }
+        public bool IsShowAllMod { get => _isShowAllMod; set { if (_isShowAllMod == value) return; _isShowAllMod = value; RaisePropertyChanged(); ChangeShowGameList(); } }
 
         public void ChangeShowGameList()
         {

@@ -32,6 +32,7 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
         {
             UpdateThemeColor();
             gameConfigDb = new GameConfigDb(UniqueData.SelFDGDeviceInfo, 0);
+            gameConfigDb.ReadLocalConfig();
             GameConfigList = gameConfigDb.GetGameConfigsObs();
             InitDefault();
         }
@@ -144,7 +145,7 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
 
 		void ExecuteSaveCmd()
         {
-            if (SelGameConfig == null) 
+            if (SelGameConfig == null || SelGameConfig.GPCfgId < 0) 
             {
                 //显示错误
                 ShowError("", 3000);
