@@ -150,7 +150,7 @@ namespace TorsaRa.Common.Controls
             if (UniqueData.PageMode == "local")
             {
                 LocalIndexViewModel.GetInstance().InitUIData();
-                var config1 = BaseGamePadModel.GetInstance().SelGameConfig;
+                var config1 = LocalIndexViewModel.GetInstance().SelGameConfig;
                 //应用本地配置
                 BaseGamePadModel._configManager.UpdateConfig(config1);
             }
