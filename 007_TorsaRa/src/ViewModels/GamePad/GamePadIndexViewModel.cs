@@ -399,6 +399,8 @@ namespace TorsaRa.ViewModels.GamePad
             SelectGamepadConfig = gConfigModel;
             SelGameConfig = new GameConfig();
             SelGameConfig.Config = gConfigModel.Config;
+            SelGameConfig.GPCfgId = gConfigModel.Index;
+            _configManager = new ConfigManager(UniqueData.SelFDGDeviceInfo, SelGameConfig);
 
             FLog.d("OnUpdateGamepadConfigModel:" + UniqueData.PageMode);
             InitUIData();
