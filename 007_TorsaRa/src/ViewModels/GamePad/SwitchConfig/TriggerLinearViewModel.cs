@@ -143,7 +143,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 _mainSwitch = value;
                 RaisePropertyChanged("MainSwitch");
                 gSelGameConfig.Config.TriggerMapping.MainSwitch = _mainSwitch;
-                GetInstance().TriggerMotorMainSwitch = _mainSwitch;
+                BaseSwitchModel.GetInstance().TriggerMotorMainSwitch = _mainSwitch;
                 BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
         }

@@ -281,7 +281,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // saved at once. It is the only property setter here that saves.
                 gSelGameConfig.Config.TriggerMapping.MainSwitch = _mainSwitch;
 
-                GetInstance().TriggerMotorMainSwitch = _mainSwitch;
+                BaseSwitchModel.GetInstance().TriggerMotorMainSwitch = _mainSwitch;
 
                 BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
             }
