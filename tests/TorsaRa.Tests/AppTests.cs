@@ -1,4 +1,7 @@
+using LibCommon.Model;
 using Middleware.Base;
+using TorsaRa.Common.Database;
+using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Utils;
 using Xunit;
 
@@ -18,6 +21,29 @@ namespace TorsaRa.Tests
                         Assert.NotEqual(0, FanSpeedHelper.GetFanSpeedModeByIndex(type, mode, point).speed);
                     Assert.NotEqual(0, FanSpeedHelper.GetDefaultFanSpeed(type, mode));
                 }
+            }
+        }
+
+        [Fact]
+        public void NewAndCopiedConfigsStayListedAfterReading()
+        {
+            var device = new FDGDeviceInfo { DeviceMac = "AA:BB:" + Guid.NewGuid().ToString("N"), FirmwareName = "AppTests" };
+            var db = new GameConfigDb(device);
+            try
+            {
+                for (int slot = 0; slot < 4; slot++)
+                    db.AddGameConfigs(new GameConfig { GPCfgId = slot, LocalCfgId = db.GetMaxLocalCfgID(), Name = "L" + slot });
+                GameConfig added = db.NewAddGameConfig(db.gameConfigLs[0], "new");
+                GameConfig copied = db.CopyGameConfig(db.gameConfigLs[1]);
+
+                var listed = db.ReadLocalConfig().Select(c => c.LocalCfgId).ToList();
+                Assert.Equal(6, listed.Count);
+                Assert.Contains(added.LocalCfgId, listed);
+                Assert.Contains(copied.LocalCfgId, listed);
+            }
+            finally
+            {
+                Directory.Delete(AppContext.BaseDirectory + "/config/localConfig/device_AppTests", true);
             }
         }
     }
