@@ -1780,7 +1780,7 @@ namespace TorsaRa.ViewModels.GamePad
         private int _selectedGameTypeIndex;
         public int SelectedGameTypeIndex { get => _selectedGameTypeIndex; set { if (_selectedGameTypeIndex == value) return; _selectedGameTypeIndex = value; RaisePropertyChanged(); } }
         private bool _isShowAllMod;
-        public bool IsShowAllMod { get => _isShowAllMod; set { if (_isShowAllMod == value) return; _isShowAllMod = value; RaisePropertyChanged(); ChangeShowGameList(); } }
+        public bool IsShowAllMod { get => _isShowAllMod; set { if (_isShowAllMod == value) return; _isShowAllMod = value; RaisePropertyChanged(); if (FullGames != null) ChangeShowGameList(); } }
 
         public void ChangeShowGameList()
         {
