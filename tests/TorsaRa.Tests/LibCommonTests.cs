@@ -14,6 +14,8 @@ using Xunit;
 
 namespace TorsaRa.Tests
 {
+    // The key count test shares KeyCountService with the running service's 5-second pass.
+    [Collection("Service")]
     public class LibCommonTests
     {
         [Fact]

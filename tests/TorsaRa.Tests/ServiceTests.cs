@@ -1,7 +1,8 @@
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using GameController.ServiceHandler;
 using GameController.ServiceHandler.DataManager;
 using GameController.ServiceHandler.Service;
@@ -11,6 +12,8 @@ using LibCommon.Model.Game;
 using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Model.ProtocolModel;
 using LibCommon.Services;
+using LibCommon.Services.Data;
+using LibCommon.Services.Driver;
 using LibCommon.Utils;
 using Newtonsoft.Json;
 using Xunit;
@@ -123,15 +126,18 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
-        public void ConfigRead_DInputPadReplies_ReachTheAppAsItsConfig()
+        public void ConfigRead_OfANewConfigTheAppMadeForAV31Pad_ReachesTheAppAsItsConfig()
         {
             const byte reportId = 200;
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            // A v3.1 config (01 03): longer than the packet count the manager takes from device info.
+            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { ConnectMode = "DInput" };
+            // An F4 pad (85) gives its info: the manager takes its packet count from it.
+            DeviceInfo(reportId, 85);
+            // It holds a new config the app made for it, as the service writes it: a v3.1 config
+            // (01 03), longer than that packet count; the rest of its config space is blank.
+            var made = GamepadConfigUtilsV3.GetDefaultConfig(85);
+            made.Name = "Pad1";
             var config = Enumerable.Repeat((byte)0xFF, (LibCommon.Constant.PackLengthNewV31 + 1) * 10).ToArray();
-            config[0] = 1; config[1] = 3; config[2] = 84;
-            for (var key = 0; key < 32; key++) { config[14 + key * 3] = 1; config[15 + key * 3] = 0; }
-            Encoding.Unicode.GetBytes("Pad1".PadRight(8, '\0')).CopyTo(config, 770);
+            GamepadConfigUtilsV3.ConvertByteByGPConfig(made).CopyTo(config);
 
             _service.Send(FDGComPtoAction.READ_GAMEPAD_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 2 });
             var end = DateTime.UtcNow.AddSeconds(5);
@@ -151,8 +157,8 @@ namespace TorsaRa.Tests
             Assert.NotNull(answer);
             var read = JsonConvert.DeserializeObject<GamepadConfigReport>(answer.ActionData);
             Assert.Equal(2, read.GamepadConfigId);
-            Assert.Equal("Pad1", read.ConfigBean.Name.TrimEnd('\0'));
-            UsbDataManager.gFdgDeviceDic.Remove(reportId);
+            Assert.Equal(("3.1", "Pad1"), (read.ConfigBean.Version, read.ConfigBean.Name.TrimEnd('\0')));
+            Disconnect(reportId);
         }
 
         [Fact]
@@ -184,7 +190,7 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
-        public void ScreenPictures_ToAK2DInputPad_GoGroupByGroupInItsReports_AndTheResultReachesTheApp()
+        public void ScreenPictures_ToAK2DInputPad_GoGroupByGroupInItsReports_EachEndedAfterItsData_AndTheEndsAnswerIsTheResult()
         {
             const byte reportId = 209;
             var pad = Connect(reportId, 84);
@@ -197,16 +203,19 @@ namespace TorsaRa.Tests
             answer[0] = 0x04; answer[1] = 0x23;
 
             _service.Send(FDGComPtoAction.APPLY_SCREEN_PIC, new ScreenPicReport { ReportId = reportId, ScreenPic = new ScreenPicModel { BinFullPaths = bins } });
-            // The pad answers each report in turn, as its read loop does: 04 23, result 0.
+            // The pad answers each report in turn, as its read loop does: 04 23, result 0, but it
+            // refuses the second picture at its end (result 1).
             for (var answered = 0; answered < 8 && WaitForWrites(pad, answered + 1).Length > answered; answered++)
+            {
+                answer[2] = (byte)(answered == 7 ? 1 : 0);
                 DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, answer));
+            }
 
-            Assert.NotNull(_service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.Success, CurrentGroupNum: 2 }));
+            Assert.NotNull(_service.WaitFor(FDGComPtoAction.ApplyScreenResult, e => JsonConvert.DeserializeObject<ScreenPicCBReport>(e.ActionData) is { Status: PicCBStatusEnum.TimeOut, CurrentGroupNum: 2 }));
             Thread.Sleep(200);
-            // Per picture: start D0, the data in D1 packets, end D2; nothing after the last.
+            // Per picture, in order: start D0, the data in D1 packets, end D2; nothing after the last.
             var writes = pad.Writes.ToArray();
-            Assert.Equal(8, writes.Length);
-            Assert.Equal((2, 2), (writes.Count(w => w[3] == 0xD0), writes.Count(w => w[3] == 0xD2)));
+            Assert.Equal(new byte[] { 0xD0, 0xD1, 0xD1, 0xD2, 0xD0, 0xD1, 0xD1, 0xD2 }, writes.Select(w => w[3]));
             Assert.Equal(data, writes.Where(w => w[3] == 0xD1).SelectMany(w => w[4..30]));
             Disconnect(reportId);
         }
@@ -255,6 +264,23 @@ namespace TorsaRa.Tests
             HID.gDeviceStreamList[reportId] = pad;
             DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
             return pad;
+        }
+
+        /// <summary>
+        /// The pad's answer to the device info request (04 F0 FF, device id in byte 3, EC in byte
+        /// 15), as it gives it when opened.
+        /// </summary>
+        static void DeviceInfo(byte reportId, byte deviceId)
+        {
+            var info = new byte[32];
+            info[0] = 0x04; info[1] = 0xF0; info[2] = 0xFF; info[3] = deviceId; info[15] = 0xEC;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, info));
+        }
+
+        static void WaitUntil(Func<bool> done, int ms = 5000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(ms);
+            while (!done() && DateTime.UtcNow < end) { Thread.Sleep(20); }
         }
 
         static void Disconnect(byte reportId)
@@ -399,11 +425,6 @@ namespace TorsaRa.Tests
                 report[0] = 0x04; report[1] = 0xFE; report[17] = report[19] = report[21] = report[22] = 0x80; report[9] = (byte)(a ? 0x10 : 0);
                 DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, report));
             }
-            void WaitUntil(Func<bool> done)
-            {
-                var end = DateTime.UtcNow.AddSeconds(5);
-                while (!done() && DateTime.UtcNow < end) { Thread.Sleep(20); }
-            }
 
             // Pressed until the mapping has arrived.
             WaitUntil(() => { Input(false); Input(true); return VelvoroVkeyMouHelper.Held.Contains("K"); });
@@ -421,7 +442,51 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
-        public void Turbo_OfADInputPad_IsReadAndSetOnThePad()
+        public void KeyCounts_OfAnXInputPad_AreSaved_AfterADInputPadWithNoCountRecordWasCurrent()
+        {
+            const byte dinput = 212, xinput = 213;
+            var file = AppDomain.CurrentDomain.BaseDirectory + @"logs\data\calData.txt";
+            // As the service starts, no pad has a key count record yet.
+            typeof(KeyCountService).GetField("_keyCountData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            KeyCountService.CurrentMac = null;
+            File.Delete(file);
+            // A DInput pad answers a 50 xx request (config switch) and so is the current pad
+            // until the service's 5-second pass has saved the counts.
+            var reply = new byte[32];
+            new byte[] { 0x04, 0xF0, 0xFF, 0x50, 0x05, 1 }.CopyTo(reply, 0);
+            Connect(dinput, 84);
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(dinput, reply));
+            WaitUntil(() => File.Exists(file), 8000);
+            Disconnect(dinput);
+
+            // The XInput pad, through the filter driver's callback: its info (A5 10, device id 25,
+            // MAC 01 02 03 04), then A (bit 4 of byte 17) pressed twice, sticks centred.
+            void Driver(params byte[] from14)
+            {
+                var report = new byte[32];
+                from14.CopyTo(report, 14);
+                var item = Marshal.AllocHGlobal(Marshal.SizeOf<PXBOX_DATA_ITEM>());
+                Marshal.StructureToPtr(new PXBOX_DATA_ITEM { usbData = report }, item, false);
+                XInputDataManager.GetCurrentInstance().CallbackDataReceive(item, 0);
+                Marshal.FreeHGlobal(item);
+            }
+            XInputDataManager.GetCurrentInstance().AddFDgInfo(xinput, new FDGDeviceInfo { ConnectMode = "XInput" });
+            Driver(0xA5, 0x10, 25, 1, 2, 3, 4);
+            foreach (var a in new byte[] { 0x10, 0, 0x10, 0 }) Driver(0, 0, 0, a, 0, 0, 0, 128, 128, 128, 128);
+            var mac = UsbDataManager.gFdgDeviceDic[xinput].DeviceMac;
+            int CountOfA()
+            {
+                try { return JsonConvert.DeserializeObject<KeyCountListModel>(File.ReadAllText(file)).Datas.Single(d => d.Mac == mac).KeyCount["A"]; }
+                catch (Exception) { return -1; }
+            }
+
+            WaitUntil(() => CountOfA() == 2, 12000);
+            Assert.Equal(2, CountOfA());
+            Disconnect(xinput);
+        }
+
+        [Fact]
+        public void Turbo_OfADInputPad_IsReadAndSetOnThePad_AndTheReadAnswerReachesTheApp()
         {
             const byte reportId = 208;
             var pad = Connect(reportId, 84);
@@ -432,6 +497,13 @@ namespace TorsaRa.Tests
 
             var expected = new[] { XinputCommand.getBurstCommand(4), XinputCommand.getBurstSetCommand(burst) };
             Assert.Equal(expected.Select(c => Convert.ToHexString(DongleCommand.Frame(c))).Order(), WaitForWrites(pad, 2).Order());
+            // The pad's answer to the read, 04 F0 FF 60 02: key 4, trigger type 1, frequency 15.
+            var reply = new byte[32];
+            new byte[] { 0x04, 0xF0, 0xFF, 0x60, 0x02, 4, 1, 15 }.CopyTo(reply, 0);
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, reply));
+
+            var read = JsonConvert.DeserializeObject<KeyBurstModel>(_service.WaitFor(FDGComPtoAction.GetKeyBurstCB)?.ActionData ?? "{}");
+            Assert.Equal((4, 1, 15), ((int)read.KeyId, (int)read.TriggerType, (int)read.Frequence));
             Disconnect(reportId);
         }
 
@@ -449,18 +521,21 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
-        public void GameModTriggers_ReachADInputPadAsItsDongleCommands()
+        public void GameModTriggers_ReachADInputPadThatGaveItsInfo_AsItsDongleCommands()
         {
             const byte reportId = 211;
+            // Only this DInput pad is connected; it gives its info (a K1, 24) when opened.
+            UsbDataManager.FDGDeviceInfo = null;
             var pad = Connect(reportId, 24);
-            UsbDataManager.FDGDeviceInfo = UsbDataManager.gFdgDeviceDic[reportId];
+            DeviceInfo(reportId, 24);
             // A mod's packet, as the mod listener hands it on: left and right trigger settings.
             var packet = JsonConvert.DeserializeObject<LibCommon.Resources.Packet>("{\"instructions\":[{\"type\":1,\"parameters\":[0,1,19,6,11,21,31,41,3]},{\"type\":1,\"parameters\":[0,2,19,7,12,22,32,42,4]}]}");
 
             BELTAZO.DualSenseUdp.triggerValueListener.onTriggerValue(packet);
 
-            var expected = new[] { DongleCommand.GetK1TempAutoTrigger(1, new byte[] { 6, 11, 21, 31, 41, 3 }), DongleCommand.GetK1TempAutoTrigger(2, new byte[] { 7, 12, 22, 32, 42, 4 }) };
-            Assert.Equal(expected.Select(Convert.ToHexString).Order(), WaitForWrites(pad, 2).Order());
+            // The K1's extension chip query (sent on its info), then both triggers.
+            var expected = new[] { DongleCommand.getK1ExtensionChipInfo(), DongleCommand.GetK1TempAutoTrigger(1, new byte[] { 6, 11, 21, 31, 41, 3 }), DongleCommand.GetK1TempAutoTrigger(2, new byte[] { 7, 12, 22, 32, 42, 4 }) };
+            Assert.Equal(expected.Select(Convert.ToHexString).Order(), WaitForWrites(pad, 3).Order());
             Disconnect(reportId);
         }
 

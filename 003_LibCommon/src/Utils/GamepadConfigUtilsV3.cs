@@ -825,7 +825,8 @@ namespace LibCommon.Utils
             }
             var config = new AllConfigBean
             {
-                Version = "3.0",
+                // Tagged as the pad's own configs are, so a read-back takes its packet count.
+                Version = GamePadVersionUtils.IsSupportV31Config(new FDGDeviceInfo { DeviceId = deviceId }) ? "3.1" : "3.0",
                 Name = "",
                 Macro = new MacroGPBean(),
                 Basic = basic,

@@ -232,6 +232,11 @@ namespace GameController.ServiceHandler.DataManager
                     FLog.d("接收器返回：屏幕休眠," + DataUtils.ByteToHexString(recBuf));
                     HanderScreenInfoSleepTime(recBuf);
                 }
+                else if ((recBuf[3] & 0xFF) == 0x60 && recBuf[4] == 0x02)
+                {
+                    // Turbo read: key id, trigger type and frequency follow the sub-command.
+                    Service.Module.KeyBrustService.HandleBurstInfo(recBuf, 4);
+                }
                 else if ((recBuf[3] & 0xFF) == 0x50)
                 {
                     // The handlers read the connect mode of FDGDeviceInfo: the pad that answered.
@@ -889,6 +894,8 @@ namespace GameController.ServiceHandler.DataManager
             {
                 GamepadInfoNotice.ReadGamepadInfoCB();
             }
+            // As on XInput, the pad that gave its info becomes the current pad.
+            FDGDeviceInfo = DD;
           
             FLog.d("DInput hander deviceInfo gFdgDeviceDic:" + JsonConvert.SerializeObject(gFdgDeviceDic));
 

@@ -21,6 +21,7 @@ namespace GameController.ServiceHandler.Service
         private static bool IsXInput;
         private static ScreenPicModel CurrentPic;
         private static int CurrentGroupNum;
+        private static bool IsEndSent;
 
         public static void StartWrite(bool isXInput, ScreenPicModel screenPicModel, int groupNum)
         {
@@ -28,6 +29,7 @@ namespace GameController.ServiceHandler.Service
             IsXInput = isXInput;
             CurrentPic = screenPicModel;
             CurrentGroupNum = groupNum;
+            IsEndSent = false;
             try
             {
                 string path = screenPicModel.BinFullPaths != null && screenPicModel.BinFullPaths.Length >= groupNum
@@ -57,11 +59,19 @@ namespace GameController.ServiceHandler.Service
             {
                 FLog.d("K2 HandlerPicData ret:" + ret + " size:" + size);
             }
-            // The stream is spent and the end packet sent: a DInput pad's next answer is taken as
-            // the group's result (an XInput pad sends its own D2/D3 reply).
+            // The stream is spent: a DInput pad is sent the end packet once it has answered the last
+            // data packet, and its answer to the end packet is the group's result (an XInput pad
+            // sends its own D2/D3 reply).
             if (ResoucesStream.Position >= ResoucesStream.Length)
             {
-                if (!IsXInput) HandlerPicTransferResult(0xD2, ret, (byte)CurrentGroupNum);
+                if (IsXInput) return;
+                if (!IsEndSent)
+                {
+                    IsEndSent = true;
+                    Send(XinputCommand.getK2PicPerDataCmd(0xD2));
+                    return;
+                }
+                HandlerPicTransferResult(0xD2, ret, (byte)CurrentGroupNum);
                 return;
             }
             var cmd = XinputCommand.getK2PicPerDataCmd(0xD1);
@@ -75,7 +85,7 @@ namespace GameController.ServiceHandler.Service
                 Progress = ResoucesStream.Position * 100.0 / Math.Max(1, ResoucesStream.Length),
                 Status = PicCBStatusEnum.Transmitting
             }));
-            if (len > 0 && ResoucesStream.Position >= ResoucesStream.Length)
+            if (IsXInput && len > 0 && ResoucesStream.Position >= ResoucesStream.Length)
             {
                 Send(XinputCommand.getK2PicPerDataCmd(0xD2));
             }

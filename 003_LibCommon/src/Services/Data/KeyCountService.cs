@@ -261,7 +261,8 @@ namespace LibCommon.Services.Data
                 // live record itself, nothing changes.
                 existingData.KeyCount = _keyCountData.KeyCount;
             }
-            else
+            // The current pad may have no record yet (InitData is run for XInput pads only).
+            else if (_keyCountData != null)
             {
                 _keyCountListModel.Datas.Add(_keyCountData);
             }

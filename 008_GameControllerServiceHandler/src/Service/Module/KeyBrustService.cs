@@ -10,8 +10,8 @@ namespace GameController.ServiceHandler.Service.Module
 {
     /// <summary>
     /// Reads and sets one key's burst (turbo) through the manager of the pad's connect mode; the
-    /// XInput pad's 60 02 reply carries the key id, trigger type and frequency after the
-    /// sub-command byte.
+    /// pad's 60 02 reply carries the key id, trigger type and frequency after the sub-command
+    /// byte (byte 16 on XInput, byte 4 on DInput).
     /// </summary>
     public class KeyBrustService : BaseModule
     {
@@ -43,12 +43,12 @@ namespace GameController.ServiceHandler.Service.Module
                 DInputDataManager.GetCurrentInstance().SendByteArray(DongleCommand.Frame(data));
         }
 
-        public static void HandleBurstInfo(byte[] readBuffer)
+        public static void HandleBurstInfo(byte[] readBuffer, int startByte = XInputDataManager.StartByte)
         {
             KeyBurstModel keyBurstInfo = new KeyBurstModel();
-            keyBurstInfo.KeyId = readBuffer[XInputDataManager.StartByte + 1];
-            keyBurstInfo.TriggerType = readBuffer[XInputDataManager.StartByte + 2];
-            keyBurstInfo.Frequence = readBuffer[XInputDataManager.StartByte + 3];
+            keyBurstInfo.KeyId = readBuffer[startByte + 1];
+            keyBurstInfo.TriggerType = readBuffer[startByte + 2];
+            keyBurstInfo.Frequence = readBuffer[startByte + 3];
             FLog.d("KeyBurst info:" + JsonConvert.SerializeObject(keyBurstInfo));
             BaseProtocolService.PostMessage(FDGComPtoAction.GetKeyBurstCB, JsonConvert.SerializeObject(keyBurstInfo));
         }
