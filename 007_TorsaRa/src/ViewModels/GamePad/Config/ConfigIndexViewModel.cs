@@ -33,6 +33,8 @@ class ConfigIndexViewModel : BaseGamePadModel, IDialogAware, IConfigureService
     public static IRegionNavigationJournal journal;
     public ConfigIndexViewModel(IContainerProvider containerProvider, IRegionManager _regionManager) : base(containerProvider)
     {
+        // The config selected on the local page, the one the key page's view model lists too.
+        SelGameConfig = App.SelGameConfig;
     }
 
     public string Title => "Title";
@@ -51,6 +53,7 @@ class ConfigIndexViewModel : BaseGamePadModel, IDialogAware, IConfigureService
     public void Configure()
     {
         ConfigIndexView.regionManagers.Regions[PrismManager.ConfigManagerRegionName].RequestNavigate(PrismManager.KeyView);
+        InitUIData();
     }
 
     public void OnDialogClosed()
@@ -69,11 +72,15 @@ class ConfigIndexViewModel : BaseGamePadModel, IDialogAware, IConfigureService
         _GoNavCommand ?? (_GoNavCommand = new DelegateCommand<string>(ExecuteGoNav));
 
     /// <summary>
-    /// nav is the view name to show; it targets the same region as Configure.
+    /// nav is the view name to show; it targets the same region as Configure. A page shown for
+    /// the first time makes its view model, the newest one, so InitUIData, which fills the
+    /// trigger and LED view models from getInstance(), runs after it, as the local page reloads
+    /// on a tab change.
     /// </summary>
     void ExecuteGoNav(string nav)
     {
         ConfigIndexView.regionManagers.Regions[PrismManager.ConfigManagerRegionName].RequestNavigate(nav);
+        InitUIData();
     }
 
     private DelegateCommand _GoBackCommand;

@@ -260,9 +260,6 @@ namespace TorsaRa.ViewModels.GamePad.Config
         {
             // This may be null when no game profile is selected.
             CurrentGPConfig = App.SelGameConfig?.Config;
-            // The stick settings inherited from BaseGamePadModel (dead zones, sensitivity,
-            // directions, round type) edit SelGameConfig, the same config.
-            SelGameConfig = App.SelGameConfig;
             Point1 = new DraggablePointViewModel();
             Point1.X = -15;
             Point1.Y = -15;
@@ -525,10 +522,6 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 Y2 = 0
             };
 
-            // The dead zones are cached for the drag snap. Add commands change the config Zero but
-            // do not update these cached values.
-            ZeroValueL = CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Zero;
-            ZeroValueR = CurrentGPConfig.JoyMapping.RightJoystic.Curve.Zero;
             refreshLine();
             refreshLineR();
         }
