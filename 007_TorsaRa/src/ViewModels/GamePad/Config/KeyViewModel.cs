@@ -229,6 +229,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
         {
             var tempItem = SelGameConfig.Config.KeyMapping.Where(c => c.KeyId == keyMapItem.KeyId).FirstOrDefault();
             tempItem = keyMapItem;
+            // The lists hold the config's own key entries, so the edit is already in SelGameConfig;
+            // it is sent here.
+            _configManager?.UpdateConfig(SelGameConfig);
         }
 
         /// <summary>
@@ -324,20 +327,24 @@ namespace TorsaRa.ViewModels.GamePad.Config
             bool IsGet = false;
             GamePadState wState = GamePadController.GetState(data);
             // B is checked after A, so if both are pressed the mapping ends as "B". Gamepad
-            // buttons are stored with map type NONE.
+            // buttons are stored with map type NONE, MapData holding the key id the encoder reads
+            // (A is 4, B is 5) and MapKey its name.
             if (wState.Buttons.A == ButtonState.Pressed)
             {
-                SelKeyMapping.MapData = "A";
+                SelKeyMapping.MapData = "4";
+                SelKeyMapping.MapKey = "A";
                 IsGet = true;
             }
             if (wState.Buttons.B == ButtonState.Pressed)
             {
-                SelKeyMapping.MapData = "B";
+                SelKeyMapping.MapData = "5";
+                SelKeyMapping.MapKey = "B";
                 IsGet = true;
             }
             if (IsGet)
             {
                 SelKeyMapping.MapType = KeyMapType.NONE;
+                UpdateConfig(SelKeyMapping);
                 // All capture sources stop once a button is taken.
                 Unsubscribe();
             }
@@ -350,6 +357,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             SelKeyMapping.MapData = e.KeyChar.ToString();
             SelKeyMapping.MapType = KeyMapType.KEYBOARD;
             UpdatePage(SelKeyMapping);
+            UpdateConfig(SelKeyMapping);
 
             // The first input wins, because every handler detaches all three capture sources.
             Unsubscribe();
@@ -362,6 +370,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             SelKeyMapping.MapData = e.Button.ToString();
             SelKeyMapping.MapType = KeyMapType.MOUSE;
             UpdatePage(SelKeyMapping);
+            UpdateConfig(SelKeyMapping);
 
             Unsubscribe();
         }
