@@ -201,6 +201,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                     gameModSer = new GameModService(ModInfo);
 
                     UpdateGameTriggerInfo();
+                    // The platforms of the selected game's mods, as the local page matched them
+                    // (GetSelGameMod); SelPlatformCmd takes the mod of the platform chosen.
+                    MatchModList = LocalIndexViewModel.GetInstance()?.MatchModList?.ToList() ?? new List<GameListTriggerModel>();
+                    ModPlatformList = new ObservableCollection<ModPlatformInfo>(MatchModList.Select(t => ModPlatformDic.GetPlatforms(t.Platform)).Where(t => t != null));
                 }
             }
             catch (Exception)
@@ -597,6 +601,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
             {
                 platInfo.IsSelected = true;
                 ModInfo = MatchModList.FirstOrDefault(t => t.Platform == platInfo.Platform);
+                // As UpdatePageData ends: the service and the mod panel follow the chosen mod.
+                gameModSer = new GameModService(ModInfo);
+                UpdateGameTriggerInfo();
                 GameConfigDb.SetModPlatform(LocalIndexViewModel.GetInstance().SelectGameModel, platInfo.Platform);
             }
         }

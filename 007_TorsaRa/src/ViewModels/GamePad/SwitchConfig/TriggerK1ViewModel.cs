@@ -287,6 +287,10 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     // and UpdateGameTriggerInfo then returns after showing the no-mod state.
                     gameModSer = new GameModService(ModInfo);
                     UpdateGameTriggerInfo();
+                    // The platforms of the selected game's mods, as the local page matched them
+                    // (GetSelGameMod); SelPlatformCmd takes the mod of the platform chosen.
+                    MatchModList = LocalIndexViewModel.GetInstance()?.MatchModList?.ToList() ?? new List<GameListTriggerModel>();
+                    ModPlatformList = new ObservableCollection<ModPlatformInfo>(MatchModList.Select(t => ModPlatformDic.GetPlatforms(t.Platform)).Where(t => t != null));
                 }
             }
             catch (Exception e)
@@ -830,6 +834,9 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // The selected platform's mod comes from MatchModList, which must already be
                 // filled. If no mod matches, ModInfo becomes null.
                 ModInfo = MatchModList.FirstOrDefault(t => t.Platform == platInfo.Platform);
+                // As UpdatePageData ends: the service and the mod panel follow the chosen mod.
+                gameModSer = new GameModService(ModInfo);
+                UpdateGameTriggerInfo();
 
                 // The chosen platform is persisted for the currently selected game.
                 TorsaRa.Common.Database.GameConfigDb.SetModPlatform(LocalIndexViewModel.GetInstance().SelectGameModel, platInfo.Platform);
