@@ -228,9 +228,7 @@ namespace TorsaRa.Common.Database
             {
                 GamepadTmpConfigReport cfg = new GamepadTmpConfigReport();
                 cfg.ConfigByteList = diffs;
-                // This uses "> 0" where the branches below use ">= 0", so an id of 0 falls back to
-                // SelCfgId only here.
-                if (newConfig.GPCfgId > 0)
+                if (newConfig.GPCfgId >= 0)
                 {
                     cfg.CFGId = newConfig.GPCfgId;
                 }
@@ -379,9 +377,13 @@ namespace TorsaRa.Common.Database
             GamePadConfigService.SendSaveFlashConfig(randomId);
             SetLastConfig(_currentConfig);
             SetLastSavedConfig(_currentConfig);
-            LocalIndexViewModel.GetInstance().UpdateRandomId(randomId);
-            FLog.d("ConfigManager UpdateGameConfigs");
-            LocalIndexViewModel.GetInstance().gameConfigDb?.UpdateGameConfigs(_currentConfig);
+            // The local page's config takes the new id only from its own manager, not the gamepad page's.
+            if (this == BaseGamePadModel._configManager)
+            {
+                LocalIndexViewModel.GetInstance().UpdateRandomId(randomId);
+                FLog.d("ConfigManager UpdateGameConfigs");
+                LocalIndexViewModel.GetInstance().gameConfigDb?.UpdateGameConfigs(_currentConfig);
+            }
             // 延迟 500 毫秒后解除状态
             _ = Task.Delay(500).ContinueWith(t =>
             {

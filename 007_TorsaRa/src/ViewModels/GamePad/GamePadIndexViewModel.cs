@@ -55,7 +55,6 @@ namespace TorsaRa.ViewModels.GamePad
         private List<GameModel> _gameList;
         private ObservableCollection<GameConfig> gameConfigList;
         private GameListDb gameListDb;
-        private GameConfigDb gameConfigDb;
         private bool isShowSaveButtonTest = false;
         private int selectGameId = 0;
         private int selectGameConfigId = 0;
