@@ -369,8 +369,16 @@ namespace TorsaRa.ViewModels.GamePad
                 InitMotionUIData();
             }
 
-            // Conversion runs last, after all page values come from SelGameConfig.
-            await ConvertConfig();
+            // Conversion runs last, after all page values come from SelGameConfig; a failure is
+            // logged, as the local page's InitUIData does.
+            try
+            {
+                await ConvertConfig();
+            }
+            catch (Exception ex)
+            {
+                FLog.d("配置转换异常！" + ex);
+            }
         }
 
         /// <summary>

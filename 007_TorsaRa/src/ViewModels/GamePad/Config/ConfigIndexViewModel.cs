@@ -37,6 +37,13 @@ class ConfigIndexViewModel : BaseGamePadModel, IDialogAware, IConfigureService
         SelGameConfig = App.SelGameConfig;
     }
 
+    /// <summary>
+    /// The trigger and LED pages of the pad's model, the ones InitPageInstance chose and
+    /// InitUIData loads (view names follow the view models').
+    /// </summary>
+    public string TriggerViewName => CurrentTriggerViewModel.GetType().Name.Replace("ViewModel", "View");
+    public string BasicViewName => CurrentBasicViewModel.GetType().Name.Replace("ViewModel", "View");
+
     public string Title => "Title";
 
     public event Action<IDialogResult> RequestClose;

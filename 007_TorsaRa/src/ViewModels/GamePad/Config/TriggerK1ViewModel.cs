@@ -195,16 +195,16 @@ namespace TorsaRa.ViewModels.GamePad.Config
                     SelectedRightTriggerModeIndex = CurrentRightMode;
 
 
-                    // ModInfo was cleared at the top of this method, so the service is built with
-                    // null here. UpdateGameTriggerInfo then shows the no-auto-trigger state and
-                    // returns early.
-                    gameModSer = new GameModService(ModInfo);
-
-                    UpdateGameTriggerInfo();
                     // The platforms of the selected game's mods, as the local page matched them
                     // (GetSelGameMod); SelPlatformCmd takes the mod of the platform chosen.
                     MatchModList = LocalIndexViewModel.GetInstance()?.MatchModList?.ToList() ?? new List<GameListTriggerModel>();
                     ModPlatformList = new ObservableCollection<ModPlatformInfo>(MatchModList.Select(t => ModPlatformDic.GetPlatforms(t.Platform)).Where(t => t != null));
+                    // The mod of the platform saved for the game, as GetSelGameMod picks it; with no
+                    // mod UpdateGameTriggerInfo shows the no-auto-trigger state and returns early.
+                    ModInfo = MatchModList.FirstOrDefault(t => t.Platform == GameConfigDb.GetModPlatform(LocalIndexViewModel.GetInstance()?.SelectGameModel, MatchModList));
+                    gameModSer = new GameModService(ModInfo);
+
+                    UpdateGameTriggerInfo();
                 }
             }
             catch (Exception)
