@@ -1,4 +1,5 @@
 using LibCommon.Model;
+using LibCommon.Utils;
 using Middleware.Base;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.Model.Game;
@@ -22,6 +23,18 @@ namespace TorsaRa.Tests
                     Assert.NotEqual(0, FanSpeedHelper.GetDefaultFanSpeed(type, mode));
                 }
             }
+        }
+
+        // New, the create dialog and "restore defaults" give the LED page a new-LED part that the
+        // config's LED bytes carry.
+        [Fact]
+        public void DefaultConfigHasTheLedPartItsBytesCarry()
+        {
+            var config = GamePadDefaultConfig.GetDefaultConfigV1("AppTests", "xinput", 0).Config;
+            config.Basic.NewLedConfig.Light_scale = 7;
+            var bytes = GamepadConfigUtilsV2.ConvertByteByLedConfig(config);
+            Assert.Equal(500, bytes.Count);
+            Assert.Equal(7, bytes[6]);
         }
 
         [Fact]

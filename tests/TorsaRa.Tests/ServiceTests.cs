@@ -415,7 +415,7 @@ namespace TorsaRa.Tests
         {
             const byte reportId = 207;
             Connect(reportId, 84);
-            var config = new AllConfigBean { KeyMapping = new List<KeyMappingBean> { new KeyMappingBean { KeyId = 4, MapType = KeyMapType.Keyboard, MapKey = "K" } } };
+            var config = new AllConfigBean { KeyMapping = new List<KeyMappingBean> { new KeyMappingBean { KeyId = 4, MapType = KeyMapType.Keyboard, MapData = "K" } } };
             _service.Send(FDGComPtoAction.APPLY_KBMO_SPECIFY_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 1, ConfigBean = config });
             // The pad's live report (04 FE): sticks centred (80 in bytes 17, 19, 21, 22), key A is
             // bit 4 of byte 9.

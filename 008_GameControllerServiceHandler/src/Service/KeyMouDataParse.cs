@@ -63,7 +63,7 @@ namespace GameController.ServiceHandler.Service
                     bool isDown = DataUtils.GetBit(data[i], j);
                     if (isDown == DataUtils.GetBit(LastKeyData[i], j)) continue;
                     if (KeyMouMaps.TryGetValue(i * 8 + j, out var keyMapping))
-                        VelvoroVkeyMouHelper.SendKey(keyMapping.MapType == KeyMapType.Mouse, keyMapping.MapKey, isDown);
+                        VelvoroVkeyMouHelper.SendKey(keyMapping.MapType == KeyMapType.Mouse, keyMapping.MapData, isDown);
                 }
                 LastKeyData[i] = data[i];
             }

@@ -26,7 +26,7 @@ namespace TorsaRa.Common.Utils
             }
             int deviceId = UniqueData.SelFDGDeviceInfo?.DeviceId ?? 0;
             AllConfigBean config = GamepadConfigUtilsV3.GetDefaultConfig(deviceId);
-            config.Basic = new BasicBean(deviceId, cfgId);
+            config.Basic = new BasicBean(deviceId, cfgId) { NewLedConfig = new NewLedConfigBean() };
             return new GameConfig { GPCfgId = cfgId, Config = config };
         }
 
