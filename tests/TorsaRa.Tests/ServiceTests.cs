@@ -324,10 +324,7 @@ namespace TorsaRa.Tests
         public void FunctionSetting_ToADInputPad_IsWrittenAsItsDongleCommand()
         {
             const byte reportId = 202;
-            var pad = new PadStream();
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 84, ConnectMode = "DInput" };
-            HID.gDeviceStreamList[reportId] = pad;
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            var pad = Connect(reportId, 84);
 
             // The app's "eliminate jitter on" goes to the pad as status 0.
             _service.Send(FDGComPtoAction.TOGGLE_ELIMINATE_JITTER, new GamepadSetReport { ReportId = reportId, funcSetConfig = new FuncSetConfig { isTriggerEliminateJitter = true } });
@@ -543,10 +540,7 @@ namespace TorsaRa.Tests
         public void ScreenInfo_OfADInputPad_IsAskedForAndItsAnswerReachesTheApp()
         {
             const byte reportId = 203;
-            var pad = new PadStream();
-            UsbDataManager.gFdgDeviceDic[reportId] = new FDGDeviceInfo { DeviceId = 24, ConnectMode = "DInput" };
-            HID.gDeviceStreamList[reportId] = pad;
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, new byte[32]));
+            var pad = Connect(reportId, 24);
 
             _service.Send(FDGComPtoAction.GET_GAMEPAD_SCREEN_INFO, new ScreenInfoReport { ReportId = reportId });
             var end = DateTime.UtcNow.AddSeconds(5);
