@@ -134,7 +134,7 @@ namespace BLEServiceController.Protocol
             // Take stop at the end of the array.
             payload = callback.Skip(Prefix.Length + 2).Take(this.callbackLength - 2).ToArray();
 
-            byte crc = callback[CallBackPackageLength() - 1];
+            byte crc = callback.ElementAtOrDefault(CallBackPackageLength() - 1);
 
             byte[] content = callback.Skip(Prefix.Length).Take(this.callbackLength).ToArray();
             return true;
