@@ -43,8 +43,9 @@ public abstract class BLEPulseServiceBase : OpenableService
             {
                 return false;
             }
-            // The callback is added on every successful Open and is never removed here, so
-            // repeated Opens attach it more than once.
+            // The callback is added on every successful Open; any earlier attachment is removed
+            // first, so repeated Opens attach it only once.
+            hidController.Client.PulseCallBack -= this.ServiceCallBack;
             hidController.Client.PulseCallBack += this.ServiceCallBack;
             return true;
         }
