@@ -61,18 +61,19 @@ public class IntelligentFanSpeedService : FanSpeedDataConverter,
     public void Reset()
     {
         Clear();
+        var currentChargeMode = ChargeMode;
         // For Z2PlusCYQ the charge mode is always dropped, so the next Convert asks for it again
         // and Reset runs a second time with the fresh value.
         if (DeviceType == TestBLEDeviceType.Z2PlusCYQ)
         {
             ChargeMode = null;
         }
-        StaticLog.Log.Info(this, 0, $"IntelligentFanSpeedService Reset: {DeviceType},ChargeMode:{ChargeMode}");
+        StaticLog.Log.Info(this, 0, $"IntelligentFanSpeedService Reset: {DeviceType},ChargeMode:{currentChargeMode}");
         if (DeviceType != TestBLEDeviceType.Z2PlusCYQ)
         {
             UpdateCurve();
         }
-        else if (ChargeMode == null || ChargeMode == FastChargeMode.Charge5v)
+        else if (currentChargeMode == null || currentChargeMode == FastChargeMode.Charge5v)
         {
             cpuRange.AddRange(new[]
             {
