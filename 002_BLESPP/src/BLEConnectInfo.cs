@@ -62,7 +62,7 @@ namespace BLE_SPP
             }
             string mac_str = arr[arr.Length - 1].ToUpper();
             string[] mac_arr = mac_str.Split(":");
-            int real_cnt = Math.Min(max_cnt, mac_str.Length);
+            int real_cnt = Math.Min(max_cnt, mac_arr.Length);
             byte[] mac = new byte[real_cnt];
             for (int i = 0; i < real_cnt; i++)
             {
