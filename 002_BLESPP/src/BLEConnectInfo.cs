@@ -24,7 +24,7 @@ namespace BLE_SPP
 
         public BLEPulseCallBack PulseCallBack = new BLEPulseCallBack((msg) => { });//脉冲的回调函数
         /// <summary>
-        /// Starts set. Write resets it after each send, and a reply or a disconnect sets it again.
+        /// Starts set. Write resets it before each send, and a reply or a disconnect sets it again.
         /// </summary>
         public AutoResetEvent AllowWriting = new AutoResetEvent(true);
 

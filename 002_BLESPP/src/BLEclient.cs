@@ -544,15 +544,15 @@ namespace BLE_SPP
             }
             var conn = openedDevice[handle];
 
+            // Resets before sending, so the next NotifiedData waits for this
+            // command's reply.
+            conn.AllowWriting.Reset();
             // Write without response. The reply arrives as a notification.
             var ret = WCH_BLE_LIB.WCHBLEWriteCharacteristic(handle, conn.ServiceUID, conn.WriteUID, false, msg, (uint)msg.Length);
             if (ret != 0)
             {
                 return BLEWriteRet.LIB_FAILURE;
             }
-            // Resets only after a successful send, so the next NotifiedData waits for this
-            // command's reply.
-            conn.AllowWriting.Reset();
             return BLEWriteRet.SUCCESS;
         }
 
