@@ -46,9 +46,9 @@ namespace BLE_SPP
     /// </summary>
     public delegate void pFunDevConnChangeCallBack(IntPtr hDev, byte ConnectStatus);
     /// <summary>
-    /// pMac is marshaled as 5 bytes.
+    /// pMac is marshaled as 6 bytes.
     /// </summary>
-    public delegate void pFunRSSICallBack([MarshalAs(UnmanagedType.LPArray, SizeConst = 5)] byte[] pMac, int rssi);
+    public delegate void pFunRSSICallBack([MarshalAs(UnmanagedType.LPArray, SizeConst = 6)] byte[] pMac, int rssi);
     /// <summary>
     /// ptr carries the value given as the last argument of WCHBLERegisterReadNotify.
     /// </summary>
