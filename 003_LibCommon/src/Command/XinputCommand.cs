@@ -64,12 +64,12 @@ namespace LibCommon.Command
             data[2] = pArgs1;
             // On an oversized pArgs the packet goes out with only subCmd and pArgs1 set and no
             // arguments copied.
-            if (pArgs.Length > data.Length - 2)
+            if (pArgs.Length > data.Length - 4)
             {
                 return CrcData(data);
             }
-            // The bound is data.Length - 2 = 13, yet bytes 3..13 hold only 11 before the checksum,
-            // so a 12th or 13th argument lands in byte 14 and CrcData then overwrites it.
+            // The bound is data.Length - 4 = 11, the bytes 3..13 that sit before the checksum in
+            // byte 14.
             for (int i = 0; i < pArgs.Length; i++)
             {
                 data[i + 3] = pArgs[i];
@@ -176,9 +176,9 @@ namespace LibCommon.Command
             // Arguments start at byte 2, right after the command id.
             var data = getData();
             data[1] = subCmd;
-            // The bound is data.Length - 1 = 14. Bytes 2..13 hold 12 arguments; a 13th goes to
-            // byte 14 and is replaced by the checksum, and 14 would overrun the array.
-            if (pArgs.Length > data.Length - 1)
+            // The bound is data.Length - 3 = 12, the bytes 2..13 that sit before the checksum in
+            // byte 14.
+            if (pArgs.Length > data.Length - 3)
             {
                 return CrcData(data);
             }
@@ -197,7 +197,7 @@ namespace LibCommon.Command
         {
             var data = getData();
             data[1] = subCmd;
-            if (pArgs.Length > data.Length - 1)
+            if (pArgs.Length > data.Length - 5)
             {
                 return CrcData(data);
             }
@@ -206,8 +206,7 @@ namespace LibCommon.Command
                 data[i + 2] = pArgs[i];
             }
 
-            // These two bytes are written after the copy, so any argument beyond the 10th is
-            // overwritten; callers must keep pArgs to 10 bytes.
+            // These two bytes follow the copied arguments, so pArgs is limited to 10 bytes.
             data[12] = 0xA0;
             // The index is cut to its low byte, so package 256 is sent as 0.
             data[13] = (byte)packageIndex;
