@@ -77,7 +77,7 @@ namespace LibCommon.Common.Constant
 			KeyCode.Add("RIGHT", 57421);
 
 			// 功能键
-			KeyCode.Add("RETURN", 13);
+			KeyCode.Add("RETURN", 28);
 			KeyCode.Add("ENTER", 28);
 			KeyCode.Add("SPACE", 57);
 			KeyCode.Add("SHIFT", 42);
@@ -149,10 +149,9 @@ namespace LibCommon.Common.Constant
 			KeyCode.Add("DIVIDE", 53);
 			KeyCode.Add("SUB", 12);
 			KeyCode.Add("ADD", 13);
-			// NUMADD and NUMSUB hold 107 and 109, which fall outside the range of the other codes
-			// in this table.
-			KeyCode.Add("NUMADD", 107);
-			KeyCode.Add("NUMSUB", 109);
+			// NUMADD and NUMSUB hold the keypad plus and minus scan codes, 78 and 74.
+			KeyCode.Add("NUMADD", 78);
+			KeyCode.Add("NUMSUB", 74);
 			KeyCode.Add("LSQB", 26);
 			KeyCode.Add("RSQB", 27);
 			KeyCode.Add("SEMI", 39);
