@@ -60,9 +60,11 @@ namespace LibCommon.Common.Lib
         /// <param name="bin_path">输出固件文件路径；</param>
         /// <param name="function_progress">进度回调函数，如果设置为空则不进行进度输出。例如：function_progress=cb_progress。其中cb_progress通rust说明。</param>
         /// <returns>返回0成功，返回-1失败</returns>
-        [DllImport("lvImage2bin_x64.dll", EntryPoint = "lv_image2bin", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern bool Lv_Image2bin([MarshalAs(UnmanagedType.LPStr)] string image_path,
-            [MarshalAs(UnmanagedType.LPStr)] string bin_path, CONVERT_PROCESS_CALLBACK cbCvProcess);
+        public static bool Lv_Image2bin([MarshalAs(UnmanagedType.LPStr)] string image_path,
+            [MarshalAs(UnmanagedType.LPStr)] string bin_path, CONVERT_PROCESS_CALLBACK cbCvProcess)
+        {
+            return lv_image2bin(image_path, bin_path, cbCvProcess) == 0;
+        }
 
 
         /// <summary>
