@@ -60,11 +60,11 @@ namespace LibCommon.Common.Lib
 
         [DllImport(dllFile, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
         public static extern bool WCH55x_ReadDataFlash(uint iIndex, UInt32 StartAddr, ref UInt32 oReadLen,
-            char[] DataBuf);
+            [In, Out] char[] DataBuf);
 
         [DllImport(dllFile, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        public static extern bool WCH55xIsp_ReadConfig(UInt32 DevI, char[] IapCfgVal, char[] IspCfgVal,
-            char[] CFlashCfgVal, UInt32[] BootVer, char[] UUID);
+        public static extern bool WCH55xIsp_ReadConfig(UInt32 DevI, [In, Out] char[] IapCfgVal, [In, Out] char[] IspCfgVal,
+            [In, Out] char[] CFlashCfgVal, UInt32[] BootVer, [In, Out] char[] UUID);
 
         /// <summary>
         /// Declared without a calling convention, so it defaults to StdCall like the entries that
