@@ -84,7 +84,7 @@ namespace LibCommon.Model
                 try
                 {
                     // 确保下载路径存在
-                    Directory.CreateDirectory(downloadPath);
+                    Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, downloadPath));
 
                     // 获取文件名
                     string fileName = Path.GetFileName(imageUrl);
@@ -100,7 +100,7 @@ namespace LibCommon.Model
                     }
 
                     // 下载文件
-                    client.DownloadFile(new Uri(imageUrl), localPath);
+                    client.DownloadFile(new Uri(imageUrl), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, localPath));
 
                     return localPath;
                 }
