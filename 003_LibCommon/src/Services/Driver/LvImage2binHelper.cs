@@ -25,6 +25,7 @@ namespace LibCommon.Services.Driver
 
         private static CONVERT_PROCESS_CALLBACK callbackCvProcess;
         private static ConvertProgress callbackCvProcessNew;
+        private static long lastBinTimestamp;
 
 
 
@@ -99,13 +100,18 @@ namespace LibCommon.Services.Driver
             for (int i = 0; i < imageAbsPaths.Length; i++)
             {
                 long timestamp = new DateTimeOffset(DateTime.UtcNow).ToUnixTimeMilliseconds();
+                if (timestamp <= lastBinTimestamp)
+                {
+                    timestamp = lastBinTimestamp + 1;
+                }
+                lastBinTimestamp = timestamp;
                 // Any paths passed in dstAbsPath are ignored and replaced in place, so the caller
                 // reads the generated file names back from this array; it must be at least as long
                 // as imageAbsPaths.
                 dstAbsPath[i] = Utils.FileUtils.GetAppTmpDirectory() + timestamp.ToString() + ".bin";
-                // Each output file is named by the current Unix time in milliseconds, so two
-                // conversions finishing within the same millisecond produce the same path and the
-                // later one overwrites the earlier.
+                // Each output file is named by the current Unix time in milliseconds, advanced past
+                // the previously used value so conversions within the same millisecond get distinct
+                // paths.
                 index = Image2BinDll(Marshal.PtrToStringAnsi(imageAbsPaths[i]), dstAbsPath[i], cbkCvProcess);
                 // Stops at the first image that returns non-zero and returns that code; entries
                 // after it in dstAbsPath keep whatever the caller put there.
