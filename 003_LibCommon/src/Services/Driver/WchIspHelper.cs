@@ -127,11 +127,11 @@ namespace LibCommon.Services.Driver
                 // This block and the one that pDevList points to are both allocated on every loop
                 // pass; only pDevList is freed below.
                 mArrIntptr[0] = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS)));
-                IntPtr pDevList = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS)));
+                IntPtr pDevList = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS)) * 10);
                 // The first bytes of pDevList hold the address of the other block, and the result
                 // at line 251 is read straight from pDevList.
                 Marshal.Copy(mArrIntptr, 0, pDevList, 1);
-                // The native call receives a buffer sized for one device record, yet it is told 10
+                // The native call receives a buffer sized for 10 device records and is told 10
                 // devices; the count it returns becomes the device total checked by
                 // ISPFlashDnThread_CH55xUSB.
                 AfxDnDevCnt = WCH55xISPDLL.WCH55x_EnumDevices(pDevList, 10, ref mDevInfoLen[0], ref pStatus[0], ref firstIn);
