@@ -133,7 +133,8 @@ namespace LibCommon.Services.Driver
             FLog.d("sysFullPath:" + sysFullPath);
             // This path uses the static DllImport entry point instead of the function pointer that
             // StartMonitor resolves.
-            IntPtr r = InitXboxMonitorRes(sysFullPath, false, callBack, (uint)0);
+            callbackGetData = callBack;
+            IntPtr r = InitXboxMonitorRes(sysFullPath, false, callbackGetData, (uint)0);
             FLog.d("Server Init Xbox Res:"+ r);
         }
         public bool StartMonitor(GET_DATA_CALLBACK callBack)
@@ -142,8 +143,8 @@ namespace LibCommon.Services.Driver
             {
                 if (!IsCurrentServerStart)
                 {
-                    // The flag is set before initialization and never cleared, so after one failed
-                    // start later calls return true without trying again.
+                    // The flag is set before initialization and cleared again if the start fails,
+                    // so a later call tries again.
                     IsCurrentServerStart = true;
                     Utils.FLog.d("startMonitor");
                     String dllFullPath = runtimePath +dllPathX64;
@@ -169,11 +170,13 @@ namespace LibCommon.Services.Driver
                     else
                     {
                         Utils.FLog.d("xbox filter load error:InitXboxMonitorRes");
+                        IsCurrentServerStart = false;
                         return false;
                     }
                 }
             }catch (Exception e)
             {
+                IsCurrentServerStart = false;
                 return false;
             }
             return true;
