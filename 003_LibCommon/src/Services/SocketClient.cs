@@ -60,8 +60,8 @@ namespace LibCommon.Services
         }
 
         /// <summary>
-        /// Loops until the socket throws. The error is printed and the method returns, so receiving
-        /// stops for good.
+        /// Loops until the socket throws. The error is printed and rethrown, so the returned task
+        /// faults.
         /// </summary>
         public async Task ReceiveData(OnDataReceived onDataReceived)
         {
@@ -97,6 +97,7 @@ namespace LibCommon.Services
             catch (Exception ex)
             {
                 Console.WriteLine($"Error occurred: {ex.Message}");
+                throw;
             }
         }
         static void PrintByteArray(byte[] array)
@@ -142,11 +143,12 @@ namespace LibCommon.Services
         }
 
         /// <summary>
-        /// Only the send socket is closed. The receive socket stays bound.
+        /// Closes both the send socket and the receive socket.
         /// </summary>
         public void Close()
         {
             _sendClient.Close();
+            _receiveClient?.Close();
         }
 
         /// <summary>
