@@ -278,9 +278,9 @@ namespace LibCommon.Utils
         public static int IsNeedUpgradeTriggerMCU(this FDGDeviceInfo obtaroInfo, byte deviceId)
         {
             string fmVersion = obtaroInfo.FirmwareVersion;
-            string extCpuVer = obtaroInfo.ExtChipInfo.ExtCpuVerion;
-
             if (!IsK1Serial(deviceId)) return 0;
+
+            string extCpuVer = obtaroInfo.ExtChipInfo.ExtCpuVerion;
             if (CompareVersion(fmVersion, "6.4.4.5") >= 0 && CompareVersion(extCpuVer, "2.1.3") <= 0)
                 return 1;
             else if (CompareVersion(fmVersion, "6.4.4.4") <= 0 && CompareVersion(extCpuVer, "2.1.4") >= 0)
@@ -423,7 +423,7 @@ namespace LibCommon.Utils
         {
             if (obtaroInfo == null) return false;
             int deviceId = obtaroInfo.DeviceId;
-            if(Config.GameHandleListDic.NewBrustFuncList.ContainsKey(deviceId))
+            if(Config.GameHandleListDic.LocalMapList.ContainsKey(deviceId))
             {
                 return CompareVersion(obtaroInfo.FirmwareVersion, Config.GameHandleListDic.LocalMapList[deviceId]) >= 0;
             }
