@@ -62,7 +62,7 @@ namespace Util.UDP
         }
         /// <summary>
         /// Runs on the background thread. Receive errors count only after a first success; after
-        /// more than 10 in a row the loop exits for good.
+        /// more than 10 in a row, or once the socket is disposed, the loop exits for good.
         /// </summary>
         public void ReciveMsg() {
             EndPoint LocalPoint = new IPEndPoint(IPAddress.Any, 0);
@@ -79,6 +79,8 @@ namespace Util.UDP
                 }
                 catch (Exception e) {
                     Console.Error.WriteLine(e);
+                    if (e is ObjectDisposedException)
+                        break;
                     if (connected == true) {
                         ++unconnectedCnt;
                     }
