@@ -77,7 +77,7 @@ public class Options : WriteableCache<Options>
     /// </summary>
     public Options()
     {
-    // Mode 1-3 tests are off by default while both smart-mode tests stay on; each target speed is
+    // Mode 1-4 tests are off by default while both smart-mode tests stay on; each target speed is
     // compared against FanSpeedError, 50 here.
     FailureTime = 15000;
     RequireStableTime = 0;
@@ -89,6 +89,7 @@ public class Options : WriteableCache<Options>
     Mode2TargetSpeed=2100;
     DisableMode3Test=true;
     Mode3TargetSpeed=2700;
+    DisableMode4Test=true;
 
     DisableSmartHighTest=false;
     SmartHighTargetSpeed=3100;
