@@ -134,9 +134,9 @@ namespace TorsaRa
                 #endregion
             });
 
-            // Any command-line argument clears IsAutoRun, so an argument-started launch shows its
-            // window and may show the advert.
-            if (e.Args.Length != 0) IsAutoRun = false;
+            // Any command-line argument sets IsAutoRun, so an argument-started launch hides its
+            // window and skips the advert.
+            if (e.Args.Length != 0) IsAutoRun = true;
 
             var advertiseCollection = AdvertiseCollection.ReadCache();
             SplashScreen splash = null;
