@@ -477,6 +477,11 @@ namespace TorsaRa.Common.Config.Local
         {
             var lines = File.ReadAllLines(filePath).ToList();
             var sectionStartIndex = lines.FindIndex(line => line.Trim().Equals($"[{section}]"));
+            if (sectionStartIndex == -1)
+            {
+                lines.Add($"[{section}]");
+                sectionStartIndex = lines.Count - 1;
+            }
             var sectionEndIndex = lines.FindIndex(sectionStartIndex + 1, line => line.StartsWith("["));
 
             // With no later section, the body runs to the end of the file.
