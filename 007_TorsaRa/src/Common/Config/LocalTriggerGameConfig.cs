@@ -84,18 +84,18 @@ namespace TorsaRa.Common.Config
                     }
 
 
-                    // Path and map mode are copied by position, not by Id: entry i takes local
-                    // entry i, so the two lists must keep the same order for paths to line up.
-                    // TriggerType is set to AdaptivePress only when a local entry exists at that
-                    // index.
+                    // Path and map mode are copied from the local entry with the same Id, so they
+                    // carry over even if the remote list is reordered.
+                    // TriggerType is set to AdaptivePress only when a local entry with that Id
+                    // exists.
                     try
                     {
                         //游戏路径
-                        if (localFullGameList != null && i < localFullGameList.Count)
+                        if (gameListModel != null)
                         {
-                            FullGameList[i].GamePath = localFullGameList[i].GamePath;
+                            FullGameList[i].GamePath = gameListModel.GamePath;
                             FullGameList[i].TriggerType = TriggerTypeEnum.AdaptivePress;
-                            FullGameList[i].MapMode = localFullGameList[i].MapMode;
+                            FullGameList[i].MapMode = gameListModel.MapMode;
                         }
                     }
                     catch (Exception e)
@@ -167,7 +167,7 @@ namespace TorsaRa.Common.Config
 
                 if (!string.IsNullOrEmpty(RemoteGameList))
                 {
-                    // In the built-in fallback, GamePath and MapMode are restored by index, but
+                    // In the built-in fallback, GamePath and MapMode are restored by Id, but
                     // IsOpen is not, and TriggerType stays as parsed. Entries 2 and 3 share
                     // gameId, process name and mod.
                     FullGameList = JsonConvert.DeserializeObject<List<GameListTriggerModel>>(RemoteGameList);
@@ -189,10 +189,11 @@ namespace TorsaRa.Common.Config
                         try
                         {
                             //游戏路径
-                            if (localFullGameList != null && i < localFullGameList.Count)
+                            gameListModel = localFullGameList?.FirstOrDefault(t => t.Id == FullGameList[i].Id);
+                            if (gameListModel != null)
                             {
-                                FullGameList[i].GamePath = localFullGameList[i].GamePath;
-                                FullGameList[i].MapMode = localFullGameList[i].MapMode;
+                                FullGameList[i].GamePath = gameListModel.GamePath;
+                                FullGameList[i].MapMode = gameListModel.MapMode;
                             }
                         }
                         catch (Exception)
