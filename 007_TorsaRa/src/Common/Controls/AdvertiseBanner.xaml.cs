@@ -67,6 +67,7 @@ namespace TorsaRa.Common.Controls
             currentListImg = new List<BitmapImage>();
             currentListRdtBtn = new List<RadioButton>();
             urlList = new List<string>();
+            stack.Children.Clear();
             // Only the first button that is actually created starts checked, matching slide 0
             // shown below.
             bool isChecked = true;
@@ -109,6 +110,7 @@ namespace TorsaRa.Common.Controls
                 HideBtn();
                 return;
             }
+            displayImg.IsEnabled = true;
             cursor = 0;
             if (!eleVisibility)
                 HideBtn();
