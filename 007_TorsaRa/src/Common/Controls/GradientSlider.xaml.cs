@@ -202,6 +202,7 @@ namespace TorsaRa.Common.Controls
             if (d is GradientSlider slider)
             {
                 slider.UpdatePointsPositions();
+                slider.UpdateActivePointColor();
             }
         }
 
@@ -307,7 +308,12 @@ namespace TorsaRa.Common.Controls
         /// </summary>
         private Color GetColorAtPosition(double position)
         {
-            var gradientBrush = new LinearGradientBrush();
+            var gradientBrush = new LinearGradientBrush
+            {
+                MappingMode = BrushMappingMode.Absolute,
+                StartPoint = new Point(0.5 - position, 0),
+                EndPoint = new Point(1.5 - position, 0)
+            };
             foreach (var stop in GradientStops)
             {
                 gradientBrush.GradientStops.Add(stop);
@@ -345,6 +351,7 @@ namespace TorsaRa.Common.Controls
         private void Canvas_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             UpdatePointsPositions();
+            UpdateActivePointColor();
         }
 
         /// <summary>
