@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Threading;
 
 namespace TorsaRa.Common.Controls
 {
@@ -27,7 +28,7 @@ namespace TorsaRa.Common.Controls
         }
         ~NpsNavigator()
         {
-            inst = null;
+            Interlocked.CompareExchange(ref inst, null, this);
         }
 
         /// <summary>
