@@ -413,6 +413,8 @@ public class FDGTransData
         // inside the lock until the UI thread closes the guide windows.
         lock (lockObj)
         {
+            try
+            {
             Application.Current.Dispatcher.Invoke(() =>
             {
                 FmUpgradLCDViewModel._guideView?.Close();
@@ -429,6 +431,12 @@ public class FDGTransData
 
             PublishXInputUpdateGamepad();
             PublishXInputConnect();
+            }
+            catch (Exception e)
+            {
+                FLog.LogException(e);
+                ALiErrLogUtils.SendLogToServer(e);
+            }
             IsProcessGamepadInfo = false;
         }
     }
@@ -465,10 +473,11 @@ public class FDGTransData
 
     public static async void PublishGamePadConfigIDChange(string gamepadInfoStr)
     {
-        // Check and set are not atomic, and the flag is not reset if parsing throws. A failed
-        // parse then blocks all later ID changes.
+        // Check and set are not atomic. The flag is reset even if parsing throws.
         if (IsProcessGamepadIdChange) return;
         IsProcessGamepadIdChange = true;
+        try
+        {
         UniqueData.FDGDeviceDic = JsonConvert.DeserializeObject<Dictionary<int, FDGDeviceInfo>>(gamepadInfoStr);
         // Each entry in turn becomes the selection and updates the config ID. The event carries
         // the last entry.
@@ -486,7 +495,16 @@ public class FDGTransData
 
         EventAggregatorRepository.GetInstance().eventAggregator
             .GetEvent<GamePadIdUpdateEvent>().Publish(UniqueData.SelFDGDeviceInfo);
-        IsProcessGamepadIdChange = false;
+        }
+        catch (Exception e)
+        {
+            FLog.LogException(e);
+            ALiErrLogUtils.SendLogToServer(e);
+        }
+        finally
+        {
+            IsProcessGamepadIdChange = false;
+        }
     }
 
     public static async void PublishGamePadConfigIDChangeActive(string gamepadInfoStr)
@@ -499,6 +517,8 @@ public class FDGTransData
         }
 
         IsProcessGamepadInfo = true;
+        try
+        {
         UniqueData.FDGDeviceDic = JsonConvert.DeserializeObject<Dictionary<int, FDGDeviceInfo>>(gamepadInfoStr);
         foreach (var tempFDGDeviceInfo in UniqueData.FDGDeviceDic)
         {
@@ -509,6 +529,12 @@ public class FDGTransData
             FLog.d("PublishGamePadConfigIDChange UniqueData.SelFDGDeviceInfo.SelCfgId:" +
                    UniqueData.SelFDGDeviceInfo.SelCfgId);
             UniqueData.UpdateGamepadConfigId(UniqueData.SelFDGDeviceInfo.SelCfgId);
+        }
+        }
+        catch (Exception e)
+        {
+            FLog.LogException(e);
+            ALiErrLogUtils.SendLogToServer(e);
         }
 
         IsProcessGamepadInfo = false;
