@@ -54,9 +54,10 @@ namespace TorsaRa.Common.Database
             // and last copies always equal and hide every diff.
             string tempStr = JsonConvert.SerializeObject(config);
             _currentConfig = JsonConvert.DeserializeObject<GameConfig>(tempStr);
-            // Throws if ConfigRandomBean is null. The random byte is shown as two hex digits, for
+            // Skipped if ConfigRandomBean is null. The random byte is shown as two hex digits, for
             // example 26 becomes "1A".
-            MainWindowViewModel.GetInstance().LocalRandomId = _currentConfig.Config.ConfigRandomBean.Random.ToString("X2");
+            if (_currentConfig.Config.ConfigRandomBean != null)
+                MainWindowViewModel.GetInstance().LocalRandomId = _currentConfig.Config.ConfigRandomBean.Random.ToString("X2");
             SetCurrentConfigByteList();
         }
 
@@ -74,7 +75,8 @@ namespace TorsaRa.Common.Database
                 return;
             string tempStr = JsonConvert.SerializeObject(config);
             _lastConfig = JsonConvert.DeserializeObject<GameConfig>(tempStr);
-            MainWindowViewModel.GetInstance().LocalRandomId = _lastConfig.Config.ConfigRandomBean.Random.ToString("X2");
+            if (_lastConfig.Config.ConfigRandomBean != null)
+                MainWindowViewModel.GetInstance().LocalRandomId = _lastConfig.Config.ConfigRandomBean.Random.ToString("X2");
             SetLastConfigByteList();
         }
 
@@ -239,7 +241,7 @@ namespace TorsaRa.Common.Database
                 }
                 //这句代码为了绑定值
                 cfg.ConfigBean = _currentConfig.Config;
-                if (_currentConfig.Config.ConfigRandomBean.Random != _lastConfig.Config.ConfigRandomBean.Random)
+                if (_currentConfig.Config.ConfigRandomBean?.Random != _lastConfig.Config.ConfigRandomBean?.Random)
                 {
                     FlashGamepadConfigService.ApplyConfig(cfg);
                 }
