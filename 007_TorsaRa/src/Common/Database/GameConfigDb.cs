@@ -203,6 +203,7 @@ namespace TorsaRa.Common.Database
                 if (IsReadGamepadConfig)
                 {
                     SetSubscribe();
+                    int retriedSlot = -1;
                     for (int i = 0; i < 4; i++)
                     {
                         if (cancellationToken.IsCancellationRequested)
@@ -217,13 +218,19 @@ namespace TorsaRa.Common.Database
                         }
                         // If earlier slots added no entry, the index goes back to the list count,
                         // so a slot that produced nothing is read again instead of being skipped.
-                        // Example: i=2 with only one entry sets i and ReadCfgId to 1. The loop
-                        // still stops after i reaches 3, so such a read can end with fewer than
-                        // four entries.
+                        // Example: i=2 with only one entry sets i and ReadCfgId to 1. A slot that
+                        // produces nothing again ends the read, so such a read can end with fewer
+                        // than four entries.
                         if (gameConfigList.Count < i)
                         {
+                            if (retriedSlot == gameConfigList.Count)
+                            {
+                                isSuccess = false;
+                                break;
+                            }
                             i = gameConfigList.Count;
                             ReadCfgId = i;
+                            retriedSlot = i;
                         }
 
                         // The flag is cleared before the request is sent. The callback or the
@@ -970,9 +977,10 @@ namespace TorsaRa.Common.Database
                 return null;
             }
             GameConfig gameConfig1 = gameConfigLs.FirstOrDefault(o => o.LocalCfgId == gameConfig.LocalCfgId);
-            // Only the local variable is reassigned, so the list keeps the old object and the file
-            // is saved without the new values.
-            gameConfig1 = gameConfig;
+            // The matching entry in the list is replaced with the given object before the file is
+            // saved.
+            int index = gameConfigLs.IndexOf(gameConfig1);
+            if (index >= 0) gameConfigLs[index] = gameConfig;
             FLog.d("UpdateGameConfigs UpdateLocalGameConfig");
             UpdateLocalGameConfig();
             return gameConfigLs;
