@@ -98,7 +98,7 @@ namespace TorsaRa.Common.Database
                 } //end
             } //end if
 
-            // This common entry is built but not added to gameList.
+            // This common entry is added to the front of gameList.
             GameModel gm = new GameModel();
             gm.Name = StrResources.Home_Common;
             gm.game_id = 0;
@@ -111,6 +111,7 @@ namespace TorsaRa.Common.Database
             gm.GamePlatformsInfo.Add(gmp);
             // Leaves an empty list rather than null, so GetGames does not call InitData again.
             if (gameList == null) { gameList = new List<GameModel>(); }
+            gameList.Insert(0, gm);
 
             FLog.d("gameList:" + JsonConvert.SerializeObject(gameList));
         }
