@@ -56,12 +56,14 @@ namespace TorsaRa.Common.Extensions
             // first change.
             int lastNum = -1;
 
+            Thread session = Thread.CurrentThread;
+
             // 创建一个定时任务
             Task.Delay(60000).ContinueWith(t =>
             {
                 // This runs on a thread-pool thread. If _isMonitoring is already false, success or
                 // a manual stop came first, so no error is raised.
-                if (_isMonitoring)
+                if (_isMonitoring && _monitorThread == session)
                 {
                     StopMonitoring();
                     OnError?.Invoke();
