@@ -212,14 +212,14 @@ internal class WchIspHelper
                 
             }
 
-            FileInfo fromFp = new FileInfo(fullPath);
-            // The file length in bytes is passed as the program length, while the buffer holds the
-            // text marshalled as ANSI. The two match only when every character becomes one byte.
-            uint num3 = (uint)fromFp.Length;
+            // The raw file bytes are copied into the buffer, and their count is passed as the
+            // program length.
+            byte[] fileData = File.ReadAllBytes(fullPath);
+            uint num3 = (uint)fileData.Length;
            
-            string strText = File.ReadAllText(fullPath);
             FLog.d("fullPath:"+fullPath);
-            IntPtr pDataBuf = Marshal.StringToHGlobalAnsi(strText);
+            IntPtr pDataBuf = Marshal.AllocHGlobal(fileData.Length);
+            Marshal.Copy(fileData, 0, pDataBuf, fileData.Length);
             bool connStatus = false;
             try
             {
