@@ -56,7 +56,7 @@ namespace TorsaRa.Common.Services
                 {
                     try
                     {
-                        rk.DeleteValue(exeName);
+                        rk.DeleteValue(exeName, false);
                         rk.Close();
                     }
                     catch (Exception ex)
