@@ -29,6 +29,11 @@ namespace TorsaRa.Common.Services
             {
                 Directory.CreateDirectory(TargetPath);
             }
+            if (!Directory.Exists(SourcePath))
+            {
+                FLog.d($"未找到配置文件: {SourcePath}");
+                return;
+            }
            
 
             var deviceFolders = Directory.GetDirectories(SourcePath, "device_*");
