@@ -70,7 +70,7 @@ namespace TorsaRa.Common.Services
             // this one.
             CurrentReadRandomId = -1;
             // Gamepad change notifications stay off while the read is in progress. The callback
-            // turns them back on.
+            // turns them back on, or this method does when no reply arrives.
             FlashConfigStatus.IsRandomChangeNotifyByGP = false;
             IsReadRandomStatusCB = false;
             try {
@@ -93,6 +93,10 @@ namespace TorsaRa.Common.Services
             {
                 FLog.LogException(e);
                 Utils.ALiErrLogUtils.SendLogToServer(e);
+            }
+            if (!IsReadRandomStatusCB)
+            {
+                FlashConfigStatus.IsRandomChangeNotifyByGP = true;
             }
             return CurrentReadRandomId;
         }
