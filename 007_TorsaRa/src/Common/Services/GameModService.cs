@@ -70,8 +70,8 @@ namespace TorsaRa.Common.Services
          */
         public async Task<bool> InstallMod()
         {
-            // The loading indicator is switched on before the early returns below, and those paths
-            // never switch it off again.
+            // The loading indicator is switched on before the early returns below, and each of
+            // those paths switches it off again.
             MainWindowViewModel.GetInstance().UpdateLoading(true);
             string InstallPath = currentSelectedGame.GamePath;
             // ModStartType 1 installs into the application's own folder instead of the game
@@ -84,11 +84,13 @@ namespace TorsaRa.Common.Services
             // written, so IsInstallMod still reports false for that game.
             if (currentSelectedGame.IsNeedDownMod == 0)
             {
+                MainWindowViewModel.GetInstance().UpdateLoading(false);
                 return true;
             }
             if (currentSelectedGame.IsNeedDownMod == 1 && string.IsNullOrEmpty(currentSelectedGame.ModDownLoadUrl))
             {
                 ShowError("Mod下载链接异常");
+                MainWindowViewModel.GetInstance().UpdateLoading(false);
                 return false;
             }
             string DownLoadUrl = currentSelectedGame.ModDownLoadUrl;
@@ -112,6 +114,7 @@ namespace TorsaRa.Common.Services
             // message shown.
             if (!File.Exists(SavePath + SaveFileName))
             {
+                MainWindowViewModel.GetInstance().UpdateLoading(false);
                 return false;
             }
 
@@ -154,12 +157,8 @@ namespace TorsaRa.Common.Services
                         FileStream file = fInfo.Create();
                         try
                         {
-                            //读取压缩文件（zip文件）中的基本流
-                            byte[] bufferFromZip = new byte[zipInputStream.Length];
-                            //将zip文件中的当前条目读取到基础数据块中
-                            zipInputStream.Read(bufferFromZip, 0, bufferFromZip.Length);
-                            //从基础数据块中将数据写入文件流
-                            file.Write(bufferFromZip, 0, bufferFromZip.Length);
+                            //将zip文件中的当前条目完整写入文件流
+                            zipInputStream.CopyTo(file);
                             //关闭文件流
                             file.Close();
                         }
