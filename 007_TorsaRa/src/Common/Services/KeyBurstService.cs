@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Interop;
 using TorsaRa.Common.Services.Protocol;
@@ -16,6 +17,8 @@ namespace TorsaRa.Common.Services
     {
         public static bool IsReading = false;
 
+        private static int readGeneration = 0;
+
         public static KeyBurstModel KeyBurstInfo;
 
         /// <summary>
@@ -25,12 +28,15 @@ namespace TorsaRa.Common.Services
         public static async Task<KeyBurstModel> GetKeyBurstTask(int KeyId = 0)
         {
             ReadKeyBurst(KeyId);
+            int readId = Interlocked.Increment(ref readGeneration);
 
-            // This timeout is not awaited and can clear IsReading for a later request if two reads
-            // overlap.
+            // This timeout is not awaited and only clears IsReading if no later request has started.
             Task.Delay(2000).ContinueWith(t =>
             {
-                IsReading = false;
+                if (readId == Volatile.Read(ref readGeneration))
+                {
+                    IsReading = false;
+                }
             });
 
             while (IsReading)
