@@ -149,22 +149,24 @@ namespace TorsaRa.Common.Services
         public static bool IsCalLeftJoystick = false;
 
         /// <summary>
-        /// When the record file exists, the whole list is loaded but _keyCountData is left as it
-        /// was, so it stays null if this is the first call.
+        /// When the record file exists, the whole list is loaded and this device's saved entry,
+        /// if any, becomes the current counter.
         /// </summary>
         public static void InitData(string Mac)
         {
             CurrentMac = Mac;
+            _keyCountData = null;
             if (File.Exists(RecordData))
             {
                 string jsonString = File.ReadAllText(RecordData);
 
                 _keyCountListModel = JsonConvert.DeserializeObject<KeyCountListModel>(jsonString);
+                _keyCountData = _keyCountListModel.Data.FirstOrDefault((KeyCountData data) => data.Mac == CurrentMac);
             }
-            else
+            if (_keyCountData == null)
             {
-                // A fresh all-zero counter is made for this device only when no record file exists
-                // yet.
+                // A fresh all-zero counter is made for this device only when no saved entry exists
+                // for it yet.
                 _keyCountData = new KeyCountData
                 {
                     Mac = CurrentMac,
@@ -345,11 +347,6 @@ namespace TorsaRa.Common.Services
 
             string content = JsonConvert.SerializeObject(_keyCountListModel);
             File.WriteAllText(RecordData, content);
-
-            // Stick flags are cleared after each save, so a stick held past the threshold is
-            // counted again on the next report.
-            KeyCountService.IsCalRightJoystick = false;
-            KeyCountService.IsCalLeftJoystick = false;
         }
 
 
@@ -401,6 +398,10 @@ namespace TorsaRa.Common.Services
                     _keyCountData.KeyCount["JL"]++;
                 }
             }
+            else if (leftAngle <= 80)
+            {
+                KeyCountService.IsCalLeftJoystick = false;
+            }
 
             if (!KeyCountService.IsCalRightJoystick)
             {
@@ -409,6 +410,10 @@ namespace TorsaRa.Common.Services
                     KeyCountService.IsCalRightJoystick = true;
                     _keyCountData.KeyCount["JR"]++;
                 }
+            }
+            else if (rightAngle <= 80)
+            {
+                KeyCountService.IsCalRightJoystick = false;
             }
 
             try
@@ -531,6 +536,8 @@ namespace TorsaRa.Common.Services
 
                                 KeyCountService.ProcessOriginData(bytes);
                             }
+
+                            File.WriteAllText(filePath, string.Empty);
                         }
 
                     }
