@@ -20,7 +20,7 @@ public class RegisterService
         // of returning null.
         var registry = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services", true);
         if (registry == null)
-            return true;
+            return false;
 
         var registRyKeys = registry.GetSubKeyNames();
 
@@ -39,7 +39,7 @@ public class RegisterService
 
         registry.Close();
 
-        return true;
+        return false;
     }
 
     /*
