@@ -56,6 +56,8 @@ namespace TorsaRa.Common.Utils.Firmware
             if (string.IsNullOrEmpty(url))
             {
                 MainWindowViewModel.GetInstance().ShowError("下载连接配置异常，请反馈给客服人员！", 2000);
+                MainWindowViewModel.GetInstance().UpdateLoading(false, "");
+                return;
             }
             McuType = type;
             SaveFileName = UrlUtils.GetUriFileName(url);
