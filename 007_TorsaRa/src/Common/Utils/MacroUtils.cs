@@ -411,7 +411,7 @@ namespace TorsaRa.Common.Utils
                 macroNewBean.Name = macroNewBean.Name + macroNewBean.LocalMacroId;
                 macroNewBean.FileName = macroNewBean.Name + MacroFileExtension;
             }
-            if (IsHaveSameFileName(macroNewBean.Name))
+            if (IsHaveSameFileName(macroNewBean.Name) || File.Exists(CurrentPath + ConfigDirPath + Path.GetFileName(macroNewBean.FileName)))
             {
                 macroNewBean.Name = macroNewBean.Name + macroNewBean.LocalMacroId;
                 macroNewBean.FileName = macroNewBean.Name + MacroFileExtension;
@@ -478,9 +478,9 @@ namespace TorsaRa.Common.Utils
             string newFileName = macroName + MacroFileExtension;
             string oldFileName = CurrentPath + ConfigDirPath + macro.FileName;
             string newFilePath = CurrentPath + ConfigDirPath + newFileName;
-            // The rename only happens if a file with the new name already exists. Otherwise it
+            // The rename only happens if no file with the new name exists yet. Otherwise it
             // returns false without changing anything.
-            if (File.Exists(newFilePath))
+            if (!File.Exists(newFilePath))
             {
 
                 if (IsHaveSameFileName(macroName))
@@ -547,8 +547,16 @@ namespace TorsaRa.Common.Utils
                 oneMacroActionBeanEnd.Btn = newActionBean.Btn;
                 oneMacroActionBeanEnd.State = 0;
 
-                oneMacroBean.ListStep.Add(oneMacroActionBeanBegin);
-                oneMacroBean.ListStep.Add(oneMacroActionBeanEnd);
+                if (newActionBean.EventType == 2 || newActionBean.EventType == 3)
+                {
+                    oneMacroActionBeanBegin.State = newActionBean.EventType;
+                    oneMacroBean.ListStep.Add(oneMacroActionBeanBegin);
+                }
+                else
+                {
+                    oneMacroBean.ListStep.Add(oneMacroActionBeanBegin);
+                    oneMacroBean.ListStep.Add(oneMacroActionBeanEnd);
+                }
                 lastTime = lastTime + newActionBean.Interval;
             }
 
@@ -558,8 +566,7 @@ namespace TorsaRa.Common.Utils
             bool isJoystickEvent = false;
             foreach (GamepadConfigBean.MacroActionBeanGP oneAction in oneMacroBean.ListStep)
             {
-                // Steps are built with state 1 or 0 above, so this only sees joystick states that
-                // were already in the list.
+                // Joystick steps keep their state 2 or 3 from above.
                 if (oneAction.State == 2 || oneAction.State == 3)
                 {
                     isJoystickEvent = true;
