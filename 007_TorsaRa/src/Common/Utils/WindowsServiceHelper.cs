@@ -81,6 +81,10 @@ namespace TorsaRa.Common.Utils
                 {
                     break;
                 }
+                else if (IsServiceIsExisted(serviceName))
+                {
+                    break;
+                }
                 else
                 {
                     Thread.Sleep(1000);
@@ -215,7 +219,7 @@ namespace TorsaRa.Common.Utils
             {
                 try
                 {
-                    string filePath = @"D:\code\vscode\LannomexSpace\GameControllerService\bin\x64\Debug\";
+                    string filePath = BakServicePath;
                     // Takes the folder up to the last backslash and adds the executable name.
                     string servicePath = filePath.Substring(0, filePath.LastIndexOf('\\') + 1) + @"GameControllerService.exe";
 
@@ -243,7 +247,7 @@ namespace TorsaRa.Common.Utils
                 try
                 {
                     string filePath = Assembly.GetExecutingAssembly().Location;
-                    string servicePath = filePath.Substring(0, filePath.LastIndexOf('\\') + 1) + serviceName + ".exe";
+                    string servicePath = BakServicePath;
                     UnInstallMyService(servicePath);
                 }
                 catch (Exception e)
