@@ -201,13 +201,12 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
             }
             set
             {
-                // If the same score is picked again, the visibility is not recomputed. Until the
-                // first different value arrives, Q2–Q4 keep their field defaults, which are all
-                // Collapsed.
+                // The visibility is recomputed even when the same score is picked again, so a
+                // first pick that equals the default score still shows its follow-up questions.
+                UpdateQuestionVisibility(value);
                 if (Mark == value)
                     return;
                 Info.Mark = value;
-                UpdateQuestionVisibility(Info.Mark);
                 base.RaisePropertyChanged();
             }
         }
