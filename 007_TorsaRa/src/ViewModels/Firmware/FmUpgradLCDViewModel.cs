@@ -179,7 +179,7 @@ namespace TorsaRa.ViewModels.Firmware
         public async void StartCheckCpuStatus()
         {
             IsStartCheckTimer = true;
-            // One-shot check: after one second it relaunches the esp32 flash path once; another
+            // One-shot check: after one second it relaunches the flash path once; another
             // check needs another call.
             _checkTimer = new System.Timers.Timer(1000 * 1);
             _checkTimer.Elapsed += OnTimedEvent;
@@ -200,9 +200,9 @@ namespace TorsaRa.ViewModels.Firmware
             // Clearing this lets the next screen error schedule a fresh check.
             IsRetrayChecking = false;
             FLog.d("重新检测中.....");
-            // The retry always uses the esp32 path, whatever CpuType selected at start, and does
-            // nothing when ScreenBinFullPath is still empty.
-            StartScreenUpgrade(0x82, "esp32");
+            // The retry uses the path matching CpuType, and does nothing when ScreenBinFullPath
+            // is still empty.
+            StartScreenUpgrade(0x82, CpuType == 4 ? "freq" : "esp32");
         }
 
         #endregion 
@@ -360,11 +360,13 @@ namespace TorsaRa.ViewModels.Firmware
                 int process = 0;
                 try
                 {
-                    // ExtractProgress returns 0 when the line has no "(N %)" pattern, so
-                    // HideRetrayButton runs for any line that reaches here, clearing the retry
-                    // state.
+                    // ExtractProgress returns 0 when the line has no "(N %)" pattern; only a
+                    // line with a percentage runs HideRetrayButton, clearing the retry state.
                     process = ExtractProgress(output);
-                    HideRetrayButton();
+                    if (process > 0)
+                    {
+                        HideRetrayButton();
+                    }
                 }
                 catch (Exception)
                 {
@@ -425,7 +427,10 @@ namespace TorsaRa.ViewModels.Firmware
                     // at 0 and is treated as no progress. A value like 42.7 truncates to 42.
                     decimal.TryParse(output, out result);
                     process = (int)result;
-                    HideRetrayButton();
+                    if (process > 0)
+                    {
+                        HideRetrayButton();
+                    }
                 }
                 catch (Exception)
                 {
@@ -705,6 +710,10 @@ namespace TorsaRa.ViewModels.Firmware
 
         public void OnDialogClosed()
         {
+            CommonUtils.OnOutputReceived -= HandleEspExeOutput;
+            OtaSerialPortUpdater.OnOutputReceived -= HandleEspExeOutputFREQ;
+            StopUpgradeTimeoutTimer();
+            StopCheckCpuStatus();
         }
 
         public void OnDialogOpened(IDialogParameters parameters)
