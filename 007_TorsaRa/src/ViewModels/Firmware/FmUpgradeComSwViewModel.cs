@@ -298,7 +298,7 @@ namespace TorsaRa.ViewModels.Firmware
             //判断firwname是否匹配，匹配则详情，否者则实用 Fw
             for (int i = 0; i < _gamepadInfo.Count; i++)
             {
-                if (UniqueData.SelFDGDeviceInfo.FirmwareName.ToUpper() == _gamepadInfo[i].FirmName.ToUpper())
+                if (CpuType != "ch571" && UniqueData.SelFDGDeviceInfo.FirmwareName.ToUpper() == _gamepadInfo[i].FirmName.ToUpper())
                 {
                     SelectGamepadInfo = _gamepadInfo[i];
                     break;
@@ -453,6 +453,7 @@ namespace TorsaRa.ViewModels.Firmware
                     FLog.d("url:" + firewareModel.url);
                     if (firewareModel.url == "" || firewareModel.url == null)
                     {
+                        downLoadFail();
                         return;
                     }
                     Random ran = new Random();
@@ -508,6 +509,10 @@ namespace TorsaRa.ViewModels.Firmware
                             downLoadFail();
                         }
                     }).Start();
+                }
+                else
+                {
+                    downLoadFail();
                 }
             }).Start();
         }
@@ -570,7 +575,7 @@ namespace TorsaRa.ViewModels.Firmware
             {
                 LibCommon.Utils.FirmwareWchDriver.installDriver();
             });
-            if (SelectGamepadInfo.DeviceType == "k2")
+            if (SelectGamepadInfo?.DeviceType == "k2")
             {
                 MainWindowViewModel.GetInstance().FirmwareUpgrade(SelectGamepadInfo?.FirmName);
             }
