@@ -101,6 +101,7 @@ namespace TorsaRa.ViewModels.Firmware
             // Clears the stall flag so a retry starts from a clean state. The timer is rebuilt on
             // every call and only the newest one is kept in the static field.
             IsScreenUpgradeTimeOut = false;
+            StopUpgradeTimeoutTimer();
             // Fires every ScreenUpgradeTimeout seconds, 10 s by default. UpdateDownloadProgress
             // restarts it on each progress line, so it only elapses after that long with no new
             // percentage.
