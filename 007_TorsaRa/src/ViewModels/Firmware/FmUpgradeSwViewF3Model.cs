@@ -749,6 +749,8 @@ namespace TorsaRa.ViewModels.Firmware
             FLog.d("【FirmwareUpgrade】：Execute Start Write :0");
             if (!check_bin_is_ok())
             {
+                UniqueData.IsFirmwareUpdating = false;
+                UpdateUI(false);
                 return;
             }
 
@@ -1227,6 +1229,9 @@ namespace TorsaRa.ViewModels.Firmware
                         Read_more = false;
                         string strError = "OTA Fail=" + readFileDataBuf[6].ToString();
                         FLog.d(strError);
+                        start_ota_flag = 0;
+                        UniqueData.IsFirmwareUpdating = false;
+                        UpdateUI(false);
                     }
                 }
                 else if (get_fw_version)
@@ -1276,7 +1281,13 @@ namespace TorsaRa.ViewModels.Firmware
                     hidDevice.Close();
                 }
                 FLog.d("OnDeviceRemoved:" + findDev_flag);
-                checkTimer?.Start();
+                try
+                {
+                    checkTimer?.Start();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
                 start_ota_flag = 0;
                 ProgressBar = 0;
                 StartBackground = "#3F3F3F";
