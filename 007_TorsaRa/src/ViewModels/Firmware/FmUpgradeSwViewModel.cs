@@ -929,6 +929,8 @@ namespace TorsaRa.ViewModels.Firmware
                         result = false;
                         string temp_string = "OTA Fail=" + readFileDataBuf[6].ToString();
                         FLog.d(temp_string);
+                        start_ota_flag = 0;
+                        UpdateUI(false);
                     }
                 }
                 else if (get_fw_version)
@@ -984,7 +986,13 @@ namespace TorsaRa.ViewModels.Firmware
                 }
                 checkTimer.Stop();
                 start_ota_flag = 0;
-                checkTimer.Start();
+                try
+                {
+                    checkTimer.Start();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
                 Status = "未连接";
                 ProgressBar = 0;
                 StartBackground = "#3F3F3F";
