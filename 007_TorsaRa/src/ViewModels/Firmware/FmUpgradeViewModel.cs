@@ -373,6 +373,8 @@ namespace TorsaRa.ViewModels.Firmware
                     FLog.d("url:" + firewareModel.url);
                     if (string.IsNullOrEmpty(firewareModel.url))
                     {
+                        IsIndicatorVisible = false;
+                        DownLoadFail();
                         return;
                     }
                     Random random = new Random();
@@ -432,6 +434,11 @@ namespace TorsaRa.ViewModels.Firmware
                     })).Start();
 
 
+                }
+                else
+                {
+                    IsIndicatorVisible = false;
+                    DownLoadFail();
                 }
 
 
@@ -769,7 +776,7 @@ namespace TorsaRa.ViewModels.Firmware
         {
             //关闭时停止扫描
             _wchIspManager.StopDeviceScan();
-            CloseWindowCmd.Execute();
+            MainWindowViewModel.GetInstance().CLoseFirmwareWindow();
 
         }
 
