@@ -266,6 +266,7 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
                     _guideView = new WindowScreenUpgradeGuide(isSuccess);
                     _guideView.Owner = Application.Current.MainWindow;
                     _guideView.ShowDialog();
+                    _guideView = null;
                 }
 
                 IsShowGuideWindow = false;
@@ -301,6 +302,7 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
                 _guideView = new WindowScreenUpgradeGuide(isSuccess);
                 _guideView.Owner = Application.Current.MainWindow;
                 _guideView.ShowDialog();
+                _guideView = null;
                 IsShowGuideWindow = false;
             }));
         }
@@ -309,11 +311,11 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
     public void CloseGuideWindow()
     {
         // Closes only a window opened through this flag. If the flag was set but no window was
-        // created, _guideView still holds the previous window.
+        // created, there is nothing to close.
         if (IsShowGuideWindow)
         {
             IsShowGuideWindow = false;
-            Application.Current.Dispatcher.BeginInvoke(new Action(() => { _guideView.Close(); }));
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => { _guideView?.Close(); }));
         }
     }
 
@@ -346,7 +348,7 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
         try
         {
             process = ExtractProgress(output);
-            HideRetrayButton();
+            if (process > 0) HideRetrayButton();
         }
         catch (Exception)
         {
@@ -438,12 +440,12 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
 
         IsShowProcess = true;
         var process = 0;
-        // A parse failure leaves process at 0. Any successful parse hides the retry state and
-        // cancels a pending recheck, even when no percentage matched.
+        // A parse failure leaves process at 0. Only a matched percentage hides the retry state and
+        // cancels a pending recheck.
         try
         {
             process = WeltaRexExtractProgress(output);
-            HideRetrayButton();
+            if (process > 0) HideRetrayButton();
         }
         catch (Exception)
         {
@@ -809,6 +811,10 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
 
     public void OnDialogClosed()
     {
+        CommonUtils.OnOutputReceived -= HandleEspExeOutput;
+        CommonUtils.OnOutputReceived -= HandleWELTAREXExeOutput;
+        StopUpgradeTimeoutTimer();
+        StopCheckCpuStatus();
     }
 
     public void OnDialogOpened(IDialogParameters parameters)
@@ -914,6 +920,7 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
         if (match.Success)
         {
             percentage = int.Parse(match.Groups[1].Value);
+            UpdateDownloadProgress(percentage);
             Console.WriteLine("Extracted percentage: " + percentage);
         }
         else
