@@ -198,9 +198,10 @@ namespace TorsaRa.ViewModels.GamePad {
 
                         var selectPath = folderBrowse.SelectedPath;
                         // This setter persists the list while ModInfo.GamePath still holds the old
-                        // path, because GamePath is assigned on the next line.
+                        // path, so the list is persisted again once GamePath is assigned.
                         LocalGameInstallPath = selectPath;
                         ModInfo.GamePath = selectPath;
+                        UpdateLocalTriggerInfo();
                         UpdateGameTriggerInfo();
                     }
                     catch (Exception) {
