@@ -200,8 +200,9 @@ namespace TorsaRa.ViewModels.GamePad
                             CurrentKeyMapping = lastCurrentKeyMapping;
                         }
                         OnApplyResult("False", Assets.Localization.Language.StrResources.ApplyConfig_Macro_error_content1);
-                        // Returning here skips the KeyMouService re-enable, the
-                        // IsOpenKeyEditWindows reset and the config save at the end of the method.
+                        // Returning here skips the config save at the end of the method.
+                        Common.Services.Protocol.KeyMouService.SwitchStatus(true);
+                        GlbConstant.IsOpenKeyEditWindows = false;
                         return;
                     }
                     if (sumOfStep > GlbConstant.MacMaxActionNum)
@@ -221,8 +222,9 @@ namespace TorsaRa.ViewModels.GamePad
                             CurrentKeyMapping = lastCurrentKeyMapping;
                         }
                         OnApplyResult("False", Assets.Localization.Language.StrResources.ApplyConfig_Macro_error_content2 + GlbConstant.MacMaxActionNum.ToString());
-                        // As with the count limit, this early return leaves KeyMouService switched
-                        // off and nothing is saved.
+                        // As with the count limit, nothing is saved on this early return.
+                        Common.Services.Protocol.KeyMouService.SwitchStatus(true);
+                        GlbConstant.IsOpenKeyEditWindows = false;
                         return;
                     }
                 }
@@ -261,8 +263,8 @@ namespace TorsaRa.ViewModels.GamePad
                         }
                     }
                     // Offsets are rebuilt only when their count no longer matches the macro count.
-                    // For two or more macros this adds a leading 0 and then every macro's step
-                    // count, so the result has one more entry than there are macros.
+                    // For two or more macros this adds a leading 0 and then the step count of every
+                    // macro but the last, so the result has one entry per macro.
                     if (SelGameConfig.Config.Macro.ListOffset?.Count != SelGameConfig.Config.Macro.ListMacro?.Count)
                     {
                         SelGameConfig.Config.Macro.ListOffset = new List<int>();
@@ -273,7 +275,7 @@ namespace TorsaRa.ViewModels.GamePad
                         }
                         if (sizeMac >= 2)
                         {
-                            foreach (var g2 in SelGameConfig.Config.Macro?.ListMacro)
+                            foreach (var g2 in SelGameConfig.Config.Macro?.ListMacro.Take(sizeMac - 1))
                             {
                                 SelGameConfig.Config.Macro.ListOffset.Add(g2.ListStep.Count);
                             }
@@ -489,7 +491,7 @@ namespace TorsaRa.ViewModels.GamePad
              
             }
             // Key/mouse input was switched off when the dialog opened. It is switched back on here
-            // on both the confirm and the cancel path, but the macro limit returns above skip it.
+            // on both the confirm and the cancel path, and before the macro limit returns above.
             Common.Services.Protocol.KeyMouService.SwitchStatus(true);
             GlbConstant.IsOpenKeyEditWindows = false;
             // The config is saved only when the dialog was confirmed. ret.Value throws if
