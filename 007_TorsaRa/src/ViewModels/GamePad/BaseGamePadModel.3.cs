@@ -620,8 +620,9 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
 
             InitUIData();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            FLog.d("Exception in HandleUserSelectionAsync: " + ex.Message);
         }
         finally
         {
@@ -667,8 +668,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         }
 
         UniqueData.IsSyncConfig = false;
-        // isConflict holds the value from the last slot compared.
-        if (isConflict)
+        // lastConfigId is set when any compared slot was in conflict and resynced.
+        if (lastConfigId >= 0)
         {
             LocalIndexViewModel.GetInstance().UpdateGameConfigLists();
         }
