@@ -604,8 +604,8 @@ namespace TorsaRa.ViewModels.GamePad
             _DragDeltaRightPoint2Command ?? (_DragDeltaRightPoint2Command = new DelegateCommand<DragDeltaEventArgs>(ExecuteDragDeltaRightPoint2Command));
 
         /// <summary>
-        /// Right-stick version of the Point2 drag, bounded by the right edge value. It uses the
-        /// same Line3 upper limit as the left stick.
+        /// Right-stick version of the Point2 drag, bounded by the right edge value. Its upper
+        /// limit comes from the right stick's RLine3.
         /// </summary>
         void ExecuteDragDeltaRightPoint2Command(DragDeltaEventArgs e)
         {
@@ -625,9 +625,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 p2y = RPoint1.Y;
             }
-            else if (p2y > JoystickDataConvert.UIMaxMaxValue - (PointHalf) - Line3.Y2)
+            else if (p2y > JoystickDataConvert.UIMaxMaxValue - (PointHalf) - RLine3.Y2)
             {
-                p2y = JoystickDataConvert.UIMaxMaxValue - (PointHalf) - Line3.Y2;
+                p2y = JoystickDataConvert.UIMaxMaxValue - (PointHalf) - RLine3.Y2;
             }
             RPoint2.X = p2x;
             RPoint2.Y = p2y;
