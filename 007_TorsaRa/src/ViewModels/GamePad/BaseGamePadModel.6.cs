@@ -583,8 +583,15 @@ public void InitMotionUIConfigData()
                 FlashConfigStatus.IsRandomChangeNotifyByGP = false;
                 FLog.d("OnReadRandomIdCB");
                 // Reports for any config other than the selected one are ignored, and the flag
-                // stays cleared until the delay below resets it.
-                if (SelGameConfig.GPCfgId != randomInfo.GamepadConfigId) return;
+                // is set again after the same 200 ms delay as below.
+                if (SelGameConfig.GPCfgId != randomInfo.GamepadConfigId)
+                {
+                    Task.Delay(200).ContinueWith(t =>
+                    {
+                        FlashConfigStatus.IsRandomChangeNotifyByGP = true;
+                    });
+                    return;
+                }
                 //获取RandomID
                 //更新UI
                 bool isConsistent = _configManager.ConsistencyService.IsConsistent(randomInfo.RandomId);
