@@ -347,7 +347,7 @@ namespace TorsaRa.ViewModels.GamePad
                     _configManager?.UpdateConfig(this.SelGameConfig);
                 }
                 // This line runs even when the value is null.
-                this.IsShowAllConfigStackPanel = _selectedMotionMapType.Id != 0;
+                this.IsShowAllConfigStackPanel = _selectedMotionMapType?.Id != 0;
             }
         }
 
@@ -381,7 +381,7 @@ namespace TorsaRa.ViewModels.GamePad
                     _configManager?.UpdateConfig(this.SelGameConfig);
                 }
                 // This line runs even when the value is null.
-                this.IsShowAllConfigStackPanel = _saicheSelectedMotionMapType.Id != 0;
+                this.IsShowAllConfigStackPanel = _saicheSelectedMotionMapType?.Id != 0;
             }
         }
 
