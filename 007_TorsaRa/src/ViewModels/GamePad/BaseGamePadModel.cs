@@ -352,15 +352,21 @@ namespace TorsaRa.ViewModels.GamePad
                          GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
                 {
                     // K1/K2 always open on tab index 1 and show the auto-trigger mode names for
-                    // both triggers; these reads assume both LeftTrigger and RightTrigger are
-                    // present.
+                    // whichever of LeftTrigger and RightTrigger is present; a missing one keeps
+                    // its previous mode name.
                     IsShowK1TriggerBox = true;
                     SelectedTriggerModeBoxIndex = 1;
                     IsShowAutoTriggerBox2 = false;
-                    int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
-                    int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
-                    LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
-                    RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    if (SelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    {
+                        int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
+                        LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
+                    }
+                    if (SelGameConfig.Config.TriggerMapping.RightTrigger != null)
+                    {
+                        int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
+                        RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    }
                 }
 
                 IsSupportMotionMouseFunc = GamePadVersionUtils.IsSupportKbMou(UniqueData.SelFDGDeviceInfo);
