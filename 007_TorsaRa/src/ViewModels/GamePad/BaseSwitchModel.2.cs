@@ -278,7 +278,7 @@ namespace TorsaRa.ViewModels.GamePad
                         }
                     }
                     // Offsets are rebuilt only when their count no longer matches the macro count.
-                    // Example: two macros of 3 and 5 steps give [0, 3, 5]; one macro gives [0];
+                    // Example: two macros of 3 and 5 steps give [0, 3]; one macro gives [0];
                     // none gives an empty list.
                     if (SelGameConfig.Config.Macro.ListOffset?.Count != SelGameConfig.Config.Macro.ListMacro?.Count)
                     {
@@ -290,7 +290,7 @@ namespace TorsaRa.ViewModels.GamePad
                         }
                         if (macroNum >= 2)
                         {
-                            foreach (var item in SelGameConfig.Config.Macro?.ListMacro)
+                            foreach (var item in SelGameConfig.Config.Macro?.ListMacro.Take(macroNum - 1))
                             {
                                 SelGameConfig.Config.Macro.ListOffset.Add(item.ListStep.Count);
                             }
