@@ -366,7 +366,7 @@ namespace TorsaRa.ViewModels.GamePad
                     }
 
                     //以板载为主进行数据更新 完成了配置更新
-                    _configManager.ConsistencyService.SwitchConfig().ConfigureAwait(false);
+                    await _configManager.ConsistencyService.SwitchConfig().ConfigureAwait(false);
                 }
                 else
                 {
@@ -775,7 +775,7 @@ namespace TorsaRa.ViewModels.GamePad
         /// </summary>
         public bool IsMotorMainSwitch
         {
-            get { return isMotorMainSwitch = false; }
+            get { return isMotorMainSwitch; }
             set
             {
                 if (isMotorMainSwitch == value)
