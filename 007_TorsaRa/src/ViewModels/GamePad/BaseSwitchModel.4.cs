@@ -405,7 +405,7 @@ namespace TorsaRa.ViewModels.GamePad
         {
             // Dragging a curve point changes the curve type to 3, custom.
             SelectedCurveTypeIndex = 3;//自定义
-            SelGameConfig.Config.JoyMapping.RightJoystic.Curve.Type = this.SelectedCurveTypeIndex;  
+            SelGameConfig.Config.JoyMapping.LeftJoystic.Curve.Type = this.SelectedCurveTypeIndex;  
         }
 
         public DelegateCommand<DragDeltaEventArgs> DragCompletedRightPoint1Command => _DragCompletedRightPoint1Command ?? (_DragCompletedRightPoint1Command = new DelegateCommand<DragDeltaEventArgs>(ExecuteDragCompletedRightPoint1Command));
