@@ -214,10 +214,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 int x = (minX + GamepadRealMaxXYValue) / 2;
                 int y = 64;
-                // The right-stick presets clamp the knee to 100 rather than 127, so with a large
-                // GamepadRealMaxXYValue the knee lands lower than on the left stick.
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                // The right-stick presets clamp the knee to 127, the same as on the left stick.
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 JoyCenterR = 0;
                 JoyEdgeR = 0;
                 ZeroValueR = 0;
@@ -236,8 +235,8 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 int x = (int)((minX + GamepadRealMaxXYValue) * 0.5);
                 int y = 96;
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 // Only "fast", "delay" and "default" set SelectedRightCurveTypeIndex; "classic"
                 // keeps whatever index was selected before.
                 SelectedRightCurveTypeIndex = 1;
@@ -255,8 +254,8 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 int x = (int)((minX + GamepadRealMaxXYValue) * 0.5);
                 int y = 32;
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 JoyCenterR = 0;
                 JoyEdgeR = 0;
                 ZeroValueR = 0;
