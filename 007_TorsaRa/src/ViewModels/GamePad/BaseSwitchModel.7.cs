@@ -155,7 +155,15 @@ namespace TorsaRa.ViewModels.GamePad
                 FLog.d($"OnReadRandomIdCB");
                 // Only notices for the config now shown are handled. Notices for other configs are
                 // ignored, but the flag is still cleared until the delay ends.
-                if (SelGameConfig.GPCfgId != randomInfo.GamepadConfigId) return;
+                if (SelGameConfig.GPCfgId != randomInfo.GamepadConfigId)
+                {
+                    Task.Delay(200)
+                        .ContinueWith(t =>
+                        {
+                            FlashConfigStatus.IsRandomChangeNotifyByGP = true;
+                        });
+                    return;
+                }
 
                 // The config is reloaded from the database only when the device's random id
                 // differs from the one the consistency service expects.
@@ -431,7 +439,7 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"SelectedLeftJoystickMapType");
                 // Reselecting the type already stored returns early. This keeps the dead zone from
                 // being reset when the UI restores the saved choice.
-                if (_selectedLeftJoystickMapType.Id == SelGameConfig.Config.JoyMapping.LeftJoystic.Config.MapType)
+                if (_selectedLeftJoystickMapType == null || _selectedLeftJoystickMapType.Id == SelGameConfig.Config.JoyMapping.LeftJoystic.Config.MapType)
                 {
                     return;
                 }
