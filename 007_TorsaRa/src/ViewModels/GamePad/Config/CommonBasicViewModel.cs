@@ -68,11 +68,12 @@ public class CommonBasicViewModel : BaseGamePadModel
     {
         // Read again so the page follows the currently selected profile; with no profile the page
         // keeps its old values.
-        gSelGameConfig = BaseGamePadModel.GetInstance().SelGameConfig;
-        if (gSelGameConfig == null)
+        var selGameConfig = BaseGamePadModel.GetInstance().SelGameConfig;
+        if (selGameConfig == null)
         {
             return;
         }
+        gSelGameConfig = selGameConfig;
 
         IsShowLedBox   = GamePadVersionUtils.IsSupportLedFunc(UniqueData.SelFDGDeviceInfo);
         // NewLedConfigModel must be set before SelLedMode below. The SelLedMode setter then sees
