@@ -190,9 +190,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 _selectedCurveTypeIndex = value;
                 this.OnPropertyChanged(nameof(DragCompletedCommand));
                 this.RaisePropertyChanged("SelectedCurveTypeIndex");
-                // This requires CurrentGPConfig to be set. The left curve type in the profile
-                // follows this index every time it changes.
-                CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Type = _selectedCurveTypeIndex;
+                // When CurrentGPConfig is set, the left curve type in the profile follows this
+                // index every time it changes.
+                if (CurrentGPConfig != null)
+                    CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Type = _selectedCurveTypeIndex;
             }
         }
 
@@ -207,9 +208,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 _selectedRightCurveTypeIndex = value;
                 this.OnPropertyChanged(nameof(DragRightPoint2CompletedCommand));
                 this.RaisePropertyChanged("SelectedRightCurveTypeIndex");
-                // This requires CurrentGPConfig to be set. The right curve type in the profile
-                // follows this index every time it changes.
-                CurrentGPConfig.JoyMapping.RightJoystic.Curve.Type = _selectedRightCurveTypeIndex;
+                // When CurrentGPConfig is set, the right curve type in the profile follows this
+                // index every time it changes.
+                if (CurrentGPConfig != null)
+                    CurrentGPConfig.JoyMapping.RightJoystic.Curve.Type = _selectedRightCurveTypeIndex;
             }
         }
 
