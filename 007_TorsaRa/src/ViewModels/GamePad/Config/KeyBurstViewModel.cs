@@ -356,8 +356,8 @@ namespace TorsaRa.ViewModels.GamePad.Config
                         if (!DataUtils.GetBit((byte)item, j))
                         {
                             // Clearing the flag on release lets the same button be recorded again
-                            // on a later press; the break then skips the remaining bits of this
-                            // byte for this report.
+                            // on a later press; the loop then moves on to the next bit of this
+                            // byte.
                             PushKeyStatus[i, j] = false;
                             //Extkey 条件判断
                             if (ExtkeyIds.Contains(KeyIdIndex))
@@ -366,7 +366,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                                 {
                                 });
                             }
-                            break;
+                            continue;
                         }
                     }
 
