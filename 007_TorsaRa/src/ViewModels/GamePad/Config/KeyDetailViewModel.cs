@@ -395,12 +395,12 @@ namespace TorsaRa.ViewModels.GamePad.Config
         {
             IsShowSuccessInfo2 = true;
             // Invoke is synchronous, and it runs inline when already on the UI thread.
-            Application.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.Invoke(async () =>
             {
 
                 IsShowSuccessInfo2 = true;
                 SuccessInfo = msg;
-                Task.Delay(2000);
+                await Task.Delay(2000);
                 SuccessInfo = "";
             });
         }
