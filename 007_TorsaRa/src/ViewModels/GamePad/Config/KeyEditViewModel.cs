@@ -184,10 +184,12 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             if (IsPressed)
             {
+                IsCheckingKey = false;
                 return;
             }
             if (LastBuffer.SequenceEqual(readBuffer))
             {
+                IsCheckingKey = false;
                 return;
             }
             byte KeyIdIndex = 0;
