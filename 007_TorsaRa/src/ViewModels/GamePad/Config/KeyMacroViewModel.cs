@@ -410,9 +410,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 if (OneMacroKeys.ListStep.Count >= SingMaxMacroActionNum / 2 && OneMacroKeys.ListStep[31].Duration > 0)
                 {
                     FLog.d("RemoveIDeviceOperateData:2:" + OneMacroKeys.ListStep.Count);
-                    RemoveIDeviceOperateData();
                     MacroFullEndTime = DataUtils.GetCurrentTime();
                     MacroRecordEndProcess();
+                    RemoveIDeviceOperateData();
                     ClearStatus();
                     break;
                 }
@@ -1832,7 +1832,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 if (selOneMacroBean == null) return;
                 CurrentStep = 0;
                 OneMacroKeys = selOneMacroBean;
-                UpdateUIKey();
+                Application.Current.Dispatcher.Invoke(new Action(UpdateUIKey));
                 if (OneMacroKeys.ListStep.Count > 0)
                 {
                     FLog.d("RemoveIDeviceOperateData:5");
@@ -1991,10 +1991,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
         /// </summary>
         private void ExecuteChangeTimesCmd(string direction)
         {
-            RemoveIDeviceOperateData();
-
             MacroFullEndTime = DataUtils.GetCurrentTime();
             MacroRecordEndProcess();
+
+            RemoveIDeviceOperateData();
             ClearStatus();
             UpdateTotalTime();
         }
