@@ -398,6 +398,13 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 if (disposing)
                 {
                     // 释放托管资源
+                    if (m_GlobalHook != null)
+                    {
+                        m_GlobalHook.MouseDownExt -= GlobalHookMouseDownExt;
+                        m_GlobalHook.KeyPress -= GlobalHookKeyPress;
+                        m_GlobalHook.Dispose();
+                        m_GlobalHook = null;
+                    }
                     UnSubscribe();
                 }
 
