@@ -303,12 +303,13 @@ namespace TorsaRa.ViewModels.GamePad.Config
             if (SelLedMode != null)
             {
                 IsOpenColorSetBox = true;
+                // SelColor is cleared while ColorRGB is loaded. Setting ColorRGB updates the
+                // channels, which update ColorSliderValue, which would otherwise write the derived
+                // colour into SelColor and rebuild the LED groups. So just opening the box leaves
+                // the stored entry as it is.
+                SelColor = null;
+                ColorRGB = mColor.Color;
                 SelColor = mColor;
-                // SelColor must be assigned first. Setting ColorRGB updates the channels, which
-                // update ColorSliderValue, which writes the derived colour into SelColor and
-                // rebuilds the LED groups. So just opening the box can already change the stored
-                // entry.
-                ColorRGB = SelColor.Color;
             }
         }        
         private NewLedConfigBean newLedConfigModel;
