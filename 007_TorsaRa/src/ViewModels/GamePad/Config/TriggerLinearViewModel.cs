@@ -190,9 +190,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 this.RaisePropertyChanged("Scale");
 
                 // Scale is shared by both triggers, so both line gears get the same value. This
-                // throws if either trigger is null, even though UpdatePageData allows them to be
+                // throws if the right trigger is null, even though UpdatePageData allows it to be
                 // null.
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Scale = scale;
                 FLog.d("Scale____SelGameConfig_aaaa");
                 _configManager?.UpdateConfig(gSelGameConfig);
@@ -219,7 +220,8 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
                 // Filter, like Scale, is written to both triggers and saved immediately on every
                 // change.
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Filter = filter;
                 FLog.d("Filter2____SelGameConfig_aaaa");
                 _configManager?.UpdateConfig(gSelGameConfig);
