@@ -120,9 +120,9 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
             string spPath = UniqueData.SelFDGDeviceInfo?.ResName;
             TriggerBgPic = $"/Assets/Resources/product/{spPath}/led_bg.png";
-            // The cast requires a selected device. If SelFDGDeviceInfo is null, the
-            // null-conditional yields null and unboxing it throws.
-            ThemeModel.IsIP = (bool)UniqueData.SelFDGDeviceInfo?.IsIP;
+            // When no device is selected, SelFDGDeviceInfo is null and IsIP falls back to
+            // false.
+            ThemeModel.IsIP = UniqueData.SelFDGDeviceInfo?.IsIP ?? false;
             ThemeModel.ThemeBgColor = $"#{UniqueData.SelFDGDeviceInfo?.ThemeBgColor}";
             ThemeModel.ThemeFrColor = $"#{UniqueData.SelFDGDeviceInfo?.ThemeFrColor}";
             ThemeModel.ThemeFrHoverColor = $"#{UniqueData.SelFDGDeviceInfo?.ThemeFrHoverColor}";
