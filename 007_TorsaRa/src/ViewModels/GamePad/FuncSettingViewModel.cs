@@ -188,6 +188,7 @@ namespace TorsaRa.ViewModels.GamePad
                 IsTriggerEliminateJitter = functionSetConfig.isTriggerEliminateJitter;
                 IsJSRebounceAlgorithm = functionSetConfig.isJSRebounceAlgorithm;
                 IsJoyAutoCorrect = functionSetConfig.isJoyAutoCorrect;
+                if (functionSetConfig.isJoyAutoCorrect && !IsTriggerEliminateJitter) _isJoyAutoCorrect = true;
                 ReturnRate = functionSetConfig.returnRate;
                 JsLineCenterSens = functionSetConfig.JSLineCenterSensitive;
                 JSResolution = functionSetConfig.JSResolution;
