@@ -340,7 +340,7 @@ namespace TorsaRa.ViewModels.GamePad
             // The write is refused when no device config is loaded or another write is still in
             // progress; IsWritingConfig is set here and is not cleared in this method.
             RemoveIDeviceOperateData();
-            if (UniqueData.GPConfig == null)
+            if (UniqueData.GPConfig == null || SelectGamepadConfig == null)
             {
                 return;
             }
@@ -358,7 +358,7 @@ namespace TorsaRa.ViewModels.GamePad
                 App.SelGameConfig = new GameConfig();
             }
             // SelectGamepadConfig is set only by OnUpdateGamepadConfigModel, so applying before a
-            // config has arrived from the device dereferences null here.
+            // config has arrived from the device is refused above.
             App.SelGameConfig.Config = SelectGamepadConfig.Config;
 
             // The config is round-tripped through JSON so that UniqueData.GPConfig gets its own
@@ -522,6 +522,7 @@ namespace TorsaRa.ViewModels.GamePad
                 IsPlatformModeCheckd0 = true;
                 IsPlatformModeCheckd1 = false;
                 UniqueData.PageMode = "xinput";
+                this.currentConfigId = -1;
                 InitXInputGPConfigList();
             }
             else if (param == "1")
@@ -529,6 +530,7 @@ namespace TorsaRa.ViewModels.GamePad
                 IsPlatformModeCheckd1 = true;
                 IsPlatformModeCheckd0 = false;
                 UniqueData.PageMode = "switch";
+                this.currentConfigId = -1;
                 InitSwitchGPConfigList();
             }
 
