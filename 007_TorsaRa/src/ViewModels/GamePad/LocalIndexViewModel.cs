@@ -882,6 +882,10 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 allowNavigation = false;
             }
+            if (!allowNavigation)
+            {
+                SetSubscribe();
+            }
             continuationCallback(allowNavigation);
         }
         public void OnNavigatedTo(NavigationContext navigationContext)
@@ -1381,10 +1385,10 @@ namespace TorsaRa.ViewModels.GamePad
             string LocalGameId = LocalSetting.getInstance().ReadIni(ConfigRegion, "SelectGameId");
             if (!string.IsNullOrEmpty(LocalGameId))
             {
-                // The stored value is replaced right away by the first game in GameList. GameList
-                // must not be null or empty here, or First throws.
+                // The stored value is replaced right away by the first game in GameList when
+                // GameList has games; otherwise the stored value is kept.
                 SelectGameId = Convert.ToInt32(LocalGameId);
-                SelectGameId = GameList.First().game_id;
+                SelectGameId = GameList?.FirstOrDefault()?.game_id ?? SelectGameId;
                 LocalSetting.getInstance().WriteIni(ConfigRegion, "SelectGameId", SelectGameId.ToString());
             }
             else
