@@ -189,6 +189,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     LoopTime--;
                 }
             }
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
 
         public DelegateCommand<string> AddCommand => _AddCommand ?? (_AddCommand = new DelegateCommand<string>(ExecuteAddCommand));
@@ -215,6 +216,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     LoopTime++;
                 }
             }
+            BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
         }
         #endregion
 
@@ -295,15 +297,18 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         public DelegateCommand<ColorListModel> AdjustColorCommand => _AdjustColorCommand ?? (_AdjustColorCommand = new DelegateCommand<ColorListModel>(ExecuteAdjustColorCommand));
 
         /// <summary>
-        /// A null mColor throws when its Color is read after SelColor is set.
+        /// A null mColor throws when its Color is read.
         /// </summary>
         void ExecuteAdjustColorCommand(ColorListModel mColor)
         {
             if (this.SelLedMode != null)
             {
                 this.IsOpenColorSetBox = true;
+                // SelColor is cleared while ColorRGB is loaded, so the hues the channel setters
+                // pass to ColorSliderValue do not overwrite and save the stored entry.
+                this.SelColor = null;
+                this.ColorRGB = mColor.Color;
                 this.SelColor = mColor;
-                this.ColorRGB = SelColor.Color;
             }
         }
 
