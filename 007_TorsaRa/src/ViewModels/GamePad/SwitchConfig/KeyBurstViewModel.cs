@@ -176,11 +176,9 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                                  });
                              }
-                            // This break leaves the current byte on a release. The remaining bits
-                            // of that byte are not read in this report, and KeyIdIndex does not
-                            // advance for them. The next byte then starts at a lower index than
-                            // its row position would give.
-                            break;
+                            // On a release, scanning moves on to the next bit of the same byte,
+                            // and KeyIdIndex keeps advancing with it.
+                            continue;
                         }
                     }
                     
