@@ -160,7 +160,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
             //主题模型的数据
             ThemeModel = new ThemeModel();
-            ThemeModel.IsIP = (bool)UniqueData.SelFDGDeviceInfo?.IsIP;
+            ThemeModel.IsIP = UniqueData.SelFDGDeviceInfo?.IsIP ?? false;
             // The device colours are stored without the leading '#'. If the device info is null,
             // the result is "#" alone.
             ThemeModel.ThemeBgColor = "#"+ UniqueData.SelFDGDeviceInfo?.ThemeBgColor;
@@ -491,13 +491,13 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         private string failedInfo;
         public string FailedInfo
         {
-            get { return successInfo; }
+            get { return failedInfo; }
             set
             {
                 if (string.Equals(failedInfo, value, StringComparison.Ordinal))
                     return;
 
-                successInfo = value;
+                failedInfo = value;
                 RaisePropertyChanged(nameof(FailedInfo));
             }
         }
@@ -505,12 +505,12 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         public void ShowSuccess(string msg)
         {
             IsShowSuccessInfo2 = true;
-            // Invoke blocks the caller until the UI thread has run the action.
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            // Invoke blocks the caller until the UI thread has shown the message.
+            Application.Current.Dispatcher.Invoke(new Action(async () =>
             {
                 IsShowSuccessInfo2 = true;
                 SuccessInfo = msg;
-                Task.Delay(2000);
+                await Task.Delay(2000);
                 SuccessInfo = "";
             }));
         }
