@@ -193,6 +193,10 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         {
             // This installs system-wide mouse and keyboard hooks. Pair every call with
             // Unsubscribe, which detaches and disposes the hook held in m_GlobalHook.
+            if (m_GlobalHook != null)
+            {
+                Unsubscribe();
+            }
             m_GlobalHook = Hook.GlobalEvents();
             m_GlobalHook.MouseDownExt += GlobalHookMouseDownExt;
             m_GlobalHook.KeyPress += GlobalHookKeyPress;
@@ -205,7 +209,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
         /// <summary>
         /// This stops only the gamepad listening and leaves the global hook in place; Unsubscribe
-        /// below also removes the hook. Dispose calls this one.
+        /// below also removes the hook. Dispose calls this one when no hook is held.
         /// </summary>
         public void UnSubscribe()
         {
@@ -269,6 +273,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             m_GlobalHook.MouseDownExt -= GlobalHookMouseDownExt;
             m_GlobalHook.KeyPress -= GlobalHookKeyPress;
             m_GlobalHook.Dispose();
+            m_GlobalHook = null;
             GamepadNativeDataService.StopListen();
             EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<GamePadDataEvent>().Unsubscribe(OnReceiveData);
         }
@@ -285,7 +290,14 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             {
                 if (disposing)
                 {
-                    UnSubscribe();
+                    if (m_GlobalHook != null)
+                    {
+                        Unsubscribe();
+                    }
+                    else
+                    {
+                        UnSubscribe();
+                    }
                 }
 
                 disposed = true;
