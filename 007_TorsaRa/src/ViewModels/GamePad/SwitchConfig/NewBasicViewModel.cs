@@ -261,8 +261,11 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             if (SelLedMode!=null)
             {
                 IsOpenColorSetBox = true;
+                // SelColor is cleared while ColorRGB is loaded, so the hues the channel setters
+                // pass to ColorSliderValue do not overwrite the stored entry and LED groups.
+                SelColor = null;
+                ColorRGB = mColor.Color;
                 SelColor = mColor;
-                ColorRGB = SelColor.Color;
             }
         }
 
@@ -331,6 +334,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         }
 
         private float _ColorSliderValue;
+        private bool _isSyncingChannels;
         /// <summary>
         /// Hue slider value. Each change turns the hue into a colour at full saturation and full
         /// brightness, then writes that colour into the selected colour and the LED groups.
@@ -343,16 +347,18 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 if (_ColorSliderValue == value) return;
 
                 _ColorSliderValue = value;
-                // The RGB setters below call back into this setter with the hue they compute. The
-                // equality check at the top ends that loop once the value stops changing.
+                // The RGB and hex setters below do not call back into this setter while the
+                // channels are filled from the hue.
                 var a = ConvertUtils.HsbToRgb(_ColorSliderValue, 1, 1);
 
+                _isSyncingChannels = true;
                 ColorR = a.R;
                 ColorG = a.G;
                 ColorB = a.B;
                 // Each channel becomes two uppercase hex digits. For example, R=255, G=128, B=0
                 // gives "#FF8000".
                 ColorRGB = "#" + ColorR.ToString("X2") + ColorG.ToString("X2") + ColorB.ToString("X2");
+                _isSyncingChannels = false;
                 if (SelColor!=null && SelLedMode!=null)
                 {
                     SelColor.Color = ColorRGB;
@@ -406,7 +412,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         }
         /// <summary>
         /// Effect brightness. Sub and Add keep it between 1 and 100. It is stored as a byte, and
-        /// SelLedMode must be set before it is assigned.
+        /// copied to SelLedMode when an effect is selected.
         /// </summary>
         private int lightScale;
         public int LightScale
@@ -418,15 +424,16 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 lightScale = value;
                 OnPropertyChanged(nameof(SubCommand));
                 OnPropertyChanged(nameof(AddCommand));
-                SelLedMode.LightScale = (byte)lightScale;
+                if (SelLedMode != null)
+                    SelLedMode.LightScale = (byte)lightScale;
                 gSelGameConfig.Config.Basic.NewLedConfig.Light_scale = (byte)lightScale;
                 RaisePropertyChanged(nameof(LightScale));
             }
         }
 
         /// <summary>
-        /// Effect cycle time, stored as a byte. Sub and Add keep it between 1 and 100. SelLedMode
-        /// must be set before it is assigned.
+        /// Effect cycle time, stored as a byte. Sub and Add keep it between 1 and 100. It is
+        /// copied to SelLedMode when an effect is selected.
         /// </summary>
         private int loopTime;
         public int LoopTime
@@ -438,7 +445,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 loopTime = value;
                 OnPropertyChanged(nameof(SubCommand));
                 OnPropertyChanged(nameof(AddCommand));
-                SelLedMode.LoopTime = (byte)LoopTime;
+                if (SelLedMode != null)
+                    SelLedMode.LoopTime = (byte)LoopTime;
                 gSelGameConfig.Config.Basic.NewLedConfig.Loop_time = (byte)LoopTime;
                 RaisePropertyChanged(nameof(LoopTime));
             }
@@ -518,10 +526,10 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 {
                     ColorR = 255;
                 }
-                // Every channel change recomputes the hue from all three channels. Setting R, G
-                // and B one after another passes through intermediate colours.
+                // A channel change made on its own recomputes the hue from all three channels.
+                // Changes made while the hue slider fills the channels leave the hue alone.
                 var a = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = a.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = a.GetHue();
                 RaisePropertyChanged(nameof(ColorR));
             }
         }
@@ -538,7 +546,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     ColorG = 255;
                 }
                 var a = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = a.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = a.GetHue();
                 RaisePropertyChanged(nameof(ColorG));
             }
         }
@@ -556,7 +564,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     ColorB = 255;
                 }
                 var a = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = a.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = a.GetHue();
                 RaisePropertyChanged(nameof(ColorB));
             }
         }
