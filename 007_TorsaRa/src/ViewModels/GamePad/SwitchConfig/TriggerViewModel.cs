@@ -77,7 +77,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             // selected, ResName is null and the path has an empty folder segment.
             TriggerBgPic = $"/Assets/Resources/product/{ResName}/led_bg.png";
 
-            ThemeModel.IsIP = (bool)UniqueData.SelFDGDeviceInfo?.IsIP;
+            ThemeModel.IsIP = UniqueData.SelFDGDeviceInfo?.IsIP ?? false;
             // Each stored colour gets a leading '#' so it can be used as a WPF colour string.
             ThemeModel.ThemeBgColor = $"#{UniqueData.SelFDGDeviceInfo?.ThemeBgColor}";
             ThemeModel.ThemeFrColor = $"#{UniqueData.SelFDGDeviceInfo?.ThemeFrColor}";
