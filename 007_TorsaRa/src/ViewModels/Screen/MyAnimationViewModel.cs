@@ -499,7 +499,15 @@ namespace TorsaRa.ViewModels.Screen
                 CurrentScreenPicInfo = new ScreenPicModel();
                 CurrentScreenPicInfo.CurrentGroupNum = 1;
                 UniqueData.TotalGroupNum = 1;
-                int res = PicUtils.GifToBin(defaultK2GifPath, CurrentScreenPicInfo);
+                CurrentScreenPicInfo.Type = Path.GetExtension(defaultK2GifPath).ToLower();
+                int res = CurrentScreenPicInfo.Type == ".gif" ? PicUtils.GifToBin(defaultK2GifPath, CurrentScreenPicInfo) : PicUtils.JpgToBin(defaultK2GifPath, CurrentScreenPicInfo);
+                if (res != 0)
+                {
+                    errorMsg = StrResources.Error1;
+                    NotificationHelper.ShowWinError("图片应用失败", errorMsg);
+                    EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<FDGApplyPicResult>().Publish("close");
+                    return;
+                }
                 StartApplyPic();
             }
             else
@@ -609,7 +617,7 @@ namespace TorsaRa.ViewModels.Screen
         {
             for (int i = 1; i <= 6; i++)
             {
-                DirectoryInfo folder = new DirectoryInfo(defaultGifDirPaths[i]);
+                DirectoryInfo folder = new DirectoryInfo(defaultGifDirPathsAbs[i]);
                 int NumMaxFiles = folder.GetFiles("*.jpg").Count();
                 if (NumMaxFiles > 0 && NumMaxFiles <= defaultJpgMaxNum[i])
                 {
