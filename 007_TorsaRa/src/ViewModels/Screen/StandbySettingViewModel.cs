@@ -52,7 +52,7 @@ namespace TorsaRa.ViewModels.Screen
                 // This writes the field directly, so the StandbyTimeValue setter and its parsing
                 // are skipped.
                 standbyTimeValue=GamePadScreenInfoService.GetScreenInfo().sleepTime.ToString();
-                RaisePropertyChanged(nameof(InitCurrentUIData));
+                RaisePropertyChanged(nameof(StandbyTimeValue));
             }
         }
         public string StandbyTimeValue
