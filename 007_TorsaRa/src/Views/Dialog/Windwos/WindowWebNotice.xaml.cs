@@ -149,10 +149,11 @@ namespace TorsaRa.Views.Dialog.Windwos
             TotalTimer--;
             if (TotalTimer <= 0)
             {
-                // Unlike the guide windows there is no null check here, so a tick arriving after
-                // tmr was set to null throws.
-                tmr.Stop();
-                tmr = null;
+                // Stops the timer that raised this tick; tmr is cleared only if it still refers to
+                // that timer.
+                var timer = (System.Timers.Timer)sender;
+                timer.Stop();
+                if (ReferenceEquals(tmr, timer)) tmr = null;
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     mTimers.Text = "";
