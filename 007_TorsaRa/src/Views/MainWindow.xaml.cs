@@ -245,6 +245,7 @@ namespace TorsaRa.Views
             if (pData == IntPtr.Zero)
             {
                 FLog.d("xboxfilter callback error");
+                return true;
             }
             PXBOX_DATA_ITEM xboxFilterData = (PXBOX_DATA_ITEM)Marshal.PtrToStructure(pData, typeof(PXBOX_DATA_ITEM));
             if (xboxFilterData.usbData != null)
