@@ -37,7 +37,7 @@ namespace TorsaRa.Views.bs1
         /// </summary>
         ~NpsNavigator()
         {
-            inst = null;
+            System.Threading.Interlocked.CompareExchange(ref inst, null, this);
         }
 
         public static readonly DependencyProperty DeviceTypeProperty =
