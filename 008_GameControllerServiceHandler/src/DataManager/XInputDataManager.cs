@@ -948,19 +948,19 @@ namespace GameController.ServiceHandler.DataManager
             var extChipInfo = GetExtChipInfo();
             if (GamePadVersionUtils.K2Serial.Contains(currentDeviceInfo.DeviceId))
             {
-                // On K2 models, the high nibble is masked but not shifted, so it appears
-                // multiplied by 16. For example, 0x23 gives 32 and 3.
-                firmwareHighMajor = data[0x11] & 0xF0;
+                // On K2 models, the high nibble is masked and shifted down. For example, 0x23
+                // gives 2 and 3.
+                firmwareHighMajor = (data[0x11] & 0xF0) >> 4;
                 firmwareVersionMajor = data[0x11] & 0x0F;
                 firmwareVersionMinor = data[0x12] & 0x0F;
                 firmwareHighMinor = data[0x12] >> 4;
 
-                lcdHighMajor = data[0x13] & 0xF0;
+                lcdHighMajor = (data[0x13] & 0xF0) >> 4;
                 lcdVersionMajor = data[0x13] & 0x0F;
                 lcdVersionMinor = data[0x14] & 0x0F;
                 lcdHighMinor = data[0x14] >> 4;
 
-                switchHighMajor = data[0x15] & 0xF0;
+                switchHighMajor = (data[0x15] & 0xF0) >> 4;
                 switchVersionMajor = data[0x15] & 0x0F;
                 switchVersionMinor = data[0x16] & 0x0F;
                 switchHighMinor = data[0x16] >> 4;
@@ -1003,7 +1003,7 @@ namespace GameController.ServiceHandler.DataManager
             //获取标准版本号
             var versionBs = data[0x19];
             var bs21CommVersion = data[0x1A];
-            var pyV = (versionPy << 8) | versionPy;
+            var pyV = (versionPy << 8) | versionAlt;
             extChipInfo.PYVersion = DataUtils.FormateVersion(pyV);
             // The standard version joins two bytes big-endian. For example, 0x01 and 0x05 give
             // 0x0105 = 261 before formatting.
@@ -1161,10 +1161,17 @@ namespace GameController.ServiceHandler.DataManager
                 // The bytes are copied to unmanaged memory, because the filter driver's write call
                 // takes a native pointer and a length.
                 var outputBuffer = Marshal.AllocHGlobal(data.Length);
-                Marshal.Copy(data, 0, outputBuffer, data.Length);
-                var result = XBoxFilter.writeData(outputBuffer, (uint)data.Length);
-                FLog.d($"XFilter WriteData[{data.Length}]: {DataUtils.ByteToHexString(data)}:------------>>:{result}");
-                return result;
+                try
+                {
+                    Marshal.Copy(data, 0, outputBuffer, data.Length);
+                    var result = XBoxFilter.writeData(outputBuffer, (uint)data.Length);
+                    FLog.d($"XFilter WriteData[{data.Length}]: {DataUtils.ByteToHexString(data)}:------------>>:{result}");
+                    return result;
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(outputBuffer);
+                }
             }
             catch (Exception e)
             {
@@ -1342,7 +1349,10 @@ namespace GameController.ServiceHandler.DataManager
                         if (CurrentGamepadConfig.ConfigBean != null &&
                             GamePadVersionUtils.IsSupportNewLedConfig(gFdgDeviceDic[ReportIndex]))
                         {
-                            GamepadConfigNotice.ReadConfigCB(CurrentGamepadConfig);
+                            if (IsOnlyReadCFGID)
+                                GamepadConfigNotice.ReadConfigOnlyCFGIDCB(CurrentGamepadConfig);
+                            else
+                                GamepadConfigNotice.ReadConfigCB(CurrentGamepadConfig);
                             TempLedConfigListByte.Clear();
                         }
                     }
@@ -1653,6 +1663,7 @@ namespace GameController.ServiceHandler.DataManager
 
             // sendWriteFullData stays null if conversion threw above, or for config versions other
             // than 1 to 3.
+            if (sendWriteFullData == null) return;
             for (var i = 0; i < sendWriteFullData.Count; i++)
                 FLog.d("X配置列表页-配置写入待发送配置:" + DataUtils.ByteToHexString(sendWriteFullData[i].ToArray()));
             for (var i = 0; i < ExtSendWriteFullData.Count; i++)
