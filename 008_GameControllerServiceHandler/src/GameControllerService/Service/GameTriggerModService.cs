@@ -255,9 +255,11 @@ namespace GameControllerService.Service
 
         public void OnGameModClose(LibCommon.Model.GameListTriggerModel modInfo)
         {
-            // The last-sent caches and CurrentModInfo are not cleared here, so identical
-            // parameters from a reopened mod are still filtered.
+            // CurrentModInfo is not cleared here. The last-sent caches are cleared, so a reopened
+            // mod's parameters are sent again after the defaults are restored.
             IsMonitorModData = false;
+            lastLeftModeData = null;
+            lastRightModeData = null;
             var report = new LibCommon.Model.ProtocolModel.GameModTriggerReport();
             report.IsDataSuccess = false;
             report.IsModSuccess = false;
