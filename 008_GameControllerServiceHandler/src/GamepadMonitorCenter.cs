@@ -134,7 +134,7 @@ namespace GameController.ServiceHandler
             gameTriggerModService.Start();
 
             //监控UI的管理端消息
-            _client.ReceiveData(msg =>
+            _client?.ReceiveData(msg =>
             {
 
                 // Only messages whose key is the command prefix as a decimal string are processed;
