@@ -174,27 +174,36 @@ namespace GameController.ServiceHandler.Service
                                 deviceInfo.ConnectMode = "DInput";
                                 deviceInfo.ProductName = hidDevice.GetFriendlyName();
                                 IsHaveConnect = true;
+                                if (gDeviceStreamList.ContainsKey(reportIndex) && gDeviceStreamList[reportIndex] != null && gDeviceStreamList[reportIndex] != tmpDeviceStream)
+                                {
+                                    gDeviceStreamList[reportIndex].Dispose();
+                                }
                                 gDeviceStreamList[reportIndex] = tmpDeviceStream;
                                 IsNeedReadGamePadInfo = true;
 
                                 try
                                 {
                                     FLog.d($"BeginAsyncReadNew1_{reportIndex}_{devicePath}");
-                                    // On the col01 collection, reads are started up to 20 times,
-                                    // one second apart, until the first read succeeds and sets
-                                    // CanReadData. That is about 20 seconds at most.
+                                    // On the col01 collection, one read without a timeout is
+                                    // started and the loop then waits up to 20 times, one second
+                                    // apart, until a read succeeds and sets CanReadData. That is
+                                    // about 20 seconds at most.
                                     if (devicePath.Contains("col01"))
                                     {
                                         FLog.d($"BeginAsyncReadNew2_{reportIndex}_{devicePath}");
+                                        tmpDeviceStream.ReadTimeout = System.Threading.Timeout.Infinite;
                                         for (var j = 0; j < 20; j++)
                                         {
                                             FLog.d("读取数据：" + j + CanReadData);
-                                            if (this.CanReadData)
+                                            if (j > 0 && this.CanReadData)
                                             {
                                                 break;
                                             }
                                             UsbDataManager.retries--;
-                                            BeginAsyncReadNew(Convert.ToByte(reportIndex), tmpDeviceStream);
+                                            if (j == 0)
+                                            {
+                                                BeginAsyncReadNew(Convert.ToByte(reportIndex), tmpDeviceStream);
+                                            }
                                             IsNeedReadGamePadInfo = true;
                                             await System.Threading.Tasks.Task.Delay(1000);
                                         }
