@@ -235,8 +235,12 @@ namespace BELTAZO
 
                     try
                     {
-                        // If udpClient is null, awaiting the null task throws. The catch below
-                        // then logs it and the loop spins without delay.
+                        // If udpClient is null, the loop waits a second and checks again.
+                        if (DualSenseUdp.udpClient == null)
+                        {
+                            await Task.Delay(1000);
+                            continue;
+                        }
                         var result = await DualSenseUdp.udpClient?.ReceiveAsync();
                         string resultBuffer = Encoding.ASCII.GetString(result.Buffer);
 
@@ -432,11 +436,19 @@ namespace BELTAZO
                     // exits between the two lookups is retried on the next tick.
                     if (gameProcess != null)
                     {
-                        gameProcess.EnableRaisingEvents = true;
-                        // Every time this branch runs, another Exited subscription is added to the
-                        // process object just fetched.
-                        gameProcess.Exited += GameProcess_Exited;
-                        activeModGames[gameInfo.ProcessGameName] = gameProcess;
+                        // An Exited subscription is added only when this game process is not
+                        // already tracked.
+                        Process trackedProcess;
+                        if (activeModGames.TryGetValue(gameInfo.ProcessGameName, out trackedProcess) && trackedProcess != null && trackedProcess.Id == gameProcess.Id)
+                        {
+                            gameProcess.Dispose();
+                        }
+                        else
+                        {
+                            gameProcess.EnableRaisingEvents = true;
+                            gameProcess.Exited += GameProcess_Exited;
+                            activeModGames[gameInfo.ProcessGameName] = gameProcess;
+                        }
 
 
                         // Keeps one mod instance: a live modProcess is not replaced even if it
