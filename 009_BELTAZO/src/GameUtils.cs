@@ -106,8 +106,8 @@ namespace BELTAZO
 
         /// <summary>
         /// Kills any running process with the mod's name, then starts path hidden with no shell.
-        /// The process object is returned even when Start throws, so callers may receive one that
-        /// never started. path must contain a backslash, or Substring throws on index -1.
+        /// Returns null when Start throws, after logging the error. path must contain a backslash,
+        /// or Substring throws on index -1.
         /// </summary>
         public static Process StartGameMod(String path, bool startNewProcess, string processModeName = "", string ModProcessName = "")
         {
@@ -135,7 +135,8 @@ namespace BELTAZO
             }
             catch (Exception e)
             {
-
+                FLog.LogException(e);
+                return null;
             }
             return gameModProcess;
         }
