@@ -795,15 +795,14 @@ namespace GameControllerService.DataManager
                     Service.FSLog.DebugMessages($"Gamepad Config Send Success【ReadPackageId:{ReadPackageId}】 【FullPackageCount:{FullPackageCount}】【CurrentWPIndex:{CurrentWPIndex}】");
                     FullConfigList.Clear();
                     CurrentWPIndex = 0;
+                    IsWriting = false;
                     if (ReadPackageId == FullPackageCount)
                     {
-                        // The callback may start the next write synchronously, so IsWriting is
-                        // still true here and a nested WriteGamePadConfig would return at once;
-                        // chained writes in BuildDataAndWrite depend on that ordering.
-                        WriteConfigCallback(100);
+                        // The callback may start the next write synchronously, so the write
+                        // state is cleared first; chained writes in BuildDataAndWrite rely on it.
                         IsStartSend = false;
+                        WriteConfigCallback(100);
                     }
-                    IsWriting = false;
                 }
             }
             else
@@ -880,15 +879,17 @@ namespace GameControllerService.DataManager
         private void ResendDataPacket()
         {
             // Resends only while the same packet is still pending and at most 3 times; after that
-            // the write stalls with IsWriting true until a later acknowledgement arrives.
+            // the write is abandoned and IsWriting is cleared.
             if (retries < 3 && currentIndex == CurrentWPIndex)
             {
                 retries++;
                 SendFullConfigDataPacket();
             }
-            else
+            else if (currentIndex == CurrentWPIndex)
             {
                 //Retry Failed!
+                retries = 0;
+                IsWriting = false;
             }
         }
 
@@ -1070,10 +1071,12 @@ namespace GameControllerService.DataManager
             catch (Exception e)
             {
                 Service.FSLog.DebugMessages("XInputBuildDataWrite Exception:" + e.Message + " stack trace:" + e.StackTrace);
+                Service.Protocol.GamepadConfigNotice.ApplyConfigResultCB(false);
+                return;
             }
 
 
-            // If building the packets threw, sendWriteFullData is still null and this loop throws.
+            // If building the packets threw, the method has already returned above.
             for (int i = 0; i < sendWriteFullData.Count; i++)
             {
                 FLog.d($"X配置列表页-配置写入待发送配置:{DataUtils.ByteToHexString(sendWriteFullData[i].ToArray())}");
@@ -1266,9 +1269,16 @@ namespace GameControllerService.DataManager
                 {
 
                     IntPtr pBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(data.Length);
-                    Marshal.Copy(data, 0, pBuffer, data.Length);
+                    try
+                    {
+                        Marshal.Copy(data, 0, pBuffer, data.Length);
 
-                    bool success = XBoxFilter.writeData(pBuffer, (uint)data.Length);
+                        bool success = XBoxFilter.writeData(pBuffer, (uint)data.Length);
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(pBuffer);
+                    }
 
 
                 }
