@@ -68,12 +68,14 @@ namespace LibCommon.Common.Lib
 
 
         /// <summary>
-        /// Binds the same native export, lv_image2bin, as the declaration above, so it takes one
-        /// path string, not an array.
+        /// Calls the same native export, lv_image2bin, as the method above, so it takes one path
+        /// string, not an array.
         /// </summary>
-        [DllImport("lvImage2bin_x64.dll", EntryPoint = "lv_image2bin", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern bool Lv_Images2bin([MarshalAs(UnmanagedType.LPStr)] string image_path,
-            [MarshalAs(UnmanagedType.LPStr)] string bin_path, CONVERT_PROCESS_CALLBACK cbCvProcess);
+        public static bool Lv_Images2bin([MarshalAs(UnmanagedType.LPStr)] string image_path,
+            [MarshalAs(UnmanagedType.LPStr)] string bin_path, CONVERT_PROCESS_CALLBACK cbCvProcess)
+        {
+            return lv_image2bin(image_path, bin_path, cbCvProcess) == 0;
+        }
 
         /// <summary>
         /// Resolved by name through the normal library search, independent of the handle loaded in
