@@ -120,7 +120,7 @@ internal class WchIspHelper
             bool supportHsUsb = false;
 
             IntPtr[] intPtrs = new IntPtr[1] { Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS))) };
-            IntPtr dev = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS)));
+            IntPtr dev = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Isp55xDevInforS)) * 10);
             Marshal.Copy(intPtrs, 0, dev, 1);
             AfxDnDevCnt = WCH55xISPDLL.WCH55x_EnumDevices(dev, 10, ref wchId[0], ref wchPid[0], ref supportHsUsb);
             FLog.d("AfxDnDevCnt:" + AfxDnDevCnt.ToString());
