@@ -146,6 +146,28 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public async Task Udp_ClosedServiceClientEndsItsReceiving_AndItsPortServesTheNextStart()
+        {
+            // As the service stops and starts again: its client is closed, then made anew on the
+            // same ports.
+            var port = SocketClientManager.FindAvailablePort(18777, 1000);
+            var stopped = new SocketClient("127.0.0.1", port, port + 1);
+            var receiving = stopped.ReceiveData(m => { });
+            stopped.Close();
+            Assert.Same(receiving, await Task.WhenAny(receiving, Task.Delay(5000)));
+            Assert.True(receiving.IsFaulted);
+
+            var service = new SocketClient("127.0.0.1", port, port + 1);
+            var app = new SocketClient("127.0.0.1", port + 1, port);
+            var atService = new TaskCompletionSource<SocketClient.OBTAROPackageInfo>();
+            _ = service.ReceiveData(m => atService.TrySetResult(m));
+            app.Send(DataTransCommandBuilder.BuildEventMsgCmd("{\"ActionNew\":5}"));
+            Assert.Equal("{\"ActionNew\":5}", (await atService.Task.WaitAsync(TimeSpan.FromSeconds(5))).Body);
+            service.Close();
+            app.Close();
+        }
+
+        [Fact]
         public void KeyCount_CountsAReleaseFromQueuedXInputReports()
         {
             var file = AppDomain.CurrentDomain.BaseDirectory + @"logs\data\" + "calData.txt";
