@@ -1,6 +1,7 @@
 using LibCommon.Model;
 using LibCommon.Utils;
 using Middleware.Base;
+using TorsaRa.Common.Config;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.Model.Game;
 using TorsaRa.Common.Utils;
@@ -58,6 +59,38 @@ namespace TorsaRa.Tests
             {
                 Directory.Delete(AppContext.BaseDirectory + "/config/localConfig/device_AppTests", true);
             }
+        }
+
+        // The config manager saves its own copy of the config, not the listed object.
+        [Fact]
+        public void UpdatedConfigCopyIsSaved()
+        {
+            var device = new FDGDeviceInfo { DeviceMac = "AA:BB:" + Guid.NewGuid().ToString("N"), FirmwareName = "AppTests" };
+            var db = new GameConfigDb(device);
+            try
+            {
+                for (int slot = 0; slot < 4; slot++)
+                    db.AddGameConfigs(new GameConfig { GPCfgId = slot, LocalCfgId = db.GetMaxLocalCfgID(), Name = "L" + slot });
+                db.UpdateGameConfigs(new GameConfig { GPCfgId = 1, LocalCfgId = db.gameConfigLs[1].LocalCfgId, Name = "edited" });
+
+                Assert.Equal("edited", db.ReadLocalConfig()[1].Name);
+            }
+            finally
+            {
+                Directory.Delete(AppContext.BaseDirectory + "/config/localConfig/device_AppTests", true);
+            }
+        }
+
+        // The remote trigger list may come in another order than the saved one.
+        [Fact]
+        public void MergedTriggerGamesKeepTheirOwnPaths()
+        {
+            var remote = new List<GameListTriggerModel> { new() { Id = 2 }, new() { Id = 1 } };
+            var local = new List<GameListTriggerModel> { new() { Id = 1, GamePath = "one.exe" }, new() { Id = 2, GamePath = "two.exe" } };
+
+            var merged = LocalTriggerGameConfig.MergeList(remote, local);
+
+            Assert.Equal(new[] { "two.exe", "one.exe" }, merged.Select(g => g.GamePath));
         }
     }
 }
