@@ -507,7 +507,7 @@ namespace TorsaRa.ViewModels.GamePad
         /// <summary>
         /// Returns true when no controller is connected, because there is nothing to reconcile.
         /// Otherwise it returns true after the onboard branch finishes without an exception, or in
-        /// the local branch only if the device confirmed the apply. Any exception is swallowed and
+        /// the local branch only if the device confirmed the apply. Any exception is logged and
         /// leaves the result false, which makes the caller reopen the window.
         /// </summary>
         private async Task<bool> HandleUserSelectionAsync(bool isClose = false)
@@ -591,8 +591,9 @@ namespace TorsaRa.ViewModels.GamePad
                 _configManager.SetLastSavedConfig(SelGameConfig);
                 InitUIData();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                FLog.d("Exception in HandleUserSelectionAsync: " + ex.Message);
             }
             finally
             {
