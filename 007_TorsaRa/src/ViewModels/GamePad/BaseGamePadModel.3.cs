@@ -812,7 +812,6 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
     {
         get
         {
-            isMotorMainSwitch = false;
             return isMotorMainSwitch;
         }
         set
