@@ -366,9 +366,9 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
                 }
 
 
-                // Not awaited. The finally block can clear the loading state while the switch is
-                // still running.
-                _configManager.ConsistencyService.SwitchConfig().ConfigureAwait(false);
+                // Awaited, so the finally block clears the loading state only after the switch
+                // returns.
+                await _configManager.ConsistencyService.SwitchConfig().ConfigureAwait(false);
             }
             else
             {
