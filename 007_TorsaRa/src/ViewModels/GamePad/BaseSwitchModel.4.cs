@@ -649,11 +649,11 @@ namespace TorsaRa.ViewModels.GamePad
             else if (Xofset + PointHalf > maxXValue)
                 Xofset = maxXValue;
 
-            // This uses the left curve's Line3 for the Y limit, not a right-side line.
+            // The Y limit comes from the right curve's RLine3.
             if (Yofset < RPoint1.Y)
                 Yofset = RPoint1.Y;
-            else if (Yofset + PointHalf > Common.Utils.JoystickDataConvert.UIMaxMaxValue - PointHalf - Line3.Y2)
-                Yofset = Common.Utils.JoystickDataConvert.UIMaxMaxValue - PointHalf - Line3.Y2;
+            else if (Yofset + PointHalf > Common.Utils.JoystickDataConvert.UIMaxMaxValue - PointHalf - RLine3.Y2)
+                Yofset = Common.Utils.JoystickDataConvert.UIMaxMaxValue - PointHalf - RLine3.Y2;
 
             RPoint2.X = Xofset;
             RPoint2.Y = Yofset;
