@@ -181,13 +181,11 @@ namespace TorsaRa.ViewModels.GamePad
             }
             else if (obj.ToString() == "classic")
             {
-                // Unlike the left stick, the right-stick presets other than "default" cap x and y
-                // at 100 instead of 127. For example, a half-maximum of 120 becomes x = 100 here,
-                // but stays 120 on the left.
+                // The right-stick presets cap x and y at 127, the same as on the left stick.
                 int x = (current_joy_Max_x + GamepadRealMaxXYValue) / 2;
                 int y = 64;
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 JoyCenterR = 0;
                 JoyEdgeR = 0;
                 ZeroValueR = 0;
@@ -198,8 +196,8 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 int x = (int)((current_joy_Max_x + GamepadRealMaxXYValue) * 0.5);
                 int y = 96;
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 SelectedRightCurveTypeIndex = 1;
                 JoyCenterR = 0;
                 JoyEdgeR = 0;
@@ -211,8 +209,8 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 int x = (int)((current_joy_Max_x + GamepadRealMaxXYValue) * 0.5);
                 int y = 32;
-                x = Math.Min(x, 100);
-                y = Math.Min(y, 100);
+                x = Math.Min(x, 127);
+                y = Math.Min(y, 127);
                 JoyCenterR = 0;
                 JoyEdgeR = 0;
                 ZeroValueR = 0;
