@@ -209,8 +209,9 @@ namespace TorsaRa.ViewModels.GamePad
                 _selectedMotionType = value;
                 OnPropertyChanged(nameof(SelectedMotionType));
                 // Unlike the index setter, this one only updates Mode in memory and does not save
-                // the config.
-                this.SelGameConfig.Config.MotionMapping.Mode = this._selectedMotionType.Id;
+                // the config. A null selection changes nothing.
+                if (_selectedMotionType != null)
+                    this.SelGameConfig.Config.MotionMapping.Mode = this._selectedMotionType.Id;
             }
         }
 
@@ -257,7 +258,7 @@ namespace TorsaRa.ViewModels.GamePad
                 // When the selection already matches the stored MapType, for example when a saved
                 // config is loaded back into the combo box, the method returns here. This keeps
                 // the saved dead zone from being reset.
-                if (_selectedLeftJoystickMapType.Id == this.SelGameConfig.Config.JoyMapping.LeftJoystic.Config.MapType)
+                if (_selectedLeftJoystickMapType == null || _selectedLeftJoystickMapType.Id == this.SelGameConfig.Config.JoyMapping.LeftJoystic.Config.MapType)
                     return;
 
                 this.SelGameConfig.Config.JoyMapping.LeftJoystic.Config.MapType = _selectedLeftJoystickMapType.Id;
@@ -294,7 +295,7 @@ namespace TorsaRa.ViewModels.GamePad
 
                 // When the selection already matches the stored MapType, the method returns here,
                 // for the same reason as on the left stick.
-                if (_selectedRightJoystickMapType.Id == this.SelGameConfig.Config.JoyMapping.RightJoystic.Config.MapType)
+                if (_selectedRightJoystickMapType == null || _selectedRightJoystickMapType.Id == this.SelGameConfig.Config.JoyMapping.RightJoystic.Config.MapType)
                     return;
 
                 this.SelGameConfig.Config.JoyMapping.RightJoystic.Config.MapType = _selectedRightJoystickMapType.Id;
