@@ -394,8 +394,9 @@ namespace TorsaRa.ViewModels.GamePad
                 _selectedMotionType = value;
                 OnPropertyChanged(nameof(SelectedMotionType));
 
-                // Assumes a non-null value. The Id is read without a check.
-                SelGameConfig.Config.MotionMapping.Mode = _selectedMotionType.Id;
+                // A null selection changes nothing.
+                if (_selectedMotionType != null)
+                    SelGameConfig.Config.MotionMapping.Mode = _selectedMotionType.Id;
 
 
             }
@@ -477,7 +478,7 @@ namespace TorsaRa.ViewModels.GamePad
                 base.RaisePropertyChanged(@"SelectedRightJoystickMapType");
                 // The right stick only stores the map type. Unlike the left stick, its dead zone
                 // is not reset here.
-                if (_selectedRightJoystickMapType.Id == SelGameConfig.Config.JoyMapping.RightJoystic.Config.MapType)
+                if (_selectedRightJoystickMapType == null || _selectedRightJoystickMapType.Id == SelGameConfig.Config.JoyMapping.RightJoystic.Config.MapType)
                 {
                     return;
                 }
