@@ -328,20 +328,32 @@ namespace TorsaRa.ViewModels.GamePad
                     // read from each trigger's AutoTrigger.Mode.
                     SelectedTriggerModeBoxIndex = 1;
                     IsShowAutoTriggerBox2 = false;
-                    int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
-                    int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
-                    LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
-                    RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    if (SelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    {
+                        int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
+                        LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
+                    }
+                    if (SelGameConfig.Config.TriggerMapping.RightTrigger != null)
+                    {
+                        int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
+                        RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    }
                 }
                 else if (GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
                 {
                     IsShowK1TriggerBox = true;
                     SelectedTriggerModeBoxIndex = 1;
                     IsShowAutoTriggerBox2 = false;
-                    int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
-                    int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
-                    LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
-                    RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    if (SelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    {
+                        int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
+                        LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
+                    }
+                    if (SelGameConfig.Config.TriggerMapping.RightTrigger != null)
+                    {
+                        int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
+                        RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    }
                 }
 
                 IsSupportMotionMouseFunc =GamePadVersionUtils.IsSupportKbMou(UniqueData.SelFDGDeviceInfo);
