@@ -1632,10 +1632,16 @@ namespace TorsaRa.ViewModels.GamePad
                         IsShowCustomTriggerBox = true;
                     }
 
-                    int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
-                    int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
-                    LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
-                    RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    if (SelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    {
+                        int lmode = SelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode;
+                        LeftTriggerMode = TriggerResources.GetTriggerMode(lmode);
+                    }
+                    if (SelGameConfig.Config.TriggerMapping.RightTrigger != null)
+                    {
+                        int rmode = SelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode;
+                        RightTriggerMode = TriggerResources.GetTriggerMode(rmode);
+                    }
                 }
                 else
                 {
