@@ -63,11 +63,12 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         /// </summary>
         public void UpdatePageData(NewLedConfigBean newLedConfig)
         {
-            gSelGameConfig = BaseSwitchModel.GetInstance().SelGameConfig;
-            if (gSelGameConfig == null)
+            var selGameConfig = BaseSwitchModel.GetInstance().SelGameConfig;
+            if (selGameConfig == null)
             {
                 return;
             }
+            gSelGameConfig = selGameConfig;
             IsShowLedBox = GamePadVersionUtils.IsSupportLedFunc(UniqueData.SelFDGDeviceInfo);
             // These are the profile's own objects, not copies, so later edits through MotorModel
             // write straight into the profile.
@@ -406,6 +407,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         /// for example 120 gives #00FF00.
         /// </summary>
         private float _ColorSliderValue;
+        private bool _isSyncingChannels;
 
         public float ColorSliderValue
         {
@@ -415,14 +417,15 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 if (_ColorSliderValue == value)
                     return;
                 _ColorSliderValue = value;
-                // The R, G and B setters below call back into this setter with the recomputed hue.
-                // The equality guard ends the loop only when the hue survives the round trip
-                // unchanged.
+                // The R, G, B and hex setters below do not call back into this setter while the
+                // channels are filled from the hue.
                 var color = ConvertUtils.HsbToRgb(_ColorSliderValue, 1, 1);
+                _isSyncingChannels = true;
                 ColorR = color.R;
                 ColorG = color.G;
                 ColorB = color.B;
                 ColorRGB = "#" + ColorR.ToString("X2") + ColorG.ToString("X2") + ColorB.ToString("X2");
+                _isSyncingChannels = false;
                 // Every slider step writes the edited colour into the profile and calls
                 // UpdateConfig.
                 if (this.SelColor != null && this.SelLedMode != null)
@@ -566,7 +569,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // Uses the other two channels as they are now, so while ColorRGB sets R, G and B
                 // in turn, the hue is computed from a partly updated colour.
                 var color = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = color.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = color.GetHue();
                 this.RaisePropertyChanged(nameof(ColorR));
 
 
@@ -588,7 +591,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     this.ColorG = 255;
                 }
                 var color = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = color.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = color.GetHue();
                 this.RaisePropertyChanged(nameof(ColorG));
 
 
@@ -610,7 +613,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     this.ColorB = 255;
                 }
                 var color = ConvertUtils.RGBBytesToColor(new byte[] { ColorR, ColorG, ColorB });
-                ColorSliderValue = color.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = color.GetHue();
                 this.RaisePropertyChanged(nameof(ColorB));
 
 
