@@ -178,8 +178,8 @@ public class CommonBasicViewModel : BaseGamePadModel
     }
 
     /// <summary>
-    /// param "2" steps brightness and "3" steps cycle time; other values do nothing. Steps change
-    /// the profile in memory only, and the next UpdateConfig call saves them.
+    /// param "2" steps brightness and "3" steps cycle time; other values do nothing. Each step
+    /// saves the profile.
     /// </summary>
     void ExecuteSubCommand(string param)
     {
@@ -198,6 +198,7 @@ public class CommonBasicViewModel : BaseGamePadModel
                 LoopTime--;
             }
         }
+        _configManager?.UpdateConfig(gSelGameConfig);
     }
 
     private DelegateCommand<string> _AddCommand;
@@ -227,6 +228,7 @@ public class CommonBasicViewModel : BaseGamePadModel
                 LoopTime++;
             }
         }
+        _configManager?.UpdateConfig(gSelGameConfig);
     }
 
     /// <summary>
@@ -309,10 +311,11 @@ public class CommonBasicViewModel : BaseGamePadModel
         if (SelLedMode != null)
         {
             IsOpenColorSetBox = true;
-            // SelColor is set before ColorRGB so that the colour setter chain writes into this
-            // entry and saves it.
+            // SelColor is cleared while ColorRGB is loaded, so the hues the channel setters pass
+            // to ColorSliderValue do not overwrite and save the stored entry.
+            SelColor          = null;
+            ColorRGB          = mColor.Color;
             SelColor          = mColor;
-            ColorRGB          = SelColor.Color;
         }
     }
 
@@ -378,6 +381,7 @@ public class CommonBasicViewModel : BaseGamePadModel
     }
 
     private float _ColorSliderValue;
+    private bool _isSyncingChannels;
     public float ColorSliderValue
     {
         get => _ColorSliderValue;
@@ -389,12 +393,15 @@ public class CommonBasicViewModel : BaseGamePadModel
             _ColorSliderValue = value;
             // Saturation and brightness are fixed at 1, so any RGB entry ends up as the HsbToRgb
             // result for its hue.
+            // The channels filled here do not call back into this setter.
             Color mColor = ConvertUtils.HsbToRgb(_ColorSliderValue, 1, 1);
+            _isSyncingChannels = true;
             ColorR      = mColor.R;
             ColorG      = mColor.G;
             ColorB      = mColor.B;
             // Hex form, e.g. R 255, G 128, B 0 gives "#FF8000".
             ColorRGB     = "#" + ColorR.ToString("X2") + ColorG.ToString("X2") + ColorB.ToString("X2");
+            _isSyncingChannels = false;
             // Only an opened colour entry is changed and saved; without one the slider changes
             // only the shown colour.
             if (SelColor != null && SelLedMode != null)
@@ -509,7 +516,7 @@ public class CommonBasicViewModel : BaseGamePadModel
 
             Color mColor = ConvertUtils.RGBBytesToColor(new[] { ColorR, ColorG, ColorB });
             // Color.GetHue gives degrees from 0 up to 360, e.g. 240 for (0, 0, 255).
-            ColorSliderValue = mColor.GetHue();
+            if (!_isSyncingChannels) ColorSliderValue = mColor.GetHue();
             RaisePropertyChanged("ColorR");
         }
     }
@@ -528,7 +535,7 @@ public class CommonBasicViewModel : BaseGamePadModel
             }
 
             Color mColor = ConvertUtils.RGBBytesToColor(new[] { ColorR, ColorG, ColorB });
-            ColorSliderValue = mColor.GetHue();
+            if (!_isSyncingChannels) ColorSliderValue = mColor.GetHue();
             RaisePropertyChanged("ColorG");
         }
     }
@@ -547,7 +554,7 @@ public class CommonBasicViewModel : BaseGamePadModel
             }
 
             Color mColor = ConvertUtils.RGBBytesToColor(new[] { ColorR, ColorG, ColorB });
-            ColorSliderValue = mColor.GetHue();
+            if (!_isSyncingChannels) ColorSliderValue = mColor.GetHue();
             RaisePropertyChanged("ColorB");
         }
     }
