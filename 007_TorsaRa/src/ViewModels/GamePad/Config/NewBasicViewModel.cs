@@ -152,8 +152,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             }
 
             // These run after SelLedMode is chosen because the LightScale and LoopTime setters
-            // write into SelLedMode. They throw when it is null, which happens when NewLedTypeList
-            // is empty.
+            // write into SelLedMode when it is set; with an empty NewLedTypeList it stays null.
             LightScale = NewLedConfigModel.Light_scale;
             LoopTime = NewLedConfigModel.Loop_time;
             MainSwitch = MotorModel.MainSwitch;
@@ -384,6 +383,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             }
         }
         private float _ColorSliderValue;
+        private bool _isSyncingChannels;
         public float ColorSliderValue
         {
             get { return _ColorSliderValue; }
@@ -391,20 +391,21 @@ namespace TorsaRa.ViewModels.GamePad.Config
             {
                 if (_ColorSliderValue == value)
                     return;
-                // The field is stored before the channels are written. Each ColorR, ColorG and
-                // ColorB setter computes the hue again and assigns it here, and the equality guard
-                // above ends that round trip when the same hue comes back.
+                // The field is stored before the channels are written. The ColorR, ColorG and
+                // ColorB setters do not assign a hue here while the channels are filled from it.
                 _ColorSliderValue = value;
                 // The hue is turned back into RGB at full saturation and brightness, so this path
                 // only produces pure hues. Greys, pastels and dark shades entered through the
                 // channels are replaced as soon as the hue changes.
                 Color color = ConvertUtils.HsbToRgb(_ColorSliderValue, 1.0, 1.0);
+                _isSyncingChannels = true;
                 ColorR = color.R;
                 ColorG = color.G;
                 ColorB = color.B;
                 // This builds an uppercase hex string from the three channels; for example 255, 8,
                 // 0 gives "#FF0800".
                 ColorRGB = "#" + ColorR.ToString("X2") + ColorG.ToString("X2") + ColorB.ToString("X2");
+                _isSyncingChannels = false;
                 if (SelColor != null && SelLedMode != null)
                 {
                     SelColor.Color = ColorRGB;
@@ -472,9 +473,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 lightScale = value;
                 OnPropertyChanged(nameof(SubCommand));
                 OnPropertyChanged(nameof(AddCommand));
-                // SelLedMode and gSelGameConfig must be set. Brightness goes to both the mode and
-                // the profile but is not saved here.
-                SelLedMode.LightScale = (byte) lightScale;
+                // gSelGameConfig must be set. Brightness goes to the mode, when one is selected,
+                // and the profile but is not saved here.
+                if (SelLedMode != null)
+                    SelLedMode.LightScale = (byte) lightScale;
                 gSelGameConfig.Config.Basic.NewLedConfig.Light_scale = (byte) lightScale;
                 this.RaisePropertyChanged("LightScale");
             }
@@ -505,7 +507,8 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 OnPropertyChanged(nameof(AddCommand));
                 // Cycle time follows the same rule as brightness: it is written to the mode and
                 // the profile, and it is not saved here.
-                SelLedMode.LoopTime = (byte) LoopTime;
+                if (SelLedMode != null)
+                    SelLedMode.LoopTime = (byte) LoopTime;
                 gSelGameConfig.Config.Basic.NewLedConfig.Loop_time = (byte) LoopTime;
                 this.RaisePropertyChanged("LoopTime");
             }
@@ -590,10 +593,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 {
                     ColorR, ColorG, ColorB
                 });
-                // Every channel change becomes a hue in degrees and is pushed into
+                // A channel change made on its own becomes a hue in degrees and is pushed into
                 // ColorSliderValue. When that hue differs, that setter rewrites all three
                 // channels, including the one just set.
-                ColorSliderValue = cc.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = cc.GetHue();
                 this.RaisePropertyChanged("ColorR");
             }
         }
@@ -615,7 +618,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 {
                     ColorR, ColorG, ColorB
                 });
-                ColorSliderValue = cc.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = cc.GetHue();
                 this.RaisePropertyChanged("ColorG");
             }
         }
@@ -638,7 +641,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 {
                     ColorR, ColorG, ColorB
                 });
-                ColorSliderValue = cc.GetHue();
+                if (!_isSyncingChannels) ColorSliderValue = cc.GetHue();
                 this.RaisePropertyChanged("ColorB");
             }
         }
