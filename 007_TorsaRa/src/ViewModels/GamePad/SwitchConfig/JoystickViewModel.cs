@@ -836,8 +836,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             get => _selectedCurveTypeIndex;
             set
             {
-                // Assigning a new index also writes it into the left curve config, so
-                // CurrentGPConfig must be non-null at that point.
+                // Assigning a new index also writes it into the left curve config when
+                // CurrentGPConfig is set.
                 if (_selectedCurveTypeIndex == value)
                 {
                     return;
@@ -847,7 +847,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 _selectedCurveTypeIndex = value;
                 OnPropertyChanged(nameof(DragCompletedCommand));
                 RaisePropertyChanged(nameof(SelectedCurveTypeIndex));
-                CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Type = _selectedCurveTypeIndex;
+                if (CurrentGPConfig != null)
+                    CurrentGPConfig.JoyMapping.LeftJoystic.Curve.Type = _selectedCurveTypeIndex;
             }
         }
 
@@ -869,7 +870,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 _selectedRightCurveTypeIndex = value;
                 OnPropertyChanged(nameof(DragRightPoint2CompletedCommand));
                 RaisePropertyChanged(nameof(SelectedRightCurveTypeIndex));
-                CurrentGPConfig.JoyMapping.RightJoystic.Curve.Type = _selectedRightCurveTypeIndex;
+                if (CurrentGPConfig != null)
+                    CurrentGPConfig.JoyMapping.RightJoystic.Curve.Type = _selectedRightCurveTypeIndex;
             }
         } 
          
