@@ -485,8 +485,6 @@ namespace TorsaRa.ViewModels.GamePad.Config
             {
                 if (string.Equals(successInfo, value, StringComparison.Ordinal)) return;
                 successInfo = value;
-                // FailedInfo reads this same backing field, so a change here is also announced
-                // under that name.
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(this.FailedInfo)));
                 RaisePropertyChanged();
             }
@@ -494,11 +492,11 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
         public string FailedInfo
         {
-            get { return successInfo; }
+            get { return failedInfo; }
             set
             {
                 if (string.Equals(failedInfo, value, StringComparison.Ordinal)) return;
-                successInfo = value;
+                failedInfo = value;
                 RaisePropertyChanged();
             }
         }
