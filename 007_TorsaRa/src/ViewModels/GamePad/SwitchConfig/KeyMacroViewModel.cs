@@ -456,9 +456,9 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                     OneMacroKeys.ListStep[31].Duration > 0)
                 {
                     FLog.d("RemoveIDeviceOperateData:2:" + OneMacroKeys.ListStep.Count);
-                    RemoveIDeviceOperateData();
                     MacroFullEndTime = DataUtils.GetCurrentTime();
                     MacroRecordEndProcess();
+                    RemoveIDeviceOperateData();
                     ClearStatus();
                     break;
                 }
@@ -1745,7 +1745,7 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                 CurrentStep = 0;
                 OneMacroKeys = selOneMacroBean;
-                UpdateUIKey();
+                Application.Current.Dispatcher.Invoke(new Action(UpdateUIKey));
                 if (OneMacroKeys.ListStep.Count > 0)
                 {
                     FLog.d("RemoveIDeviceOperateData:5");
@@ -1903,9 +1903,9 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
         /// </summary>
         private void ExecuteChangeTimesCmd(String direction)
         {
-            RemoveIDeviceOperateData();
             MacroFullEndTime = DataUtils.GetCurrentTime();
             MacroRecordEndProcess();
+            RemoveIDeviceOperateData();
             ClearStatus();
             UpdateTotalTime();
         }
