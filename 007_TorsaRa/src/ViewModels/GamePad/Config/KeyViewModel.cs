@@ -304,6 +304,10 @@ namespace TorsaRa.ViewModels.GamePad.Config
         {
             // Each call creates a new global hook, and Unsubscribe is what detaches and disposes
             // it.
+            if (m_GlobalHook != null)
+            {
+                Unsubscribe();
+            }
             m_GlobalHook = Hook.GlobalEvents();
             m_GlobalHook.MouseDownExt += GlobalHookMouseDownExt;
             m_GlobalHook.KeyPress += GlobalHookKeyPress;
@@ -382,6 +386,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             m_GlobalHook.MouseDownExt -= GlobalHookMouseDownExt;
             m_GlobalHook.KeyPress -= GlobalHookKeyPress;
             m_GlobalHook.Dispose();
+            m_GlobalHook = null;
             GamepadNativeDataService.StopListen();
             EventAggregatorRepository.GetInstance().eventAggregator.GetEvent<GamePadDataEvent>().Unsubscribe(OnReceiveData);
         }
