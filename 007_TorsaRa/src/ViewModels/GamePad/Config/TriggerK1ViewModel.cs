@@ -159,6 +159,20 @@ namespace TorsaRa.ViewModels.GamePad.Config
                     Array.Copy(gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.MixedParams, 0, RightTmpParams, 0,
                         rightLength);
 
+                    // The saved scale and filter are read first, because the param setters below
+                    // rewrite VibrationBind while the previous mode is still selected.
+                    int savedLeftScale = 0, savedLeftFilter = 0, savedRightScale = 0, savedRightFilter = 0;
+                    if (gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.Mode == 5)
+                    {
+                        savedLeftScale = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.VibrationBind.scale;
+                        savedLeftFilter = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.VibrationBind.minFilter;
+                    }
+
+                    if (gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.Mode == 5)
+                    {
+                        savedRightScale = gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.VibrationBind.scale;
+                        savedRightFilter = gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.VibrationBind.minFilter;
+                    }
 
                     LeftParams1 = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[0];
                     LeftParams2 = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.MixedParams[1];
@@ -177,14 +191,14 @@ namespace TorsaRa.ViewModels.GamePad.Config
                     //双震动强度和过滤时间
                     if (CurrentLeftMode == 5)
                     {
-                        LeftScale = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.VibrationBind.scale;
-                        LeftFilter = gSelGameConfig.Config.TriggerMapping.LeftTrigger.AutoTrigger.VibrationBind.minFilter;
+                        LeftScale = savedLeftScale;
+                        LeftFilter = savedLeftFilter;
                     }
 
                     if (CurrentRightMode == 5)
                     {
-                        RightScale = gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.VibrationBind.scale;
-                        RightFilter = gSelGameConfig.Config.TriggerMapping.RightTrigger.AutoTrigger.VibrationBind.minFilter;
+                        RightScale = savedRightScale;
+                        RightFilter = savedRightFilter;
                     }
 
 
