@@ -234,7 +234,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
             {
                 // The early return stops an unchanged value from being written back to the
                 // configuration. Otherwise the value is copied to both triggers, which assumes
-                // both LeftTrigger and RightTrigger are non-null.
+                // RightTrigger is non-null; a missing LeftTrigger is skipped.
                 if (scale == value)
                     return;
                 scale = value;
@@ -244,7 +244,8 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 this.RaisePropertyChanged(nameof(AddCommand));
                 RaisePropertyChanged("Scale");
 
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Scale = scale;
             }
         }
@@ -269,7 +270,8 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 this.RaisePropertyChanged(nameof(SubCommand));
                 this.RaisePropertyChanged(nameof(AddCommand));
                 RaisePropertyChanged("Filter");
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Filter = filter;
             }
         }
