@@ -233,7 +233,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 // Both triggers share one Scale value, so a change is written to the left and
                 // right line gear together. The value is read back from the right trigger in
                 // UpdatePageData.
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Scale = scale;
 
             }
@@ -260,7 +261,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
                 // Both triggers share one Filter value, written to each side and loaded from the
                 // right trigger.
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Filter = filter;
             }
         }
