@@ -98,7 +98,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(SubCommand)));
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(AddCommand)));
                 RaisePropertyChanged("Scale");
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Scale = scale;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Scale = scale;
                 FLog.d("Scale____SelGameConfig_aaaa");
                 BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
@@ -122,7 +123,8 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(SubCommand)));
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(AddCommand)));
                 RaisePropertyChanged("Filter");
-                gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
+                if (gSelGameConfig.Config.TriggerMapping.LeftTrigger != null)
+                    gSelGameConfig.Config.TriggerMapping.LeftTrigger.TriggerMotor.LineGear.Filter = filter;
                 gSelGameConfig.Config.TriggerMapping.RightTrigger.TriggerMotor.LineGear.Filter = filter;
                 FLog.d("Filter2____SelGameConfig_aaaa");
                 BaseSwitchModel._configManager?.UpdateConfig(gSelGameConfig);
