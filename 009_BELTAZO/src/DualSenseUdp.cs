@@ -456,6 +456,8 @@ namespace BELTAZO
                         if (DualSenseUdp.modProcess == null || DualSenseUdp.modProcess.HasExited)
                         {
                             DualSenseUdp.modProcess = GameUtils.StartGameMod(gamePath, true, gameInfo.ProcessGameName, gameInfo.ProcessGameModName);
+                            // A mod that failed to start is not reported; the next tick tries again.
+                            if (DualSenseUdp.modProcess == null) return;
                             gameModProcDic[gameInfo.Id] = DualSenseUdp.modProcess;
                             DualSenseUdp.CurrentModGameId = gameInfo.Id;
 
