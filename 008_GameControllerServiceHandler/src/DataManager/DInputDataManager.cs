@@ -699,7 +699,10 @@ namespace GameController.ServiceHandler.DataManager
                             {
 
 
-                                    GamepadConfigNotice.ReadConfigCB(CurrentGamepadConfig);
+                                    if (IsOnlyReadCFGID)
+                                        GamepadConfigNotice.ReadConfigOnlyCFGIDCB(CurrentGamepadConfig);
+                                    else
+                                        GamepadConfigNotice.ReadConfigCB(CurrentGamepadConfig);
                                     TempLEDConfigListByte.Clear();
 
                             }
