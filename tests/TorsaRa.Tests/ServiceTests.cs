@@ -355,6 +355,13 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void ConfigApply_ToAnXInputPadThatGaveNoConfigVersionYet_IsDroppedWithoutAnUnhandledException()
+        {
+            // Its config version is none of 1 to 3, so no packets can be built for it.
+            XInputDataManager.BuildDataAndWrite(new FDGDeviceInfo { ConnectMode = "XInput" }, new GamepadConfigReport { GamepadConfigId = 1, ConfigBean = new AllConfigBean() });
+        }
+
+        [Fact]
         public void FlashConfig_ToADInputPad_GoesOutAsTheAppFramedIt_AndAPadThatNeverAcksIsGivenUp()
         {
             const byte reportId = 205;
