@@ -61,5 +61,21 @@ namespace TorsaRa.Tests
             // The left-trigger instruction went out as the K1 trigger command.
             Assert.Equal(JsonConvert.SerializeObject(parameters), ((GameTriggerModService)DualSenseUdp.triggerValueListener).lastLeftModeData);
         }
+
+        [Fact]
+        public void ModConfig_WithItsGameRunning_ButNoModAtItsPath_IsNotReportedAsStarted()
+        {
+            const string modName = "TorsaRaMissingMod";
+            var game = new GameListTriggerModel
+            {
+                Id = 9002, GameName = "Test game", IsNeedStartMod = 1, IsOpen = true, MapMode = AutoTriggerMapMode.Lannomex,
+                ProcessGameName = System.Diagnostics.Process.GetCurrentProcess().ProcessName, ProcessGameNames = new List<string>(),
+                ProcessGameModName = modName, ModStartType = 1, ModPath = "mods\\", ModName = modName + ".exe"
+            };
+            File.WriteAllText(ServiceFixture.GameListPath, JsonConvert.SerializeObject(new[] { game }));
+            _service.Send(FDGComPtoAction.SET_MOD_CONFIG, game);
+
+            Assert.Null(_service.WaitFor(FDGComPtoAction.ServiceAutoTriggerNotify, e => Report(e).GameMod?.Id == game.Id && Report(e).IsModSuccess, 10000));
+        }
     }
 }
