@@ -120,6 +120,7 @@ namespace TorsaRa.ViewModels.Firmware
         public void StartUpgradeScreenWithTimeout()
         {
             IsScreenUpgradeTimeOut = false;
+            StopUpgradeTimeoutTimer();
             // The interval is ScreenUpgradeTimeout seconds, so with 2 a stall is reported when no
             // new percentage arrives within 2000 ms; AutoReset keeps checking until stopped.
             _timeoutTimer = new System.Timers.Timer(ScreenUpgradeTimeout * 1000);
