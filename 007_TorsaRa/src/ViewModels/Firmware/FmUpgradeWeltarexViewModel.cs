@@ -142,8 +142,9 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
     public void StartUpgradeScreenWithTimeout()
     {
         IsScreenUpgradeTimeOut = false;
+        StopUpgradeTimeoutTimer();
         // AutoReset is true, so Elapsed fires every two seconds until StopUpgradeTimeoutTimer
-        // disposes the timer. Each call makes a new timer and leaves the previous one running. No
+        // disposes the timer. Each call stops the previous timer and makes a new one. No
         // Start call is made here; counting begins only when UpdateDownloadProgress restarts it.
         _timeoutTimer = new Timer(ScreenUpgradeTimeout * 1000.0);
         _timeoutTimer.AutoReset = true;
@@ -712,8 +713,8 @@ public class FmUpgradeWeltarexViewModel : BindableBase, IDialogAware
     /// </summary>
     public void StartProcessUpgrade(byte mcuType = 130)
     {
-        // The stall check is armed one second after launch on a thread-pool continuation. It will
-        // replace any earlier timer, but it does not stop it.
+        // The stall check is armed one second after launch on a thread-pool continuation. It
+        // replaces any earlier timer.
         _ = Task.Delay(1000).ContinueWith(t =>
         {
             //开启超时检测
