@@ -307,6 +307,13 @@ namespace TorsaRa.ViewModels.Firmware
 
         public event Action<IDialogResult> RequestClose;
 
+        public void OnDialogClosed()
+        {
+            CommonUtils.OnOutputReceived -= HandleEspExeOutput;
+            StopUpgradeTimeoutTimer();
+            StopCheckCpuStatus();
+        }
+
         #endregion
 
         #region 开始下载固件
