@@ -707,6 +707,7 @@ namespace TorsaRa.ViewModels
                 fmFpUpgradeViewModel.CloseRequest += () => { fmFpUpgradeView?.Close(); };
                 fmFpUpgradeView.Topmost = false;
                 fmFpUpgradeView?.ShowDialog();
+                fmFpUpgradeViewModel.OnDialogClosed();
                 fmFpUpgradeView = null;
                 IsShowMask = false;
             }
@@ -749,6 +750,7 @@ namespace TorsaRa.ViewModels
                 fmLcdUpgradeView.Owner = Application.Current.MainWindow;
                 fmLcdUpgradeView.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                 fmLcdUpgradeView?.ShowDialog();
+                fmLCDUpgradeViewModel.OnDialogClosed();
                 fmLcdUpgradeView = null;
                 IsShowMask = false;
             }
@@ -802,6 +804,7 @@ namespace TorsaRa.ViewModels
                 fmWeltarexUpgradeView.Owner = Application.Current.MainWindow;
                 fmWeltarexUpgradeView.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                 fmWeltarexUpgradeView?.ShowDialog();
+                fmWeltarexUpgradeViewModel.OnDialogClosed();
                 fmWeltarexUpgradeView = null;
                 IsShowMask = false;
             }
