@@ -544,6 +544,8 @@ namespace TorsaRa.ViewModels.Firmware
             FLog.d("【FirmwareUpgrade】：Execute Start Write :0");
             if (!check_bin_is_ok())
             {
+                UniqueData.IsFirmwareUpdating = false;
+                UpdateUI(false);
                 return;
             }
             FLog.d("【FirmwareUpgrade】：Execute Start Write :1");
