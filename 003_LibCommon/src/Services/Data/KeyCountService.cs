@@ -104,7 +104,6 @@ namespace LibCommon.Services.Data
         /// 查找和更新数据：使用LINQ查询找到与当前MAC地址匹配的数据项，并更新其StartTime为当前时间戳。
         /// 日志记录：记录找到的数据项和更新后的数据项。
         /// 保存数据：调用UpdateCalData方法保存更新后的数据。
-        /// 重置标志：重置IsCalRightJoystick和IsCalLeftJoystick标志。
         /// </summary>
         /// <param name="Mac"></param>
         public static void UpdateStartUserTime(string Mac)
@@ -275,7 +274,6 @@ namespace LibCommon.Services.Data
         /// 调用UpdateLocalList方法更新本地列表。
         /// 检查目录是否存在：如果BaseDir不存在，则创建它。
         /// 写入文件：将_keyCountListModel序列化为JSON字符串并写入文件。
-        /// 重置标志：重置IsCalRightJoystick和IsCalLeftJoystick标志。
         /// </summary>
         public static void UpdateCalData()
         {
@@ -286,11 +284,6 @@ namespace LibCommon.Services.Data
                 Directory.CreateDirectory(BaseDir);
             }
             File.WriteAllText(RecordData, JsonConvert.SerializeObject(_keyCountListModel));
-
-            // Clearing the latches lets each stick count once more after every save, even while it
-            // is still held past the threshold.
-            IsCalRightJoystick = false;
-            IsCalLeftJoystick = false;
         }
 
         /// <summary>
@@ -337,19 +330,27 @@ namespace LibCommon.Services.Data
             double distanceLeftJoystick = Math.Sqrt(x1 * x1 + y1 * y1);
             // 计算右摇杆的欧几里得距离
             double distanceRightJoystick = Math.Sqrt(x2 * x2 + y2 * y2);
-            // The latch is set on the first push past 48 and cleared only by UpdateCalData. So
-            // each stick counts at most once between saves.
+            // The latch is set on the first push past 48 and cleared when the stick is back within
+            // 48. So each stick counts once per push.
             if (!IsCalLeftJoystick && (distanceLeftJoystick > 48))
             {
                 IsCalLeftJoystick = true;
                 _keyCountData.KeyCount["JL"]++;
 
             }
+            else if (distanceLeftJoystick <= 48)
+            {
+                IsCalLeftJoystick = false;
+            }
             if (!IsCalRightJoystick && distanceRightJoystick > 48)
             {
                 IsCalRightJoystick = true;
                 _keyCountData.KeyCount["JR"]++;
 
+            }
+            else if (distanceRightJoystick <= 48)
+            {
+                IsCalRightJoystick = false;
             }
             try
             {
