@@ -1,6 +1,8 @@
 using LibCommon.Model;
+using LibCommon.Model.GamepadConfigBean;
 using LibCommon.Utils;
 using Middleware.Base;
+using Newtonsoft.Json;
 using TorsaRa.Common.Config;
 using TorsaRa.Common.Database;
 using TorsaRa.Common.Model.Game;
@@ -91,6 +93,33 @@ namespace TorsaRa.Tests
             var merged = LocalTriggerGameConfig.MergeList(remote, local);
 
             Assert.Equal(new[] { "two.exe", "one.exe" }, merged.Select(g => g.GamePath));
+        }
+
+        // A macro file exported from another macro keeps that macro's file name; importing it
+        // next to the macro must not overwrite it.
+        [Fact]
+        public void ImportedMacroKeepsAnExistingMacroFile()
+        {
+            var dir = MacroUtils.CurrentPath + MacroUtils.ConfigDirPath;
+            Directory.CreateDirectory(dir);
+            var steps = new System.Collections.ObjectModel.ObservableCollection<MacroNewActionBean> { new MacroNewActionBean { Btn = 4, Duration = 30 } };
+            File.WriteAllText(dir + "AppTestsMine.macro", JsonConvert.SerializeObject(new OneMacroNewBean { Name = "AppTestsMine", FileName = "AppTestsMine.macro", ListStep = steps }));
+            var export = Path.GetTempFileName();
+            File.WriteAllText(export, JsonConvert.SerializeObject(new OneMacroNewBean { Name = "AppTestsTheirs", FileName = "AppTestsMine.macro", ListStep = steps }));
+            OneMacroNewBean imported = null;
+            try
+            {
+                imported = MacroUtils.ImportMacro(export);
+
+                Assert.Equal("AppTestsMine", JsonConvert.DeserializeObject<OneMacroNewBean>(File.ReadAllText(dir + "AppTestsMine.macro")).Name);
+                Assert.True(File.Exists(dir + imported.FileName));
+            }
+            finally
+            {
+                File.Delete(export);
+                File.Delete(dir + "AppTestsMine.macro");
+                if (imported != null) File.Delete(dir + imported.FileName);
+            }
         }
     }
 }
