@@ -199,6 +199,24 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void KeyCount_CountsAStickHeldAcrossSavesOncePerPush()
+        {
+            var file = AppDomain.CurrentDomain.BaseDirectory + @"logs\data\" + "calData.txt";
+            File.Delete(file);
+            KeyCountService.InitData("AA:BB:CC:EE");
+            // Operate data: left stick X in byte 0, 0x80 is centred. The service saves every pass.
+            const string centred = "80:80:80:80:00:00:00:00:00:00:", pushed = "FF:80:80:80:00:00:00:00:00:00:";
+            foreach (var line in new[] { centred, pushed, null, pushed, null, centred, pushed, null })
+            {
+                if (line == null) KeyCountService.UpdateCalData();
+                else KeyCountService.GetBytesByString(line);
+            }
+
+            var saved = JsonConvert.DeserializeObject<KeyCountListModel>(File.ReadAllText(file));
+            Assert.Equal(2, saved.Datas.Single(d => d.Mac == "AA:BB:CC:EE").KeyCount["JL"]);
+        }
+
+        [Fact]
         public void VersionRules_SetPacketCountAndConfigVersionByFirmware()
         {
             FDGDeviceInfo Pad(int id, string fw) => new FDGDeviceInfo { DeviceId = id, FirmwareVersion = fw };
