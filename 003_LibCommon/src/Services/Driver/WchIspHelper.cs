@@ -237,15 +237,13 @@ namespace LibCommon.Services.Driver
             }
 
 
-            FileInfo f = new FileInfo(fullPath);
-
-            uint fileLen = (uint)f.Length;
-
-            // The file is read as text and passed as a NUL-terminated ANSI buffer, while the
-            // length given is the file's byte size on disk.
-            string hexData = File.ReadAllText(fullPath);
+            // The raw file bytes are copied into the buffer, and their count is passed as the
+            // program length.
+            byte[] hexData = File.ReadAllBytes(fullPath);
+            uint fileLen = (uint)hexData.Length;
             FLog.d("fullPath:" + fullPath);
-            IntPtr pHexData = Marshal.StringToHGlobalAnsi(hexData);
+            IntPtr pHexData = Marshal.AllocHGlobal(hexData.Length);
+            Marshal.Copy(hexData, 0, pHexData, hexData.Length);
             bool flashRes = false;
             try
             {
