@@ -579,6 +579,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
 
                         LocalGameInstallPath = path;
                         ModInfo.GamePath = path;
+                        UpdateLocalTriggerInfo();
                         UpdateGameTriggerInfo();
                     }
                     catch (Exception)

@@ -815,10 +815,11 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
                         string dirPath = dialog.SelectedPath;
                         
                         // This assignment is made while ModInfo.GamePath still holds the old path,
-                        // so the setter shares the change. The mod's path is then updated and the
-                        // page is refreshed.
+                        // so the setter shares the change. The mod's path is then updated, shared
+                        // again and the page is refreshed.
                         LocalGameInstallPath = dirPath;
                         ModInfo.GamePath = dirPath;
+                        UpdateLocalTriggerInfo();
                         UpdateGameTriggerInfo();
                     }
                     catch (Exception e)
