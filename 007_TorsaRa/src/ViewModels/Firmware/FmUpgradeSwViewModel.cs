@@ -212,7 +212,7 @@ namespace TorsaRa.ViewModels.Firmware
         public string MainPic { get => _mainPic; set { if (string.Equals(_mainPic, value, StringComparison.Ordinal)) return; _mainPic = value; RaisePropertyChanged(); } }
 
         private string uspage;
-        public string USPAGE { get => uspage; set { if (string.Equals(uspage, value, StringComparison.Ordinal)) return; uspage = value; OnPropertyChanged(rl.UpdateCommand); RaisePropertyChanged(); CloseDevice(); } }
+        public string USPAGE { get => uspage; set { if (string.Equals(uspage, value, StringComparison.Ordinal)) return; uspage = value; OnPropertyChanged(PropertyChangedArgs.UpdateCommand); RaisePropertyChanged(); CloseDevice(); } }
 
         private string statusStyle;
         public string StatusStyle { get => statusStyle; set { if (string.Equals(statusStyle, value, StringComparison.Ordinal)) return; statusStyle = value; RaisePropertyChanged(); } }
@@ -232,22 +232,22 @@ namespace TorsaRa.ViewModels.Firmware
         public string StatusForeground { get => statusForeground; set { if (string.Equals(statusForeground, value, StringComparison.Ordinal)) return; statusForeground = value; RaisePropertyChanged(); } }
 
         private bool isShowUpgrade;
-        public bool IsShowUpgrade { get => isShowUpgrade; set { if (isShowUpgrade == value) return; isShowUpgrade = value; OnPropertyChanged(rl.IsShowUpgrade); } }
+        public bool IsShowUpgrade { get => isShowUpgrade; set { if (isShowUpgrade == value) return; isShowUpgrade = value; OnPropertyChanged(PropertyChangedArgs.IsShowUpgrade); } }
 
         private bool isShowProcess;
-        public bool IsShowProcess { get => isShowProcess; set { if (isShowProcess == value) return; isShowProcess = value; OnPropertyChanged(rl.IsShowProcess); } }
+        public bool IsShowProcess { get => isShowProcess; set { if (isShowProcess == value) return; isShowProcess = value; OnPropertyChanged(PropertyChangedArgs.IsShowProcess); } }
 
         private bool isShowSuccess;
-        public bool IsShowSuccess { get => isShowSuccess; set { if (isShowSuccess == value) return; isShowSuccess = value; OnPropertyChanged(rl.IsShowSuccess); } }
+        public bool IsShowSuccess { get => isShowSuccess; set { if (isShowSuccess == value) return; isShowSuccess = value; OnPropertyChanged(PropertyChangedArgs.IsShowSuccess); } }
 
         private bool isShowError;
-        public bool IsShowError { get => isShowError; set { if (isShowError == value) return; isShowError = value; OnPropertyChanged(rl.IsShowError); } }
+        public bool IsShowError { get => isShowError; set { if (isShowError == value) return; isShowError = value; OnPropertyChanged(PropertyChangedArgs.IsShowError); } }
 
         private FirmwareApiModel firmwareModel;
         public FirmwareApiModel FirmwareModel { get => firmwareModel; set { if (Equals(firmwareModel, value)) return; firmwareModel = value; RaisePropertyChanged(); } }
 
         private FDGDeviceInfo currentFDGDeviceInfo;
-        public FDGDeviceInfo CurrentFDGDeviceInfo { get => currentFDGDeviceInfo; set { if (Equals(currentFDGDeviceInfo, value)) return; currentFDGDeviceInfo = value; OnPropertyChanged(rl.UpdateCommand); RaisePropertyChanged(); } }
+        public FDGDeviceInfo CurrentFDGDeviceInfo { get => currentFDGDeviceInfo; set { if (Equals(currentFDGDeviceInfo, value)) return; currentFDGDeviceInfo = value; OnPropertyChanged(PropertyChangedArgs.UpdateCommand); RaisePropertyChanged(); } }
 
         #endregion
 
@@ -1046,7 +1046,7 @@ namespace TorsaRa.ViewModels.Firmware
                 if (_IsLoading == value)
                     return;
                 _IsLoading = value;
-                OnPropertyChanged(rl.IsLoading);
+                OnPropertyChanged(PropertyChangedArgs.IsLoading);
             }
         }
         public object lockobj = new object();
@@ -1059,7 +1059,7 @@ namespace TorsaRa.ViewModels.Firmware
             {
                 if (isShowSuccessInfo == value) return;
                 isShowSuccessInfo = value;
-                OnPropertyChanged(rl.IsShowSuccessInfo);
+                OnPropertyChanged(PropertyChangedArgs.IsShowSuccessInfo);
             }
         }
         private bool isShowFailedInfo;
@@ -1070,7 +1070,7 @@ namespace TorsaRa.ViewModels.Firmware
             {
                 if (isShowFailedInfo == value) return;
                 isShowFailedInfo = value;
-                OnPropertyChanged(rl.IsShowFailedInfo);
+                OnPropertyChanged(PropertyChangedArgs.IsShowFailedInfo);
             }
         }
 
@@ -1082,8 +1082,8 @@ namespace TorsaRa.ViewModels.Firmware
             {
                 if (string.Equals(successInfo, value, StringComparison.Ordinal)) return;
                 successInfo = value;
-                OnPropertyChanged(rl.FailedInfo);
-                OnPropertyChanged(rl.SuccessInfo);
+                OnPropertyChanged(PropertyChangedArgs.FailedInfo);
+                OnPropertyChanged(PropertyChangedArgs.SuccessInfo);
 
             }
         }
@@ -1095,7 +1095,7 @@ namespace TorsaRa.ViewModels.Firmware
             {
                 if (string.Equals(failedInfo, value, StringComparison.Ordinal)) return;
                 failedInfo = value;
-                OnPropertyChanged(rl.FailedInfo);
+                OnPropertyChanged(PropertyChangedArgs.FailedInfo);
 
             }
         }
@@ -1120,7 +1120,7 @@ namespace TorsaRa.ViewModels.Firmware
                 if (_IsHideCLoseButton == value)
                     return;
                 _IsHideCLoseButton = value;
-                OnPropertyChanged(rl.IsHideCLoseButton);
+                OnPropertyChanged(PropertyChangedArgs.IsHideCLoseButton);
             }
         }
         private string _LoadingTipInfo;

@@ -335,13 +335,13 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
 
                 point1 = value;
-                OnPropertyChanged(rl.AddCommand);
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AddCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -353,12 +353,12 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(point2, value))
                     return;
                 point2 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -371,13 +371,13 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(line3, value))
                     return;
                 line3 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -390,11 +390,11 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(line2, value))
                     return;
                 line2 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -407,12 +407,12 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(line1, value))
                     return;
                 line1 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -423,9 +423,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 if (_showJoyEdgeL == value) return;
                 _showJoyEdgeL = value;
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -436,9 +436,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 if (_showJoyEdgeR == value) return;
                 _showJoyEdgeR = value;
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -451,13 +451,13 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(rpoint1, value))
                     return;
                 rpoint1 = value;
-                OnPropertyChanged(rl.AddCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AddCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -469,12 +469,12 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(rpoint2, value))
                     return;
                 rpoint2 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -487,12 +487,12 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(rLine1, value))
                     return;
                 rLine1 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -505,11 +505,11 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(rLine2, value))
                     return;
                 rLine2 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -522,12 +522,12 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(rLine3, value))
                     return;
                 rLine3 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 RaisePropertyChanged();
             }
         }
@@ -596,7 +596,7 @@ namespace TorsaRa.ViewModels.GamePad
                 if (object.Equals(joyMapList, value))
                     return;
                 joyMapList = value;
-                OnPropertyChanged(rl.JoyMapList);
+                OnPropertyChanged(PropertyChangedArgs.JoyMapList);
             }
 
         }
@@ -681,8 +681,8 @@ namespace TorsaRa.ViewModels.GamePad
                 // Selecting a curve type writes it into the left curve config and saves it
                 // straight away through _configManager, when one is set. This assumes
                 // SelGameConfig is not null.
-                OnPropertyChanged(rl.DragCompletedCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
                 RaisePropertyChanged();
                 SelGameConfig.Config.JoyMapping.LeftJoystic.Curve.Type = _selectedCurveTypeIndex;
                 _configManager?.UpdateConfig(SelGameConfig);
@@ -698,8 +698,8 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 if (_selectedRightCurveTypeIndex == value) return;
                 _selectedRightCurveTypeIndex = value;
-                OnPropertyChanged(rl.DragRightPoint2CompletedCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragRightPoint2CompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
                 RaisePropertyChanged();
                 // Selecting a curve type writes it into the right curve config and saves it
                 // immediately. SelGameConfig must already be assigned here.

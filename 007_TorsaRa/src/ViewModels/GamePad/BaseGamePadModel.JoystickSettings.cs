@@ -34,7 +34,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _IsOpenTipBox4 = value;
             // Notifies the dependent command name before the property itself, so command state
             // refreshes alongside the popup flag.
-            OnPropertyChanged(rl.ShowPopBox4);
+            OnPropertyChanged(PropertyChangedArgs.ShowPopBox4);
             RaisePropertyChanged(nameof(IsOpenTipBox4));
         }
     }
@@ -60,7 +60,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_IsOpenAutoTriggerPopBox == value) return;
             _IsOpenAutoTriggerPopBox = value;
-            OnPropertyChanged(rl.ShowAutoTriggerPopBox);
+            OnPropertyChanged(PropertyChangedArgs.ShowAutoTriggerPopBox);
             RaisePropertyChanged(nameof(IsOpenAutoTriggerPopBox));
         }
     }
@@ -105,7 +105,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _basicMotorList = value;
             // Only the command name is notified, not BasicMotorList itself, so bindings to this
             // property by name do not refresh from this setter.
-            OnPropertyChanged(rl.BasicMotorList);
+            OnPropertyChanged(PropertyChangedArgs.BasicMotorList);
         }
     }
 
@@ -253,7 +253,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             leftJoyKeys = value;
             // Replacing either key collection re-notifies the key setting command, which depends
             // on both.
-            OnPropertyChanged(rl.JoyKeySettingCommand);
+            OnPropertyChanged(PropertyChangedArgs.JoyKeySettingCommand);
             RaisePropertyChanged(nameof(LeftJoyKeys));
         }
     }
@@ -268,7 +268,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (Equals(rightJoyKeys, value)) return;
             rightJoyKeys = value;
-            OnPropertyChanged(rl.JoyKeySettingCommand);
+            OnPropertyChanged(PropertyChangedArgs.JoyKeySettingCommand);
             RaisePropertyChanged(nameof(RightJoyKeys));
         }
     }
@@ -280,7 +280,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_DirectNumL == value) return;
             _DirectNumL = value;
-            OnPropertyChanged(rl.JoyDirectLeftCmd);
+            OnPropertyChanged(PropertyChangedArgs.JoyDirectLeftCmd);
             RaisePropertyChanged(nameof(DirectNumL));
         }
     }
@@ -292,7 +292,7 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_DirectNumR == value) return;
             _DirectNumR = value;
-            OnPropertyChanged(rl.JoyDirectRightCmd);
+            OnPropertyChanged(PropertyChangedArgs.JoyDirectRightCmd);
             RaisePropertyChanged(nameof(DirectNumR));
         }
     }
@@ -339,8 +339,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _joyDeadZoneL = value;
             // This re-notifies the add and subtract commands so their enabled state can be
             // re-evaluated against the new value.
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(JoyDeadZoneL));
             // The dead zone is only copied into the profile here. It reaches _configManager only
             // when some other path calls UpdateConfig.
@@ -358,8 +358,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joyDeadZoneR == value) return;
             _joyDeadZoneR = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(JoyDeadZoneR));
             if (SelGameConfig != null)
             {
@@ -398,14 +398,14 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
 
     public DelegateCommand JoystickRoundTypeCmd
     {
-        get => _joystickRoundTypeCmd ?? (_joystickRoundTypeCmd = new DelegateCommand(ExecuteJoystickRoundTypeCmdd));
+        get => _joystickRoundTypeCmd ?? (_joystickRoundTypeCmd = new DelegateCommand(ExecuteJoystickRoundTypeCmd));
     }
 
     /// <summary>
     /// Round type changes are written into SelGameConfig by the JoyLeftIsRound and JoyRightIsRound
     /// setters. This command is what persists them.
     /// </summary>
-    void ExecuteJoystickRoundTypeCmdd()
+    void ExecuteJoystickRoundTypeCmd()
     {
         _configManager.UpdateConfig(SelGameConfig);
     }
@@ -421,8 +421,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensXL == value) return;
             _joySensXL = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             SelGameConfig.Config.JoyMapping.LeftJoystic.Config.SensX = _joySensXL;
             RaisePropertyChanged(nameof(JoySensXL));
         }
@@ -435,8 +435,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensYL == value) return;
             _joySensYL = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(JoySensYL));
             SelGameConfig.Config.JoyMapping.LeftJoystic.Config.SensY = _joySensYL;
         }
@@ -449,8 +449,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensXR == value) return;
             _joySensXR = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(JoySensXR));
             SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensX = _joySensXR;
         }
@@ -463,8 +463,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_joySensYR == value) return;
             _joySensYR = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(JoySensYR));
             SelGameConfig.Config.JoyMapping.RightJoystic.Config.SensY = _joySensYR;
         }
@@ -496,13 +496,13 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
             _isShowV31VersionJoystickConfig = value;
             // The curve drag and adjust commands depend on this flag, so each is re-notified when
             // it flips.
-            OnPropertyChanged(rl.DragDeltaPoint1Command);
-            OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-            OnPropertyChanged(rl.DragDeltaCommand);
-            OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-            OnPropertyChanged(rl.AdjustCurveCommand);
-            OnPropertyChanged(rl.AdjustRightCurveCommand);
-            OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+            OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+            OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+            OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+            OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+            OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+            OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+            OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
             RaisePropertyChanged(nameof(IsShowV31VersionJoystickConfig));
         }
     }
@@ -518,8 +518,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensity == value) return;
             _motionSensity = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(MotionSensity));
             SelGameConfig.Config.MotionMapping.Sensity = value;
         }
@@ -532,8 +532,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensityX == value) return;
             _motionSensityX = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(MotionSensityX));
             SelGameConfig.Config.MotionMapping.SensX = value;
         }
@@ -546,8 +546,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionSensityY == value) return;
             _motionSensityY = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(MotionSensityY));
             SelGameConfig.Config.MotionMapping.SensY = value;
         }
@@ -560,8 +560,8 @@ public partial class BaseGamePadModel : NavigationViewModel, IDeviceOperateData
         {
             if (_motionZeroValue == value) return;
             _motionZeroValue = value;
-            OnPropertyChanged(rl.SubCommand);
-            OnPropertyChanged(rl.AddCommand);
+            OnPropertyChanged(PropertyChangedArgs.SubCommand);
+            OnPropertyChanged(PropertyChangedArgs.AddCommand);
             RaisePropertyChanged(nameof(MotionZeroValue));
             SelGameConfig.Config.MotionMapping.Zero = value;
         }

@@ -392,8 +392,8 @@ namespace TorsaRa.ViewModels.GamePad
                 {
                     // Turbo cannot target these mouse keys, so such a mapping falls back to the
                     // key mapped to itself, with its default off icon.
-                    string[] molekeys = { "MCL", "MCR", "MCM", "MBC5", "MBC4", "MRU", "MRD" };
-                    if (molekeys.Contains(CurrentKeyMapping.MapKey) || molekeys.Contains(CurrentKeyMapping.MapData))
+                    string[] mouseKeys = { "MCL", "MCR", "MCM", "MBC5", "MBC4", "MRU", "MRD" };
+                    if (mouseKeys.Contains(CurrentKeyMapping.MapKey) || mouseKeys.Contains(CurrentKeyMapping.MapData))
                     {
                         CurrentKeyMapping.MapData = CurrentKeyMapping.KeyId.ToString();
                         CurrentKeyMapping.MapKey = GamepadKey.GetGamePadKeyName(CurrentKeyMapping.KeyId);

@@ -401,13 +401,13 @@ namespace TorsaRa.ViewModels.GamePad
                 point1 = value;
                 // Setting a point also raises change notifications for the command properties so
                 // bound command state is refreshed.
-                OnPropertyChanged(rl.AddCommand);
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AddCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
                 base.RaisePropertyChanged(nameof(Point1));
             }
@@ -425,12 +425,12 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 point2 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
 
                 base.RaisePropertyChanged(nameof(Point2));
@@ -450,15 +450,15 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 line3 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.SliderDragCompletedCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.SliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
                 base.RaisePropertyChanged(nameof(Line3));
             }
@@ -476,11 +476,11 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 line2 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
                 base.RaisePropertyChanged(nameof(Line2));
             }
@@ -498,15 +498,15 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 line1 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.SliderDragCompletedCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.SliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
                 base.RaisePropertyChanged(nameof(Line1));
             }
@@ -519,9 +519,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 if (_showJoyEdgeL == value) return;
                 _showJoyEdgeL = value;
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(ShowJoyEdgeL));
             }
         }
@@ -533,9 +533,9 @@ namespace TorsaRa.ViewModels.GamePad
             {
                 if (_showJoyEdgeR == value) return;
                 _showJoyEdgeR = value;
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(ShowJoyEdgeR));
             }
         }
@@ -553,13 +553,13 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 rpoint1 = value;
-                OnPropertyChanged(rl.AddCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.AddCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(RPoint1));
             }
         }
@@ -576,12 +576,12 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 rpoint2 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
 
 
                 base.RaisePropertyChanged(nameof(RPoint2));
@@ -600,15 +600,15 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 rLine1 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.SliderDragCompletedCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.SliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(RLine1));
             }
         }
@@ -626,11 +626,11 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 rLine2 = value;
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(RLine2));
             }
         }
@@ -647,15 +647,15 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 rLine3 = value;
-                OnPropertyChanged(rl.DragDeltaPoint1Command);
-                OnPropertyChanged(rl.DragDeltaRightPoint1Command);
-                OnPropertyChanged(rl.DragDeltaCommand);
-                OnPropertyChanged(rl.DragDeltaRightPoint2Command);
-                OnPropertyChanged(rl.AdjustCurveCommand);
-                OnPropertyChanged(rl.AdjustRightCurveCommand);
-                OnPropertyChanged(rl.SliderDragCompletedCommand);
-                OnPropertyChanged(rl.PointSliderDragCompletedCommand);
-                OnPropertyChanged(rl.JoyZoneEdgeCompletedCmd);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint1Command);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragDeltaRightPoint2Command);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustRightCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.SliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.PointSliderDragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.JoyZoneEdgeCompletedCmd);
                 base.RaisePropertyChanged(nameof(RLine3));
             }
         }
@@ -746,7 +746,7 @@ namespace TorsaRa.ViewModels.GamePad
                     return;
                 }
                 joyMapList = value;
-                OnPropertyChanged(rl.JoyMapList);
+                OnPropertyChanged(PropertyChangedArgs.JoyMapList);
             }
         }
 
@@ -840,8 +840,8 @@ namespace TorsaRa.ViewModels.GamePad
                 }
 
                 _selectedCurveTypeIndex = value;
-                OnPropertyChanged(rl.DragCompletedCommand);
-                OnPropertyChanged(rl.AdjustCurveCommand);
+                OnPropertyChanged(PropertyChangedArgs.DragCompletedCommand);
+                OnPropertyChanged(PropertyChangedArgs.AdjustCurveCommand);
 
                 base.RaisePropertyChanged(nameof(SelectedCurveTypeIndex));
                 // Every change of the index is written straight into the left curve type and saved

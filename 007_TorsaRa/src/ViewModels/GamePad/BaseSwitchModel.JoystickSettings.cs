@@ -571,10 +571,10 @@ namespace TorsaRa.ViewModels.GamePad
 
         public DelegateCommand JoystickRoundTypeCmd
         {
-            get => _joystickRoundTypeCmd ?? (_joystickRoundTypeCmd = new DelegateCommand(ExecuteJoystickRoundTypeCmdd));
+            get => _joystickRoundTypeCmd ?? (_joystickRoundTypeCmd = new DelegateCommand(ExecuteJoystickRoundTypeCmd));
         }
 
-        private void ExecuteJoystickRoundTypeCmdd()
+        private void ExecuteJoystickRoundTypeCmd()
         {
             // Round type setters only change the profile in memory; this command is what persists
             // them.
@@ -732,7 +732,7 @@ namespace TorsaRa.ViewModels.GamePad
             }
         }
 
-        private void ask()
+        private void InitExtKeyLists()
         {
             // Both lists are replaced with new empty collections, so bindings get fresh instances;
             // the Clear calls after that find nothing to remove.

@@ -209,17 +209,17 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 RaisePropertyChanged();
             }
         }
-        private TurboTriggerTypeDto _selectedMacroTriggerType;
+        private TurboTriggerTypeDto _selectedTurboTriggerType;
         public TurboTriggerTypeDto SelectedTurboTriggerType
         {
             get
             {
-                return _selectedMacroTriggerType;
+                return _selectedTurboTriggerType;
             }
             set
             {
-                if (Object.Equals(_selectedMacroTriggerType, value)) return;
-                _selectedMacroTriggerType = value;
+                if (Object.Equals(_selectedTurboTriggerType, value)) return;
+                _selectedTurboTriggerType = value;
                 OnPropertyChanged("SelectedTurboTriggerType");
             }
         }

@@ -9,45 +9,45 @@ namespace TorsaRa.ViewModels.GamePad.Config
 {
     public class ModPlatformInfo : BindableBase
     {
-        private int bol;
+        private int _index;
         /// <summary>
         /// 号码
         /// </summary>
         public int Index
         {
-            get { return bol; }
+            get { return _index; }
             set
             {
-                if (bol == value)
+                if (_index == value)
                     return;
-                bol = value;
+                _index = value;
                 RaisePropertyChanged(nameof(Index));
             }
         }
-        private string bom;
+        private string _platform;
         public string Platform
         {
-            get { return bom; }
+            get { return _platform; }
             set
             {
-                if (string.Equals(bom, value, System.StringComparison.Ordinal))
+                if (string.Equals(_platform, value, System.StringComparison.Ordinal))
                     return;
-                bom = value;
+                _platform = value;
                 RaisePropertyChanged(nameof(Platform));
             }
         }
-        private string bon;
+        private string _showName;
         /// <summary>
         /// 展示的值
         /// </summary>
         public string ShowName
         {
-            get { return bon; }
+            get { return _showName; }
             set
             {
-                if (string.Equals(bon, value, System.StringComparison.Ordinal))
+                if (string.Equals(_showName, value, System.StringComparison.Ordinal))
                     return;
-                bon = value;
+                _showName = value;
                 RaisePropertyChanged(nameof(ShowName));
             }
         }

@@ -469,19 +469,19 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
             }
         }
 
-        private TurboTriggerTypeDto _selectedMacroTriggerType;
+        private TurboTriggerTypeDto _selectedTurboTriggerType;
 
         public TurboTriggerTypeDto SelectedTurboTriggerType
         {
             get
             {
-                return this._selectedMacroTriggerType;
+                return this._selectedTurboTriggerType;
             }
             set
             {
-                if (object.Equals(this._selectedMacroTriggerType, value))
+                if (object.Equals(this._selectedTurboTriggerType, value))
                     return;
-                this._selectedMacroTriggerType = value;
+                this._selectedTurboTriggerType = value;
                 OnPropertyChanged("SelectedTurboTriggerType");
             }
         }

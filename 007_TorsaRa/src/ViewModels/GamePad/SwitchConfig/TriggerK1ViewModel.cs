@@ -125,15 +125,15 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
         private GameConfig gSelGameConfig;
 
-        private GamepadConfigBean.TriggerMappingBean bjo;
+        private GamepadConfigBean.TriggerMappingBean _currentTriggerMapping;
 
         public GamepadConfigBean.TriggerMappingBean CurrentTriggerMapping
         {
-            get => bjo;
+            get => _currentTriggerMapping;
             private set
             {
-                if (Equals(bjo, value)) return;
-                bjo = value;
+                if (Equals(_currentTriggerMapping, value)) return;
+                _currentTriggerMapping = value;
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(CurrentTriggerMapping)));
             }
         }

@@ -5,7 +5,7 @@ namespace TorsaRa.ViewModels
     /// <summary>
     /// Cached PropertyChangedEventArgs for the view models' OnPropertyChanged calls.
     /// </summary>
-    internal static class rl
+    internal static class PropertyChangedArgs
     {
         public static readonly PropertyChangedEventArgs AddCommand = new PropertyChangedEventArgs("AddCommand");
         public static readonly PropertyChangedEventArgs AdjustCurveCommand = new PropertyChangedEventArgs("AdjustCurveCommand");
