@@ -142,8 +142,7 @@ namespace TorsaRa.ViewModels.Firmware
             StatusForeground = "#00ffff";
             findDev_flag = false;
 
-            string strusg = "FFEF";
-            USPAGE = strusg;
+            USPAGE = "FFEF";
 
             if (GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
             {
@@ -154,15 +153,14 @@ namespace TorsaRa.ViewModels.Firmware
                 MainPic = "\\Assets\\Resources\\product\\" + FirmwareModel.ShowPicRes + "\\main.png";
             }
 
-            String stibbheconst = "GamePad_" + CurrentFDGDeviceInfo.ResName.ToUpper();
+            String gamepadNameKey = "GamePad_" + CurrentFDGDeviceInfo.ResName.ToUpper();
 
-            ProductName = GamePadConfig.GetGamepadName(stibbheconst, CurrentFDGDeviceInfo.ShowGameHadleName);
+            ProductName = GamePadConfig.GetGamepadName(gamepadNameKey, CurrentFDGDeviceInfo.ShowGameHadleName);
 
             //dongle设备
             if (FirmwareModel.DeviceType == UpgradeDeviceTypeEnum.Dongle)
             {
-                strusg = "FFEE";
-                USPAGE = strusg;
+                USPAGE = "FFEE";
                 MainPic = "\\Assets\\Resources\\images\\product\\common\\dongle.png";
                 ProductName = Language.StrResources.Upgrade_Dongle;
             }
