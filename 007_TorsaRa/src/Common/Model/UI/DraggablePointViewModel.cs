@@ -156,7 +156,7 @@ namespace TorsaRa.Common.Model.UI
             set
             {
                 // Assigning the same command again raises no change notification.
-                if (global::System.Object.Equals((object)this.mouseMoveCommand, (object)value))
+                if (Equals(mouseMoveCommand, value))
                     return;
                 this.mouseMoveCommand = value;
                 this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(MouseMoveCommand)));
