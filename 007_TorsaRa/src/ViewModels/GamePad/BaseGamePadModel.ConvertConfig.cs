@@ -62,16 +62,16 @@ namespace TorsaRa.ViewModels.GamePad
                     mapModel = (byte)this.SelGameConfig.Config.MotionMapping.MapType;
                 }
                 this.GamepadConfigInfo.MotionMap = MotionMapTypeAction.Action[(LibCommon.Model.GamepadConfigBean.MapTypeEnum)mapModel];
-                int num = 0;
-                List<Tuple<string, int>> list = new List<Tuple<string, int>>();
-                List<Tuple<string, int>> list2 = new List<Tuple<string, int>>();
-                List<Tuple<string, int>> list3 = new List<Tuple<string, int>>();
-                List<Tuple<string, int>> list4 = new List<Tuple<string, int>>();
-                List<Tuple<string, int>> list5 = new List<Tuple<string, int>>();
+                int mappedExtKeyCount = 0;
+                List<Tuple<string, int>> mappedExtKeys = new List<Tuple<string, int>>();
+                List<Tuple<string, int>> burstKeys = new List<Tuple<string, int>>();
+                List<Tuple<string, int>> macroKeys = new List<Tuple<string, int>>();
+                List<Tuple<string, int>> unusedKeys1 = new List<Tuple<string, int>>();
+                List<Tuple<string, int>> unusedKeys2 = new List<Tuple<string, int>>();
                 this.FrontKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
                 this.SideKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
                 this.ExtKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
-                bool flag = false;
+                bool keyUIVersionRaised = false;
                 // SelGameConfig was already checked above. This second test guards against Config
                 // being null before config.KeyMapping is read.
                 if (this.SelGameConfig == null || this.SelGameConfig?.Config == null)
@@ -89,7 +89,7 @@ namespace TorsaRa.ViewModels.GamePad
                 if (TorsaRa.Common.Config.KeyUIVersionConfig.GetKeyUIversion().CompareTo(version) < 0)
                 {
                     TorsaRa.Common.Config.KeyUIVersionConfig.SetKeyUIversion(version);
-                    flag = true;
+                    keyUIVersionRaised = true;
                 }
                 // On these device series, KeyId 18 gets a higher ListPriority than 19, so it sorts
                 // first in the descending priority order used below. Both keys must exist in
@@ -97,12 +97,10 @@ namespace TorsaRa.ViewModels.GamePad
                 if (LibCommon.Utils.GamePadVersionUtils.IsFP3Serial(TorsaRa.Common.DataManager.UniqueData.SelFDGDeviceInfo)
                     || LibCommon.Utils.GamePadVersionUtils.IsFP4Serial(TorsaRa.Common.DataManager.UniqueData.SelFDGDeviceInfo))
                 {
-                    LibCommon.Model.GamepadConfigBean.KeyMappingBean butc = config.KeyMapping.FirstOrDefault((LibCommon.Model.GamepadConfigBean.KeyMappingBean k) => k.KeyId == 18);
-                    LibCommon.Model.GamepadConfigBean.KeyMappingBean butd = config.KeyMapping.FirstOrDefault((LibCommon.Model.GamepadConfigBean.KeyMappingBean k) => k.KeyId == 19);
-                    butc.ListPriority = 6;
-                    butd.ListPriority = 5;
-                    butc = null;
-                    butd = null;
+                    LibCommon.Model.GamepadConfigBean.KeyMappingBean key18 = config.KeyMapping.FirstOrDefault(k => k.KeyId == 18);
+                    LibCommon.Model.GamepadConfigBean.KeyMappingBean key19 = config.KeyMapping.FirstOrDefault(k => k.KeyId == 19);
+                    key18.ListPriority = 6;
+                    key19.ListPriority = 5;
                 }
                 foreach (LibCommon.Model.GamepadConfigBean.KeyMappingBean keyMap in config.KeyMapping)
                 {
@@ -119,20 +117,19 @@ namespace TorsaRa.ViewModels.GamePad
                         keyMap.TurboType = 1;
                     }
                     // Collects the mapped extension keys for the "/"-joined KeyMapList summary.
-                    // num counts them, but the count is not used afterwards.
+                    // mappedExtKeyCount counts them, but the count is not used afterwards.
                     if (keyMap.IsMap && keyMap.KeyPosType == LibCommon.Model.GamepadConfigBean.KeyPosTypeEnum.EXT_KEY_POS)
                     {
-                        list.Add(Tuple.Create<string, int>(keyMap.Key, keyMap.Priority));
-                        int num2 = num;
-                        num = num2 + 1;
+                        mappedExtKeys.Add(Tuple.Create(keyMap.Key, keyMap.Priority));
+                        mappedExtKeyCount++;
                     }
                     if (keyMap.MapType == LibCommon.Model.GamepadConfigBean.KeyMapType.KB_MOUSE_BRUST)
                     {
-                        list2.Add(Tuple.Create<string, int>(keyMap.Key, keyMap.Priority));
+                        burstKeys.Add(Tuple.Create(keyMap.Key, keyMap.Priority));
                     }
                     if (keyMap.MapType == LibCommon.Model.GamepadConfigBean.KeyMapType.KB_MOUSE_MACRO)
                     {
-                        list3.Add(Tuple.Create<string, int>(keyMap.Key, keyMap.Priority));
+                        macroKeys.Add(Tuple.Create(keyMap.Key, keyMap.Priority));
                     }
                     // Only shown keys get display images and are added to MsExtKeyList and
                     // CZExtKeyList.
@@ -163,7 +160,6 @@ namespace TorsaRa.ViewModels.GamePad
                             }
                             keyMap.OneMacroNewAction = OneMacroNewAction;
                             keyMap.MapType = LibCommon.Model.GamepadConfigBean.KeyMapType.KB_MOUSE_MACRO;
-                            OneMacroNewAction = null;
                         }
                         if (keyMap.OneMacroNewAction?.ListStep.Count > 0)
                         {
@@ -179,15 +175,12 @@ namespace TorsaRa.ViewModels.GamePad
                                     {
                                         string commonRes = $"/Assets/Resources/product/common/mapkey/map_{item.KeyName}_off.svg";
                                         keyMap.MapMacroKeyList.Add(commonRes);
-                                        commonRes = null;
                                     }
                                     else
                                     {
                                         string productRes = $"/Assets/Resources/product/{this.resName}/mapkey/map_{item.KeyName}_off.svg";
                                         keyMap.MapMacroKeyList.Add(productRes);
-                                        productRes = null;
                                     }
-                                    item = null;
                                 }
                             }
                             keyMap.ShowRes = $"/Assets/Resources/product/{this.resName}/key/{keyMap.Key}_off.svg";
@@ -208,9 +201,7 @@ namespace TorsaRa.ViewModels.GamePad
                                     // unmapped in the check that follows.
                                     if (!TorsaRa.Common.Utils.GamepadKey.BrustGamePadKeyNames.Contains(keyMap.MapData))
                                     {
-                                        LibCommon.Model.GamepadConfigBean.KeyMappingBean dcg = keyMap;
-                                        int num2 = keyMap.KeyId;
-                                        dcg.MapData = num2.ToString();
+                                        keyMap.MapData = keyMap.KeyId.ToString();
                                     }
                                 }
                                 // MapData must hold a number here, or Convert.ToInt16 throws. A
@@ -255,8 +246,6 @@ namespace TorsaRa.ViewModels.GamePad
                             this.MsExtKeyList.Add(keyMap);
                             this.CZExtKeyList.Add(keyMap);
                         }));
-                        resource = null;
-                        oneMacroBeanGP = null;
                     }
                 }
                 // The displayed extension list is ordered by KeyId, highest first, independent of
@@ -267,22 +256,22 @@ namespace TorsaRa.ViewModels.GamePad
                 // Each summary is joined in ascending Priority order, for example keys with
                 // priorities 3,1 become "B/A". An empty list gives an empty string and hides the
                 // matching box.
-                List<Tuple<string, int>> list6 = list.OrderBy((Tuple<string, int> element) => element.Item2).ToList<Tuple<string, int>>();
-                this.GamepadConfigInfo.KeyMapList = string.Join("/", from element in list6
+                List<Tuple<string, int>> sortedKeys = mappedExtKeys.OrderBy(element => element.Item2).ToList();
+                this.GamepadConfigInfo.KeyMapList = string.Join("/", from element in sortedKeys
                                                                      select element.Item1);
-                list6 = list2.OrderBy((Tuple<string, int> element) => element.Item2).ToList<Tuple<string, int>>();
-                this.IsShowBrustButtonBox = ((list6.Count > 0) ? true : false);
-                this.GamepadConfigInfo.KeyBurstList = string.Join("/", from element in list6
+                sortedKeys = burstKeys.OrderBy(element => element.Item2).ToList();
+                this.IsShowBrustButtonBox = sortedKeys.Count > 0;
+                this.GamepadConfigInfo.KeyBurstList = string.Join("/", from element in sortedKeys
                                                                        select element.Item1);
-                list6 = list3.OrderBy((Tuple<string, int> element) => element.Item2).ToList<Tuple<string, int>>();
-                this.IsShowMacroButtonBox = ((list6.Count > 0) ? true : false);
-                this.GamepadConfigInfo.KeyMacroList = string.Join("/", from element in list6
+                sortedKeys = macroKeys.OrderBy(element => element.Item2).ToList();
+                this.IsShowMacroButtonBox = sortedKeys.Count > 0;
+                this.GamepadConfigInfo.KeyMacroList = string.Join("/", from element in sortedKeys
                                                                        select element.Item1);
                 // These lists are created empty above and nothing adds to them in this method, so
                 // the sort only matters if another thread fills them meanwhile.
-                this.FrontKeys = this.FrontKeys.OrderByDescending(bean => bean.ListPriority).ToList<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
-                this.SideKeys = this.SideKeys.OrderByDescending(bean => bean.ListPriority).ToList<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
-                this.ExtKeys = this.ExtKeys.OrderByDescending(bean => bean.ListPriority).ToList<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
+                this.FrontKeys = this.FrontKeys.OrderByDescending(bean => bean.ListPriority).ToList();
+                this.SideKeys = this.SideKeys.OrderByDescending(bean => bean.ListPriority).ToList();
+                this.ExtKeys = this.ExtKeys.OrderByDescending(bean => bean.ListPriority).ToList();
                 TorsaRa.Common.Model.IndexModel.JoystickCurveTypeEnum joystickleftCurveType = (TorsaRa.Common.Model.IndexModel.JoystickCurveTypeEnum)config.JoyMapping.LeftJoystic.Curve.Type;
                 TorsaRa.Common.Model.IndexModel.JoystickCurveTypeEnum joystickrightCurveType = (TorsaRa.Common.Model.IndexModel.JoystickCurveTypeEnum)config.JoyMapping.RightJoystic.Curve.Type;
                 this.GamepadConfigInfo.JoystickCurve = TorsaRa.Common.Model.IndexModel.GamepadResConverter.ConvertCurveToString(joystickleftCurveType) + "/" + TorsaRa.Common.Model.IndexModel.GamepadResConverter.ConvertCurveToString(joystickrightCurveType);
