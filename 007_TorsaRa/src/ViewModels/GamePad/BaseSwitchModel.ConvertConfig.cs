@@ -63,12 +63,12 @@ public partial class BaseSwitchModel : NavigationViewModel,
             mapType = (byte)SelGameConfig.Config.MotionMapping.MapType;
         }
         GamepadConfigInfo.MotionMap = MotionMapTypeAction.Action[(LibCommon.Model.GamepadConfigBean.MapTypeEnum)mapType];
-        int num4 = 0;
-        List<Tuple<string, int>> list = new List<Tuple<string, int>>();
-        List<Tuple<string, int>> list2 = new List<Tuple<string, int>>();
-        List<Tuple<string, int>> list3 = new List<Tuple<string, int>>();
-        List<Tuple<string, int>> list4 = new List<Tuple<string, int>>();
-        List<Tuple<string, int>> list5 = new List<Tuple<string, int>>();
+        int mappedExtKeyCount = 0;
+        List<Tuple<string, int>> mappedExtKeys = new List<Tuple<string, int>>();
+        List<Tuple<string, int>> burstKeys = new List<Tuple<string, int>>();
+        List<Tuple<string, int>> macroKeys = new List<Tuple<string, int>>();
+        List<Tuple<string, int>> unusedKeys1 = new List<Tuple<string, int>>();
+        List<Tuple<string, int>> unusedKeys2 = new List<Tuple<string, int>>();
         FrontKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
         SideKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
         ExtKeys = new List<LibCommon.Model.GamepadConfigBean.KeyMappingBean>();
@@ -104,16 +104,16 @@ public partial class BaseSwitchModel : NavigationViewModel,
             }
             if (keyMap2.IsMap && keyMap2.KeyPosType == LibCommon.Model.GamepadConfigBean.KeyPosTypeEnum.extend)
             {
-                list.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
-                num4++;
+                mappedExtKeys.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
+                mappedExtKeyCount++;
             }
             if (keyMap2.MapType == LibCommon.Model.GamepadConfigBean.KeyMapType.brust)
             {
-                list2.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
+                burstKeys.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
             }
             if (keyMap2.MapType == LibCommon.Model.GamepadConfigBean.KeyMapType.macro)
             {
-                list3.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
+                macroKeys.Add(Tuple.Create(keyMap2.Key, keyMap2.Priority));
             }
             if (!keyMap2.IsShow)
             {
@@ -142,7 +142,6 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 }
                 keyMap2.OneMacroNewAction = tmpMacro;
                 keyMap2.MapType = LibCommon.Model.GamepadConfigBean.KeyMapType.macro;
-                tmpMacro = null;
             }
             if (keyMap2.OneMacroNewAction?.ListStep.Count > 0)
             {
@@ -155,13 +154,11 @@ public partial class BaseSwitchModel : NavigationViewModel,
                     {
                         string commonMapKeyStr = "/Assets/Resources/product/common/mapkey/map_" + kbmActionBean.KeyName + "_off.svg";
                         keyMap2.MapMacroKeyList.Add(commonMapKeyStr);
-                        commonMapKeyStr = null;
                     }
                     else
                     {
                         string hotMapKeyResource = $"/Assets/Resources/product/{resName}/mapkey/map_{kbmActionBean.KeyName}_off.svg";
                         keyMap2.MapMacroKeyList.Add(hotMapKeyResource);
-                        hotMapKeyResource = null;
                     }
                 }
                 keyMap2.ShowRes = $"/Assets/Resources/product/{resName}/key/{keyMap2.Key}_off.svg";
@@ -233,31 +230,30 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 // are sorted after the loop ends.
                 dispatchKeyList(keyMap2);
             });
-            keyResource = null;
         }
         // The extension list is rebuilt in descending KeyId order. The other summaries below are
         // sorted ascending by Priority.
-        MsExtKeyList = new System.Collections.ObjectModel.ObservableCollection<LibCommon.Model.GamepadConfigBean.KeyMappingBean>(MsExtKeyList.OrderByDescending((LibCommon.Model.GamepadConfigBean.KeyMappingBean x) => x.KeyId));
-        List<Tuple<string, int>> tmpExtDispatchList = (from element in list
+        MsExtKeyList = new System.Collections.ObjectModel.ObservableCollection<LibCommon.Model.GamepadConfigBean.KeyMappingBean>(MsExtKeyList.OrderByDescending(x => x.KeyId));
+        List<Tuple<string, int>> tmpExtDispatchList = (from element in mappedExtKeys
                                                        orderby element.Item2
                                                        select element).ToList();
         // Key names are joined with "/" in priority order. For example, keys A with priority 2 and
         // B with priority 1 give "B/A". An empty list gives an empty string.
-        GamepadConfigInfo.KeyMapList = string.Join("/", tmpExtDispatchList.Select((Tuple<string, int> element) => element.Item1));
-        tmpExtDispatchList = (from element in list2
+        GamepadConfigInfo.KeyMapList = string.Join("/", tmpExtDispatchList.Select(element => element.Item1));
+        tmpExtDispatchList = (from element in burstKeys
                               orderby element.Item2
                               select element).ToList();
         IsShowBrustButtonBox = tmpExtDispatchList.Count > 0;
-        GamepadConfigInfo.KeyBurstList = string.Join("/", tmpExtDispatchList.Select((Tuple<string, int> element) => element.Item1));
-        tmpExtDispatchList = (from element in list3
+        GamepadConfigInfo.KeyBurstList = string.Join("/", tmpExtDispatchList.Select(element => element.Item1));
+        tmpExtDispatchList = (from element in macroKeys
                               orderby element.Item2
                               select element).ToList();
         IsShowMacroButtonBox = tmpExtDispatchList.Count > 0;
-        GamepadConfigInfo.KeyMacroList = string.Join("/", tmpExtDispatchList.Select((Tuple<string, int> element) => element.Item1));
+        GamepadConfigInfo.KeyMacroList = string.Join("/", tmpExtDispatchList.Select(element => element.Item1));
 
-        FrontKeys = FrontKeys.OrderByDescending((LibCommon.Model.GamepadConfigBean.KeyMappingBean bean) => bean.ListPriority).ToList();
-        SideKeys = SideKeys.OrderByDescending((LibCommon.Model.GamepadConfigBean.KeyMappingBean bean) => bean.ListPriority).ToList();
-        ExtKeys = ExtKeys.OrderByDescending((LibCommon.Model.GamepadConfigBean.KeyMappingBean bean) => bean.ListPriority).ToList();
+        FrontKeys = FrontKeys.OrderByDescending(bean => bean.ListPriority).ToList();
+        SideKeys = SideKeys.OrderByDescending(bean => bean.ListPriority).ToList();
+        ExtKeys = ExtKeys.OrderByDescending(bean => bean.ListPriority).ToList();
 
         JoystickCurveTypeEnum leftCurveType = (JoystickCurveTypeEnum)SelGameConfig.Config.JoyMapping.LeftJoystic.Curve.Type;
         JoystickCurveTypeEnum rightCurveType = (JoystickCurveTypeEnum)SelGameConfig.Config.JoyMapping.RightJoystic.Curve.Type;
@@ -292,7 +288,7 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 }
                 IsShowBasicTriggerBox = false;
                 int motorType = SelGameConfig.Config.Basic.Motor.LeftMotor.Scale;
-                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Id == motorType);
+                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(d => d.Id == motorType);
                 GamepadConfigInfo.MotorLevel = dto?.Name;
             }
             else if(GamePadVersionUtils.IsK2Serial(UniqueData.SelFDGDeviceInfo))
@@ -313,7 +309,7 @@ public partial class BaseSwitchModel : NavigationViewModel,
                 }
                 IsShowBasicTriggerBox = false;
                 int motorType = SelGameConfig.Config.Basic.Motor.LeftMotor.Scale;
-                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault((BasicMotorDto d) => d.Id == motorType);
+                BasicMotorDto dto = Common.Constant.GamePadConfig.BasicMotor.TypeList.FirstOrDefault(d => d.Id == motorType);
                 GamepadConfigInfo.MotorLevel = dto?.Name;
             }
         }
