@@ -208,6 +208,24 @@ namespace TorsaRa.Tests
             Assert.Equal(new byte[] { 0x24, 0x24 }, Cooler.Written().Select(f => f.cmd));
         }
 
+        [Fact]
+        public void ManualFanFollowsTheManualCurve()
+        {
+            Configure(i => i.FanSpeedConfig.FanSpeedMode = FanSpeedMode.INTELLIGENT);
+            Configure(i =>
+            {
+                i.FanSpeedConfig.FanSpeedMode = FanSpeedMode.Manually;
+                for (var t = 0; t <= 100; t += 10) i.FanSpeedConfig.ManualFanSpeedSpecifyCurve[t] = 1;
+            });
+            oc.DeviceMode = FanSpeedDeviceMode.SMART;
+            oc.FanSpeedConsultResult = new();
+            Assert.True(Run("TemperatureService"));
+            Cooler.Written();
+            Assert.True(Run("UpdateFanSpeedService"));
+            Assert.Equal(2850, BitConverter.ToUInt16(Cooler.Written().Last(f => f.cmd == 0x21).payload));
+            Configure(i => i.FanSpeedConfig.FanSpeedMode = FanSpeedMode.INTELLIGENT);
+        }
+
         static byte[] Lighting()
         {
             var cfg = new RGBConfig();

@@ -17,12 +17,12 @@ namespace BLEServiceController.Service.Temperature
             
     {
         /// <summary>
-        /// Delegate used by Convert; the constructor sets it to ifss, and only a switch out of Stop
-        /// into Intelligent sets it again, also to ifss.
+        /// Delegate used by Convert; the constructor sets it to ifss, a switch into Manually sets
+        /// it to mfss and a switch back into Intelligent sets it to ifss again.
         /// </summary>
         internal TemperatureDataConverter converter;
         internal IntelligentFanSpeedService ifss;
-        private ManualFanSpeedService mfss;
+        internal ManualFanSpeedService mfss;
         private GetFastChargeModeService getFastCharge;
 
         public FanSpeedModeService(IntelligentFanSpeedService ifss, ManualFanSpeedService mfss, GetFastChargeModeService getFastCharge)
@@ -143,8 +143,8 @@ namespace BLEServiceController.Service.Temperature
         public override FanSpeedMode Type() => FanSpeedMode.Intelligent;
 
         /// <summary>
-        /// From Intelligent only Stop is a valid target; any other request leaves the state
-        /// unchanged.
+        /// From Intelligent, Stop and Manually are valid targets; Manually also makes mfss the
+        /// converter. Any other request leaves the state unchanged.
         /// </summary>
         public override void SwitchTo(FanSpeedMode mode)
         {
@@ -154,6 +154,11 @@ namespace BLEServiceController.Service.Temperature
             {
                 s.currentMode = s[mode];
                 
+            }
+            if (mode == FanSpeedMode.Manually)
+            {
+                s.converter = s.mfss;
+                s.currentMode = s[mode];
             }
         }
     }
@@ -167,9 +172,21 @@ namespace BLEServiceController.Service.Temperature
 
         public override FanSpeedMode Type() => FanSpeedMode.Manually;
 
+        /// <summary>
+        /// From Manually, Stop and Intelligent are valid targets; Intelligent makes ifss the
+        /// converter again.
+        /// </summary>
         public override void SwitchTo(FanSpeedMode mode)
         {
-            
+            var s = (FanSpeedModeService)switcher;
+            if (mode == FanSpeedMode.Intelligent)
+            {
+                s.converter = s.ifss;
+            }
+            if (mode == FanSpeedMode.Stop || mode == FanSpeedMode.Intelligent)
+            {
+                s.currentMode = s[mode];
+            }
         }
     }
 
