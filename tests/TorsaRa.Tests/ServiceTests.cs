@@ -386,6 +386,39 @@ namespace TorsaRa.Tests
             Disconnect(reportId);
         }
 
+        static void Ack(byte reportId, int packetId)
+        {
+            var ack = new byte[32];
+            ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[3] = (byte)packetId; ack[15] = 0xEA;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack));
+        }
+
+        [Fact]
+        public void FlashConfig_InTwoGroups_IsReportedFailed_WhenThePadNeverAckedTheFirstGroup()
+        {
+            const byte reportId = 208;
+            var pad = Connect(reportId, 84);
+            var appPacket = DInputDataUtils.FormatterWriteFullData(LibCommonTests.V3ConfigBytes().ToArray(), 1)[1];
+            var report = new GamepadTmpConfigReport { ReportId = reportId, CFGId = 1, ConfigByteList = new Dictionary<int, List<byte>> { [1] = appPacket, [3] = appPacket } };
+            // Group 3 goes first and is never acknowledged; group 1's start packet and its own
+            // packet are.
+            var silent = false;
+            pad.Answer = packet =>
+            {
+                var hex = Convert.ToHexString(packet);
+                if (hex.StartsWith("05A523")) silent = hex.StartsWith("05A52303");
+                if (!silent) Task.Run(() => Ack(reportId, hex.StartsWith("05A523") ? 0 : 1));
+            };
+            int results = _service.Count(FDGComPtoAction.WriteFlashConfigCB);
+
+            _service.Send(FDGComPtoAction.SET_GAMEPAD_TMP_CONFIG, report);
+
+            // The watchdog's answer, then the write's own.
+            Assert.Equal("False", _service.WaitFor(FDGComPtoAction.WriteFlashConfigCB, after: results + 1, ms: 8000)?.ActionData);
+            Assert.Contains(pad.Writes, p => Convert.ToHexString(p).StartsWith("05A5230101A001"));
+            Disconnect(reportId);
+        }
+
         [Fact]
         public void SaveRandomIdSwitchAndAllSettings_OfADInputPad_AreAnsweredToTheApp()
         {

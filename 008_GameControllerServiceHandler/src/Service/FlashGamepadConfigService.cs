@@ -103,7 +103,7 @@ namespace GameController.ServiceHandler.Service
             }
 
 
-            bool writeSuccess = false;
+            bool writeSuccess = true;
             // Groups are written in reverse order of start index, so higher flash offsets are
             // written before lower ones. The LED method writes in forward order.
             foreach (var kv in tempFlashConfigLists.Reverse())
@@ -174,13 +174,12 @@ namespace GameController.ServiceHandler.Service
                     FLog.d("X-ApplyFlashConfigInfo");
                     XInputDataManager.WriteFlash(formatterWriteFlashFullData);
                     // Blocks until the write clears IsWriting or the 3000 ms watchdog clears it.
-                    // Each group overwrites writeSuccess, so only the last group's result is
-                    // reported.
+                    // A group that failed leaves writeSuccess false for the whole write.
                     while (XInputDataManager.GetCurrentInstance().IsWriting)
                     {
                         await Task.Delay(40);
                     }
-                    writeSuccess = XInputDataManager.IsWriteFlashSuccess;
+                    writeSuccess &= XInputDataManager.IsWriteFlashSuccess;
                
                 }
                 else
@@ -191,7 +190,7 @@ namespace GameController.ServiceHandler.Service
                     {
                         await Task.Delay(20);
                     }
-                    writeSuccess = DInputDataManager.IsWriteFlashSuccess;
+                    writeSuccess &= DInputDataManager.IsWriteFlashSuccess;
                 }
 
             }
@@ -239,7 +238,7 @@ namespace GameController.ServiceHandler.Service
             _applyFlashLEDCancellationTokenSource = new CancellationTokenSource();
             var token = _applyFlashLEDCancellationTokenSource.Token;
 
-            bool writeSuccess = false;
+            bool writeSuccess = true;
             if (tempFlashConfigLists.Count > 0)
             {
                 // Same 3000 ms watchdog as the button config, over both managers.
@@ -278,8 +277,8 @@ namespace GameController.ServiceHandler.Service
                     {
                         await Task.Delay(20);
                     }
-                    // As above, only the last group's result survives in writeSuccess.
-                    writeSuccess = XInputDataManager.IsWriteFlashLedSuccess;
+                    // As above, a group that failed leaves writeSuccess false.
+                    writeSuccess &= XInputDataManager.IsWriteFlashLedSuccess;
                 }
                 else
                 {
@@ -289,7 +288,7 @@ namespace GameController.ServiceHandler.Service
                     {
                         await Task.Delay(20);
                     }
-                    writeSuccess = DInputDataManager.IsWriteFlashSuccess;
+                    writeSuccess &= DInputDataManager.IsWriteFlashSuccess;
                 }
 
             }
