@@ -420,6 +420,55 @@ namespace TorsaRa.Tests
         }
 
         [Fact]
+        public void ConfigApply_ToAK1DInputPad_SendsEachTriggerExtensionPacketAfterTheAckOfTheOneBefore_WhenTheLastConfigAckComesLate()
+        {
+            const byte reportId = 209;
+            var pad = Connect(reportId, 24);
+            UsbDataManager.gFdgDeviceDic[reportId].FirmwareVersion = "6.4.4.5";
+            UsbDataManager.gFdgDeviceDic[reportId].ExtChipInfo = new FDGDeviceExtChipInfo { ExtCpuVerion = "2.1.4" };
+            GamepadConfigBase.CurrentDeviceId = 24;
+            var config = GamepadConfigUtilsV3.ConvertGPConfigByByte(LibCommonTests.V3ConfigBytes());
+            var main = DInputDataUtils.FormatterWriteFullData(GamepadConfigUtilsV3.ConvertByteByGPConfig(config).ToArray(), 1).Select(p => Convert.ToHexString(p.ToArray())).ToList();
+            var ext = DInputDataUtils.GetExtConfigListByConfig(GamepadConfigUtilsV1.GetExtFullConfigListByConfig(config)).Select(p => Convert.ToHexString(p.ToArray())).ToList();
+            // The last config packet is acknowledged only after the first extension packet came,
+            // and that one 50 ms later. Extension packets can be alike, so they are acknowledged
+            // by their order; one sent again before its acknowledgement keeps its number.
+            var acked = new HashSet<string>();
+            int early = 0, extCount = 0;
+            string lastExt = null;
+            void AckOf(int id, string name) { lock (acked) acked.Add(name); Ack(reportId, id); }
+            pad.Answer = packet =>
+            {
+                var hex = Convert.ToHexString(packet);
+                var m = main.IndexOf(hex);
+                if (m == main.Count - 1 || m < 0 && !ext.Contains(hex)) return;
+                int e = -1;
+                lock (acked)
+                {
+                    if (m < 0 && hex == lastExt && !acked.Contains("e" + (extCount - 1))) e = extCount - 1;
+                    else if (m < 0) { e = extCount++; lastExt = hex; if (e > 0 && !acked.Contains("e" + (e - 1))) early++; }
+                }
+                Task.Run(async () =>
+                {
+                    if (e == 0)
+                    {
+                        await Task.Delay(20);
+                        AckOf(main.Count - 1, "m");
+                        await Task.Delay(50);
+                    }
+                    if (e >= 0) AckOf(e, "e" + e); else AckOf(m, "m");
+                });
+            };
+            int results = _service.Count(FDGComPtoAction.ApplyResult);
+
+            _service.Send(FDGComPtoAction.APPLY_GAMEPAD_CONFIG, new GamepadConfigReport { ReportId = reportId, GamepadConfigId = 1, ConfigBean = config });
+
+            Assert.Equal("True", _service.WaitFor(FDGComPtoAction.ApplyResult, after: results, ms: 8000)?.ActionData);
+            Assert.Equal((0, ext.Count), (early, extCount));
+            Disconnect(reportId);
+        }
+
+        [Fact]
         public void SaveRandomIdSwitchAndAllSettings_OfADInputPad_AreAnsweredToTheApp()
         {
             const byte reportId = 206;

@@ -939,9 +939,9 @@ namespace GameController.ServiceHandler.DataManager
             cts?.Cancel();
             ReadPackageId = readBuffer[3];
 
-            // An acknowledgement for a packet older than the current one is repeated, so it must
-            // not move the index forward twice.
-            if (ReadPackageId < CurrentWPIndex)
+            // An acknowledgement for a packet other than the current one is repeated, or is the
+            // late one for the last packet of the batch before, so it must not move the index.
+            if (ReadPackageId != CurrentWPIndex)
             {
                 //避免重复发送
                 return;
