@@ -47,7 +47,7 @@ namespace TorsaRa.Common.Model
             return localGamePath + GamePlatformsInfo[platformI].ExePath;
         }
         /// <summary>
-        /// Uses the same bound check. The platform game id is also prefixed with LocalGamePath.
+        /// Uses the same bound check and returns the platform game id as it is.
         /// </summary>
         public string GetLocalGameAppId(int platformI)
         {
@@ -55,7 +55,7 @@ namespace TorsaRa.Common.Model
             {
                 return "";
             }
-            return localGamePath + GamePlatformsInfo[platformI].Platform_game_id;
+            return GamePlatformsInfo[platformI].Platform_game_id;
         }
 
         /// <summary>
