@@ -271,10 +271,10 @@ namespace TorsaRa.Common.Services
 
                 (rawState.Gamepad.byteButton6 & 4) == 0 ? ButtonState.Released : ButtonState.Pressed,
                 (rawState.Gamepad.byteButton6 & 8) == 0 ? ButtonState.Released : ButtonState.Pressed,
-                (rawState.Gamepad.byteButton6 & 1) == 0 ? ButtonState.Released : ButtonState.Pressed,
-                (rawState.Gamepad.byteButton6 & 2) == 0 ? ButtonState.Released : ButtonState.Pressed,
-                (rawState.Gamepad.byteButton6 & 4) == 0 ? ButtonState.Released : ButtonState.Pressed,
-                (rawState.Gamepad.byteButton6 & 8) == 0 ? ButtonState.Released : ButtonState.Pressed,
+                (rawState.Gamepad.byteButton6 & 16) == 0 ? ButtonState.Released : ButtonState.Pressed,
+                (rawState.Gamepad.byteButton6 & 32) == 0 ? ButtonState.Released : ButtonState.Pressed,
+                (rawState.Gamepad.byteButton6 & 64) == 0 ? ButtonState.Released : ButtonState.Pressed,
+                (rawState.Gamepad.byteButton6 & 128) == 0 ? ButtonState.Released : ButtonState.Pressed,
 
                 (rawState.Gamepad.byteButton2 & 16) == 0 ? ButtonState.Released : ButtonState.Pressed,
                 (rawState.Gamepad.byteButton2 & 32) == 0 ? ButtonState.Released : ButtonState.Pressed,
