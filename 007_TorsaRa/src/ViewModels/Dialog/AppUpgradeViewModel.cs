@@ -39,7 +39,7 @@ namespace TorsaRa.ViewModels.Dialog
             {
                 InitData();
             });
-            IsForce = !isForce;
+            IsForce = isForce;
         }
 
         public void InitUIData()
