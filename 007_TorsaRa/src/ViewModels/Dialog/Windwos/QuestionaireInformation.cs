@@ -54,12 +54,12 @@ namespace TorsaRa.ViewModels.Dialog.Windwos
 				struct_info.device_mac = UniqueData.SelFDGDeviceInfo.DeviceMac;
 				struct_info.gamepad_type = UniqueData.SelFDGDeviceInfo.FirmwareName;
 				struct_info.firmware_version = UniqueData.SelFDGDeviceInfo.FirmwareVersion;
-				struct_info.app_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-				struct_info.problem1 = Mark.ToString();
-				struct_info.problem2 = Q2Text == null ? "" : Q2Text;
-				struct_info.problem3 = Q3Text == null ? "" : Q3Text;
-				struct_info.problem4 = Q4Text == null ? "" : Q4Text;
 			}
+			struct_info.app_version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+			struct_info.problem1 = Mark.ToString();
+			struct_info.problem2 = Q2Text == null ? "" : Q2Text;
+			struct_info.problem3 = Q3Text == null ? "" : Q3Text;
+			struct_info.problem4 = Q4Text == null ? "" : Q4Text;
 			return JsonConvert.SerializeObject(struct_info);
 		}
 
