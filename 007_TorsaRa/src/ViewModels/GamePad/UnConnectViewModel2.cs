@@ -52,8 +52,9 @@ namespace TorsaRa.ViewModels.GamePad
                 ExecuteDeviceTypeCommand("0");
             }
 
-            // Overrides the choice made above, so this page always opens with both tabs checked,
-            // or base station alone when the type is "bs".
+            // Overrides the choice made above, so this page always opens with base station alone
+            // checked.
+            GamepadTypeChecked = false;
             BsTypeChecked = true;
         }
 
