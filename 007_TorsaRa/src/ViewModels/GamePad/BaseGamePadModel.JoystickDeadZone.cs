@@ -362,7 +362,7 @@ namespace TorsaRa.ViewModels.GamePad
             MotionTypeList = new ObservableCollection<MotionTypeDto>
             {
               new MotionTypeDto { Id = 0, TypeName = StrResources.Sensing_Shoot },
-              new MotionTypeDto { Id = 1, TypeName = StrResources.Sensing_Shoot },
+              new MotionTypeDto { Id = 1, TypeName = StrResources.Sensing_Racing },
             };
 
             IsSupportMotionMouseFunc = GamePadVersionUtils.IsSupportKbMou(UniqueData.SelFDGDeviceInfo);

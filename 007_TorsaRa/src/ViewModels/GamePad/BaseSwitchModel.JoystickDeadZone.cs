@@ -519,7 +519,7 @@ public partial class BaseSwitchModel
         MotionTypeList = new ObservableCollection<LibCommon.Model.GamepadConfigBean.MotionTypeDto>()
         {
             new LibCommon.Model.GamepadConfigBean.MotionTypeDto{Id=0,TypeName=StrResources.Sensing_Shoot},
-            new LibCommon.Model.GamepadConfigBean.MotionTypeDto{Id=1,TypeName=StrResources.Sensing_Shoot}
+            new LibCommon.Model.GamepadConfigBean.MotionTypeDto{Id=1,TypeName=StrResources.Sensing_Racing}
         };
 
         // Mouse output for motion mapping is listed only for devices that support keyboard and

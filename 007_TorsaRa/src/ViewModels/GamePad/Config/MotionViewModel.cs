@@ -303,7 +303,7 @@ namespace TorsaRa.ViewModels.GamePad.Config
                 new MotionTypeDto()
                 {
                     Id = 1,
-                    TypeName = StrResources.Sensing_Shoot,
+                    TypeName = StrResources.Sensing_Racing,
                 },
             };
 

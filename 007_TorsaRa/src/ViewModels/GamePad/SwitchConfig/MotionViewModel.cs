@@ -52,11 +52,11 @@ namespace TorsaRa.ViewModels.GamePad.SwitchConfig
 
         public void InitData()
         {
-            // Both motion types carry the same label, and mode is chosen by index through
-            // SelectedMotionTypeIndex, so list order must match Mode values.
+            // Mode is chosen by index through SelectedMotionTypeIndex, so list order must match
+            // Mode values.
             MotionTypeList = new ObservableCollection<MotionTypeDto>(){
                 new MotionTypeDto(){ Id = 0, TypeName = StrResources.Sensing_Shoot },
-                new MotionTypeDto(){ Id = 1, TypeName = StrResources.Sensing_Shoot}
+                new MotionTypeDto(){ Id = 1, TypeName = StrResources.Sensing_Racing}
             };
             MotionMapTypeList = new ObservableCollection<MotionMapTypeDto>()
             {
