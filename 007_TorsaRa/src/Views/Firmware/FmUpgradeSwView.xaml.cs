@@ -16,14 +16,15 @@ namespace TorsaRa.Views.Firmware
             InitializeComponent();
             this.btnClose.Click += (s, e) =>
             {
-                // Only the close button clears fmSwUpgradeView; other close paths leave it set.
                 MainWindowViewModel.fmSwUpgradeView = null;
                 this.Close();
             };
         }
         private void OnWindowClosing(object sender, EventArgs e)
         {
-            // Runs on every close path, so ISP listening stops even without the button.
+            // Runs on every close path, so ISP listening stops and the closed window is not shown
+            // again even without the button.
+            MainWindowViewModel.fmSwUpgradeView = null;
             WchIspHelper.RemoveListen();
         }
 
