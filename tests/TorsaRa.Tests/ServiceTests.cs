@@ -300,16 +300,23 @@ namespace TorsaRa.Tests
             pad.Answer = packet =>
             {
                 var hex = Convert.ToHexString(packet);
-                var ack = new byte[32];
-                ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[15] = 0xEA;
+                int id;
                 lock (packets)
                 {
                     if (packets.LastOrDefault() != hex) packets.Add(hex);
-                    ack[3] = (byte)(packets.Count - 1);
+                    id = packets.Count - 1;
                 }
-                Task.Run(() => DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack)));
+                Task.Run(() => Ack(reportId, id));
             };
             return packets;
+        }
+
+        /// <summary>The pad's acknowledgement of a packet (04 F0 FF, packet id in byte 3, EA in byte 15).</summary>
+        static void Ack(byte reportId, int packetId)
+        {
+            var ack = new byte[32];
+            ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[3] = (byte)packetId; ack[15] = 0xEA;
+            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack));
         }
 
         /// <summary>What the pad was sent, in hex and in order, once count writes have come.</summary>
@@ -384,13 +391,6 @@ namespace TorsaRa.Tests
             Assert.StartsWith("05A5230101A001", packets[0]);
             Assert.Equal(Convert.ToHexString(appPacket.ToArray()), packets[1]);
             Disconnect(reportId);
-        }
-
-        static void Ack(byte reportId, int packetId)
-        {
-            var ack = new byte[32];
-            ack[0] = 0x04; ack[1] = 0xF0; ack[2] = 0xFF; ack[3] = (byte)packetId; ack[15] = 0xEA;
-            DInputDataManager.GetCurrentInstance().CallbackDataReceive(new Report(reportId, ack));
         }
 
         [Fact]
