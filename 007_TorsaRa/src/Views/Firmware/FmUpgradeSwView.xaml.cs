@@ -16,14 +16,13 @@ namespace TorsaRa.Views.Firmware
             InitializeComponent();
             this.btnClose.Click += (s, e) =>
             {
-                MainWindowViewModel.fmSwUpgradeView = null;
                 this.Close();
             };
         }
         private void OnWindowClosing(object sender, EventArgs e)
         {
-            // Runs on every close path, so ISP listening stops and the closed window is not shown
-            // again even without the button.
+            // Runs on every close path, the close button's too, so ISP listening stops and the
+            // closed window is not shown again.
             MainWindowViewModel.fmSwUpgradeView = null;
             WchIspHelper.RemoveListen();
         }
