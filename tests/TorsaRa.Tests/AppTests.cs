@@ -95,6 +95,24 @@ namespace TorsaRa.Tests
             Assert.Equal(new[] { "two.exe", "one.exe" }, merged.Select(g => g.GamePath));
         }
 
+        // A macro read from the pad, with a stick event between two buttons, is sent back with
+        // its buttons at the times the pad recorded.
+        [Fact]
+        public void MacroReadFromThePadIsWrittenBackWithTheSameTimes()
+        {
+            var steps = new List<MacroActionBeanGP>
+            {
+                new() { Btn = 4, State = 1, TriggerTime = 0 }, new() { Btn = 161, State = 2, TriggerTime = 150 },
+                new() { Btn = 4, State = 0, TriggerTime = 200 }, new() { Btn = 5, State = 1, TriggerTime = 300 },
+                new() { Btn = 5, State = 0, TriggerTime = 350 },
+            };
+            var read = MacroUtils.ResolveGamepadMacroToLocalMacro(new OneMacroBeanGP { Btn = 4, ListStep = steps }, 0, false);
+
+            var written = MacroUtils.ConvertMacro(new KeyMappingBean { KeyId = 4, OneMacroNewAction = read });
+
+            Assert.Equal(new[] { 0, 150, 300 }, written.ListStep.Where(s => s.State != 0 && s.Btn != 160).Select(s => s.TriggerTime));
+        }
+
         // A macro file exported from another macro keeps that macro's file name; importing it
         // next to the macro must not overwrite it.
         [Fact]

@@ -79,7 +79,7 @@ namespace TorsaRa.Common.Utils
         static string MacroGID;
         /// <summary>
         /// Converts device events (State 1 press, 0 release, 2/3 joystick) into editable steps.
-        /// Interval is the time since the previous event of the same kind, and Duration is release
+        /// Interval is the time since the previous press or joystick event, and Duration is release
         /// minus press.
         /// </summary>
         public static OneMacroNewBean ResolveGamepadMacroToLocalMacro(GamepadConfigBean.OneMacroBeanGP oneMacroBean, int configId = 0, bool isAutoLocalId = true)
@@ -129,8 +129,8 @@ namespace TorsaRa.Common.Utils
                     MacroNewActionBean macroNewActionBean = new MacroNewActionBean();
                     macroNewActionBean.Btn = oneMacroActionBean.Btn;
                     macroNewActionBean.KeyName = GamepadKey.GetGamePadKeyName(oneMacroActionBean.Btn);
-                    // Buttons and joysticks keep separate clocks (lastGameTime and
-                    // lastJoystickTime), so intervals are only measured within one kind of event.
+                    // Presses and joystick events share one clock (lastGameTime), as ConvertMacro
+                    // sums the intervals back on one clock.
                     macroNewActionBean.Interval = oneMacroActionBean.TriggerTime - lastGameTime;
                     macroNewActionBean.State = oneMacroActionBean.State;
                     macroNewActionBean.EventType = oneMacroActionBean.State;
@@ -165,8 +165,8 @@ namespace TorsaRa.Common.Utils
                     MacroNewActionBean macroNewActionBean = new MacroNewActionBean();
                     macroNewActionBean.Btn = oneMacroActionBean.Btn;
                     macroNewActionBean.KeyName = GamepadKey.GetGamePadKeyNameJoystick(oneMacroActionBean.Btn, oneMacroActionBean.State);
-                    macroNewActionBean.Interval = oneMacroActionBean.TriggerTime - lastJoystickTime;
-                    macroNewActionBean.Duration = macroNewActionBean.Interval;//for playing in mini window
+                    macroNewActionBean.Interval = oneMacroActionBean.TriggerTime - lastGameTime;
+                    macroNewActionBean.Duration = oneMacroActionBean.TriggerTime - lastJoystickTime;//for playing in mini window
                     macroNewActionBean.State = oneMacroActionBean.State;
                     macroNewActionBean.EventType = oneMacroActionBean.State;
                     if(index == 0)
@@ -178,6 +178,7 @@ namespace TorsaRa.Common.Utils
                     newBean.ListStep.Add(macroNewActionBean);
                     tt++;
                     lastJoystickTime = oneMacroActionBean.TriggerTime;
+                    lastGameTime = oneMacroActionBean.TriggerTime;
                 }
 
                 // TotalTime is the trigger time of the last event, whatever its state.
