@@ -432,10 +432,10 @@ namespace BELTAZO
 
         public static bool IsGameModInstalledType1(int GameId)
         {
-            // This returns a folder or "", so File.Exists on it is false in every case.
+            // This returns a folder, or "" for a game without one.
             string exePath = GameUtils.GetGameModInstallFolder(GameId);
 
-            if (File.Exists(exePath))
+            if (Directory.Exists(exePath))
             {
                 return true;
             }

@@ -62,6 +62,13 @@ namespace TorsaRa.Tests
             Assert.Equal(JsonConvert.SerializeObject(parameters), ((GameTriggerModService)DualSenseUdp.triggerValueListener).lastLeftModeData);
         }
 
+        // Forza's mod folder is the app's own folder, so its mod is installed with the app.
+        [Fact]
+        public void ForzaMod_InTheAppFolder_IsReportedInstalled()
+        {
+            Assert.True(GameUtils.IsGameModInstalledType1(GameConstance.GAME_FORZA));
+        }
+
         [Fact]
         public void ModConfig_WithItsGameRunning_ButNoModAtItsPath_IsNotReportedAsStarted()
         {
