@@ -713,6 +713,9 @@ namespace TorsaRa.ViewModels
             }
             catch (Exception exception)
             {
+                FLog.LogException(exception);
+                ALiErrLogUtils.SendLogToServer(exception);
+                IsShowMask = false;
             }
         }
 
@@ -756,6 +759,9 @@ namespace TorsaRa.ViewModels
             }
             catch (Exception exception)
             {
+                FLog.LogException(exception);
+                ALiErrLogUtils.SendLogToServer(exception);
+                IsShowMask = false;
             }
         }
 
@@ -810,6 +816,9 @@ namespace TorsaRa.ViewModels
             }
             catch (Exception exception)
             {
+                FLog.LogException(exception);
+                ALiErrLogUtils.SendLogToServer(exception);
+                IsShowMask = false;
             }
         }
 
