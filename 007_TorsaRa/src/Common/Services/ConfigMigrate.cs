@@ -162,7 +162,7 @@ namespace TorsaRa.Common.Services
 
         public string GetTargetFullName()
         {
-            return Path.Combine(TargetPath, UniqueData.SelFDGDeviceInfo?.FirmwareName);
+            return Path.Combine(TargetPath, UniqueData.SelFDGDeviceInfo?.FirmwareName ?? string.Empty);
         }
 
         public List<ConfigFileDetails> GetFilesList()
